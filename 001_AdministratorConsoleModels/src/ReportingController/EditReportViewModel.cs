@@ -1,0 +1,22 @@
+using System.Collections.Generic;
+using AdministratorConsole.Core.Models.DB;
+using AdministratorConsole.Core.Services.Models;
+using AdministratorConsole.Models.Shared.MenuNavigation;
+
+namespace AdministratorConsole.Models.ReportingController
+{
+	/// <summary>
+	/// Carries the report being edited plus an error message for the name field, shown when it is
+	/// not null.
+	/// </summary>
+	public class EditReportViewModel
+	{
+		public RevitUser CurrentUser { get; set; }
+		public Project CurrentProject { get; set; }
+		public LicenseType LicenseType { get; set; }
+		public List<TaskSchedule> TaskSchedules { get; set; }
+		public Report Report { get; set; }
+		public string ReportNameErrorMessage { get; set; }
+		public MenuNavigationModel MenuNavigationModel { get; set; }
+	}
+}

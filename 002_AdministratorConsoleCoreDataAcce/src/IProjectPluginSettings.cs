@@ -1,0 +1,12 @@
+using AdministratorConsole.Core.Models.DB;
+
+namespace AdministratorConsole.Core.DataAccess
+{
+	/// <summary>
+	/// Supplies the names of plugin settings.
+	/// </summary>
+	public interface IProjectPluginSettings
+	{
+		string[] GetSettings();
+	}
+}

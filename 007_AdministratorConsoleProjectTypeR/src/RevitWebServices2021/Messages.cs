@@ -1,0 +1,289 @@
+namespace AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021 {
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="UnlockResponse", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
+    public partial class UnlockResponse {
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.UnlockData UnlockResult;
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.AdminFault adminFault;
+        
+        public UnlockResponse() {
+        }
+        
+        public UnlockResponse(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.UnlockData UnlockResult, AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.AdminFault adminFault) {
+            this.UnlockResult = UnlockResult;
+            this.adminFault = adminFault;
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="CancelLock", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
+    public partial class CancelLockRequest {
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ServiceSessionToken sessionToken;
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
+        public string executingServerName;
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=2)]
+        public string relativePath;
+        
+        public CancelLockRequest() {
+        }
+        
+        public CancelLockRequest(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ServiceSessionToken sessionToken, string executingServerName, string relativePath) {
+            this.sessionToken = sessionToken;
+            this.executingServerName = executingServerName;
+            this.relativePath = relativePath;
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="CancelLockResponse", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
+    public partial class CancelLockResponse {
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.CancelLockData CancelLockResult;
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.AdminFault adminFault;
+        
+        public CancelLockResponse() {
+        }
+        
+        public CancelLockResponse(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.CancelLockData CancelLockResult, AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.AdminFault adminFault) {
+            this.CancelLockResult = CancelLockResult;
+            this.adminFault = adminFault;
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="CurrentLockState", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
+    public partial class CurrentLockStateRequest {
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ServiceSessionToken sessionToken;
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
+        public string executingServerName;
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=2)]
+        public string relativePath;
+        
+        public CurrentLockStateRequest() {
+        }
+        
+        public CurrentLockStateRequest(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ServiceSessionToken sessionToken, string executingServerName, string relativePath) {
+            this.sessionToken = sessionToken;
+            this.executingServerName = executingServerName;
+            this.relativePath = relativePath;
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="CurrentLockStateResponse", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
+    public partial class CurrentLockStateResponse {
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.LockStateData CurrentLockStateResult;
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.AdminFault adminFault;
+        
+        public CurrentLockStateResponse() {
+        }
+        
+        public CurrentLockStateResponse(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.LockStateData CurrentLockStateResult, AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.AdminFault adminFault) {
+            this.CurrentLockStateResult = CurrentLockStateResult;
+            this.adminFault = adminFault;
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="LockedDescendents", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
+    public partial class LockedDescendentsRequest {
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ServiceSessionToken sessionToken;
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
+        public string executingServerName;
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=2)]
+        public string relativeFolderPath;
+        
+        public LockedDescendentsRequest() {
+        }
+        
+        public LockedDescendentsRequest(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ServiceSessionToken sessionToken, string executingServerName, string relativeFolderPath) {
+            this.sessionToken = sessionToken;
+            this.executingServerName = executingServerName;
+            this.relativeFolderPath = relativeFolderPath;
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="LockedDescendentsResponse", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
+    public partial class LockedDescendentsResponse {
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.LockedDescendentsData LockedDescendentsResult;
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.AdminFault adminFault;
+        
+        public LockedDescendentsResponse() {
+        }
+        
+        public LockedDescendentsResponse(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.LockedDescendentsData LockedDescendentsResult, AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.AdminFault adminFault) {
+            this.LockedDescendentsResult = LockedDescendentsResult;
+            this.adminFault = adminFault;
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="UnlockDescendents", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
+    public partial class UnlockDescendentsRequest {
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ServiceSessionToken sessionToken;
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
+        public string executingServerName;
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=2)]
+        public string relativeFolderPath;
+        
+        public UnlockDescendentsRequest() {
+        }
+        
+        public UnlockDescendentsRequest(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ServiceSessionToken sessionToken, string executingServerName, string relativeFolderPath) {
+            this.sessionToken = sessionToken;
+            this.executingServerName = executingServerName;
+            this.relativeFolderPath = relativeFolderPath;
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="UnlockDescendentsResponse", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
+    public partial class UnlockDescendentsResponse {
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.UnlockDescendentsData UnlockDescendentsResult;
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.AdminFault adminFault;
+        
+        public UnlockDescendentsResponse() {
+        }
+        
+        public UnlockDescendentsResponse(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.UnlockDescendentsData UnlockDescendentsResult, AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.AdminFault adminFault) {
+            this.UnlockDescendentsResult = UnlockDescendentsResult;
+            this.adminFault = adminFault;
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="ModelHistory", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
+    public partial class ModelHistoryRequest {
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ServiceSessionToken sessionToken;
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
+        public string executingServerName;
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=2)]
+        public string relativeModelPath;
+        
+        public ModelHistoryRequest() {
+        }
+        
+        public ModelHistoryRequest(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ServiceSessionToken sessionToken, string executingServerName, string relativeModelPath) {
+            this.sessionToken = sessionToken;
+            this.executingServerName = executingServerName;
+            this.relativeModelPath = relativeModelPath;
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="ModelHistoryResponse", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
+    public partial class ModelHistoryResponse {
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ModelHistoryData ModelHistoryResult;
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.AdminFault adminFault;
+        
+        public ModelHistoryResponse() {
+        }
+        
+        public ModelHistoryResponse(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ModelHistoryData ModelHistoryResult, AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.AdminFault adminFault) {
+            this.ModelHistoryResult = ModelHistoryResult;
+            this.adminFault = adminFault;
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="ModelThumbnail", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
+    public partial class ModelThumbnailRequest {
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ServiceSessionToken sessionToken;
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
+        public string executingServerName;
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=2)]
+        public string relativeModelPath;
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=3)]
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.Size previewSize;
+        
+        public ModelThumbnailRequest() {
+        }
+        
+        public ModelThumbnailRequest(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ServiceSessionToken sessionToken, string executingServerName, string relativeModelPath, AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.Size previewSize) {
+            this.sessionToken = sessionToken;
+            this.executingServerName = executingServerName;
+            this.relativeModelPath = relativeModelPath;
+            this.previewSize = previewSize;
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="ModelThumbnailResponse", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
+    public partial class ModelThumbnailResponse {
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ImageData ModelThumbnailResult;
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.AdminFault adminFault;
+        
+        public ModelThumbnailResponse() {
+        }
+        
+        public ModelThumbnailResponse(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ImageData ModelThumbnailResult, AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.AdminFault adminFault) {
+            this.ModelThumbnailResult = ModelThumbnailResult;
+            this.adminFault = adminFault;
+        }
+    }
+}

@@ -1,0 +1,30 @@
+#pragma warning disable 1591
+
+namespace AdministratorConsole.ProjectType.RevitServer.RevitWebServices2022 {
+    
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="Contents", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
+    public partial class ContentsRequest {
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
+        public ServiceSessionToken sessionToken;
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
+        public string executingServerName;
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=2)]
+        public string relativeFolderPath;
+        
+        public ContentsRequest() {
+        }
+        
+        public ContentsRequest(ServiceSessionToken sessionToken, string executingServerName, string relativeFolderPath) {
+            this.sessionToken = sessionToken;
+            this.executingServerName = executingServerName;
+            this.relativeFolderPath = relativeFolderPath;
+        }
+    }
+}
+#pragma warning restore 1591

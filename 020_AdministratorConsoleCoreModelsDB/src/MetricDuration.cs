@@ -1,0 +1,12 @@
+namespace AdministratorConsole.Core.Models.DB
+{
+    /// <summary>
+    /// Previous is zero, so a default MetricDuration means Previous.
+    /// </summary>
+    public enum MetricDuration
+    {
+        Previous,
+        SevenDays,
+        ThirtyDays
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// The explicit zero makes this member the default value of any unset UserRoleType.
+/// </summary>
+public enum UserRoleType
+{
+    Adminisratator = 0,
+}

@@ -1,0 +1,12 @@
+using AdministratorConsole.Core.Models.DB.Reporting;
+using DalrafenReporting.Filters;
+
+namespace DalrafenReporting.Controllers
+{
+    /// <summary>
+    /// Read-only reporting API for accessing door wall inside a Revit model
+    /// </summary>
+    public class DoorWallController : BaseController<DoorWall>
+    {
+    }
+}

@@ -1,0 +1,17 @@
+using AdministratorConsole.Core.Globals;
+using AdministratorConsole.Core.Services;
+using AdministratorConsole.Core.DataAccess;
+using AdministratorConsole.Core.Models.DB.Reporting;
+using System.Web;
+using System.Web.Http;
+using log4net;
+
+namespace DalrafenReporting.Controllers
+{
+    /// <summary>
+    /// Feed of DoorWall. All behaviour is inherited from BaseController.
+    /// </summary>
+    public class DoorWallController : BaseController<DoorWall>
+    {
+    }
+}

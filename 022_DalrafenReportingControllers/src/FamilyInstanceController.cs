@@ -1,0 +1,15 @@
+using AdministratorConsole.Core.Models.DB.Reporting;
+using System.Web;
+using System.Web.Http;
+using log4net;
+using DalrafenReporting.Filters;
+
+namespace DalrafenReporting.Controllers
+{
+    /// <summary>
+    /// Feed of FamilyInstance. All behaviour is inherited from BaseController.
+    /// </summary>
+    public class FamilyInstanceController : BaseController<FamilyInstance>
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using DalrafenReporting.Filters;
+using AdministratorConsole.Core.Models.DB.Reporting;
+using System.Web;
+using System.Web.Http;
+using log4net;
+
+namespace DalrafenReporting.Controllers
+{
+    /// <summary>
+    /// Feed of Mass. The empty body leaves everything to BaseController.
+    /// </summary>
+    public class MassController : BaseController<Mass>
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using AdministratorConsole.Core.Models.DB.Reporting;
+using System.Web;
+using System.Web.Http;
+using log4net;
+
+namespace DalrafenReporting.Controllers
+{
+    /// <summary>
+    /// Feed of MaterialQuantities. All behaviour is inherited from BaseController.
+    /// </summary>
+    public class MaterialQuantitiesController : BaseController<MaterialQuantities>
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace AdministratorConsole.ProjectType.SpacePlanning.DataAccess
+{
+    public class ConnectionFactory
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace AdministratorConsole.ProjectType.SpacePlanning.Models
+{
+    public class RoomRequirementPivotSummaryDetailModel : DefaultRoomRequirementPivotSummaryModel
+    {
+        public int ReqId { get; set; }
+    }
+}

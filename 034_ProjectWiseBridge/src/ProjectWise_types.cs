@@ -1,0 +1,474 @@
+namespace ProjectWiseBridge
+{
+	/// <summary>
+	/// ODBC variants step by 4 from 12, apart from Solid at 44.
+	/// </summary>
+	public enum AAAPIDB : uint
+	{
+		Unknown = 0u,
+		RIS = 1u,
+		ODBC = 2u,
+		Informix = 3u,
+		Ingres = 4u,
+		Oracle = 5u,
+		SqlAnywhere = 6u,
+		SqlServer = 7u,
+		Sybase = 8u,
+		DB2 = 9u,
+		Optinet = 10u,
+		Solid = 11u,
+		ODBC_Informix = 12u,
+		ODBC_Ingres = 16u,
+		ODBC_Oracle = 20u,
+		ODBC_SqlAnywhere = 24u,
+		ODBC_SqlServer = 28u,
+		ODBC_Sybase = 32u,
+		ODBC_DB2 = 36u,
+		ODBC_Solid = 44u
+	}
+	public enum AAAUDT_PROP
+	{
+		OBJ_TYPE = 2,
+		OBJECT_GUID = 3,
+		OBJECT_ID = 4,
+		ACTION_ID = 5,
+		DATE = 6,
+		USER_ID = 7,
+		PARAM1 = 8,
+		PARAM2 = 9,
+		TEXT_PARAM = 10,
+		COMMENT = 11,
+		GUID_PARAM = 12,
+		OBJNAME = 13,
+		OBJDESC = 14,
+		EXTRAINFO = 15,
+		USERNAME = 16,
+		USERDESC = 17,
+		PARENTGUID = 18
+	}
+	public enum AADMS_ACCESS : uint
+	{
+		NONE = 0u,
+		CHANGE_OBJECT = 1u,
+		WRITE_ATTR = 2u,
+		READ_ATTR = 4u,
+		WRITE_FILE = 8u,
+		READ_FILE = 0x10u,
+		CREATE = 0x20u
+	}
+	public enum AADMSAT_TYPE
+	{
+		VAULT = 1,
+		DOCUMENT,
+		DOCUMENT_SET,
+		WORKFLOW,
+		STATE,
+		USER,
+		GROUP,
+		USER_LIST
+	}
+	/// <summary>
+	/// Each object type has its own block of action codes with FIRST and LAST bounds plus a custom
+	/// range. Several names share a value, e.g. VLT_FIRST and VLT_CREATE are both 1.
+	/// </summary>
+	public enum AADMSAT_ACT
+	{
+		NONE = -1,
+		DEFAULT,
+		VLT_FIRST = 1,
+		VLT_CREATE = 1,
+		VLT_MODIFY,
+		VLT_WFLOW,
+		VLT_DELETE,
+		VLT_STATE,
+		VLT_ACL_ASSIGN,
+		VLT_ACL_MODIFY,
+		VLT_ACL_REMOVE,
+		VLT_LAST = 8,
+		VLT_CUSTOM_FIRST = 100,
+		VLT_CUSTOM_LAST = 999,
+		DOC_FIRST = 1000,
+		DOC_UNKNOWN = 1000,
+		DOC_CREATE,
+		DOC_MODIFY,
+		DOC_ATTR,
+		DOC_FILE_ADD,
+		DOC_FILE_REM,
+		DOC_FILE_REP,
+		DOC_CIN,
+		DOC_VIEW,
+		DOC_CHOUT,
+		DOC_CPOUT,
+		DOC_GOUT,
+		DOC_STATE,
+		DOC_FINAL_S,
+		DOC_FINAL_R,
+		DOC_VERSION,
+		DOC_MOVE,
+		DOC_COPY,
+		DOC_SECUR,
+		DOC_REDLINE,
+		DOC_DELETE,
+		DOC_EXPORT,
+		DOC_FREE,
+		DOC_EXTRACT,
+		DOC_DISTRIBUTE,
+		DOC_SEND_TO,
+		DOC_COMMENT,
+		DOC_IMPORT,
+		DOC_ACL_ASSIGN,
+		DOC_ACL_MODIFY,
+		DOC_ACL_REMOVE,
+		DOC_LAST = 1030,
+		DOC_CUSTOM_FIRST = 1100,
+		DOC_CUSTOM_LAST = 1999,
+		/// <summary>
+		/// These restart at 1 and so overlap VLT_CREATE, VLT_MODIFY and VLT_WFLOW.
+		/// </summary>
+		DOC_ATTR_CREATE = 1,
+		DOC_ATTR_MODIFY,
+		DOC_ATTR_DELETE,
+		SET_FIRST = 2001,
+		SET_CREATE = 2001,
+		SET_ADD,
+		SET_REMOVE,
+		SET_LAST = 2003,
+		SET_CUSTOM_FIRST = 2100,
+		SET_CUSTOM_LAST = 2999,
+		USER_FIRST = 3001,
+		USER_LOGIN = 3001,
+		USER_LOGOUT,
+		USER_CREATE,
+		USER_LAST = 3003,
+		GROUP_FIRST = 4001,
+		GROUP_CREATE = 4001,
+		GROUP_MODIFY,
+		GROUP_ADD,
+		GROUP_REMOVE,
+		GROUP_LAST = 4004,
+		USER_LIST_FIRST = 5001,
+		USER_LIST_CREATE = 5001,
+		USER_LIST_MODIFY,
+		USER_LIST_ADD,
+		USER_LIST_REMOVE,
+		USER_LIST_LAST = 5004,
+		GEN_CUSTOM_FIRST = 10000,
+		GEN_CUSTOM_LAST = 19999
+	}
+	public enum AADMS_ATTRDEF
+	{
+		FLD_UNIQUE = 1,
+		FLD_REQUIRED = 2,
+		FLD_EDITABLE_IF_FINAL = 0x10,
+		FLD_MULTISEL = 0x40,
+		FLD_LIMIT2LIST = 0x80,
+		FLD_COPY_CLR_NEWSHEET = 0x1000,
+		FLD_COPY_CLR_INENV = 0x2000,
+		FLD_COPY_CLR_OUTENV = 0x4000,
+		FLD_COPY_CLR_OUTDB = 0x8000
+	}
+	/// <summary>
+	/// Despite the Flags attribute these are sequential choices, not combinable bits.
+	/// </summary>
+	[System.Flags]
+	public enum AADMS_DATE : uint
+	{
+		ANYTIME = 0u,
+		CUSTOM = 1u,
+		YESTERDAY = 2u,
+		TODAY = 3u,
+		WEEK = 4u,
+		LAST_WEEK = 5u,
+		THIS_WEEK = 6u,
+		LAST_MONTH = 7u,
+		THIS_MONTH = 8u
+	}
+	[System.Flags]
+	public enum AADMS_DOCCOPY : uint
+	{
+		CAN_OVERWRITE = 1u,
+		ATTRS = 2u,
+		NO_ATTRS = 4u,
+		NO_SETITEM = 8u,
+		MOVE = 0x10u,
+		NOFILE = 0x20u,
+		NO_HOOKS = 0x10000u,
+		LOG_MOVE = 0x20000u,
+		INCLUDE_VERSIONS = 0x40000u,
+		COPY_ACCESS = 0x80000u,
+		MOVE_NO_VERSIONS = 0x100000u,
+		COPY_CONFBLOCKS = 0x200000u,
+		COPYVERSIONSTR = 0x400000u
+	}
+	[System.Flags]
+	public enum AADMSDOCCREF : uint
+	{
+		DEFAULT = 0u,
+		NO_ATTR_RECORD = 1u,
+		CREATE_ATTR_RECORD = 2u,
+		NO_AUDIT_TRAIL = 4u,
+		VALID_SHAREABLE_BIT = 0x20u,
+		SHAREABLE = 0x40u,
+		USE_REFINFO_FROM_FILE = 0x80u
+	}
+	public enum AADMS_DOCFETCH : uint
+	{
+		CHECKOUT = 0u,
+		EXPORT = 1u,
+		COPYOUT = 2u,
+		REFRESH = 4u,
+		LOCK = 8u,
+		USE_UPTODATECOPY = 0x10u,
+		ACCEPT_CHECKOUTS = 0x20u,
+		COPYOUT_MASTER = 0x40u,
+		/// <summary>
+		/// Includes the 0x20000 bit that GIVE_OUT also uses.
+		/// </summary>
+		SEND_TO_FOLDER = 0x20100u,
+		AS_SET_MEMBERS = 0x1000u,
+		EXPORT_REFERENCES = 0x2000u,
+		CHANGE_SET_ID = 0x4000u,
+		USE_VAULT_DIRS = 0x8000u,
+		IGNORE_MASTER = 0x10000u,
+		GIVE_OUT = 0x20000u,
+		MARK_AS_VIEW = 0x40000u,
+		/// <summary>
+		/// The MARK_AS_VIEW bit combined with COPYOUT.
+		/// </summary>
+		VIEW = 0x40002u,
+		NO_AUDIT_TRAIL = 0x80000u,
+		ADD_TO_MRU = 0x100000u,
+		IGNORE_EXPORT = 0x400000u,
+		/// <summary>
+		/// Shares 0x200000 with IGNORE_UPTODATECOPY, so the two cannot be told apart.
+		/// </summary>
+		DO_NOT_CHANGE_SET_ID_FOR_CHECKED_OUT_REFERENCES = 0x200000u,
+		SHARED_CHECKOUT = 0x1000000u,
+		/// <summary>
+		/// SHARED_CHECKOUT combined with EXPORT.
+		/// </summary>
+		SHARED_EXPORT = 0x1000001u,
+		IGNORE_UPTODATECOPY = 0x200000u,
+		MASTER_AS_SET = 0x10000000u,
+		IGNORE_REDLINE_REL = 0x20000000u,
+		NESTED_REFERENCES = 0x40000000u,
+		REDLINED_REFERENCES = 0x80000000u
+	}
+	public enum AADMSGENERICHOOKTYPES
+	{
+		AAPREHOOK = 1,
+		AAACTIONHOOK,
+		AAPOSTHOOK,
+		AAPOSTHOOK_FAIL
+	}
+	public enum AADMSLDT
+	{
+		NONE = 0,
+		DOCUMENT_BYPROJECT = 1,
+		DOCUMENT = 2,
+		DOCUMENT_BYWORKSPACE = 3,
+		DOCUMENT_BYSET = 4,
+		DOCUMENT_ATTRREC = 5
+	}
+	public enum AADMS_EALNK
+	{
+		DOCUMENT = 1,
+		ENVIRONMENT
+	}
+	[System.Flags]
+	public enum AADMS_ENVFLAG : uint
+	{
+		NONE = 0u,
+		AUTO_CREATE_ATTR = 1u
+	}
+	public enum AADMS_ENVTYPE
+	{
+		NONE = -1,
+		DOCUMENT = 0,
+		ENVIRONMENT = 2
+	}
+	public enum AADMSBUFFER
+	{
+		ACCE = 0,
+		USERLIST = 1,
+		APPLICATION = 2,
+		ASSOC = 3,
+		CHKL = 4,
+		COLUMN = 5,
+		DEPARTMENT = 6,
+		DOCUMENT = 7,
+		DSRC = 8,
+		WFMEMS = 9,
+		EXTENSION = 10,
+		GROUP = 11,
+		GRPMEM = 12,
+		NOTICE = 13,
+		NOTIUSER = 14,
+		NOTIGRP = 15,
+		NOTIFLDR = 16,
+		NOTIFLDRMEM = 17,
+		PROJECT = 18,
+		RTV = 20,
+		SET = 21,
+		SUBPROJ = 22,
+		STATE = 23,
+		STORAGE = 24,
+		TABLE = 25,
+		DBTABLELIST = 26,
+		USER = 27,
+		VERSION = 28,
+		WORKFLOW = 29,
+		SQLSELECT = 32,
+		LINK = 33,
+		LINKDATA = 34,
+		EATTRDEF = 38,
+		EATTRGUI = 39,
+		GUI = 40,
+		EVALLIST = 41,
+		ETRIGGER = 42,
+		ECODERSV = 43,
+		ENVIRONMENT = 44,
+		ECODEDEF = 45,
+		USERLISTMEM = 47,
+		ACCESSUSER = 49,
+		CUSTHRCHY = 50,
+		CUSTHRCHYMEM = 51,
+		USRLINK = 53,
+		DSSERVERS = 57,
+		SQUERY = 59,
+		SQRYCRITERIA = 60,
+		WORKSPACEPROF = 66,
+		USERWORKSPACEPROF = 67,
+		REFINFO = 68,
+		MODELINFO = 69,
+		DGNLINKANN = 70,
+		DGNLINKTGT = 71,
+		NESTEDREFINFO = 72,
+		SPATIALLOCATION = 73,
+		SPATIALSRSLIST = 74,
+		SPATIALSRSINFO = 77,
+		FTYPEASSOC = 78,
+		APPLACTION = 79,
+		PROPSET = 80,
+		PROPERTY = 81,
+		PROPVALUE = 82,
+		THUMBNAIL = 83,
+		APPLICON = 84,
+		VIEW = 85,
+		VIEWCOLUMNS = 86,
+		PROJECTRESOURCES = 87,
+		WEBVIEWER = 88,
+		MWP_CONFBLOCK = 89,
+		MWP_VARIABLE = 90,
+		SPATIALOBJLOC = 91,
+		CONNECTEDUSER = 92,
+		USERWITHLOGIN = 93,
+		AUDITCONFIG = 95,
+		AUDITACTIONCFG = 96,
+		RENDSVCENUM = 98,
+		MIMEASSOC = 99,
+		BLOB = 100,
+		PROJECTPROPERTY = 101
+	}
+	[System.Flags]
+	public enum AADMSPROJF : uint
+	{
+		NONE = 0u,
+		PROJECTID = 1u,
+		ENVID = 2u,
+		PARENTID = 4u,
+		STORAGEID = 8u,
+		MANAGERID = 0x10u,
+		TYPEID = 0x20u,
+		WORKFLOW = 0x40u,
+		NAME = 0x80u,
+		DESC = 0x100u,
+		MGRTYPE = 0x400u,
+		WSPACEPROFID = 0x800u,
+		GUID = 0x1000u,
+		COMPONENT_CLASSID = 0x2000u,
+		PROJFLAGS = 0x4000u,
+		COMPONENT_INSTANCEID = 0x8000u,
+		/// <summary>
+		/// NAME combined with STORAGEID, the fields needed when creating.
+		/// </summary>
+		REQUIREDONCREATE = 0x88u,
+		/// <summary>
+		/// Every bit up to 0x8000; 0x200 has no name.
+		/// </summary>
+		ALL = 0xFFFFu
+	}
+	public enum AADMS_FTYPE
+	{
+		/// <summary>
+		/// This member shares the enum's name, and its value of 100 marks where the numbered file
+		/// types begin.
+		/// </summary>
+		AADMS_FTYPE = 100,
+		UNKNOWN = 0,
+		EXECUTABLE = 101,
+		SPREADSHEET = 102,
+		TEXT = 103,
+		WRITE = 104,
+		WORD = 105,
+		WP = 106,
+		MS_DESIGN = 111,
+		SHEET = 112,
+		HIDDEN_LINE = 113,
+		DWG = 114,
+		DXF = 115,
+		IGES = 116,
+		CGM = 117,
+		IMAGE = 118,
+		RECORD = 119,
+		DISP = 120,
+		NODE = 121,
+		MS_CELL = 122,
+		PLTCFG = 123,
+		UCM = 124,
+		PLOT = 125,
+		FUNCKEY = 126,
+		LVL = 127,
+		CTBL = 128,
+		UCI = 129,
+		MOVIE = 130,
+		MATPALETTE = 131,
+		TEXTURE = 132,
+		MATTABLE = 133,
+		PLAIMAGE = 134,
+		BUMPMAP = 135,
+		MDLLOAD = 136,
+		LSTYLE = 137,
+		HELP = 138,
+		SEED = 139,
+		CELLSEED = 140,
+		DRAWCOMPMODEL = 141,
+		DRAWCOMPSHEET = 142,
+		DRAWCOMPSEED = 143,
+		FONTINSTDEST = 144,
+		RASTERREF = 145,
+		SATWRITE = 146,
+		SATREA = 147,
+		ROMULUSREAD = 148,
+		SETTINGS = 149,
+		BORDER = 150,
+		SAVESHEETAS = 151,
+		TAGLIB = 152,
+		CELLSEL = 153,
+		PART = 164,
+		MACRO = 165,
+		BUILDER = 166,
+		MODEL = 167,
+		STL = 168,
+		EDGES = 169,
+		ICONEDIT = 170,
+		ANIMATOR = 171,
+		GLOSSARY = 172,
+		PENTABLEMACRO = 173,
+		PENTABLE = 174,
+		SISTERFILE = 175,
+		DGNV7 = 176,
+		DGNV8 = 177,
+		LAST = 178
+	}
+}

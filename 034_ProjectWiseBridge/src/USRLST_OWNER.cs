@@ -1,0 +1,8 @@
+namespace ProjectWiseBridge
+{
+    public enum USRLST_OWNER : int
+    {
+        GLOBAL = 0,
+        USERS = -1,
+    }
+}
