@@ -1,7 +1,6 @@
 using CommandLine;
 using System;
 using System.Collections.Generic;
-using DalrafenAdmin.Classes;
 using DalrafenAdmin.Helpers;
 using DalrafenAdmin.Models;
 using System.Threading.Tasks;
