@@ -15,7 +15,12 @@ namespace Dalrafen.OAuth
             TokenRefreshMaxTimes = 1,
             TokenRefreshBadRequest = 2,
             BasicRefresh = 3,
-            NetworkError = 4
+            NetworkError = 4,
+            // Names the callers use for the same failures (015 reads them, 018 sets them).
+            RetryLimitExceeded = TokenRefreshMaxTimes,
+            BadRequest = TokenRefreshBadRequest,
+            BadRequestError = TokenRefreshBadRequest,
+            ResfreshTokenExpired = TokenRefreshBadRequest
         }
 
         /// <summary>

@@ -873,6 +873,14 @@ namespace Dalrafen.SkyScraperApiProxy
         }
 
         //  API Calls:  Models
+        //  The task engine and the project utility call these without the current models.
+        public bool GetModelsInProject(IList<SkyScraperApiModel> documents, SkyScraperApiProject project, ISearchParameters spIn) =>
+            GetModelsInProject(documents, project, null, spIn);
+
+        public bool GetModelsInProjectWithPath(IList<SkyScraperApiModel> documents, SkyScraperApiProject project, ISearchParameters spIn, string[] folderPath) =>
+            GetModelsInProjectWithPath(documents, project, spIn, folderPath, null);
+
+        //  API Calls:  Models
         //  With integrated sync in the project that matches the GetModels from the base API class
         public bool GetModelsInProject(IList<SkyScraperApiModel> documents, SkyScraperApiProject project,
             CurrentSkyscraperModels currentModels, ISearchParameters spIn = null)
@@ -1355,11 +1363,11 @@ namespace Dalrafen.SkyScraperApiProxy
                     if (!loadMore)
                     {
                         if (totalCount > 2)
-                            LogExtensions.DebugExt(_logExt, $"FOLDER '{searchParams.FullFolderPath}' SEARCH on page {totalCount} (LAST PAGE).");
+                            ILogExtensions.DebugExt(_logExt, $"FOLDER '{searchParams.FullFolderPath}' SEARCH on page {totalCount} (LAST PAGE).");
                     }
                     else
                     {
-                        LogExtensions.DebugExt(_logExt, $"FOLDER '{searchParams.FullFolderPath}' SEARCH on page {totalCount} (NEXT PAGE={nextHref}).");
+                        ILogExtensions.DebugExt(_logExt, $"FOLDER '{searchParams.FullFolderPath}' SEARCH on page {totalCount} (NEXT PAGE={nextHref}).");
                     }
 
 
@@ -1450,7 +1458,7 @@ namespace Dalrafen.SkyScraperApiProxy
                             {
                                 if (!idToFullPaths.TryGetValue(itemParser.FolderId, out fullPath))
                                 {
-                                    fullPath = GetFullPathUtils().GetFullPath(new FullPathDetails(itemParser, a360Project, searchParams.FullFolderPath, b360FolderIdtoPaths), searchCache, _deletedItemsCache, GetFolderUtil(), useName: true);
+                                    fullPath = GetFullPathUtils().GetFullPath(new FullPathDetails(itemParser, a360Project, searchParams.FullFolderPath, b360FolderIdtoPaths), searchCache, _deletedItemsCache, GetFolderUtil(), fullFolderPathScanning: true);
                                     idToFullPaths[itemParser.FolderId] = fullPath;
                                     
                                 }
@@ -2743,7 +2751,7 @@ namespace Dalrafen.SkyScraperApiProxy
                 // Progress is logged once every 10 issues.
                 if (itemIndex % 10 == 0)
                 {
-                    log4net.Util.LogExtensions.InfoExt(_logExt, $"Retrieved comments for issues: {itemIndex} of {issueIds.Count}");
+                    log4net.Util.ILogExtensions.InfoExt(_logExt, $"Retrieved comments for issues: {itemIndex} of {issueIds.Count}");
                 }
 
                 if (totalCount > 549)

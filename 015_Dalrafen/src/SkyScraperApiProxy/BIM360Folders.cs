@@ -540,7 +540,7 @@ namespace Dalrafen.SkyScraperApiProxy
                     _log.Warn("Target folder name is null or empty when trying to find child folder.");
                     return null;
                 }
-                if (_reqRespHelper.SendGETRequest("/data/v1/projects/" + projectId + "/folders/" + parentFolderId + "/contents", _getAccessToken(), null, out response))
+                if (_reqRespHelper.SendGETRequest("/data/v1/projects/" + projectId + "/folders/" + parentFolderId + "/contents", _getAccessToken(), null, ref response))
                 {
                     JObject jsonResult = JsonConvert.DeserializeObject<JObject>(response.Content);
                     JArray folderData = (JArray)jsonResult["data"];
@@ -588,7 +588,7 @@ namespace Dalrafen.SkyScraperApiProxy
 
                 IRestResponse response = null;
 
-                if (_reqRespHelper.SendGETRequest("/project/v1/hubs/" + project.HubId + "/projects/" + project.Id + "/topFolders", _getAccessToken(), null, out response))
+                if (_reqRespHelper.SendGETRequest("/project/v1/hubs/" + project.HubId + "/projects/" + project.Id + "/topFolders", _getAccessToken(), null, ref response))
                 {
                     JObject jsonResult = JsonConvert.DeserializeObject<JObject>(response.Content);
                     JArray tf = (JArray)jsonResult["data"];
@@ -675,7 +675,7 @@ namespace Dalrafen.SkyScraperApiProxy
                 IRestResponse response = null;
                 // A failed request is only logged at info level and null is returned, the same as
                 // when the folder is missing.
-                if (_reqRespHelper.SendGETRequest("/data/v1/projects/" + projectId + "/folders/" + folderId, _getAccessToken(), null, out response))
+                if (_reqRespHelper.SendGETRequest("/data/v1/projects/" + projectId + "/folders/" + folderId, _getAccessToken(), null, ref response))
                 {
                     JObject jsonResult = JsonConvert.DeserializeObject<JObject>(response.Content);
 
@@ -731,7 +731,7 @@ namespace Dalrafen.SkyScraperApiProxy
                 while (next)
                 {
                     IRestResponse response = null;
-                    if (_reqRespHelper.SendGETRequest("/data/v1/projects/" + projectId + "/folders/" + parentFolderId + "/contents?filter[type]=folders", _getAccessToken(), null, out response))
+                    if (_reqRespHelper.SendGETRequest("/data/v1/projects/" + projectId + "/folders/" + parentFolderId + "/contents?filter[type]=folders", _getAccessToken(), null, ref response))
                     {
                         JObject jsonResult = JsonConvert.DeserializeObject<JObject>(response.Content);
 
@@ -816,7 +816,7 @@ namespace Dalrafen.SkyScraperApiProxy
                     return folder;
 
                 IRestResponse response = null;
-                if (_reqRespHelper.SendGETRequest("/data/v1/projects/" + projectId + "/folders/" + parentFolderId + "/contents?filter[type]=folders", _getAccessToken(), null, out response))
+                if (_reqRespHelper.SendGETRequest("/data/v1/projects/" + projectId + "/folders/" + parentFolderId + "/contents?filter[type]=folders", _getAccessToken(), null, ref response))
                 {
                     JObject jsonResult = JsonConvert.DeserializeObject<JObject>(response.Content);
 
@@ -931,7 +931,7 @@ namespace Dalrafen.SkyScraperApiProxy
 
                 IRestResponse response = null;
 
-                if (_reqRespHelper.SendGETRequest("/data/v1/projects/" + projectId + "/folders/" + folderId + "/parent", _getAccessToken(), null, out response))
+                if (_reqRespHelper.SendGETRequest("/data/v1/projects/" + projectId + "/folders/" + folderId + "/parent", _getAccessToken(), null, ref response))
                 {
                     JObject jsonResult = JsonConvert.DeserializeObject<JObject>(response.Content);
 
@@ -987,7 +987,7 @@ namespace Dalrafen.SkyScraperApiProxy
                 IRestResponse response = null;
                 var folderJSON = CreateJSONHelper.CreateNewFolderJSON(parentId, folderName);
 
-                if (_reqRespHelper.SendPostRequest("/data/v1/projects/" + project.Id + "/folders", _getAccessToken(), folderJSON, "application/vnd.api+json", out response))
+                if (_reqRespHelper.SendPostRequest("/data/v1/projects/" + project.Id + "/folders", _getAccessToken(), folderJSON, "application/vnd.api+json", ref response))
                 {
                     JObject jsonResult = JsonConvert.DeserializeObject<JObject>(response.Content);
                     if (jsonResult == null)

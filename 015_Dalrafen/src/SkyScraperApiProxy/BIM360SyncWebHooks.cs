@@ -1,4 +1,3 @@
-using Dalrafen.SkyScraperApiProxy.API;
 using Dalrafen.SkyScraperMonitor;
 using log4net;
 using Newtonsoft.Json;

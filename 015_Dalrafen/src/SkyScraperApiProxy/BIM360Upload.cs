@@ -281,7 +281,7 @@ namespace Dalrafen.SkyScraperApiProxy
 				VersionDetailsForCopy versionDetails)
 		{
 			_log.Info("Creating new copy version of file " + versionDetails.FileName);
-			RestResponse response = null;
+			IRestResponse response = null;
 			// The copy body references the version id with its trailing version part removed,
 			// while the copyFrom query keeps the full URN and version.
 			var versionId = BIM360JSONHelper.removeEndVersion(versionDetails.UrnAndVersion);
@@ -337,7 +337,7 @@ namespace Dalrafen.SkyScraperApiProxy
 
 		private bool createFirstCopy(string projectId, string targetFolderId, VersionDetailsForCopy versionDetails)
 		{
-			RestResponse response = null;
+			IRestResponse response = null;
 			_log.Info("Creating first copy of file " + versionDetails.FileName);
 			var versionId = BIM360JSONHelper.removeEndVersion(versionDetails.UrnAndVersion);
 			var body = CreateJSONHelper.CreateNewCopyVersionJSON(projectId, targetFolderId, versionDetails.FileName, versionDetails.ExtensionType, versionId);
@@ -388,7 +388,7 @@ namespace Dalrafen.SkyScraperApiProxy
 		/// </summary>
 		private VersionDetailsForCopy getLatestVersionInformation(string apiProjectId, string sourceFileUrn)
 		{
-			RestResponse response = null;
+			IRestResponse response = null;
 			if (_reqRespHelper.SendGETRequest($"/data/v1/projects/{apiProjectId}/items/{sourceFileUrn}/tip", _getAccessToken(), null,
 				ref response))
 			{
@@ -425,7 +425,7 @@ namespace Dalrafen.SkyScraperApiProxy
 		private TipVersion updateFileVersion(string itemId, string storageId, object projectId, string filename)
 		{
 			_log.Debug("Creating new version of file " + filename);
-			RestResponse response = null;
+			IRestResponse response = null;
 			TipVersion newFileVersion = null;
 			// The version body uses the versions type that matches _typeOfUpload.
 			var body = CreateJSONHelper.CreateUpdateVersionJSON(itemId, storageId, filename, getVersionsType());
@@ -475,7 +475,7 @@ namespace Dalrafen.SkyScraperApiProxy
 
 		private TipVersion createFirstVersion(string storageId, string projectId, string folderId, string filename)
 		{
-			RestResponse response = null;
+			IRestResponse response = null;
 			TipVersion newFileVersion = null;
 			var body = CreateJSONHelper.CreateNewVersionJSON(storageId, projectId, folderId, filename, getFileType(),
 						getVersionsType());
@@ -543,7 +543,7 @@ namespace Dalrafen.SkyScraperApiProxy
 		/// </summary>
 		private string getFile(string projectId, string folderId, string filename, Func<string, bool> isAcceptableFileType)
 		{
-			RestResponse response = null;
+			IRestResponse response = null;
 			if (_reqRespHelper.SendGETRequest("data/v1/projects/" + projectId + "/folders/" + folderId + "/contents?filter[type]=items",
 							_getAccessToken(), null, ref response))
 			{
@@ -638,7 +638,7 @@ namespace Dalrafen.SkyScraperApiProxy
 		/// </summary>
 		private bool createAStorageLocation(string projectId, string folderId, string file, out string storageLocationId)
 		{
-			RestResponse response = null;
+			IRestResponse response = null;
 			storageLocationId = string.Empty;
 
 			var body = CreateJSONHelper.CreateStorageLocationJSON(file, folderId);

@@ -69,7 +69,7 @@ namespace Dalrafen.SkyScraperApiProxy
 			if (fileUploadInfo == null) return false;
 
 			IList<string> eTags = new List<string>();
-			RestResponse response = null;
+			IRestResponse response = null;
 			if (fileUploadInfo.NeedsChunking)
 			{
 				try {

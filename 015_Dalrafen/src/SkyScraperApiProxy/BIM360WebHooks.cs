@@ -131,7 +131,7 @@ namespace Dalrafen.SkyScraperApiProxy
         /// Sets the hook active with autoReactivateHook "true" and the given filter. Returns false
         /// without a request when CanModify is false. Throws when the folder or project is empty.
         /// </summary>
-        public bool PatchDataWebHookActive(WebHookDetails details, string extensionFilter)
+        public bool PatchDataWebHook(WebHookDetails details, string extensionFilter = null)
         {
             if (!details.CanModify)
                 return false;
@@ -157,7 +157,7 @@ namespace Dalrafen.SkyScraperApiProxy
 
         /// <summary>
         /// Sends only autoReactivateHook "false", leaving status untouched. Uses the same
-        /// CanModify, input and 4xx rules as PatchDataWebHookActive.
+        /// CanModify, input and 4xx rules as PatchDataWebHook.
         /// </summary>
         public bool PatchDataWebHookNoReactivate(WebHookDetails details)
         {

@@ -29,11 +29,11 @@ namespace Dalrafen.SkyScraperApiProxy
 
     class RestRequestCompatibility
     {
-        public Method MethodPOST => Method.Post;
-        public Method MethodGET => Method.Get;
-        public Method MethodPUT => Method.Put;
-        public Method MethodPATCH => Method.Patch;
-        public Method MethodDELETE => Method.Delete;
+        public Method MethodPOST => Method.POST;
+        public Method MethodGET => Method.GET;
+        public Method MethodPUT => Method.PUT;
+        public Method MethodPATCH => Method.PATCH;
+        public Method MethodDELETE => Method.DELETE;
 
         internal RestRequest GetPostRequest(string req)
         {
@@ -43,26 +43,26 @@ namespace Dalrafen.SkyScraperApiProxy
         /// <summary>
         /// needsHeaders is not used; the request is passed straight to the client.
         /// </summary>
-        internal RestResponse Execute(IRestClient restClient, RestRequest request, IList<string> needsHeaders = null)
+        internal RestResponse Execute(IRestClient restClient, IRestRequest request, IList<string> needsHeaders = null)
         {
-            return restClient.Execute(request);
+            return (RestResponse)restClient.Execute(request);
 
         }
 
-        internal RestResponse<T> Execute<T>(IRestClient restClient, RestRequest request, IList<string> needsHeaders = null)
+        internal RestResponse<T> Execute<T>(IRestClient restClient, IRestRequest request, IList<string> needsHeaders = null)
         {         
-                return restClient.Execute<T>(request);
+                return (RestResponse<T>)restClient.Execute<T>(request);
         }
 
-        internal RestResponse<T> Execute<T>(IRestClient restClient, RestRequest request)
+        internal RestResponse<T> Execute<T>(IRestClient restClient, IRestRequest request)
         {
-            return restClient.Execute<T>(request);
+            return (RestResponse<T>)restClient.Execute<T>(request);
         }
 
         /// <summary>
         /// Fails on any parameter with a null value.
         /// </summary>
-        internal IList<RestParameterWrapper> ConvertToParameterWrapper(ParameterCollection pc)
+        internal IList<RestParameterWrapper> ConvertToParameterWrapper(IList<Parameter> pc)
         {
             IList<RestParameterWrapper> ret = new List<RestParameterWrapper>();
 

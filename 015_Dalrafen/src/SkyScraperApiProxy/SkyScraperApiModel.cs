@@ -1,4 +1,3 @@
-using Dalrafen.SkyScraperMonitor.Helpers;
 using System;
 using System.IO;
 

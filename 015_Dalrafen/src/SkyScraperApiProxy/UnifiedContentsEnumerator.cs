@@ -1,6 +1,5 @@
 using Newtonsoft.Json.Linq;
 using RestSharp;
-using Dalrafen.SkyScraperApiProxy.AuxModIface;
 using log4net;
 using System;
 using System.Collections.Concurrent;

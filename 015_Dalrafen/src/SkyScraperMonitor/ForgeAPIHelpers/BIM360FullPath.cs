@@ -6,7 +6,6 @@ using log4net;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RestSharp;
-using Dalrafen.OAuth2Library.Extensions.IO;
 using Dalrafen.SkyScraperApiProxy;
 using PathExtensions = Dalrafen.SkyScraperApiProxy.PathExtensions;
 

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
-using Dalrafen.OAuth2Library.Extensions.IO;
 using Dalrafen.SkyScraperApiProxy;
 
 namespace Dalrafen.SkyScraperMonitor.ModelScanRefactor

@@ -144,6 +144,7 @@ namespace Dalrafen.SkyScraperMonitor.Models
         public Derivatives derivatives { get; set; }
         public Thumbnails thumbnails { get; set; }
         public Storage storage { get; set; }
+        public Dalrafen.SkyScraperApiProxy.Models.Resources resources { get; set; }
     }
 
     /// <summary>

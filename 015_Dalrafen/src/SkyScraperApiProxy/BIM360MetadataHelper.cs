@@ -1,0 +1,14 @@
+using System;
+using log4net;
+
+namespace Dalrafen.SkyScraperApiProxy
+{
+    /// <summary>
+    /// Utility handed out by BIM360Api; no caller here uses any of its calls, so it only has its constructor.
+    /// </summary>
+    public class BIM360MetadataHelper
+    {
+        public BIM360MetadataHelper(Func<string> getAccessToken, HTTPClientRequest reqRespHelper, ILog log)
+        { }
+    }
+}

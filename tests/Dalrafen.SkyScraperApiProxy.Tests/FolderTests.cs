@@ -1,0 +1,76 @@
+using System.Linq;
+using Xunit;
+
+namespace Dalrafen.SkyScraperApiProxy.Tests
+{
+    /// <summary>
+    /// Folder paths on a sample tree: Project Files \ Structure \ Level 1 (+ a sibling "Archive").
+    /// </summary>
+    public class FolderTests
+    {
+        private static FakeAutodeskService Service => FakeAutodeskService.Instance;
+
+        private static string folder(string id, string name) =>
+            $@"{{""type"":""folders"",""id"":""{id}"",""attributes"":{{""name"":""{name}"",""displayName"":""{name}"",""hidden"":false,
+                 ""extension"":{{""type"":""folders:autodesk.bim360:Folder"",""data"":{{}}}}}}}}";
+
+        internal static FakeAutodeskService.Reply tree(FakeAutodeskService.Request r, string p)
+        {
+            string data(params string[] items) => $@"{{""links"":{{""self"":{{""href"":""x""}}}},""data"":[{string.Join(",", items)}]}}";
+            if (r.Path == $"/project/v1/hubs/b.hub1/projects/{p}/topFolders")
+                return FakeAutodeskService.Reply.Json($@"{{""data"":[{{""type"":""folders"",""id"":""{p}.pf"",
+                    ""attributes"":{{""name"":""Project Files"",""displayName"":""Project Files"",
+                      ""extension"":{{""type"":""folders:autodesk.bim360:Folder"",""data"":{{""isRoot"":false}}}}}}}}]}}");
+            if (r.Path == $"/data/v1/projects/{p}/folders/{p}.pf/contents")
+                return FakeAutodeskService.Reply.Json(data(folder($"{p}.arc", "Archive"), folder($"{p}.st", "Structure")));
+            if (r.Path == $"/data/v1/projects/{p}/folders/{p}.st/contents")
+                return FakeAutodeskService.Reply.Json(data(folder($"{p}.l1", "Level 1")));
+            if (r.Path == $"/data/v1/projects/{p}/folders/{p}.l1")
+                return FakeAutodeskService.Reply.Json($@"{{""data"":{folder($"{p}.l1", "Level 1")}}}");
+            if (r.Path == $"/data/v1/projects/{p}/folders/{p}.l1/parent")
+                return FakeAutodeskService.Reply.Json($@"{{""data"":{folder($"{p}.st", "Structure")}}}");
+            if (r.Path == $"/data/v1/projects/{p}/folders/{p}.st/parent")
+                return FakeAutodeskService.Reply.Json($@"{{""data"":{folder($"{p}.pf", "Project Files")}}}");
+            return null;
+        }
+
+        internal static SkyScraperApiProject project(string id) =>
+            new SkyScraperApiProject(id, "b.hub1", "Acme", "US", "Tower", id + ".root", "projects:autodesk.bim360:Project", "ACC", "");
+
+        [Fact]
+        public void FindFolderIdAndFullPathFromPath_WalksTheTreeFromTheTopFolder()
+        {
+            Service.Reset(r => tree(r, "b.f1"));
+
+            var found = Service.NewApi().GetFolderUtil().FindFolderIdAndFullPathFromPath(project("b.f1"), new[] { "Project Files", "structure", "Level 1" });
+
+            Assert.Equal("b.f1.l1", found.Item1);
+            Assert.Equal(@"Project Files\structure\Level 1", found.Item2);
+        }
+
+        [Fact]
+        public void FindFolderIdAndFullPathFromPath_MissingFolderGivesNull()
+        {
+            Service.Reset(r => tree(r, "b.f2"));
+
+            var found = Service.NewApi().GetFolderUtil().FindFolderIdAndFullPathFromPath(project("b.f2"), new[] { "Project Files", "Structure", "Level 9" });
+
+            Assert.Null(found);
+        }
+
+        [Fact]
+        public void GetFullFolderPathOptimized_WalksParentsOnceThenAnswersFromTheCache()
+        {
+            Service.Reset(r => tree(r, "b.f3"));
+            var folders = Service.NewApi().GetFolderUtil();
+            var p = project("b.f3");
+
+            Assert.Equal(@"Project Files\Structure\Level 1", folders.GetFullFolderPathOptimized(p, "b.f3.l1", true));
+            int requests = Service.Requests.Count;
+            Assert.Equal(@"Project Files\Structure\Level 1", folders.GetFullFolderPathOptimized(p, "b.f3.l1", true));
+
+            Assert.True(requests > 0);
+            Assert.Equal(requests, Service.Requests.Count);
+        }
+    }
+}
