@@ -39,7 +39,7 @@ namespace Dalrafen.PathMigration.Helpers
 				return response.StatusCode.ToString();
 			}
 
-			if(response.StatusCode == HttpStatusCode.TooManyRequests)
+			if(response.StatusCode == (HttpStatusCode)429)
 			{
 				throw new RetryException("We are calling too often...") { DelaySeconds = 20 };
 			}
@@ -68,7 +68,7 @@ namespace Dalrafen.PathMigration.Helpers
 			}
 
 			// Only non-4xx codes without an error object can reach this check.
-			if (acceptableCodes != null && acceptableCodes.Contains(response.StatusCode))
+			if (acceptableCodes != null && acceptableCodes.Contains(response.StatusCode.Value))
 			{
 				return response.StatusCode.ToString();
 			}

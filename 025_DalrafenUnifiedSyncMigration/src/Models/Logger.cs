@@ -15,7 +15,7 @@ namespace Dalrafen.UnifiedSyncMigration.Models
             {
                 // The tick count makes each run's file name new, so one run appends to one file
                 // and never to an older one.
-                logfile = Path.Combine(Path.GetTempPath(), "DalrafenUnifiedSyncMigration" + DateTime.Now.Ticks.ToString() + ".log");
+                logfile = Path.Combine(Path.GetTempPath(), System.Reflection.Assembly.GetEntryAssembly()?.GetName().Name.Replace(".", "") + DateTime.Now.Ticks.ToString() + ".log");
 
                 //After initializing the log file
                 _firsttime = false;
