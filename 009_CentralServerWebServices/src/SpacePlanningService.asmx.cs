@@ -9,6 +9,7 @@ using AdministratorConsole.Core.Globals;
 using AdministratorConsole.Core.Models.DB;
 using AdministratorConsole.Core.Services;
 using AdministratorConsole.Core.Helpers;
+using TaskActionAPI;
 
 using log4net;
 

@@ -25,7 +25,7 @@ namespace ProjectWiseBridge
 	/// <summary>
 	/// Describes one result column's C type and buffer length.
 	/// </summary>
-	public struct AASQLBINDCOL
+	public partial struct AASQLBINDCOL
 	{
 	   public int sqlctype;
 	   public uint buflen;

@@ -495,6 +495,7 @@ namespace TaskActions
         /// </summary>
         public bool TestConfiguration(TaskActionConfig action, out string message)
         {
+            _logging = new Logging();
 
             try
             {

@@ -11,7 +11,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Net;
 using TaskActionAPI;
-using TaskActionAPI.Exceptions;
 using TaskActions.Models;
 using Task = System.Threading.Tasks.Task;
 

@@ -52,6 +52,11 @@ namespace TaskAction.SharePoint
             return "SharePoint Upload";
         }
 
+        public string GetDisplayName()
+        {
+            return GetName();
+        }
+
         /// <summary>
         /// It always reports asynchronous execution, whatever the configuration.
         /// </summary>

@@ -1,4 +1,3 @@
-using Aconex.RestApi;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RestSharp;
@@ -1067,7 +1066,7 @@ namespace TaskActions.BIM360
         /// <summary>
         /// Attempts to locate a file to determine add or update
         /// </summary>
-        public JObject GetFile(JObject hub, JObject project, JObject folder, JArray files, string fileLocation, bool logIfDoesntExist)
+        public JObject GetFile(JObject hub, JObject project, JObject folder, JArray files, string fileLocation, bool logIfDoesntExist = false)
         {
             string expectedUploadType;
             string expectedVersion;
