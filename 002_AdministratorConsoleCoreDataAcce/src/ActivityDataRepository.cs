@@ -45,5 +45,18 @@ namespace AdministratorConsole.Core.DataAccess
 					.ToList();
 			}
 		}
+
+		public void Insert(ActivityItem activityItem)
+		{
+			try
+			{
+				_dbContext.ActivityItems.InsertOnSubmit(activityItem);
+				_dbContext.SubmitChanges();
+			}
+			catch (System.Exception exc)
+			{
+				_Log.Error("Insert(): Error inserting activity item", exc);
+			}
+		}
 	}
 }

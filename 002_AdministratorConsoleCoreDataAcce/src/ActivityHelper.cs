@@ -21,7 +21,7 @@ namespace AdministratorConsole.Core.DataAccess
 		/// </summary>
 		public static ActivityItem addActivityFromTask(string databaseConnectionString, Project project, Task task)
 		{
-			var activityItemDataRepository = new ActivityItemDataRepository(databaseConnectionString);
+			var activityItemDataRepository = new ActivityDataRepository(databaseConnectionString);
 
 			if (task.CreateActivity == false) { return null; }
 			if (task.Status.ToString().ToLower() == "error") { return null; }

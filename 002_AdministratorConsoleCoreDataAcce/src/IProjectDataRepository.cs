@@ -120,70 +120,14 @@ namespace AdministratorConsole.Core.DataAccess
         List<Project> GetAllFileBasedProjects(bool showInactive = false);
 
         /// <summary>
-        /// Gets the project data.
-        /// </summary>
-        /// <param name="projectDatabase">The project database.</param>
-        /// <param name="sourceTable">The source table.</param>
-        /// <param name="roomFilters">The room filters</param>
-        DataTable GetProjectData(string projectDatabase, string sourceTable, List<RoomFilter> roomFilters);
-
-        /// <summary>
-        /// Gets the project data.
-        /// </summary>
-        /// <param name="projectDatabase">The project database.</param>
-        /// <param name="typeTable">The type table.</param>
-        /// <param name="instTable">The inst table.</param>
-        /// <param name="roomFilters">The room filters</param>
-        DataTable GetProjectData(string projectDatabase, string typeTable, string instTable, List<RoomFilter> roomFilters);
-
-        /// <summary>
-        /// Gets project data for Instance table only.
-        /// </summary>
-        /// <param name="projectDatabase">The project database.</param>
-        /// <param name="typeTable">The source table.</param>
-        /// <param name="instTable">The inst table.</param>
-        /// <param name="roomFilters">The room filters</param>
-        DataTable GetProjectDataInstance(string projectDatabase, string typeTable, string instTable, List<RoomFilter> roomFilters);
-
-        /// <summary>
         /// Category, template and projectDatabase together select which data tables are returned.
         /// </summary>
         List<string> GetProjectDataTableIds(string category, string template, string projectDatabase);
-
-        DataSet GetProjectCategoryDataTables(string category, string template, string projectDatabase);
-
-        /// <summary>
-        /// Creates the database structure.
-        /// </summary>
-        /// <param name="projectId">The project id.</param>
-        /// <param name="projectDatabaseName">Name of the project database.</param>
-        /// <param name="commandWorkingDirectory">The command working directory.</param>
-        /// <param name="projectDatabaseLocation">The project database location.</param>
-        /// <param name="isNewProject">If a new project or adding a new Server Data repo.</param>
-        void CreateDatabaseStructure(string projectId, string projectDatabaseName, string commandWorkingDirectory, string projectDatabaseLocation, bool isNewProject);
 
         /// <summary>
         /// Runs custom SQL script to update project data sheet template.
         /// </summary>
         void RunCustomSQL(string dataSheetTemplateLocation, string projectId);
-
-        /// <summary>
-        /// Creates the empty database file; the structure is built separately by
-        /// CreateDatabaseStructure.
-        /// </summary>
-        void CreateProjectDatabase(string databasename, string databaseFileLocation);
-
-        void DeleteProjectDatabase(int projectId);
-
-        void DeleteProjectAdditionalDatabase(int projectId);
-
-        void CreateProjectAdditionalDatabase(string databasename, string databaseFileLocation);
-
-        void AddAdditionalSQLUsers(string projectId, string databasename);
-
-        void CreateTemplateReports(string projectId, string reportQueryLocation, string reportTemplateLocation);
-
-        void CreateDatasheetTemplate(string projectId);
 
         /// <summary>
         /// Inserts are staged until Save is called; Save returns whether the write succeeded.

@@ -16,11 +16,6 @@ namespace AdministratorConsole.Core.DataAccess
 
         List<RevitServerModelPublished> BatchInsert(List<RevitServerModelPublished> models);
 
-        /// <summary>
-        /// Returns the model as stored after the update.
-        /// </summary>
-        RevitServerModelPublished Update(RevitServerModelPublished model);
-
         bool Delete(int id);
 
         bool BatchDelete(List<int> ids);

@@ -12,16 +12,6 @@ namespace AdministratorConsole.Core.DataAccess
         /// Number of users, the counterpart of the project count.
         /// </summary>
         int GetCurrentUserCount();
-        /// <summary>
-        /// Authenticates user based on username and password.
-        /// </summary>
-        /// <param name="email">The user email.</param>
-        /// <param name="password">The users password.</param>
-        /// <param name="accountDisabled">Failed authentication and returns true if account is disabled</param>
-        /// <param name="errorMessage">Authentication Failed reason</param>
-        /// <param name="attemptsLeft">Indicates how many login attempts are left</param>
-        /// <param name="disableAuthenticatedUsers">Indicates if AD and SAML authenticated users should have accounts locked if login failed attempts exceeded max after checking against these authentication methods. If false, user must have failed attempts exceed max without checking against AD and SAML</param>
-        string AuthenticateUser(string email, string password, out bool accountDisabled, out string errorMessage, out int attemptsLeft, bool disableAuthenticatedUsers = true);
 
         /// <summary>
         /// Gets the callers internal user id.
@@ -61,12 +51,6 @@ namespace AdministratorConsole.Core.DataAccess
         RevitUser GetSystemAdminUser();
 
         UserRole GetUserRole(string userRole);
-
-        /// <summary>
-        /// masterServerLocation is passed along with the email; the string result comes back to the
-        /// caller.
-        /// </summary>
-        string ResetPassword(string masterServerLocation, string email);
 
         List<RevitUser> GetUsers();
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Data.Linq;
 using AdministratorConsole.Core.Globals;
-using AdministratorConsole.Core.Helpers.Structs;
 using AdministratorConsole.Core.Models.DB;
 
 namespace AdministratorConsole.Core.DataAccess

@@ -11,7 +11,7 @@ namespace AdministratorConsole.Core.DataAccess
     /// This is a read-only repository with no Dispose, so its context lives as long as the
     /// repository.
     /// </summary>
-    public class RevitContentDataRepository : IRevitContentDataRepository
+    public class RevitContentDataRepository : IRevitContentDataRepository, IDisposable
     {
         #region FIELDS
         private IRevitDataContext _dbContext;
@@ -56,6 +56,45 @@ namespace AdministratorConsole.Core.DataAccess
                 _Log.Error(@"GetAll(): An exception occured retrieving RevitContents", ex);
                 return new List<RevitContent>();
             }
+        }
+
+        /// <summary>
+        /// The corporate library: content that belongs to no project.
+        /// </summary>
+        public IList<RevitContent> GetAllCorporate()
+        {
+            return _dbContext.RevitContents.Where(c => c.ProjectId == null || c.ProjectId == "").ToList();
+        }
+
+        /// <summary>
+        /// Recounts, from the usage rows, how many projects, models and instances use each piece of
+        /// content.
+        /// </summary>
+        public bool ReIndex()
+        {
+            try
+            {
+                var usages = _dbContext.RevitContentUsages.ToList().ToLookup(u => u.ContentId);
+                foreach (RevitContent content in _dbContext.RevitContents)
+                {
+                    var contentUsages = usages[content.Id].ToList();
+                    content.ProjectsUsing = contentUsages.Select(u => u.ProjectId).Distinct().Count();
+                    content.ModelsUsing = contentUsages.Select(u => u.ModelPath).Distinct().Count();
+                    content.InstancesUsing = contentUsages.Sum(u => u.UsageCount);
+                }
+                _dbContext.SubmitChanges();
+                return true;
+            }
+            catch (Exception ex)
+            {
+                _Log.Error(@"ReIndex(): An exception occured re-indexing RevitContents", ex);
+                return false;
+            }
+        }
+
+        public void Dispose()
+        {
+            _dbContext.Dispose();
         }
         #endregion
     }

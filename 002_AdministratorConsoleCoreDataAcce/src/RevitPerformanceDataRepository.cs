@@ -5,6 +5,7 @@ namespace AdministratorConsole.Core.DataAccess
     using System.Linq;
     using System.Reflection;
     using System.Globalization;
+    using System.Data;
     using AdministratorConsole.Core.Models.DB;
 
     public class RevitPerformanceDataRepository : IRevitPerformanceDataRepository

@@ -7,6 +7,7 @@ namespace AdministratorConsole.Core.DataAccess
     {
         All = 0,
         IT = 1,
-        CAD = 2
+        CAD = 2,
+        Warning_Note = 3
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using AdministratorConsole.Core.Helpers;
+using Dalrafen.Tasks.Helpers;
 
 namespace AdministratorConsole.Core.Helpers
 {

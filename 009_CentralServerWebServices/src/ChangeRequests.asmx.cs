@@ -379,7 +379,7 @@ namespace CentralServerWebServices
                                     // requesters in other groups get no email.
                                     if(String.IsNullOrEmpty(recipientEmail))
                                     {
-                                        recipientEmail = initialChange.RequestingUser.Email;
+                                        recipientEmail = initialChange.RevitUser1.Email;
                                     }
                                     parameters["rejecttable"] += "<tr><td class=\"ChangeRequestsSummaryRow\">" +
                                          "Model: " +

@@ -19,7 +19,14 @@ namespace Dalrafen.IProjectMonitor
             LastModifiedVersion = 16,
             RevitVersion = 32,
             Size = 64,
-            ProjectSettingChanged = 128
+            ProjectSettingChanged = 128,
+
+            // The names the monitors use for the same flags.
+            User = LastModifiedBy, ModifiedUser = LastModifiedBy, UserModified = LastModifiedBy,
+            Date = LastModifiedDate, ModifiedDate = LastModifiedDate, DateModified = LastModifiedDate,
+            File = Path, Renamed = Path,
+            Build = BuildChange, RevitBuild = BuildChange,
+            Version = LastModifiedVersion
         }
 
         public bool projectDeleted { get; set; }

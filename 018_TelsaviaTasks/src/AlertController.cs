@@ -12,9 +12,6 @@ using IntegrationEventProcessor;
 using Telsavia.Tasks.HostApi;
 using Telsavia.Tasks.Alerts;
 using Telsavia.Tasks.DataAccess;
-using Telsavia.Tasks.Alerts.Actions;
-using Telsavia.Tasks.Alerts.Actions.Event;
-using Telsavia.Tasks.Alerts.Actions.Email;
 
 namespace Telsavia.Tasks
 {
@@ -267,7 +264,7 @@ namespace Telsavia.Tasks
                                     if ((alert.Server.ToUpper() == "ALL") ||
                                         (alert.Server.ToUpper() == "*") ||
                                         (alert.Compare(task.Server.ToUpper(), task.Name.ToUpper())) ||
-                                        (((alert.Server.Contains("*")) && (alert.CompareWithWildcards(task.Server, task.Name, ignoreCase: true)))))
+                                        (((alert.Server.Contains("*")) && (alert.CompareWithWildcards(task.Server, task.Name, true)))))
                                     {
                                         if (sinceLastCheckIn.TotalMinutes > alert.NotifyAfterNoReport)
                                         {
@@ -533,7 +530,7 @@ namespace Telsavia.Tasks
                                         // not.
                                         isAlert = (prevStatus != status &&
                                                     (status == FirmGuidanceAlert.GuidanceStatus.Issue || status == FirmGuidanceAlert.GuidanceStatus.Concern) &&
-                                                        (prevStatus == FirmGuidanceAlert.GuidanceStatus.Excellent || prevStatus == FirmGuidanceAlert.GuidanceStatus.Unknown));
+                                                        (prevStatus == FirmGuidanceAlert.GuidanceStatus.OK || prevStatus == FirmGuidanceAlert.GuidanceStatus.Unknown));
                                     }
                                     else
                                     {

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Xml.Linq;
-using Dalrafen.SysUtils;
 using Telsavia.Tasks.ApplicationStatus;
 using System.Data;
 using System.Data.Linq;

@@ -20,7 +20,7 @@ namespace Telsavia.Tasks
             Creator = TaskCreatorType.Scheduled;
         }
 
-        public enum TaskCreatorType { Immediate, Scheduled, WebTrigger, TaskAutomation }
+        public enum TaskCreatorType { Immediate, Scheduled, WebTrigger, TaskAutomation, Manual }
         public bool HasParent { get { return (ParentTask != null); } }
 
 

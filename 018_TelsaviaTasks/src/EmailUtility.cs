@@ -249,7 +249,7 @@ namespace Telsavia.Tasks
                 log.Debug("Sending " + emailRequest.Subject + " email to " + model.Recipients);
 
                 var client = new RestClient(model.BaseUrl);
-                var request = new RestRequest(model.SendEmailResource, Method.Post);
+                var request = new RestRequest(model.SendEmailResource, Method.POST);
                 _ = request.AddJsonBody(emailRequest);
                 var response = client.Post(request);
                 log.Info(string.Format("Velbedor Email Service - Send Email. Status Code: {0}, Body: {1}.", response.StatusCode, response.Content));
@@ -334,7 +334,7 @@ namespace Telsavia.Tasks
             {
                 _lastHealthCheck = DateTime.Now;
                 var client = new RestClient(model.BaseUrl);
-                var request = new RestRequest(model.HealthResource, Method.Get);
+                var request = new RestRequest(model.HealthResource, Method.GET);
                 request.RequestFormat = RestSharp.DataFormat.Json;
                 var resp = client.Execute<VelbedorEmailHealthCheck>(request);
                 // Healthy needs both HTTP 200 and a Status of "Healthy" in any letter case. The

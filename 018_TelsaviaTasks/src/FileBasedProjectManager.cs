@@ -7,7 +7,6 @@ using Telsavia.Tasks.DataAccess;
 
 using log4net;
 
-using RVTData;
 
 namespace Telsavia.Tasks {
    /// <summary>

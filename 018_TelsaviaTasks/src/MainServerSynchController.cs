@@ -7,7 +7,6 @@ using Newtonsoft.Json;
 using System.Net;
 using System.Reflection;
 using Telsavia.Tasks.Objects;
-using Telsavia.Tasks.Telsavia;
 
 namespace Telsavia.Tasks
 {
@@ -148,7 +147,7 @@ namespace Telsavia.Tasks
 
             _log.Info("Sending " + projects.Count.ToString() + " projects to main server  " + _mainServer);
             // Same route as the connection test in getRESTClient.
-            var request = new RestRequest("/CentralServerWebServices/REST/" + _thisServer + "/RemoteProjects", Method.Post);
+            var request = new RestRequest("/CentralServerWebServices/REST/" + _thisServer + "/RemoteProjects", Method.POST);
             // The token depends on the current UTC hour, so it is generated for each request.
             request.AddHeader("Token", generateServiceToken());
 
@@ -176,7 +175,7 @@ namespace Telsavia.Tasks
             RestClient start = new RestClient(baseUrl);
 
             //test with a GET and proceed from there.
-            var testConnection = new RestRequest("/CentralServerWebServices/REST/" + _thisServer + "/RemoteProjects", Method.Get);
+            var testConnection = new RestRequest("/CentralServerWebServices/REST/" + _thisServer + "/RemoteProjects", Method.GET);
             testConnection.AddHeader("Token", generateServiceToken());
             try
             {
@@ -213,7 +212,7 @@ namespace Telsavia.Tasks
                     String httpsUrl = "https://" + _mainServer;
                     RestClient start2 = new RestClient(httpsUrl);
 
-                    RestResponse<List<RemoteProject>> projectIdTest = start2.Execute<List<RemoteProject>>(testConnection);
+                    IRestResponse<List<RemoteProject>> projectIdTest = start2.Execute<List<RemoteProject>>(testConnection);
                     if (projectIdTest.StatusCode == HttpStatusCode.OK)
                     {
                         _log.Debug("Found " + projectIdTest.Data.Count + " existing remote projects for " + _thisServer);

@@ -157,7 +157,7 @@ namespace Telsavia.Tasks
             });
 
             var client = new RestClient();
-            var request = new RestRequest(_apiUrl, method: Method.Post);
+            var request = new RestRequest(_apiUrl, method: Method.POST);
             request.RequestFormat = DataFormat.Json;
             request.AddJsonBody(data);
             var response = client.Execute(request);

@@ -5,7 +5,6 @@ using System.Net;
 using System.Net.Sockets;
 using Dalrafen.SkyScraperMonitor;
 using System.Reflection;
-using Telsavia.Tasks.Telsavia;
 using Telsavia.Tasks;
 
 namespace Telsavia.Tasks

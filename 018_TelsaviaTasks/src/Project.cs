@@ -9,7 +9,6 @@ using System.Linq;
 using RestSharp;
 using Newtonsoft.Json;
 using System.Security.Cryptography;
-using Telsavia.RevitServer;
 
 namespace Telsavia.Tasks
 {
@@ -139,9 +138,9 @@ namespace Telsavia.Tasks
 		{
 			string revitVersion = RevitServerVersion;
 			//assume remote is server explorer delimiter
-			if (RevitServer.RevitServerInfo.IsRevitServerProject(RevitServerVersion))
+			if (RevitServerInfo.IsRevitServerProject(RevitServerVersion))
 			{
-				if (RevitServer.RevitServerInfo.IsRemote(RevitServerVersion))
+				if (RevitServerInfo.IsRemote(RevitServerVersion))
 				{
 					// For a remote project, an empty ExternalProjectRevitVersion leaves
 					// RevitServerVersion as the result.
@@ -174,9 +173,9 @@ namespace Telsavia.Tasks
 		{
 			string revitVersion = RevitServerVersion;
 			//assume remote is server explorer delimiter
-			if (RevitServer.RevitServerInfo.IsRevitServerModel(model.Path))
+			if (RevitServerInfo.IsRevitServerModel(model.Path))
 			{
-				if (RevitServer.RevitServerInfo.IsRemote(RevitServerVersion))
+				if (RevitServerInfo.IsRemote(RevitServerVersion))
 				{
 					if (!string.IsNullOrEmpty(ExternalProjectRevitVersion))
 						revitVersion = ExternalProjectRevitVersion = ExternalProjectRevitVersion;

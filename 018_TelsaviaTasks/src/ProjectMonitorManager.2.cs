@@ -1048,7 +1048,7 @@ namespace Telsavia.Tasks
         /// Called to see if the given project has the expected watches in place and if the service has the appropriate permissions
         /// </summary>
         /// <returns>whether the watcher was assigned or not.</returns>
-        internal bool CheckProjectFileWatches(List<int> changedOrAdded)
+        internal bool CheckProjectFileWatches(List<int> changedOrAdded = null)
         {
             var watchers = this.GetProjectMonitorWithWatchers();
             if (null == watchers || watchers.Count == 0)

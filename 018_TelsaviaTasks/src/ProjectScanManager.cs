@@ -1,10 +1,8 @@
 using Telsavia.Tasks.DataServices;
 using Telsavia.Tasks.DataAccess;
 using Telsavia.Tasks.Models;
-using Telsavia.Tasks.Plugins;
 using Telsavia.Tasks.ProjectMonitors;
 using Telsavia.Tasks.ProjectServices;
-using Telsavia.Tasks.Reporting;
 using Telsavia.Tasks.Services;
 using Dalrafen.SkyScraperApiProxy;
 using System;
@@ -17,7 +15,6 @@ using Telsavia.Tasks.Helpers;
 using System.Threading.Tasks;
 using Dalrafen.OAuth;
 using Dalrafen.IProjectMonitor;
-using Telsavia.Tasks.DataAccess.Enum;
 
 namespace Telsavia.Tasks
 {
@@ -174,6 +171,7 @@ namespace Telsavia.Tasks
         public string FolderContentScanInACC { get; set; } = string.Empty;
         public bool FullPathScanning { get; set; } = true;
         public int MaxContentDepthBeforeSearch { get; set; } = 3;
+        public bool SavePublishModelDateAsModificationDateIfLater { get; set; } = true;
         private string debugTestBIM360CrawlProjectID = "";
         public ProjectScanManager Instance { get; }
         /// <summary>
@@ -445,6 +443,15 @@ namespace Telsavia.Tasks
                 _log.Error("Error in sending shared metric data", scex);
             }
         }
+        /// <summary>
+        /// Lets offline project databases that are reachable again come back online (and the
+        /// reverse), on request from outside.
+        /// </summary>
+        public void CheckProjectDBOffline()
+        {
+            new OfflineProjectService(_connectionString).UpdateStatus();
+        }
+
         private void _startupActionsTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             _log.Info("Performing Startup Actions for project sync...");
@@ -947,7 +954,7 @@ namespace Telsavia.Tasks
                 {
                     foreach (ServerProcess rescanRequest in rescanProcesses)
                     {
-                        Telsavia.Tasks.DataAccess.Project rescanProject = projectSvc.Get(rescanRequest.ProjectId.Value);
+                        Project rescanProject = projectSvc.Get(rescanRequest.ProjectId.Value);
                         try
                         {
                             _serverProcessService.MarkInProgress(rescanRequest);

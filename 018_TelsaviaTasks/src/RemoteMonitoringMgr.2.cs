@@ -1,15 +1,12 @@
 using System;
 using System.Reflection;
 using System.Security.Principal;
-using Dalrafen.Common;
 using Dalrafen.IProjectMonitor;
 using Telsavia.Tasks.DataAccess;
 using Telsavia.Tasks.DataServices;
-using Telsavia.Tasks.Service;
 using log4net;
 using System.Collections.Generic;
 using System.Diagnostics;
-using Telsavia.Tasks.Core;
 
 namespace Telsavia.Tasks
 {

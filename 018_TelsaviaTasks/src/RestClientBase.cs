@@ -29,7 +29,7 @@ namespace Telsavia.Tasks
 		/// Returns when the status is in acceptable and throws otherwise. With no acceptable codes
 		/// passed, every response throws.
 		/// </summary>
-		protected void checkResponse(string reqName, RestRequest request, RestResponse response, params HttpStatusCode[] acceptable)
+		protected void checkResponse(string reqName, IRestRequest request, IRestResponse response, params HttpStatusCode[] acceptable)
 		{
 
 			if (acceptable.Contains(response.StatusCode)) return;
@@ -52,7 +52,7 @@ namespace Telsavia.Tasks
 			throw new ApplicationException(msg, response.ErrorException);
 		}
 
-		protected void logResponse(string msg, RestRequest req, RestResponse response)
+		protected void logResponse(string msg, IRestRequest req, IRestResponse response)
 		{
 			StringBuilder sb = new StringBuilder();
 

@@ -9,18 +9,14 @@ using System.Timers;
 using System.Linq;
 using log4net;
 using System.ServiceModel;
-using System.Data.SQLite;
 using System.Diagnostics.Contracts;
 using Newtonsoft.Json.Linq;
-using Dalrafen.Logging;
-using DataServices;
 using Telsavia.Tasks.HostApi;
 using Telsavia.Tasks.DataAccess;
 using Dalrafen.Tasks.Helpers;
 using Telsavia.Tasks.DataServices;
 using Dalrafen.OAuth;
 using Telsavia.Tasks.IntegrationEvents;
-using Dalrafen.Logging.Managers;
 
 namespace Telsavia.Tasks
 {
@@ -790,6 +786,29 @@ namespace Telsavia.Tasks
            return _notifications.SendChangeRequestEmail(requests, _serverUrl.ServerBaseURL, users, models, _settings);
         }
 
+        /// <summary>
+        /// Tells the administrators how many days the Dalrafen licence has left.
+        /// </summary>
+        public void SendLicenseExpirationWarning(VelbeDorReprise.LicenseDetails details)
+        {
+            try
+            {
+                var admins = new UsersDataAccess(_dbConnectionString).GetAdministratorUsers();
+                if (admins.Count == 0)
+                {
+                    _log.Warn("No administrators to warn about the licence expiring in " + details.DaysUntilExpiration + " days.");
+                    return;
+                }
+                EmailUtility.SendGroupMail(_settings.Get("Smtp From Email", "dalrafen@contoso.example"), admins,
+                    "Dalrafen licence expires in " + details.DaysUntilExpiration + " days",
+                    "<p>The Dalrafen licence on " + _server + " expires in " + details.DaysUntilExpiration + " days. Please renew it before then.</p>", true, true);
+            }
+            catch (Exception ex)
+            {
+                _log.Error("Unable to send the licence expiration warning.", ex);
+            }
+        }
+
         public void SetDalrafenAdminInfo(string user, string encryptedPass)
         {
             // decrypt--not the same as the database password
@@ -798,7 +817,7 @@ namespace Telsavia.Tasks
             // A null or empty password is stored as given, without decrypting.
             if (!String.IsNullOrEmpty(_dalrafenPassword))
             {
-                _dalrafenPassword = Dalrafen.Tasks.Helpers.EncryptionHelper.Decrypt(encryptedPass, KEYSTORE, useBase64:true);
+                _dalrafenPassword = Dalrafen.Tasks.Helpers.EncryptionHelper.Decrypt(encryptedPass, KEYSTORE, useHashing:true);
             }
         }
 
@@ -808,7 +827,7 @@ namespace Telsavia.Tasks
             {
                 // decrypt and then encrypt with the transmit key.
                 SecurityService.SecuritySoapClient sec = Dalrafen.ServiceFactory.GetSecurity(server, useSSL);
-                var pwd = Dalrafen.Tasks.Helpers.EncryptionHelper.Encrypt(Dalrafen.Tasks.Helpers.EncryptionHelper.Decrypt(encryptedPass, KEYSTORE, useBase64:true), KEYTRANSMIT, useBase64:true);
+                var pwd = Dalrafen.Tasks.Helpers.EncryptionHelper.Encrypt(Dalrafen.Tasks.Helpers.EncryptionHelper.Decrypt(encryptedPass, KEYSTORE, useHashing:true), KEYTRANSMIT, useHashing:true);
                 string user2 = sec.DalrafenSignIn(user, pwd, Environment.MachineName);
                 // An empty result from DalrafenSignIn counts as a failed sign-in. That exception is
                 // logged and rethrown like any other.
@@ -830,7 +849,7 @@ namespace Telsavia.Tasks
             // Null or empty input gives String.Empty, not an encrypted value.
             if (String.IsNullOrEmpty(input))
                 return String.Empty;
-            return Dalrafen.Tasks.Helpers.EncryptionHelper.Encrypt(input, KEYSTORE, useBase64:true);  // for notifications - same method used to salt passwords using the same key.
+            return Dalrafen.Tasks.Helpers.EncryptionHelper.Encrypt(input, KEYSTORE, useHashing:true);  // for notifications - same method used to salt passwords using the same key.
         }
 
         public void RebuildReportIndex()

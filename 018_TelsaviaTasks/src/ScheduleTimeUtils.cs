@@ -5,7 +5,6 @@ using System.Timers;
 using log4net;
 using System.Configuration;
 
-using Telsavia.Tasks.AlignedTasks;
 using Telsavia.Tasks.DataAccess;
 using Telsavia.Tasks.Debug;
 

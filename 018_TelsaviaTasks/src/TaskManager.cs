@@ -35,7 +35,7 @@ namespace Telsavia.Tasks {
       using (var ta = new TaskDataClassesDataContext(conn)) {
         _dbInstance = ta.Connection.DataSource;
       }
-      if (settings == null && Telsavia.Tasks.ProjectScanning.ProjectScanManager.DebugTest) {
+      if (settings == null && ProjectScanManager.DebugTest) {
         throw new Debug.DebugTestingException("InitializeServerInfo(): No settings!");
       }
       _settings = settings;
@@ -50,7 +50,7 @@ namespace Telsavia.Tasks {
     }
 
     public void InitializeServerInfo() {
-      if (_settings == null && Telsavia.Tasks.ProjectScanning.ProjectScanManager.DebugTest) {
+      if (_settings == null && ProjectScanManager.DebugTest) {
         throw new Debug.DebugTestingException("InitializeServerInfo(): No settings!");
       }
       _serverUrl = new ServerUrl(_settings);
@@ -384,7 +384,7 @@ namespace Telsavia.Tasks {
               var FindModels = new FindModelsDataAccess(_connString);
 
               log.Debug("Checking Models that match target: " + s.Target);
-              var models = FindModels.GetModelsMatchingTarget(project, new FileBasedTargets(new FileListTarget { Targets = s.Target }), s.TaskType);
+              var models = FindModels.GetModelsMatchingTarget(project, new FileBasedTargets(new FileListTarget { Targets = s.Target }, _connString), s.TaskType);
               if (models != null) {
                 //sort these so that the highest priority models are added first to the queue
                 models = models.OrderBy(m => m.Priority).ToList();

@@ -8,7 +8,6 @@ namespace Telsavia.Tasks
 	using System.Linq.Expressions;
 	using System.ComponentModel;
 	using System;
-	using Dalrafen.SysUtils;
 
 	/// <summary>
 	/// One model on the central server, mapped to dbo.RevitServerModels. It may belong to a project
@@ -79,9 +78,9 @@ namespace Telsavia.Tasks
 			// after the prefix is returned unchanged.
 			if (path.StartsWith(@"\")) { path = path.Substring(1);  }
 
-			int index = path.IndexOf(@"\");
+			int index = path.IndexOfAny(new char[] { '\\', '/' });
 
-			// If there is no backslash, the whole remaining path is treated as the project name. A
+			// If there is no separator, the whole remaining path is treated as the project name. A
 			// Path of exactly "Projects" gives an empty string.
 			if (index > 0)
             {

@@ -634,6 +634,7 @@ namespace AdministratorConsole.Core.Models.DB
     using System.ComponentModel;
     using System;
     using System.Text.RegularExpressions;
+    using AdministratorConsole.Core.Models.DB.Reporting;
     
     public class Level
     {

@@ -10,7 +10,9 @@ namespace AdministratorConsole.Core.Models.DB
     {
         Locked,
         Unlocked,
-        LockedInPath
+        LockedInPath,
+        free,
+        ContainsLockedItems
     }
 
     public enum LockType

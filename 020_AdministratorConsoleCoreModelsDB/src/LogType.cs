@@ -22,6 +22,15 @@ namespace AdministratorConsole.Core.Models.DB
         Error,
         ODataLogin,
         ODataInvalidAccess,
-        ProjectTypeUpdated
+        ProjectTypeUpdated,
+        UserLogin,
+        RevitUserIdChange,
+        ChangesRequestedState,
+        DalrafenServiceUser,
+        DalrafenServiceUserMissingAccess,
+        DalrafenServiceUserSuccessFailure,
+        ODataRequest,
+        ODataRequestFailure,
+        ODataUnauthorisedProjectRequest
     }
 }

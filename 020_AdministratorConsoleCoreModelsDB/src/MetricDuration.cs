@@ -7,6 +7,9 @@ namespace AdministratorConsole.Core.Models.DB
     {
         Previous,
         SevenDays,
-        ThirtyDays
+        ThirtyDays,
+        None,
+        TheLastWeek,
+        TheLastMonth
     }
 }

@@ -9,6 +9,8 @@ namespace AdministratorConsole.Core.Models.DB
     public enum RSVersionEnum
     {
         RS2012,
-        RS2013
+        RS2013,
+        Revit2012Server,
+        Revit2013Server
     }
 }

@@ -6,6 +6,7 @@ namespace AdministratorConsole.Core.Models.DB
     public enum ReportType
     {
         Standard,
-        DataEditing
+        DataEditing,
+        Report
     }
 }

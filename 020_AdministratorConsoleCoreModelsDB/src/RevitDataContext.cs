@@ -1004,6 +1004,22 @@ namespace AdministratorConsole.Core.Models.DB
 	        }
         }
 
+        public ITable<Notification> Notifications
+        {
+	        get
+	        {
+		        return this.GetTable<Notification>();
+	        }
+        }
+
+        public ITable<RevitServerModelPublished> RevitServerModelPublisheds
+        {
+	        get
+	        {
+		        return this.GetTable<RevitServerModelPublished>();
+	        }
+        }
+
         /// <summary>
         /// These explicit members expose the base DataContext through IRevitDataContext.
         /// ChangeConflicts is filled when SubmitChanges meets an optimistic concurrency conflict,

@@ -23,6 +23,13 @@ namespace AdministratorConsole.Core.Models.DB
         Unlocking,
         LockedDescendents,
         LockedAncestors,
-        Error
+        Error,
+        NotAvailable,
+        Locked_Locked,
+        Locked_Locking,
+        Locked_Unlocked,
+        Locked_Unlocking,
+        Locked_HasLockedDescendent,
+        Locked_HasLockedAncestor
     }
 }

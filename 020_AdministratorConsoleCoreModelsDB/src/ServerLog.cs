@@ -3,7 +3,6 @@ using log4net.Config;
 using System;
 using System.Data.SqlClient;
 using System.Linq.Expressions;
-using Lib.Utils;
 
 namespace AdministratorConsole.Core.Models.DB
 {

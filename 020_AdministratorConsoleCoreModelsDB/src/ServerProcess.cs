@@ -22,6 +22,8 @@ namespace AdministratorConsole.Core.Models.DB
         New,
         InProgress,
         Completed,
-        Errored
+        Errored,
+        Created,
+        Started
     }
 }

@@ -20,6 +20,14 @@ namespace AdministratorConsole.Core.Models.DB
 		
 		private EntitySet<SystemAlert> _SystemAlerts;
 		
+		/// <summary>
+		/// Ids of the fixed categories, as the monitoring service numbers them: host server alerts
+		/// are general administration, task server alerts belong to the task processors.
+		/// </summary>
+		public const int GeneralAdministration = 1;
+		
+		public const int TaskProcessors = 2;
+		
 		public SystemAlertCategory()
 		{
 			// The callbacks run on each add and remove, so changing the collection directly also

@@ -2,7 +2,6 @@ using log4net;
 using log4net.Config;
 using System;
 using System.Collections.Generic;
-using Lib.Utils;
 
 namespace AdministratorConsole.Core.Models.DB
 {

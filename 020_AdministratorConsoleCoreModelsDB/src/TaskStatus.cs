@@ -16,6 +16,11 @@ namespace AdministratorConsole.Core.Models.DB
         CompletedWithErrors,
         Error,
         Killed,
-        Skipped
+        Skipped,
+        InProcess,
+        Processing,
+        Errored,
+        Failed,
+        Cancelled
     }
 }

@@ -8,7 +8,6 @@ using System.Reflection;
 
 using log4net;
 
-using AdministratorConsole.Core.Enumerations.UI;
 
 namespace AdministratorConsole.Core.Models.DB
 {

@@ -19,7 +19,14 @@ namespace IntegrationEventContracts
     {
         Generic,
         BIM360Modified,
-        Hello
+        Hello,
+        ProjectModelUpdate,
+        ProjectDocumentUpdate,
+        ManualReport,
+
+        // The names the processor uses for the same messages.
+        General = Generic,
+        Forge = BIM360Modified
     }
 
     [Serializable]

@@ -334,7 +334,7 @@ namespace Dalrafen.SkyScraperApiProxy
         /// current UTC time so the item counts as changed. With no log, the first failure throws
         /// instead of falling back.
         /// </summary>
-        internal static DateTime GetLastUpdated(string lastUpdatedDate, Action<string> log)
+        public static DateTime GetLastUpdated(string lastUpdatedDate, Action<string> log)
         {
             try
             {

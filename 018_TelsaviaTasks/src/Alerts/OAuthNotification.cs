@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Concurrent;
-using Telsavia.Tasks.Common;
 using Telsavia.Tasks.DataAccess;
 
 using log4net;

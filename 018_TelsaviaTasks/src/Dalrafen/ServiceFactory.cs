@@ -5,9 +5,6 @@ using System.Xml;
 using Telsavia.Tasks.HealthService;
 using Telsavia.Tasks.SecurityService;
 using Telsavia.Tasks.TaskService;
-using Telsavia.Tasks.ProjectService;
-using Telsavia.Tasks.GroupService;
-using Telsavia.Tasks.AdminService;
 using Dalrafen.Tasks.Helpers;
 
 namespace Dalrafen
@@ -29,9 +26,6 @@ namespace Dalrafen
 		internal static string serverSettingUseSSL = "Use SSL";
 
 		static Dictionary<string, SecuritySoapClient> _SecurityCache;
-		static Dictionary<string, AdminServiceSoapClient> _AdminCache;
-		static Dictionary<string, ProjectServicesSoapClient> _ProjectCache;
-		static Dictionary<string, GroupsSoapClient> _GroupsCache;
 		static Dictionary<string, TaskServiceSoapClient> _TaskCache;
 		static Dictionary<string, HealthServicesSoapClient> _HealthServicesCache;
 		internal static SecuritySoapClient GetSecurity(string server,
@@ -53,64 +47,6 @@ namespace Dalrafen
 			_SecurityCache.Add(server, securityClient);
 			return securityClient;
 		}
-		internal static GroupsSoapClient GetGroups(string server,
-												   bool useSSL)
-		{
-			if (_GroupsCache == null)
-			{
-				_GroupsCache = new Dictionary<string, GroupsSoapClient>();
-			}
-			if (_GroupsCache.ContainsKey(server))
-			{
-				return _GroupsCache[server];
-			}
-
-			EndpointAddress endpointAddress = new EndpointAddress(buildUrl(EndpointTypeEnum.DalrafenGroups, server, useSSL));
-			
-			GroupsSoapClient groupClient = new GroupsSoapClient(getBasicHttpBinding(useSSL), endpointAddress);
-			_GroupsCache.Add(server, groupClient);
-			return groupClient;
-		}
-
-
-		internal static AdminServiceSoapClient GetAdmin(string server,
-														bool useSSL)
-		{
-			if (_AdminCache == null)
-			{
-				_AdminCache = new Dictionary<string, AdminServiceSoapClient>();
-			}
-			if (_AdminCache.ContainsKey(server))
-			{
-				return _AdminCache[server];
-			}
-
-			EndpointAddress endpointAddress = new EndpointAddress(buildUrl(EndpointTypeEnum.DalrafenAdmin, server, useSSL));
-			
-			AdminServiceSoapClient adminClient = new AdminServiceSoapClient(getBasicHttpBinding(useSSL), endpointAddress);
-			_AdminCache.Add(server, adminClient);
-			return adminClient;
-		}
-
-		internal static ProjectServicesSoapClient GetProject(string server,
-															 bool useSSL)
-		{
-			if (_ProjectCache == null)
-			{
-				_ProjectCache = new Dictionary<string, ProjectServicesSoapClient>();
-			}
-			if (_ProjectCache.ContainsKey(server))
-			{
-				return _ProjectCache[server];
-			}
-			EndpointAddress endpointAddress = new EndpointAddress(buildUrl(EndpointTypeEnum.DalrafenProjects, server, useSSL));
-		   
-			ProjectServicesSoapClient projectClient = new ProjectServicesSoapClient(getBasicHttpBinding(useSSL),
-													 endpointAddress);
-			_ProjectCache.Add(server, projectClient);
-			return projectClient;
-		}
-
 		internal static TaskServiceSoapClient GetTasks(string server,
 													   bool useSSL)
 		{

@@ -5,7 +5,6 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Reflection;
 using Dalrafen.IProjectMonitor;
-using Telsavia.Tasks.Common;
 using Telsavia.Tasks.ProjectServices;
 using log4net;
 

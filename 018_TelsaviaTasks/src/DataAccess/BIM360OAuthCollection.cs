@@ -1,5 +1,4 @@
 using Telsavia.Tasks.Debug;
-using Telsavia.Tasks.Processors;
 using log4net;
 using System.Collections.Generic;
 using System.Linq;

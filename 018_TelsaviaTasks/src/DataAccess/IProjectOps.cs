@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Data.SQLite;
 
 namespace Telsavia.Tasks.DataAccess {
     internal interface IProjectOps {

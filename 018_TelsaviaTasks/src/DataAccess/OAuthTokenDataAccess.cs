@@ -493,7 +493,7 @@ namespace Telsavia.Tasks.DataAccess
 
                     var content = JsonSerializer.Serialize(ssaDetails);
                     request.Resource = $"/API/SSA/RotateKeys";
-                    request.Method = Method.Post;
+                    request.Method = Method.POST;
                     // Generate HMAC parameters
                     var utcDate = DateTime.UtcNow.ToString("o"); // ISO 8601 format
                     var nonce = Guid.NewGuid().ToString();
@@ -504,7 +504,7 @@ namespace Telsavia.Tasks.DataAccess
                     request.AddHeader("X-Nonce", nonce);
                     request.AddHeader("X-HMAC", hmac);
                     request.AddHeader("Content-Type", "application/json");
-                    request.AddStringBody(content, RestSharp.DataFormat.Json);
+                    request.AddParameter("application/json", content, ParameterType.RequestBody);
                     // Execute the request
                     var response = ssaApi.Execute(request);
                     if (response.StatusCode != System.Net.HttpStatusCode.OK)
@@ -581,7 +581,7 @@ namespace Telsavia.Tasks.DataAccess
                 // Create a request to retrieve the refresh token
                 var request = new RestRequest();
 
-                RestResponse response;
+                IRestResponse response;
                 Token tokenResponse;
                 if (currentToken.IsSSA)
                 {
@@ -604,7 +604,7 @@ namespace Telsavia.Tasks.DataAccess
 
                     var content = JsonSerializer.Serialize(ssaDetails);
                     request.Resource = $"/API/SSA/GetToken";                    
-                    request.Method = Method.Post;
+                    request.Method = Method.POST;
                     // Generate HMAC parameters
                     string utcDate = DateTime.UtcNow.ToString("o"); // ISO 8601 format
                     var nonce = Guid.NewGuid().ToString();
@@ -615,14 +615,14 @@ namespace Telsavia.Tasks.DataAccess
                     request.AddHeader("X-Nonce", nonce);
                     request.AddHeader("X-HMAC", hmac);
                     request.AddHeader("Content-Type", "application/json");
-                    request.AddStringBody(content, RestSharp.DataFormat.Json);
+                    request.AddParameter("application/json", content, ParameterType.RequestBody);
                     
 
                 }
                 else
                 {
                     request.Resource = "/{TokenId}/RefreshToken";
-                    request.Method = Method.Get;
+                    request.Method = Method.GET;
                     request.AddUrlSegment("TokenId", "A360", true);
                     request.AddHeader("refreshToken", currentToken.RefreshToken);
                 }

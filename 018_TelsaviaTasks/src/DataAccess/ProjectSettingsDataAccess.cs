@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Telsavia.Tasks.DataServices.ProjectSettingsService;
+using static Telsavia.Tasks.DataServices.ProjectSettingsService;
 using log4net;
 
 namespace Telsavia.Tasks.DataAccess

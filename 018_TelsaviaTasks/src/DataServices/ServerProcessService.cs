@@ -28,6 +28,11 @@ namespace Telsavia.Tasks.DataServices
             return _serverProcessDataAccess.GetAllRescan();
         }
 
+        internal IList<ServerProcess> GetAllRemoteRescan(List<int> projectsToCheck)
+        {
+            return _serverProcessDataAccess.GetAllRemoteRescan(projectsToCheck);
+        }
+
         /// <summary>
         /// Besides filtering, this has a side effect: it marks entries in error when their project
         /// is missing or inactive. Entries with a null ProjectId are neither returned nor marked,

@@ -55,7 +55,7 @@ namespace Telsavia.Tasks.Helpers
 
                     // Blocks the calling thread, so a call with retries can hold it for the sum of
                     // all waits.
-                    Task.Delay(waitTime).Wait(); // Blocking wait
+                    System.Threading.Tasks.Task.Delay(waitTime).Wait(); // Blocking wait
                 }
             }
 

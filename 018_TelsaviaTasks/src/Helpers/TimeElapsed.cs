@@ -4,7 +4,6 @@ using System.Web;
 using log4net;
 using System.Security.Cryptography;
 
-using Telsavia.Tasks.Extensions;
 
 namespace Telsavia.Tasks.Helpers
 {

@@ -33,7 +33,7 @@ namespace Telsavia.Tasks.HostApi
     /// the status is not 200; if an exception occurs before Execute, the parameter keeps its old
     /// value.
     /// </summary>
-    internal bool Get(string payload, string clientSiteReq, DateTime? dateTimeLastScanned, ref RestResponse response)
+    internal bool Get(string payload, string clientSiteReq, DateTime? dateTimeLastScanned, ref IRestResponse response)
     {
       try
       {
@@ -57,7 +57,7 @@ namespace Telsavia.Tasks.HostApi
           // Appends with '?', so clientSiteReq must not already carry a query string.
           requestDetails += string.Format("?dateAfter={0}", formatterString);
         }
-        var request = new RestRequest(requestDetails, Method.Put);
+        var request = new RestRequest(requestDetails, Method.PUT);
         request.AddHeader("Content-Type", "text/plain");
         request.AddParameter("text/plain", payload, ParameterType.RequestBody);
 
@@ -111,7 +111,7 @@ namespace Telsavia.Tasks.HostApi
           var formatterString = dateAfter.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
           requestDetails += string.Format("?dateAfter={0}", formatterString);
         }
-        var request = new RestRequest(requestDetails, Method.Put);
+        var request = new RestRequest(requestDetails, Method.PUT);
         request.AddHeader("Content-Type", "text/plain");
         request.AddParameter("text/plain", payload, ParameterType.RequestBody);
 
@@ -146,7 +146,7 @@ namespace Telsavia.Tasks.HostApi
     /// Builds multi-line log text. Any failure while building it falls back to a short message, so
     /// logging a response never throws.
     /// </summary>
-    public string FormatResponseShort(string msg, RestResponse response)
+    public string FormatResponseShort(string msg, IRestResponse response)
     {      
       try
       {        

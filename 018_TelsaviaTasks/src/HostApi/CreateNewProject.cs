@@ -52,7 +52,7 @@ namespace Telsavia.Tasks.HostApi
           throw new ApplicationException("Unable to get access token for client api");
         }
 
-        var request = new RestRequest("/REST/Project", Method.Post);
+        var request = new RestRequest("/REST/Project", Method.POST);
         request.AddHeader("Token", accessToken);
         request.RequestFormat = DataFormat.Json;
         request.AddJsonBody(project, "application/json");

@@ -86,7 +86,7 @@ namespace Telsavia.Tasks.HostApi
           ClientSecret = clientSecret,
         };
 
-        var request = new RestRequest("/REST/Auth/Authenticate", Method.Post);
+        var request = new RestRequest("/REST/Auth/Authenticate", Method.POST);
         request.RequestFormat = DataFormat.Json;
         request.AddJsonBody(clientAuth, "application/json");
 

@@ -14,7 +14,7 @@ namespace Telsavia.Tasks.HostApi
 
         private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
-        private HostApi.HostApiSettings _settings;
+        private HostApiSettings _settings;
 
         #endregion
 

@@ -2,8 +2,6 @@ using System;
 using System.Net;
 using System.Reflection;
 using Telsavia.Tasks.DataServices;
-using Telsavia.Tasks.DataServices.Models;
-using Telsavia.Tasks.Extensions;
 using log4net;
 using RestSharp;
 
@@ -66,10 +64,10 @@ namespace Telsavia.Tasks.HostApi
 
                     totalCount++;
 
-                    RestRequest request = new RestRequest("/REST/SpaceProgramming/" + project.ExternalId + "/snapshot", Method.Post);
+                    RestRequest request = new RestRequest("/REST/SpaceProgramming/" + project.ExternalId + "/snapshot", Method.POST);
                     // A fresh service token is made for each request.
                     request.AddHeader("Token", Dalrafen.Tasks.Helpers.SecurityHelper.GenerateServiceToken());
-                    RestResponse response = _restClient.Execute(request);
+                    IRestResponse response = _restClient.Execute(request);
 
                     // Only 200 counts as success. Any other status, or an exception, just logs
                     // that project and moves on to the next.

@@ -1,7 +1,6 @@
 using System;
 using System.Reflection;
 using Telsavia.Tasks.HostApi;
-using Telsavia.Tasks.Extensions;
 using log4net;
 using RestSharp;
 
@@ -41,12 +40,12 @@ namespace Telsavia.Tasks.HostApi
 
             try
             {
-                RestRequest request = new RestRequest("/REST/SystemAlerts/Send", Method.Post);
+                RestRequest request = new RestRequest("/REST/SystemAlerts/Send", Method.POST);
                 request.AddHeader("Token", Dalrafen.Tasks.Helpers.SecurityHelper.GenerateServiceToken());
                 request.RequestFormat = DataFormat.Json;
                 request.AddJsonBody(alert);
 
-                RestResponse response = _restClient.Execute(request);
+                IRestResponse response = _restClient.Execute(request);
 
                 // Send accepts 200 or 201, while Clear accepts only 200.
                 if (response.StatusCode == System.Net.HttpStatusCode.OK || response.StatusCode == System.Net.HttpStatusCode.Created)
@@ -86,12 +85,12 @@ namespace Telsavia.Tasks.HostApi
 
             try
             {
-                RestRequest request = new RestRequest("/REST/SystemAlerts/Clear", Method.Put);
+                RestRequest request = new RestRequest("/REST/SystemAlerts/Clear", Method.PUT);
                 request.AddHeader("Token", Dalrafen.Tasks.Helpers.SecurityHelper.GenerateServiceToken());
                 request.RequestFormat = DataFormat.Json;
                 request.AddJsonBody(clearedDetails);
 
-                RestResponse response = _restClient.Execute(request);
+                IRestResponse response = _restClient.Execute(request);
 
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {

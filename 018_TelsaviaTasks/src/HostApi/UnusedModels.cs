@@ -1,5 +1,3 @@
-using Telsavia.Tasks.Extensions;
-using Telsavia.Tasks.RevitServerService;
 using Telsavia.Tasks.Helpers;
 using Telsavia.Tasks.TaskService;
 using log4net;

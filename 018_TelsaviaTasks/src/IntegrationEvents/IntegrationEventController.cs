@@ -56,7 +56,7 @@ namespace Telsavia.Tasks.IntegrationEvents
 
             // Every request sends the tenantId header. The first call may query the database to
             // get it.
-            var request = new RestSharp.RestRequest("/api/Subscription/exists", RestSharp.Method.Get)
+            var request = new RestSharp.RestRequest("/api/Subscription/exists", RestSharp.Method.GET)
                 .AddHeader("tenantId", getTenantId())
                 .AddHeader("accept", "text/plain");
 
@@ -74,7 +74,7 @@ namespace Telsavia.Tasks.IntegrationEvents
             // GET /api/Subscription/key
             _log.Info("Calling Get Subscription Key API to Trigger Manager");
 
-            var request = new RestSharp.RestRequest("/api/Subscription/key", RestSharp.Method.Get)
+            var request = new RestSharp.RestRequest("/api/Subscription/key", RestSharp.Method.GET)
                 .AddHeader("tenantId", getTenantId())
                 .AddHeader("accept", "text/plain");
 
@@ -89,7 +89,7 @@ namespace Telsavia.Tasks.IntegrationEvents
             // POST /api/Subscription/connected
             _log.Info("Sending HELLO to Trigger Manager");
 
-            var request = new RestSharp.RestRequest("/api/Subscription/connected", RestSharp.Method.Post)
+            var request = new RestSharp.RestRequest("/api/Subscription/connected", RestSharp.Method.POST)
                 .AddHeader("tenantId", getTenantId());
 
             var response = getRESTClient().Execute(request);
@@ -103,7 +103,7 @@ namespace Telsavia.Tasks.IntegrationEvents
             // POST /api/Subscription/reply
             _log.Info("Sending reply from received HELLO to Trigger Manager");
 
-            var request = new RestSharp.RestRequest("/api/Subscription/reply", RestSharp.Method.Post)
+            var request = new RestSharp.RestRequest("/api/Subscription/reply", RestSharp.Method.POST)
                 .AddHeader("tenantId", getTenantId());
 
             var response = getRESTClient().Execute(request);

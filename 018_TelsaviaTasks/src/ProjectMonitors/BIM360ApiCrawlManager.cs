@@ -59,7 +59,21 @@ namespace Telsavia.Tasks.ProjectMonitors
         private readonly string _defaultRevitVersion;
         private DateTime? _lastScan;
 
+        private CurrentSkyscraperModels _currentModels = new CurrentSkyscraperModels();
+
         public RequestCounter RequestCounter { get { return _bim360RequestCounter; } }
+
+        /// <summary>
+        /// Model searches report each model's full folder path.
+        /// </summary>
+        public bool FullPathScanning { get; set; }
+
+        public bool UseNewModelScanAlgorithm { get; set; }
+
+        /// <summary>
+        /// Folder names whose contents are listed instead of searched.
+        /// </summary>
+        public List<string> FolderContentScan { get; set; } = new List<string>();
 
         public BIM360ApiCrawlManager(string connectionString,
             bool enableVerboseLoggingOfRequestApis,
@@ -68,6 +82,7 @@ namespace Telsavia.Tasks.ProjectMonitors
             List<OAuthTokenDataAccess> oAuthTokenDataAccess,
             double bim360FullRescan,
             double bim360ProjectListCrawlTime,
+            int maxContentDepthBeforeSearch,
             MonitoringSessionIsolatedStorage scanIsolatedStorage,
             string defaultRevitVersion)
         {
@@ -91,7 +106,7 @@ namespace Telsavia.Tasks.ProjectMonitors
             _settings = new Settings(_connectionString, false);
 
             // set up connection to api
-            _bim360API = new BIM360Api(BIM360OAuthCollection.GetPrimary(_allOAuthTokenAccess), _enableVerboseLoggingOfRequestApis, _useDetailsForModelName, _useNameForFolderName);
+            _bim360API = new BIM360Api(BIM360OAuthCollection.GetPrimary(_allOAuthTokenAccess), _enableVerboseLoggingOfRequestApis, _useDetailsForModelName, _useNameForFolderName, maxContentDepthBeforeSearch);
 
             // request counter keeps track of how many requests we are making so we can limit speed within confines of API
             _log.Info("Initializing API Request Counter");
@@ -248,6 +263,7 @@ namespace Telsavia.Tasks.ProjectMonitors
 
             _log.Debug("BIM360 API Scan Valid Extensions: " + supportedExtentions + " for project " + project.Name);
             SearchParameters searchParameters = SearchParameters.getFilterByFileTypeSearch(supportedExtentions, null, fullFieldPopulate);
+            searchParameters.FullFolderPathScanning = FullPathScanning;
             BIM360Api bim360Api = null;
             try
             {
@@ -276,9 +292,9 @@ namespace Telsavia.Tasks.ProjectMonitors
                 // (useRootFolder) always searches from the root, because the projects sharing it
                 // may point at different folders.
                 if (folders.Length > 0 && !useRootFolder)
-                    someErrorsOccured = bim360Api.GetModelsInProjectWithPath(projModels, ssProj, searchParameters, folders);
+                    someErrorsOccured = bim360Api.GetModelsInProjectWithPath(projModels, ssProj, searchParameters, folders, _currentModels);
                 else
-                    someErrorsOccured = bim360Api.GetModelsInProject(projModels, ssProj, searchParameters);
+                    someErrorsOccured = bim360Api.GetModelsInProject(projModels, ssProj, _currentModels, searchParameters);
 
                 if (someErrorsOccured)
                 {
@@ -295,7 +311,7 @@ namespace Telsavia.Tasks.ProjectMonitors
                 }
                 // The sync still runs when errors occurred, and the error flag is passed along so
                 // the sync can treat a partial model list accordingly.
-                BIM360SyncProjectTables.sync(_connectionString, new List<Dalrafen.SkyScraperApiProxy.SkyScraperApiProject>() { ssProj }, !_scanIsolatedStorage.GetBIM360InitalNewProjectScanOccurred(), projModels, someErrorsOccured);
+                BIM360SyncProjectTables.sync(_connectionString, new List<Dalrafen.SkyScraperApiProxy.SkyScraperApiProject>() { ssProj }, !_scanIsolatedStorage.GetBIM360InitalNewProjectScanOccurred(), projModels, someErrorsOccured, bim360Api.GetTokenDataAccess().TokenIdentifier);
 
                 return true;
             }
@@ -702,7 +718,7 @@ namespace Telsavia.Tasks.ProjectMonitors
                         inUseModels.Add(pm.ModelId, new BIM360ModelCreator(pm.GetModelBuilder()).GetModel());
                 }
 
-                _apiToSet.SetCurrentModelStatus(new CurrentSkyscraperModels(inUseModels));
+                _currentModels = new CurrentSkyscraperModels(inUseModels);
             }
             catch
             {
@@ -761,7 +777,7 @@ namespace Telsavia.Tasks.ProjectMonitors
 
                 if (foundProj != null)
                 {
-                    DateTime hubLastUpdated = SkyScraperApiModel.GetLastUpdated(JSONUtils.LookupJSONValue(webhook, "LastUpdated"), (msg) => { _log.Debug(msg); });
+                    DateTime hubLastUpdated = SkyScraperApiProject.GetLastUpdated(JSONUtils.LookupJSONValue(webhook, "LastUpdated"), (msg) => { _log.Debug(msg); });
 
                     DateTime lastMetaModified = DateTime.UtcNow;
                     // When TryGetValue fails it resets lastMetaModified to default, so the UtcNow
@@ -1046,26 +1062,26 @@ namespace Telsavia.Tasks.ProjectMonitors
                 {
                     Project p = _projectService.GetByExternalId(projectToWatch.Id);
                     var tokenApi = getBIM360ApiForProject(p != null ? p.Id : -1, p != null ? p.Name : "UNKNOWN");
-                    if (!projectToWatch.HasTopFolders)
+                    List<ForgeTopFolder> topFolders = null;
                     {
                         _log.Debug("Loading Top Folders.");
                         // populate the top level folders (thus making other 'check with subfolders true' meaningless)
-                        projectToWatch.SetTopFolders(tokenApi.GetFolderUtil().GetTopFolders(projectToWatch));
+                        topFolders = tokenApi.GetFolderUtil().GetTopFolders(projectToWatch);
 
-                        if (!projectToWatch.HasTopFolders)
+                        if (topFolders == null || topFolders.Count == 0)
                         {
                             _log.Info("No Top folders Found for " + projectToWatch.Name + ".");
                         }
                         else
                         {
-                            _log.Debug(string.Format("{0} Top folders Found for {1} : {2}", projectToWatch.TopFolders.Count, projectToWatch.Name, string.Join(",", projectToWatch.TopFolders)));
+                            _log.Debug(string.Format("{0} Top folders Found for {1} : {2}", topFolders.Count, projectToWatch.Name, string.Join(",", topFolders.Select(f => f.Name))));
                         }
                     }
 
-                    if (projectToWatch.HasTopFolders)
+                    if (topFolders != null && topFolders.Count > 0)
                     {
                         List<string> folders = new List<string>();
-                        foreach (SkyScraperApiProject s in projectToWatch.TopFolders)
+                        foreach (ForgeTopFolder s in topFolders)
                         {
                             // The plans folder is skipped, compared case-insensitively through
                             // ToLower.
@@ -1157,9 +1173,9 @@ namespace Telsavia.Tasks.ProjectMonitors
                                 WebHookDetails.AddedResultType added_result = webHookUtil.AddFileDataWebHook(hookEventType,
                                     folderUrn, projectToWatch.Id, projectToWatch.Name,
                                     WebHookDetails.DefaultExtensionFilter, bim360Api.GetTokenDataAccess().TokenIdentifier);
-                                if (added_result == WebHookDetails.AddedResultType.Added)
+                                if (added_result == WebHookDetails.AddedResultType.Created)
                                     _log.Info("Added Web hooks for project " + projectToWatch.Name + ". Details: " + hookEventType + " : " + folderUrn);
-                                else if (added_result == WebHookDetails.AddedResultType.Failed)
+                                else if (added_result == WebHookDetails.AddedResultType.Failure)
                                     _log.Info("Failed to add Web hooks for project " + projectToWatch.Name + ". Details: " + hookEventType + " : " + folderUrn);
 
                                 // Failed attempts are cached too, with their result type. This
@@ -1168,7 +1184,7 @@ namespace Telsavia.Tasks.ProjectMonitors
                                 _cachedWebHooks.Add(WebHookDetails.CreateInternal(folderUrn, projectToWatch.Id, hookEventType, WebHookDetails.DefaultExtensionFilter,
                                     bim360Api.GetTokenDataAccess().TokenIdentifier, added_result));
 
-                                if (added_result == WebHookDetails.AddedResultType.Added)
+                                if (added_result == WebHookDetails.AddedResultType.Created)
                                     added++;
 
                                 total++;

@@ -1,4 +1,3 @@
-using Telsavia.Tasks.Util;
 
 using Dalrafen.OAuth;
 using Dalrafen.SkyScraperApiProxy;

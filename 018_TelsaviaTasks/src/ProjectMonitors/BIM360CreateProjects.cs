@@ -1,5 +1,4 @@
 using Telsavia.Tasks.DataAccess;
-using Telsavia.Tasks.DataAccess.Tables;
 using Telsavia.Tasks.DataServices;
 using Telsavia.Tasks.Debug;
 using Telsavia.Tasks.Helpers;
@@ -243,7 +242,7 @@ namespace Telsavia.Tasks.ProjectMonitors
                 {
                     _log.Error(@"Unable to add new project to isolated storage " + isoExc.ToString());
                 }
-                BIM360SyncProjectTables.sync(_connectionString, new List<SkyScraperApiProject>() { ssProj }, false, docList, col404);
+                BIM360SyncProjectTables.sync(_connectionString, new List<SkyScraperApiProject>() { ssProj }, false, docList, col404, _bim360API.GetTokenDataAccess().TokenIdentifier);
             }
             else
             {

@@ -18,7 +18,7 @@ namespace Telsavia.Tasks.ProjectMonitors
         /// <summary>
         /// This one has issues if the oAuth for the project doesn't have access to any models... 
         /// </summary>
-        internal static void sync(string connectionString, IList<SkyScraperApiProject> projects, bool initialScan, IList<SkyScraperApiModel> documents = null, bool errorsOccurredInBIM360Api = false)
+        internal static void sync(string connectionString, IList<SkyScraperApiProject> projects, bool initialScan, IList<SkyScraperApiModel> documents = null, bool errorsOccurredInBIM360Api = false, int tokenIdentifier = 0)
         {
             var skyScraperService = new SkyscraperProjectService(connectionString);
 
@@ -48,7 +48,7 @@ namespace Telsavia.Tasks.ProjectMonitors
                     {
                         // Deletion of models is turned off whenever the API reported errors, so a
                         // partial listing cannot wipe models that still exist.
-                        synchDocuments(connectionString, (int)skyProjectId, project.Name, documents.Where(d => d.ProjectId == project.Id).ToList(), !errorsOccurredInBIM360Api);
+                        synchDocuments(connectionString, (int)skyProjectId, project.Name, documents.Where(d => d.ProjectId == project.Id).ToList(), tokenIdentifier, !errorsOccurredInBIM360Api);
                     }
                     else
                     {
@@ -62,7 +62,7 @@ namespace Telsavia.Tasks.ProjectMonitors
         /// Returns early for a non-positive id or a null list. An empty list still runs removal, so
         /// every stored model of the project may be removed when removeDeletedModels is true.
         /// </summary>
-        private static void synchDocuments(string connectionString, int projectId, string projectName, IList<SkyScraperApiModel> projectDocs, bool removeDeletedModels = true)
+        private static void synchDocuments(string connectionString, int projectId, string projectName, IList<SkyScraperApiModel> projectDocs, int tokenIdentifier, bool removeDeletedModels = true)
         {
             if (projectId <= 0 || projectDocs == null)
             {
@@ -110,8 +110,8 @@ namespace Telsavia.Tasks.ProjectMonitors
                     }
                     // file name
                     _log.Debug(@"Synching document " + d.Name);
-                    var modelRes = skyScraperService.SyncSkyscraperProject(projectId, d.Id, d.Name, size, version, d.Created, d.LastUpdated, d.Guid, d.ProjectGuid, d.FolderPath, d.MimeType, d.FolderId);
-                    if (modelRes.Item2 == SkyscraperProjectService.DatabaseUpdateType.IN_INSERTMODEL)
+                    var modelRes = skyScraperService.SyncSkyscraperProject(projectId, tokenIdentifier, d.Id, d.Name, size, version, d.Created, d.LastUpdated, d.Guid, d.ProjectGuid, d.FolderPath, d.MimeType, d.FolderId);
+                    if (modelRes.Item2 == SkyscraperProjectService.DatabaseUpdateType.DE_NEWMODEL)
                     {
                         numAdded++;
                     }
@@ -130,7 +130,7 @@ namespace Telsavia.Tasks.ProjectMonitors
 
             if (removeDeletedModels)
             {
-                numRemoved = skyScraperService.RemoveDeletedProjectModels(projectId, projectDocs);
+                numRemoved = skyScraperService.RemoveDeletedProjectModels(projectId, projectDocs, tokenIdentifier);
             }
 
             // Logs only when something changed, to avoid noise on scans where nothing did.

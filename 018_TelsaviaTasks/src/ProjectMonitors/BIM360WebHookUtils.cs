@@ -18,8 +18,7 @@ namespace Telsavia.Tasks.ProjectMonitors
             }
             if (folderUrn.Count == 0)
             {
-                projectToWatch.SetTopFolders(bim360Api.GetFolderUtil().GetTopFolders(projectToWatch));
-                foreach (var fld in projectToWatch.TopFolders)
+                foreach (var fld in bim360Api.GetFolderUtil().GetTopFolders(projectToWatch) ?? new List<ForgeTopFolder>())
                 {
                     if (fld.Name.ToLower() == "plans") { continue; }
                     folderUrn.Add(fld.Id);

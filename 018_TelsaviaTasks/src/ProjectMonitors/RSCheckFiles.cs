@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
-using System.Data.SQLite;
+using SQLiteConnection = Microsoft.Data.Sqlite.SqliteConnection;
+using SQLiteCommand = Microsoft.Data.Sqlite.SqliteCommand;
+using SQLiteDataReader = Microsoft.Data.Sqlite.SqliteDataReader;
 using System.IO;
 using System.Text.RegularExpressions;
 
@@ -95,7 +97,7 @@ namespace Telsavia.Tasks.ProjectMonitors
         /// </summary>
         internal static ModelHistoryInfo getLastModelHistory(string filedb)
         {
-            string sCon = "Data Source=" + filedb + ";Version=3;";
+            string sCon = "Data Source=" + filedb + ";";
 
             ModelHistoryInfo ret = null;
 
@@ -135,7 +137,7 @@ namespace Telsavia.Tasks.ProjectMonitors
             if (!File.Exists(path))
                  return new List<ModelHistoryInfo>();   // return empty list
 
-            string sCon = "Data Source=" + path + ";Version=3;";
+            string sCon = "Data Source=" + path + ";";
 
             List<ModelHistoryInfo> ret = new List<ModelHistoryInfo>();
 

@@ -190,7 +190,7 @@ namespace Telsavia.Tasks.ProjectMonitors
         /// logged and end as false. Only a first attempt judged timed out by isStatusTimeout gets
         /// one retry, after a 500 ms pause. Any other non-OK status fails at once.
         /// </summary>
-        private bool sendRequest(string req, ref RestResponse response)
+        private bool sendRequest(string req, ref IRestResponse response)
         {
             try
             {
@@ -219,8 +219,8 @@ namespace Telsavia.Tasks.ProjectMonitors
 
                 if (_page >= 0)
                 {
-                    request.AddParameter("page[number]", _page, true);
-                    request.AddParameter("page[limit]", 200, true);
+                    request.AddParameter("page[number]", _page);
+                    request.AddParameter("page[limit]", 200);
                 }
 
                 if (EnableVerboseLoggingOfRequestApis)
@@ -291,7 +291,7 @@ namespace Telsavia.Tasks.ProjectMonitors
         /// Projects the RestSharp objects onto anonymous types so the JSON in the debug log shows
         /// plain names and values. Parameter values and response headers are logged as they are.
         /// </summary>
-        private void logRequest(RestClient restClient, RestRequest request, RestResponse response, double durationMs)
+        private void logRequest(RestClient restClient, RestRequest request, IRestResponse response, double durationMs)
         {
             var requestToLog = new
             {
@@ -347,7 +347,7 @@ namespace Telsavia.Tasks.ProjectMonitors
         private bool getAllDocumentsInProject(string _url, List<int> modelsMatched, string mainFolder, 
                                             string folder, ProjectData projData, ProjectChanges changes)
         {
-            RestResponse response = null;
+            IRestResponse response = null;
             bool hasError = false;
             int fileCnt = 0, newFiles = 0, modFiles = 0;
 
@@ -576,7 +576,7 @@ namespace Telsavia.Tasks.ProjectMonitors
 
                 string req = string.Format("{0}/modelInfo", relativePath.Replace('\\', '|'));
 
-                RestResponse response = null;
+                IRestResponse response = null;
 
                 if (sendRequest(req, ref response))
                 {
@@ -615,7 +615,7 @@ namespace Telsavia.Tasks.ProjectMonitors
                 _log.Info("Getting model changes in model : " + relativePath + " since last scan on " + lastScan.ToShortDateString());
                 string req = string.Format("{0}/history", relativePath.Replace('\\', '|'));
 
-                RestResponse response = null;
+                IRestResponse response = null;
 
                 if (sendRequest(req, ref response))
                 {
@@ -742,16 +742,16 @@ namespace Telsavia.Tasks.ProjectMonitors
 
         private bool testConnection()
         {
-            RestResponse response = null;
+            IRestResponse response = null;
 
             if (sendRequest("serverProperties", ref response))
-                if (response is RestResponse)
+                if (response is IRestResponse)
                     return true;
 
             return false;
         }
 
-        internal string FormatRespShort(string msg, RestResponse response)
+        internal string FormatRespShort(string msg, IRestResponse response)
         {
             string ret = string.Format("{0} {1}     Response: {2} {1}     Status: {3} {1}     Content: {4}",
                                             msg,

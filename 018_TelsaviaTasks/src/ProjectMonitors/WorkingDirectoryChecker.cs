@@ -1,4 +1,4 @@
-using Telsavia.Tasks.ProjectServices.BIM360Helper;
+using static Telsavia.Tasks.ProjectServices.BIM360Helper;
 using Dalrafen.SkyScraperApiProxy;
 using log4net;
 using System;

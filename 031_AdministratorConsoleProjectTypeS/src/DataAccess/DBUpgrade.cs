@@ -6,7 +6,7 @@ using System.Reflection;
 namespace AdministratorConsole.ProjectType.SpacePlanning.DataAccess
 {
     /// <summary>
-    /// Runs the SQL scripts embedded in this assembly against the main database.
+    /// Runs the SQL scripts embedded in this assembly, except a project database's ProgrammingScripts, against the main database.
     /// </summary>
     public class DBUpgrade
     {
@@ -21,7 +21,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.DataAccess
             // DbUp records the scripts it has run and applies only new ones, in name order.
             DbUp.Engine.DatabaseUpgradeResult result = DeployChanges.To
                 .SqlDatabase(connectionString)
-                .WithScriptsEmbeddedInAssembly(System.Reflection.Assembly.GetExecutingAssembly())
+                .WithScriptsEmbeddedInAssembly(System.Reflection.Assembly.GetExecutingAssembly(), s => !s.Contains("ProgrammingScripts"))
                 .Build()
                 .PerformUpgrade();
 

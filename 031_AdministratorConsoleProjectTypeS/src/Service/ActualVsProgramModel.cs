@@ -1,4 +1,3 @@
-using AdministratorConsole.Core.Globals.Constants.RequirementTypes;
 
 using Dapper;
 using Dapper.Contrib.Extensions;

@@ -30,7 +30,7 @@ namespace AdministratorConsole.Models.ProjectController.Partials
         /// </summary>
         public bool IsFiltered(string filePath) {
             return FileFilters
-                .Where(ff => ff.Text.ToLower().Trim() == filePath.ToLower().Trim() && ff.Include && ff.FilterSelectionType == FilterSelectionType.Match).Count() > 0;
+                .Where(ff => ff.Text.ToLower().Trim() == filePath.ToLower().Trim() && ff.Include && ff.FilterSelectionType == FilterSelectionType.Equals).Count() > 0;
         }
 
         public Project Project { get; set; }

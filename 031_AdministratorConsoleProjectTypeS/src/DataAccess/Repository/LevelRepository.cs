@@ -1,4 +1,5 @@
 using AdministratorConsole.Core.DataAccess;
+using AdministratorConsole.ProjectType.SpacePlanning.DataAccess.Interfaces;
 using AdministratorConsole.Core.Globals;
 using AdministratorConsole.ProjectType.SpacePlanning.Entities;
 using Dapper;

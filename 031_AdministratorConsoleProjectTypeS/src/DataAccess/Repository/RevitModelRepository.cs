@@ -1,5 +1,6 @@
 using System.ComponentModel.Composition;
 using AdministratorConsole.Core.DataAccess;
+using AdministratorConsole.Core.Models.DB.Reporting;
 using AdministratorConsole.Core.Globals;
 using Dapper;
 using AdministratorConsole.ProjectType.SpacePlanning.DataAccess.Interfaces;

@@ -8,7 +8,6 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.DataAccess.Repository
     using AdministratorConsole.Core.Models.DB;
     using AdministratorConsole.ProjectType.SpacePlanning.Models;
     using AdministratorConsole.ProjectType.SpacePlanning.Models.RoomTypeFFERequirements;
-    using Core.Models.DB.Attributes;
 
     /// <summary>
     /// Repository for room types and the furniture and equipment (FFE) requirements attached to

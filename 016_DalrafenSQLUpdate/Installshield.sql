@@ -1,0 +1,3 @@
+CREATE TABLE [dbo].[Installshield] (
+    [ISSchema] NVARCHAR(50) NOT NULL
+)

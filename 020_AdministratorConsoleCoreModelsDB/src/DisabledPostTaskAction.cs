@@ -1,0 +1,117 @@
+using System;
+using System.ComponentModel;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace AdministratorConsole.Core.Models.DB
+{
+	[global::System.Data.Linq.Mapping.TableAttribute(Name="dbo.DisabledPostTaskAction")]
+	public partial class DisabledPostTaskAction : INotifyPropertyChanging, INotifyPropertyChanged
+	{
+		private static PropertyChangingEventArgs emptyChangingEventArgs = new PropertyChangingEventArgs(String.Empty);
+
+		private int _Id;
+
+		private string _Name;
+
+		private bool _IsSecureProject;
+
+		private bool _IsNonSecureProject;
+
+		public DisabledPostTaskAction()
+		{
+		}
+
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_Id", AutoSync=AutoSync.OnInsert, DbType="Int NOT NULL IDENTITY", IsPrimaryKey=true, IsDbGenerated=true)]
+		public int Id
+		{
+			get
+			{
+				return this._Id;
+			}
+			set
+			{
+				if ((this._Id != value))
+				{
+					this.SendPropertyChanging();
+					this._Id = value;
+					this.SendPropertyChanged("Id");
+				}
+			}
+		}
+
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_Name", DbType="NVarChar(250) NOT NULL", CanBeNull=false)]
+		public string Name
+		{
+			get
+			{
+				return this._Name;
+			}
+			set
+			{
+				if ((this._Name != value))
+				{
+					this.SendPropertyChanging();
+					this._Name = value;
+					this.SendPropertyChanged("Name");
+				}
+			}
+		}
+
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_IsSecureProject", DbType="Bit NOT NULL")]
+		public bool IsSecureProject
+		{
+			get
+			{
+				return this._IsSecureProject;
+			}
+			set
+			{
+				if ((this._IsSecureProject != value))
+				{
+					this.SendPropertyChanging();
+					this._IsSecureProject = value;
+					this.SendPropertyChanged("IsSecureProject");
+				}
+			}
+		}
+
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_IsNonSecureProject", DbType="Bit NOT NULL")]
+		public bool IsNonSecureProject
+		{
+			get
+			{
+				return this._IsNonSecureProject;
+			}
+			set
+			{
+				if ((this._IsNonSecureProject != value))
+				{
+					this.SendPropertyChanging();
+					this._IsNonSecureProject = value;
+					this.SendPropertyChanged("IsNonSecureProject");
+				}
+			}
+		}
+
+		public event PropertyChangingEventHandler PropertyChanging;
+
+		public event PropertyChangedEventHandler PropertyChanged;
+
+		protected virtual void SendPropertyChanging()
+		{
+			if ((this.PropertyChanging != null))
+			{
+				this.PropertyChanging(this, emptyChangingEventArgs);
+			}
+		}
+
+		protected virtual void SendPropertyChanged(String propertyName)
+		{
+			if ((this.PropertyChanged != null))
+			{
+				this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+			}
+		}
+	}
+}

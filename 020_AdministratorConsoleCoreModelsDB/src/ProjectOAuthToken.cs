@@ -1,0 +1,173 @@
+using System;
+using System.ComponentModel;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace AdministratorConsole.Core.Models.DB
+{
+	[global::System.Data.Linq.Mapping.TableAttribute(Name="dbo.ProjectOAuthToken")]
+	public partial class ProjectOAuthToken : INotifyPropertyChanging, INotifyPropertyChanged
+	{
+		private static PropertyChangingEventArgs emptyChangingEventArgs = new PropertyChangingEventArgs(String.Empty);
+
+		private int _Id;
+
+		private int _ProjectId;
+
+		private int _OauthTokenId;
+
+		private EntityRef<OauthToken> _OauthToken;
+
+		private EntityRef<Project> _Project;
+
+		public ProjectOAuthToken()
+		{
+			this._OauthToken = default(EntityRef<OauthToken>);
+			this._Project = default(EntityRef<Project>);
+		}
+
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_Id", AutoSync=AutoSync.OnInsert, DbType="Int NOT NULL IDENTITY", IsPrimaryKey=true, IsDbGenerated=true)]
+		public int Id
+		{
+			get
+			{
+				return this._Id;
+			}
+			set
+			{
+				if ((this._Id != value))
+				{
+					this.SendPropertyChanging();
+					this._Id = value;
+					this.SendPropertyChanged("Id");
+				}
+			}
+		}
+
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_ProjectId", DbType="Int NOT NULL")]
+		public int ProjectId
+		{
+			get
+			{
+				return this._ProjectId;
+			}
+			set
+			{
+				if ((this._ProjectId != value))
+				{
+					if (this._Project.HasLoadedOrAssignedValue)
+					{
+						throw new System.Data.Linq.ForeignKeyReferenceAlreadyHasValueException();
+					}
+					this.SendPropertyChanging();
+					this._ProjectId = value;
+					this.SendPropertyChanged("ProjectId");
+				}
+			}
+		}
+
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_OauthTokenId", DbType="Int NOT NULL")]
+		public int OauthTokenId
+		{
+			get
+			{
+				return this._OauthTokenId;
+			}
+			set
+			{
+				if ((this._OauthTokenId != value))
+				{
+					if (this._OauthToken.HasLoadedOrAssignedValue)
+					{
+						throw new System.Data.Linq.ForeignKeyReferenceAlreadyHasValueException();
+					}
+					this.SendPropertyChanging();
+					this._OauthTokenId = value;
+					this.SendPropertyChanged("OauthTokenId");
+				}
+			}
+		}
+
+		[global::System.Data.Linq.Mapping.AssociationAttribute(Name="OauthToken_ProjectOAuthToken", Storage="_OauthToken", ThisKey="OauthTokenId", OtherKey="Id", IsForeignKey=true)]
+		public OauthToken OauthToken
+		{
+			get
+			{
+				return this._OauthToken.Entity;
+			}
+			set
+			{
+				OauthToken previousValue = this._OauthToken.Entity;
+				if (((previousValue != value) 
+							|| (this._OauthToken.HasLoadedOrAssignedValue == false)))
+				{
+					this.SendPropertyChanging();
+					this._OauthToken.Entity = value;
+					if ((value != null))
+					{
+						this._OauthTokenId = value.Id;
+					}
+					else
+					{
+						this._OauthTokenId = default(int);
+					}
+					this.SendPropertyChanged("OauthToken");
+				}
+			}
+		}
+
+		[global::System.Data.Linq.Mapping.AssociationAttribute(Name="Project_ProjectOAuthToken", Storage="_Project", ThisKey="ProjectId", OtherKey="Id", IsForeignKey=true)]
+		public Project Project
+		{
+			get
+			{
+				return this._Project.Entity;
+			}
+			set
+			{
+				Project previousValue = this._Project.Entity;
+				if (((previousValue != value) 
+							|| (this._Project.HasLoadedOrAssignedValue == false)))
+				{
+					this.SendPropertyChanging();
+					if ((previousValue != null))
+					{
+						this._Project.Entity = null;
+						previousValue.ProjectOAuthTokens.Remove(this);
+					}
+					this._Project.Entity = value;
+					if ((value != null))
+					{
+						value.ProjectOAuthTokens.Add(this);
+						this._ProjectId = value.Id;
+					}
+					else
+					{
+						this._ProjectId = default(int);
+					}
+					this.SendPropertyChanged("Project");
+				}
+			}
+		}
+
+		public event PropertyChangingEventHandler PropertyChanging;
+
+		public event PropertyChangedEventHandler PropertyChanged;
+
+		protected virtual void SendPropertyChanging()
+		{
+			if ((this.PropertyChanging != null))
+			{
+				this.PropertyChanging(this, emptyChangingEventArgs);
+			}
+		}
+
+		protected virtual void SendPropertyChanged(String propertyName)
+		{
+			if ((this.PropertyChanged != null))
+			{
+				this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+			}
+		}
+	}
+}

@@ -1,0 +1,173 @@
+using System;
+using System.ComponentModel;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace AdministratorConsole.Core.Models.DB
+{
+	[global::System.Data.Linq.Mapping.TableAttribute(Name="dbo.RevitUserRole")]
+	public partial class RevitUserRole : INotifyPropertyChanging, INotifyPropertyChanged
+	{
+		private static PropertyChangingEventArgs emptyChangingEventArgs = new PropertyChangingEventArgs(String.Empty);
+
+		private int _Id;
+
+		private int _RevitUserId;
+
+		private int _UserRoleId;
+
+		private EntityRef<UserRole> _UserRole;
+
+		private EntityRef<RevitUser> _RevitUser;
+
+		public RevitUserRole()
+		{
+			this._UserRole = default(EntityRef<UserRole>);
+			this._RevitUser = default(EntityRef<RevitUser>);
+		}
+
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_Id", AutoSync=AutoSync.OnInsert, DbType="Int NOT NULL IDENTITY", IsPrimaryKey=true, IsDbGenerated=true)]
+		public int Id
+		{
+			get
+			{
+				return this._Id;
+			}
+			set
+			{
+				if ((this._Id != value))
+				{
+					this.SendPropertyChanging();
+					this._Id = value;
+					this.SendPropertyChanged("Id");
+				}
+			}
+		}
+
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_RevitUserId", DbType="Int NOT NULL")]
+		public int RevitUserId
+		{
+			get
+			{
+				return this._RevitUserId;
+			}
+			set
+			{
+				if ((this._RevitUserId != value))
+				{
+					if (this._RevitUser.HasLoadedOrAssignedValue)
+					{
+						throw new System.Data.Linq.ForeignKeyReferenceAlreadyHasValueException();
+					}
+					this.SendPropertyChanging();
+					this._RevitUserId = value;
+					this.SendPropertyChanged("RevitUserId");
+				}
+			}
+		}
+
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_UserRoleId", DbType="Int NOT NULL")]
+		public int UserRoleId
+		{
+			get
+			{
+				return this._UserRoleId;
+			}
+			set
+			{
+				if ((this._UserRoleId != value))
+				{
+					if (this._UserRole.HasLoadedOrAssignedValue)
+					{
+						throw new System.Data.Linq.ForeignKeyReferenceAlreadyHasValueException();
+					}
+					this.SendPropertyChanging();
+					this._UserRoleId = value;
+					this.SendPropertyChanged("UserRoleId");
+				}
+			}
+		}
+
+		[global::System.Data.Linq.Mapping.AssociationAttribute(Name="UserRole_RevitUserRole", Storage="_UserRole", ThisKey="UserRoleId", OtherKey="Id", IsForeignKey=true)]
+		public UserRole UserRole
+		{
+			get
+			{
+				return this._UserRole.Entity;
+			}
+			set
+			{
+				UserRole previousValue = this._UserRole.Entity;
+				if (((previousValue != value) 
+							|| (this._UserRole.HasLoadedOrAssignedValue == false)))
+				{
+					this.SendPropertyChanging();
+					this._UserRole.Entity = value;
+					if ((value != null))
+					{
+						this._UserRoleId = value.Id;
+					}
+					else
+					{
+						this._UserRoleId = default(int);
+					}
+					this.SendPropertyChanged("UserRole");
+				}
+			}
+		}
+
+		[global::System.Data.Linq.Mapping.AssociationAttribute(Name="RevitUser_RevitUserRole", Storage="_RevitUser", ThisKey="RevitUserId", OtherKey="Id", IsForeignKey=true)]
+		public RevitUser RevitUser
+		{
+			get
+			{
+				return this._RevitUser.Entity;
+			}
+			set
+			{
+				RevitUser previousValue = this._RevitUser.Entity;
+				if (((previousValue != value) 
+							|| (this._RevitUser.HasLoadedOrAssignedValue == false)))
+				{
+					this.SendPropertyChanging();
+					if ((previousValue != null))
+					{
+						this._RevitUser.Entity = null;
+						previousValue.RevitUserRoles.Remove(this);
+					}
+					this._RevitUser.Entity = value;
+					if ((value != null))
+					{
+						value.RevitUserRoles.Add(this);
+						this._RevitUserId = value.Id;
+					}
+					else
+					{
+						this._RevitUserId = default(int);
+					}
+					this.SendPropertyChanged("RevitUser");
+				}
+			}
+		}
+
+		public event PropertyChangingEventHandler PropertyChanging;
+
+		public event PropertyChangedEventHandler PropertyChanged;
+
+		protected virtual void SendPropertyChanging()
+		{
+			if ((this.PropertyChanging != null))
+			{
+				this.PropertyChanging(this, emptyChangingEventArgs);
+			}
+		}
+
+		protected virtual void SendPropertyChanged(String propertyName)
+		{
+			if ((this.PropertyChanged != null))
+			{
+				this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+			}
+		}
+	}
+}

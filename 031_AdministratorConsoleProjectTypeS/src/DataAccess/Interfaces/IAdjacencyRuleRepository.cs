@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+using AdministratorConsole.ProjectType.SpacePlanning.Entities;
+
+namespace AdministratorConsole.ProjectType.SpacePlanning.DataAccess.Interfaces
+{
+    public interface IAdjacencyRuleRepository : IRepository<AdjacencyRule>
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using AdministratorConsole.ProjectType.SpacePlanning.Entities;
+
+namespace AdministratorConsole.ProjectType.SpacePlanning.DataAccess.Interfaces
+{
+    public interface IFunctionalAreaRepository : IRepository<FunctionalArea>
+    {
+        IEnumerable<FunctionalArea> GetFunctionalAreas(int projectId);
+    }
+}

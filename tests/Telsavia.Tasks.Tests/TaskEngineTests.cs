@@ -1,0 +1,119 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using Telsavia.Tasks.DataAccess;
+using Xunit;
+
+namespace Telsavia.Tasks.Tests
+{
+    public class TaskEngineTests : IClassFixture<SelvaTiaDatabase>
+    {
+        private readonly SelvaTiaDatabase _db;
+
+        public TaskEngineTests(SelvaTiaDatabase db)
+        {
+            _db = db;
+        }
+
+        private Project addProject(string name)
+        {
+            using (var context = new TaskDataClassesDataContext(_db.ConnectionString))
+            {
+                var project = new Project { Name = name, ExternalId = Guid.NewGuid().ToString(), RevitServerVersion = "2024", Active = true, DateCreated = DateTime.Now, LastScanDate = DateTime.Now };
+                context.Projects.InsertOnSubmit(project);
+                context.SubmitChanges();
+                return project;
+            }
+        }
+
+        // The scheduler's 27-second pass turns a timed schedule that is due into a task row for the
+        // task processors.
+        [Fact]
+        public void DueScheduleBecomesATask()
+        {
+            var project = addProject("Scheduled " + Guid.NewGuid().ToString("N"));
+            var due = DateTime.Now.AddMinutes(-2);
+            using (var context = new TaskDataClassesDataContext(_db.ConnectionString))
+            {
+                context.TaskSchedules.InsertOnSubmit(new TaskSchedule
+                {
+                    Name = "Nightly export", Enabled = true, TaskType = "ExportData", Scope = "Project", Target = "", ProjectId = project.Id,
+                    ScheduleOption = TaskSchedule.ScheduleOptionEnum.Timed.ToString(), ScheduleTime = due.TimeOfDay, NextRunTime = due,
+                    Priority = 5, LastModified = DateTime.Now, TimedScheduleType = "Weekly"
+                });
+                context.SubmitChanges();
+            }
+
+            var manager = new ScheduleManager("TASKHOST", _db.ConnectionString);
+            typeof(ScheduleManager).GetMethod("checkScheduledTasks", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(manager, null);
+
+            using (var context = new TaskDataClassesDataContext(_db.ConnectionString))
+            {
+                var task = context.Tasks.Single(t => t.ProjectId == project.Id);
+                Assert.Equal("ExportData", task.TypeName);
+                Assert.Equal(Task.TaskStatusEnum.New.ToString(), task.Status);
+            }
+        }
+
+        // The task monitor errors out a task that has been in progress past the timeout with no
+        // recent log output.
+        [Fact]
+        public void StuckTaskIsCaughtByTheMonitor()
+        {
+            var project = addProject("Monitored " + Guid.NewGuid().ToString("N"));
+            int taskId;
+            using (var context = new TaskDataClassesDataContext(_db.ConnectionString))
+            {
+                var task = new Task { RevitUserId = 0, TypeName = "ExportData", Scope = "Project", Target = "", Status = Task.TaskStatusEnum.InProgress.ToString(), DateCreated = DateTime.Now.AddHours(-6), StartDate = DateTime.Now.AddHours(-5), Priority = 5, ProjectId = project.Id, Name = "Export", Processor = "TS1\\P1" };
+                context.Tasks.InsertOnSubmit(task);
+                context.SubmitChanges();
+                taskId = task.Id;
+            }
+
+            var settings = new Settings(_db.ConnectionString);
+            new TaskMonitoring(_db.ConnectionString, settings, new TaskManager(_db.ConnectionString, settings, true)).Monitor();
+
+            using (var context = new TaskDataClassesDataContext(_db.ConnectionString))
+            {
+                var task = context.Tasks.Single(t => t.Id == taskId);
+                Assert.Equal(Task.TaskStatusEnum.Error.ToString(), task.Status);
+                Assert.Contains("TOO LONG", task.ErrorMessage);
+            }
+        }
+
+        // A long-running task that still writes to its log is alive, and the monitor leaves it be.
+        [Fact]
+        public void LongTaskWithRecentLogIsLeftRunning()
+        {
+            var project = addProject("Logging " + Guid.NewGuid().ToString("N"));
+            int taskId;
+            using (var context = new TaskDataClassesDataContext(_db.ConnectionString))
+            {
+                var task = new Task { RevitUserId = 0, TypeName = "ExportData", Scope = "Project", Target = "", Status = Task.TaskStatusEnum.InProgress.ToString(), DateCreated = DateTime.Now.AddHours(-6), StartDate = DateTime.Now.AddHours(-5), Priority = 5, ProjectId = project.Id, Name = "Export", Processor = "TS1\\P1" };
+                task.TaskLogs.Add(new TaskLog { Created = DateTime.Now.AddMinutes(-10), LogEntry = "Exporting sheet 40 of 90" });
+                context.Tasks.InsertOnSubmit(task);
+                context.SubmitChanges();
+                taskId = task.Id;
+            }
+
+            var settings = new Settings(_db.ConnectionString);
+            new TaskMonitoring(_db.ConnectionString, settings, new TaskManager(_db.ConnectionString, settings, true)).Monitor();
+
+            using (var context = new TaskDataClassesDataContext(_db.ConnectionString))
+                Assert.Equal(Task.TaskStatusEnum.InProgress.ToString(), context.Tasks.Single(t => t.Id == taskId).Status);
+        }
+
+        // The service finds its project monitors as MEF exports in its own folder: the two in this
+        // library and the ProjectWise plug-in.
+        [Fact]
+        public void MefScanFindsTheThreeMonitors()
+        {
+            var monitors = new ProjectMonitorManager(_db.ConnectionString, new Settings(_db.ConnectionString), null, new ExceptionCounts(), null, false, false, true, true, false);
+
+            Assert.Equal(3, monitors.AvailableNumberOfProjects);
+            Assert.Equal("Telsavia.Tasks.DataAccess.BIM360Monitor", monitors.GetProjectMonitor("BIM360DOCS").GetType().FullName);
+            Assert.Equal("Telsavia.Tasks.ProjectMonitors.RemoteRevitServerProjectMonitor", monitors.GetProjectMonitor("RemoteRevitServer").GetType().FullName);
+            Assert.Equal("Dalrafen.ProjectWiseMonitor.ProjectWiseMonitor", monitors.GetProjectMonitor("ProjectWise").GetType().FullName);
+        }
+    }
+}

@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using DalrafenADSynch;
+using DalrafenADSynch.AdminService;
+using Xunit;
+
+namespace Tools.Tests
+{
+    /// <summary>
+    /// Starts the local slapd of 029_DalrafenADSynch/ldap/setup-local.sh (Debian's slapd) with its
+    /// sample users, and reads the part's own config file.
+    /// </summary>
+    public class LocalDirectory
+    {
+        public SynchConfigModel Config { get; }
+
+        public LocalDirectory()
+        {
+            var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!Directory.Exists(Path.Combine(dir.FullName, "029_DalrafenADSynch"))) { dir = dir.Parent; }
+            var ldap = Path.Combine(dir.FullName, "029_DalrafenADSynch", "ldap");
+            using (var setup = Process.Start(new ProcessStartInfo("sh", Path.Combine(ldap, "setup-local.sh")) { UseShellExecute = false }))
+            {
+                setup.WaitForExit();
+                Assert.Equal(0, setup.ExitCode);
+            }
+            Config = SynchConfigModel.Load(Path.Combine(ldap, "synch-config.xml"));
+        }
+    }
+
+    /// <summary>
+    /// 029: users read from the directory through LDAPProvider, and the synch rules merged per user.
+    /// </summary>
+    public class ADSynchTests : IClassFixture<LocalDirectory>
+    {
+        private readonly SynchConfigModel _config;
+
+        public ADSynchTests(LocalDirectory directory)
+        {
+            _config = directory.Config;
+        }
+
+        [Fact]
+        public void ReadsTheDirectoryUsersThatHaveAnEmailAddress()
+        {
+            using (var ldap = new LDAPProvider(_config))
+            {
+                var users = ldap.GetUsers("(objectClass=inetOrgPerson)").OrderBy(u => u.UserId).ToList();
+
+                Assert.Equal(new[] { "asmith", "jdoe" }, users.Select(u => u.UserId));
+                Assert.Equal("Anna", users[0].FirstName);
+                Assert.Equal("Smith", users[0].LastName);
+                Assert.Equal("asmith@dalrafen.example", users[0].Email);
+            }
+        }
+
+        [Fact]
+        public void AFilterThatMatchesNobodyGivesNoUsers()
+        {
+            using (var ldap = new LDAPProvider(_config))
+            {
+                Assert.Null(ldap.GetUsers("(&(objectClass=inetOrgPerson)(uid=nobody))"));
+            }
+        }
+
+        [Fact]
+        public void RulesAreMergedPerUserAndTheHigherProjectRoleWins()
+        {
+            foreach (var item in _config.SynchItems)
+            {
+                item.ApplyToAllProjects = false;
+                item.ApplySelectedProjects = item.Name == "Design" ? new List<string> { "P1", "P2" } : new List<string> { "P2" };
+            }
+            using (var ldap = new LDAPProvider(_config))
+            {
+                var rules = new Controller(_config, ldap).GetUserRules();
+
+                Assert.Equal(new[] { "asmith", "jdoe" }, rules.Keys.OrderBy(k => k));
+                var anna = rules["asmith"];
+                Assert.Equal("Design,BIM Managers", anna.Name);
+                Assert.Equal(SynchConfigItemUser.AccessTypeEnum.Standard, anna.AccessRules["P1"]);
+                Assert.Equal(SynchConfigItemUser.AccessTypeEnum.Coordinator, anna.AccessRules["P2"]);
+                Assert.True(anna.SetGlobalProjectCoordYes);
+                Assert.Equal(new[] { "Design" }, anna.AssignedGroups);
+                Assert.False(rules["jdoe"].SetGlobalProjectCoordYes);
+            }
+        }
+
+        [Fact]
+        public void AConflictingNoKeepsTheGlobalRoleAndWarns()
+        {
+            var user = new DirectoryUser { UserId = "jdoe" };
+            var rule = new SynchConfigItemUser(new SynchConfigItem { Name = "Admins", SetGlobalAdminYes = true }, user);
+
+            var warnings = rule.Merge(new SynchConfigItem { Name = "Staff", SetGlobalAdminNo = true });
+            var webUser = new WebUser();
+            Controller.SetGlobalRoles(webUser, rule);
+
+            Assert.Single(warnings);
+            Assert.Equal(new List<WebUserRole> { WebUserRole.Administrator }, webUser.GlobalRoles);
+        }
+    }
+}
