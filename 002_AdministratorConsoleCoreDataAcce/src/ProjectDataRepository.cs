@@ -1,4 +1,5 @@
 using AdministratorConsole.Core.Models.DB;
+using AdministratorConsole.Core.Models.DB.Reporting.Admin;
 using log4net;
 using System;
 using System.Collections.Generic;
@@ -20,11 +21,13 @@ namespace AdministratorConsole.Core.DataAccess
         private static readonly ILog _Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
         private IRevitDataContext _dbContext;
+        private string _databaseConnectionString;
         private string _projectConnectionString;
 
         public ProjectDataRepository(string databaseConnectionString, string projectConnectionString)
         {
             _dbContext = new RevitDataContext(databaseConnectionString);
+            _databaseConnectionString = databaseConnectionString;
             _projectConnectionString = projectConnectionString;
         }
 
@@ -160,6 +163,48 @@ namespace AdministratorConsole.Core.DataAccess
         }
 
         /// <summary>
+        /// The projects the user reaches, as the admin reporting feed serves them.
+        /// </summary>
+        public IQueryable<ProjectOdata> GetAllProjectsReporting(int userId, bool showInactive)
+        {
+            try
+            {
+                return AccessibleProjects(userId).Where(p => showInactive || p.Active).Select(p => new ProjectOdata
+                {
+                    Id = p.Id,
+                    ExternalId = p.ExternalId,
+                    Name = p.Name,
+                    Number = p.Number,
+                    ProjectDatabase = p.ProjectDatabase,
+                    GlobalMessage = p.GlobalMessage,
+                    DateCreated = p.DateCreated,
+                    CreatedBy = p.CreatedBy,
+                    RevitServerVersion = p.RevitServerVersion,
+                    WorkingFolder = p.WorkingFolder,
+                    ExternalWorkingFolder = p.ExternalWorkingFolder,
+                    DatabaseReady = p.DatabaseReady,
+                    Location = p.Location,
+                    LocationLat = p.LocationLat,
+                    LocationLong = p.LocationLong,
+                    ExternalProjectId = p.ExternalProjectId,
+                    ExternalProjectRevitVersion = p.ExternalProjectRevitVersion,
+                    ViewerVersion = p.ViewerVersion,
+                    ProjectExternalDatasource = p.ProjectExternalDatasource,
+                    RemoteMonitored = p.RemoteMonitored,
+                    RemoteMachine = p.RemoteMachine,
+                    Active = p.Active,
+                    IsSecure = p.IsSecure,
+                    OfficeId = p.OfficeId
+                });
+            }
+            catch (Exception exc)
+            {
+                _Log.Error("GetAllProjectsReporting(" + userId + "): Error retrieving projects", exc);
+                return Enumerable.Empty<ProjectOdata>().AsQueryable();
+            }
+        }
+
+        /// <summary>
         /// Projects carrying any of the tags.
         /// </summary>
         public IList<Project> GetAllProjectsByTags(IList<int> tagIds, bool showInactive = false)
@@ -198,7 +243,7 @@ namespace AdministratorConsole.Core.DataAccess
         /// </summary>
         public List<string> GetRoomTypeIds(Project project)
         {
-            return DatabaseHelper.ExecuteGetQuery(((System.Data.Linq.DataContext)_dbContext).Connection.ConnectionString, "SELECT ExternalId FROM SpaceProgramRoomType WHERE ProjectId = @ProjectId", true,
+            return DatabaseHelper.ExecuteGetQuery(_databaseConnectionString, "SELECT ExternalId FROM SpaceProgramRoomType WHERE ProjectId = @ProjectId", true,
                 new Dictionary<string, object> { { "@ProjectId", project.Id } }).AsEnumerable().Select(row => row["ExternalId"].ToString()).ToList();
         }
 

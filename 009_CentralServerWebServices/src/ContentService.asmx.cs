@@ -45,7 +45,7 @@ namespace CentralServerWebServices
                     throw new SoapException("Invalid security token", new XmlQualifiedName("InvalidToken"));
                 }
                 var returnList = new List<WebContent>();
-                using (var repo = new ContentDataRepository(DatabaseConnectionStrings.DatabaseConnectionString))
+                using (var repo = new RevitContentDataRepository(DatabaseConnectionStrings.DatabaseConnectionString))
                 {
                     var extantContent = repo.GetAllCorporate();
 
@@ -97,7 +97,7 @@ namespace CentralServerWebServices
                     _Log.Info("Invalid security token received: ReIndexContent");
                     throw new SoapException("Invalid security token", new XmlQualifiedName("InvalidToken"));
                 }
-                using (var repo = new ContentDataRepository(DatabaseConnectionStrings.DatabaseConnectionString))
+                using (var repo = new RevitContentDataRepository(DatabaseConnectionStrings.DatabaseConnectionString))
                 {
                     return  repo.ReIndex();
                 }
