@@ -169,6 +169,12 @@ namespace DalrafenDataEditor
             // on.
             adapter.Fill(cdt.Table);
             cdt.Table = adapter.FillSchema(cdt.Table, SchemaType.Source);
+            // Rows added here number identity keys -1, -2, ... so they never clash with the loaded
+            // ones; the database assigns the real values on insert.
+            foreach (DataColumn col in cdt.Table.Columns)
+            {
+                if (col.AutoIncrement) { col.AutoIncrementSeed = -1; col.AutoIncrementStep = -1; }
+            }
 
             log("  => Contains UniqueId: " + cdt.Table.Columns.Contains("UniqueId"), false);
             log("  => Primary Keys: " + ((cdt.Table.PrimaryKey == null)
@@ -603,8 +609,9 @@ namespace DalrafenDataEditor
         {
             foreach (DataColumn col in cdt.Table.Columns)
             {
-                // UniqueId is skipped because the caller sets it.
-                if (col.ColumnName != "UniqueId")
+                // UniqueId is skipped because the caller sets it, and auto-increment keys
+                // because the table numbers them.
+                if (col.ColumnName != "UniqueId" && !col.AutoIncrement)
                 {
                     if (!col.AllowDBNull)
                     {

@@ -1,6 +1,6 @@
 using Dalrafen.ProjectUtility.Data;
 using Dalrafen.ProjectUtility.Objects;
-using Dalrafen.IProjectMonitor;
+using Dalrafen.OAuth;
 
 
 namespace Dalrafen.ProjectUtility.Business
@@ -29,15 +29,16 @@ namespace Dalrafen.ProjectUtility.Business
 
        public int TokenIdentifier { get; set; }
 
-       public TokenResult GetAuthToken()
+       public ITokenResult GetAuthToken()
        {
            var token = _dalrafen.GetToken(_tokenId);
 
            var result = new TokenResult()
            {
                Success = true,
-               Token = new global::Dalrafen.IProjectMonitor.Token(token.AccessToken, token.RefreshToken, token.Expires.Value)
+               Token = new global::Dalrafen.OAuth.Token()
                {
+                   AccessToken = token.AccessToken, RefreshToken = token.RefreshToken, ExpireDate = token.Expires.Value,
                    Alias = token.Name
                }
            };
@@ -45,13 +46,13 @@ namespace Dalrafen.ProjectUtility.Business
            return result;
         }
 
-       public TokenResult RefreshAuthToken(global::Dalrafen.IProjectMonitor.Token currentToken)
+       public ITokenResult RefreshAuthToken(IToken currentToken)
        {
            // The current token is ignored. A refresh just reads the stored token by id again.
            return GetAuthToken();
         }
 
-       public TokenResult SaveAuthToken(global::Dalrafen.IProjectMonitor.Token t)
+       public ITokenResult SaveAuthToken(IToken t)
        {
             // Nothing is stored. The given token is returned as a success.
             var result = new TokenResult();

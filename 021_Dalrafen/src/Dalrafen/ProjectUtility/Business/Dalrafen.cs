@@ -1,6 +1,7 @@
 using Dalrafen.ProjectUtility.AdminService;
 using DalrafenClient;
 using Dalrafen.ProjectUtility.Data;
+using Dalrafen.TaskUtility.Data;
 using Dalrafen.ProjectUtility.Objects;
 using System;
 using System.Collections.Generic;

@@ -1,0 +1,106 @@
+extern alias ProjectUtility;
+using System;
+using System.IO;
+using System.Linq;
+using ProjectUtility::Dalrafen.ProjectUtility.Business;
+using ProjectUtility::Dalrafen.ProjectUtility.Data;
+using ProjectUtility::Dalrafen.ProjectUtility.Objects;
+using Xunit;
+
+namespace WinFormsTools.Tests
+{
+    /// <summary>
+    /// 021 Dalrafen.ProjectUtility: listing the server's projects and finding file-based projects in
+    /// a folder of .rvt files, on a SelvaTia database in the stand-in.
+    /// </summary>
+    [Collection("SqlServer")]
+    public class ProjectUtilityTests : IDisposable
+    {
+        private readonly SqlServerFixture _sql;
+        private readonly string _connStr;
+        private readonly string _root;
+
+        public ProjectUtilityTests(SqlServerFixture sql)
+        {
+            _sql = sql;
+            var db = "ProjectUtility" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            ProjectUtility::Dalrafen.ProjectUtility.Properties.Settings.Default["SelvaTiaConnectionString"] =
+                "Data Source=[Server];Initial Catalog=" + db + ";User ID=sa;Password=sa;";
+            _connStr = _sql.ConnectionString(db);
+            using (var dc = new SelvaTiaDataContext(_connStr)) dc.CreateDatabase();
+            _root = Path.Combine(Path.GetTempPath(), "rvt-" + Guid.NewGuid().ToString("N"));
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(_root, true); } catch { }
+        }
+
+        private void addProject(string name, string version, string workingFolder, int? officeId = null)
+        {
+            using (var dc = new SelvaTiaDataContext(_connStr))
+            {
+                dc.Projects.InsertOnSubmit(new Project { Name = name, ExternalId = Guid.NewGuid().ToString(), RevitServerVersion = version, WorkingFolder = workingFolder, OfficeId = officeId });
+                dc.SubmitChanges();
+            }
+        }
+
+        private static void touch(string path)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            System.IO.File.WriteAllText(path, "rvt");
+        }
+
+        [Fact]
+        public void GetAllProjects_ListsTheProjectsWithTypeAndOffice()
+        {
+            int officeId;
+            using (var dc = new SelvaTiaDataContext(_connStr))
+            {
+                var office = new Office { Name = "Boston" };
+                dc.Offices.InsertOnSubmit(office);
+                dc.SubmitChanges();
+                officeId = office.Id;
+            }
+            addProject("Files", "File", "/data/Files", officeId);
+            addProject("Server", "2019", null);
+            addProject("Cloud", "BIM360Docs", null);
+            addProject("Odd", "Something", null);
+
+            var projects = new ProjectUtility::Dalrafen.ProjectUtility.Business.Dalrafen(_sql.Server).GetAllProjects().OrderBy(p => p.Name).ToList();
+
+            Assert.Equal(new[] { "Cloud:BIM360", "Files:File", "Odd:Other", "Server:RS2019" }, projects.Select(p => p.Name + ":" + p.ProjectType));
+            var files = projects.Single(p => p.Name == "Files");
+            Assert.Equal("Boston", files.Office);
+            Assert.Equal("/data/Files", files.WorkingFolder);
+            Assert.Equal(DalrafenProject.StatusEnum.Existing, files.Status);
+        }
+
+        [Fact]
+        public void FileBasedProjects_FindsTheFoldersWithModelsAndTheExistingProjects()
+        {
+            touch(Path.Combine(_root, "Tower", "Arch.rvt"));
+            touch(Path.Combine(_root, "Tower", "Arch.0001.rvt"));
+            touch(Path.Combine(_root, "Tower", "Old_BACKUP", "Arch.rvt"));
+            touch(Path.Combine(_root, "Tower", "Links", "Struct.rvt"));
+            touch(Path.Combine(_root, "School", "School.rvt"));
+            Directory.CreateDirectory(Path.Combine(_root, "Empty"));
+            addProject("School", "File", Path.Combine(_root, "School"));
+
+            var folders = new FileBasedProjects(new ProjectUtility::Dalrafen.ProjectUtility.Business.Dalrafen(_sql.Server));
+            Assert.True(folders.ValidateRoot(_root));
+            var root = folders.GetFolders(_root);
+            folders.PopulateFiles(root, true);
+
+            Assert.Equal(new[] { "School", "Tower" }, root.Children.Select(c => c.Name).OrderBy(n => n));
+            var tower = root.Children.Single(c => c.Name == "Tower");
+            Assert.Equal(Folder.ContentsEnum.ContainsModels, tower.Contents);
+            Assert.Null(tower.Project);
+            Assert.Equal(new[] { "Arch.rvt", "Struct.rvt" }, tower.GetAllFiles().Select(f => f.Name).OrderBy(n => n));
+            Assert.Equal("Tower", tower.GetProjectName());
+            Assert.Equal(Folder.ContentsEnum.ChildContainsModels, root.Contents);
+            Assert.Equal("School", root.Children.Single(c => c.Name == "School").Project.Name);
+            Assert.Throws<ApplicationException>(() => folders.ValidateNewFolder(Path.Combine(_root, "School", "Phase2")));
+        }
+    }
+}
