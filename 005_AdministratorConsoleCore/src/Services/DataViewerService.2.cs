@@ -102,7 +102,7 @@ ORDER BY ModelName";
         {
             _logger.Info("GetProjects() - Getting all active projects.");
 
-            return _projectDataRepository.GetAllProjects(activeProjectsOnly: false);
+            return _projectDataRepository.GetAllProjects(showInactive: true);
         }
 
         /// <summary>
@@ -114,7 +114,7 @@ ORDER BY ModelName";
         {
             _logger.Info("GetProjectsByProjectId() - Getting projects by project ids.");
 
-            return _projectDataRepository.GetAllProjects(projectIds, activeProjectsOnly: false).ToList();
+            return _projectDataRepository.GetAllProjects(projectIds, showInactive: true).ToList();
         }
 
         /// <summary>
@@ -151,7 +151,7 @@ ORDER BY ModelName";
 
                     _logger.Info($"{methodName}" +
                         $" - Executing sqlQuery: {sqlQuery}");
-                    var dataTable = DatabaseHelper.ExecuteGetQuery(_databaseConnectionString, sqlQuery, isProcedure: false, listOfProjectParameters);
+                    var dataTable = DatabaseHelper.ExecuteGetQuery(_databaseConnectionString, sqlQuery, parameters: listOfProjectParameters, isProcedure: false);
 
                     if (dataTable != null && dataTable.Rows.Count > 0)
                     {
@@ -214,7 +214,7 @@ ORDER BY ModelName";
                 var sqlQuery = PROJECTS_SQL + string.Join(" ", sqlJoins) + " WHERE " + string.Join(" AND ", sqlConditions);
 
                 _logger.Info($@"ProjectsByTagIds() - Executing sqlQuery: {sqlQuery}");
-                var dataTable = DatabaseHelper.ExecuteGetQuery(_databaseConnectionString, sqlQuery, isProcedure: false, projectParameters);
+                var dataTable = DatabaseHelper.ExecuteGetQuery(_databaseConnectionString, sqlQuery, parameters: projectParameters, isProcedure: false);
 
                 if (dataTable != null && dataTable.Rows.Count > 0)
                 {
@@ -359,7 +359,7 @@ ORDER BY ModelName";
                     var sqlQuery = string.Format(REVIT_SERVER_MODELS_BY_PROJECT_IDS_SQL, sqlProjectIdCondition);
 
                     _logger.Info($@"GetRevitServerModelsByProjectIds() - Executing sqlQuery: {sqlQuery}");
-                    var dataTable = DatabaseHelper.ExecuteGetQuery(_databaseConnectionString, sqlQuery, isProcedure: false, listOfProjectParameters);
+                    var dataTable = DatabaseHelper.ExecuteGetQuery(_databaseConnectionString, sqlQuery, parameters: listOfProjectParameters, isProcedure: false);
 
                     if (dataTable != null && dataTable.Rows.Count > 0)
                     {

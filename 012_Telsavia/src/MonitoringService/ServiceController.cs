@@ -447,10 +447,11 @@ namespace Telsavia.MonitoringService
 
         private bool userLicenseAvailable()
         {
-            // Read from the machine-level environment only, so a value set for the user or the
-            // process is ignored. A missing or whitespace-only value fails without any checkout
-            // attempt.
-            var licenseServer = Environment.GetEnvironmentVariable("DALRAFENLICENSE", EnvironmentVariableTarget.Machine);
+            // Read from the machine-level environment, or from the process where there is none
+            // (Mono has no machine level). A missing or whitespace-only value fails without any
+            // checkout attempt.
+            var licenseServer = Environment.GetEnvironmentVariable("DALRAFENLICENSE", EnvironmentVariableTarget.Machine)
+                                ?? Environment.GetEnvironmentVariable("DALRAFENLICENSE");
 
             if (licenseServer != null && licenseServer.Trim().Length > 0)
             {
@@ -523,7 +524,15 @@ namespace Telsavia.MonitoringService
 
         private static TimeSpan getUpTime()
         {
-            return TimeSpan.FromMilliseconds(GetTickCount64());
+            try
+            {
+                return TimeSpan.FromMilliseconds(GetTickCount64());
+            }
+            catch (DllNotFoundException)
+            {
+                // No kernel32 under Mono, whose Stopwatch also counts from system start.
+                return TimeSpan.FromSeconds(System.Diagnostics.Stopwatch.GetTimestamp() / (double)System.Diagnostics.Stopwatch.Frequency);
+            }
         }
 
         [DllImport("kernel32")]

@@ -6,8 +6,6 @@ using System.IO;
 using AdministratorConsole.Core.DataAccess;
 using AdministratorConsole.Core.Helpers;
 using AdministratorConsole.Core.Globals;
-using AdministratorConsole.Core.Models.DataSheet;
-using AdministratorConsole.Core.Models.DatasheetHTMLBuilder;
 using AdministratorConsole.Core.Models.DB;
 using log4net;
 using System.Reflection;

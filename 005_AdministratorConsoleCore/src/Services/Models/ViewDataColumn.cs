@@ -1,3 +1,4 @@
+using System.Linq;
 namespace AdministratorConsole.Core.Services.Models
 {
     public class ViewDataColumn

@@ -1,6 +1,5 @@
 using AdministratorConsole.Core.Models.DB;
 using System;
-using System.Web.Mvc;
 
 namespace AdministratorConsole.Core.Services.Models.DatasheetHTMLBuilder.Helpers
 {

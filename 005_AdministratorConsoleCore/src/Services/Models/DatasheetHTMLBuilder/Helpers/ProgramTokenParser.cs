@@ -1,4 +1,3 @@
-using AdministratorConsole.Core.Services.Models.DatasheetHTMLBuilder.Helpers.Tokens;
 using AdministratorConsole.Core.Services.Models.SpaceProgramming;
 using System;
 using System.Collections.Generic;
