@@ -10,7 +10,7 @@ namespace AdministratorConsole.Core.Models.DB
     /// </summary>
     public class RevitFolder
     {
-        public RevitFolder(string name)
+        public RevitFolder(string name = null)
         {
             Name = name;
             OrderFilesBy = "Name";

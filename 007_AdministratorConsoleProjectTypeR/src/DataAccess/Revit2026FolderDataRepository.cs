@@ -2,6 +2,7 @@ using AdministratorConsole.Core.DataAccess;
 using AdministratorConsole.Core.Helpers;
 using AdministratorConsole.Core.Models.DB;
 using AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026;
+using Dalrafen.Tasks.Helpers;
 using log4net;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-namespace AdministratorConsole.ProjectType.RevitServer.RevitWebServices2020 {
+namespace AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026 {
 
 
     [System.Serializable()]

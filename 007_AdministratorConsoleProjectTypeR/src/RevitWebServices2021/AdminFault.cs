@@ -1,6 +1,6 @@
 #pragma warning disable 1591
 
-namespace AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021 {
+namespace AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026 {
     
     
     /// <remarks/>

@@ -1,4 +1,4 @@
-namespace AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021 {
+namespace AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026 {
 
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]

@@ -1,19 +1,19 @@
-namespace AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021 {
+namespace AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026 {
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.ServiceModel.MessageContractAttribute(WrapperName="UnlockResponse", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
     public partial class UnlockResponse {
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
-        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.UnlockData UnlockResult;
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.UnlockData UnlockResult;
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
-        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.AdminFault adminFault;
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.AdminFault adminFault;
         
         public UnlockResponse() {
         }
         
-        public UnlockResponse(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.UnlockData UnlockResult, AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.AdminFault adminFault) {
+        public UnlockResponse(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.UnlockData UnlockResult, AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.AdminFault adminFault) {
             this.UnlockResult = UnlockResult;
             this.adminFault = adminFault;
         }
@@ -25,7 +25,7 @@ namespace AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021 {
     public partial class CancelLockRequest {
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
-        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ServiceSessionToken sessionToken;
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.ServiceSessionToken sessionToken;
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
         public string executingServerName;
@@ -36,7 +36,7 @@ namespace AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021 {
         public CancelLockRequest() {
         }
         
-        public CancelLockRequest(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ServiceSessionToken sessionToken, string executingServerName, string relativePath) {
+        public CancelLockRequest(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.ServiceSessionToken sessionToken, string executingServerName, string relativePath) {
             this.sessionToken = sessionToken;
             this.executingServerName = executingServerName;
             this.relativePath = relativePath;
@@ -49,15 +49,15 @@ namespace AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021 {
     public partial class CancelLockResponse {
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
-        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.CancelLockData CancelLockResult;
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.CancelLockData CancelLockResult;
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
-        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.AdminFault adminFault;
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.AdminFault adminFault;
         
         public CancelLockResponse() {
         }
         
-        public CancelLockResponse(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.CancelLockData CancelLockResult, AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.AdminFault adminFault) {
+        public CancelLockResponse(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.CancelLockData CancelLockResult, AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.AdminFault adminFault) {
             this.CancelLockResult = CancelLockResult;
             this.adminFault = adminFault;
         }
@@ -69,7 +69,7 @@ namespace AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021 {
     public partial class CurrentLockStateRequest {
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
-        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ServiceSessionToken sessionToken;
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.ServiceSessionToken sessionToken;
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
         public string executingServerName;
@@ -80,7 +80,7 @@ namespace AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021 {
         public CurrentLockStateRequest() {
         }
         
-        public CurrentLockStateRequest(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ServiceSessionToken sessionToken, string executingServerName, string relativePath) {
+        public CurrentLockStateRequest(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.ServiceSessionToken sessionToken, string executingServerName, string relativePath) {
             this.sessionToken = sessionToken;
             this.executingServerName = executingServerName;
             this.relativePath = relativePath;
@@ -93,15 +93,15 @@ namespace AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021 {
     public partial class CurrentLockStateResponse {
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
-        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.LockStateData CurrentLockStateResult;
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.LockStateData CurrentLockStateResult;
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
-        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.AdminFault adminFault;
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.AdminFault adminFault;
         
         public CurrentLockStateResponse() {
         }
         
-        public CurrentLockStateResponse(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.LockStateData CurrentLockStateResult, AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.AdminFault adminFault) {
+        public CurrentLockStateResponse(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.LockStateData CurrentLockStateResult, AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.AdminFault adminFault) {
             this.CurrentLockStateResult = CurrentLockStateResult;
             this.adminFault = adminFault;
         }
@@ -113,7 +113,7 @@ namespace AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021 {
     public partial class LockedDescendentsRequest {
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
-        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ServiceSessionToken sessionToken;
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.ServiceSessionToken sessionToken;
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
         public string executingServerName;
@@ -124,7 +124,7 @@ namespace AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021 {
         public LockedDescendentsRequest() {
         }
         
-        public LockedDescendentsRequest(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ServiceSessionToken sessionToken, string executingServerName, string relativeFolderPath) {
+        public LockedDescendentsRequest(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.ServiceSessionToken sessionToken, string executingServerName, string relativeFolderPath) {
             this.sessionToken = sessionToken;
             this.executingServerName = executingServerName;
             this.relativeFolderPath = relativeFolderPath;
@@ -137,15 +137,15 @@ namespace AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021 {
     public partial class LockedDescendentsResponse {
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
-        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.LockedDescendentsData LockedDescendentsResult;
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.LockedDescendentsData LockedDescendentsResult;
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
-        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.AdminFault adminFault;
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.AdminFault adminFault;
         
         public LockedDescendentsResponse() {
         }
         
-        public LockedDescendentsResponse(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.LockedDescendentsData LockedDescendentsResult, AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.AdminFault adminFault) {
+        public LockedDescendentsResponse(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.LockedDescendentsData LockedDescendentsResult, AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.AdminFault adminFault) {
             this.LockedDescendentsResult = LockedDescendentsResult;
             this.adminFault = adminFault;
         }
@@ -157,7 +157,7 @@ namespace AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021 {
     public partial class UnlockDescendentsRequest {
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
-        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ServiceSessionToken sessionToken;
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.ServiceSessionToken sessionToken;
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
         public string executingServerName;
@@ -168,7 +168,7 @@ namespace AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021 {
         public UnlockDescendentsRequest() {
         }
         
-        public UnlockDescendentsRequest(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ServiceSessionToken sessionToken, string executingServerName, string relativeFolderPath) {
+        public UnlockDescendentsRequest(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.ServiceSessionToken sessionToken, string executingServerName, string relativeFolderPath) {
             this.sessionToken = sessionToken;
             this.executingServerName = executingServerName;
             this.relativeFolderPath = relativeFolderPath;
@@ -181,15 +181,15 @@ namespace AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021 {
     public partial class UnlockDescendentsResponse {
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
-        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.UnlockDescendentsData UnlockDescendentsResult;
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.UnlockDescendentsData UnlockDescendentsResult;
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
-        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.AdminFault adminFault;
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.AdminFault adminFault;
         
         public UnlockDescendentsResponse() {
         }
         
-        public UnlockDescendentsResponse(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.UnlockDescendentsData UnlockDescendentsResult, AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.AdminFault adminFault) {
+        public UnlockDescendentsResponse(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.UnlockDescendentsData UnlockDescendentsResult, AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.AdminFault adminFault) {
             this.UnlockDescendentsResult = UnlockDescendentsResult;
             this.adminFault = adminFault;
         }
@@ -201,7 +201,7 @@ namespace AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021 {
     public partial class ModelHistoryRequest {
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
-        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ServiceSessionToken sessionToken;
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.ServiceSessionToken sessionToken;
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
         public string executingServerName;
@@ -212,7 +212,7 @@ namespace AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021 {
         public ModelHistoryRequest() {
         }
         
-        public ModelHistoryRequest(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ServiceSessionToken sessionToken, string executingServerName, string relativeModelPath) {
+        public ModelHistoryRequest(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.ServiceSessionToken sessionToken, string executingServerName, string relativeModelPath) {
             this.sessionToken = sessionToken;
             this.executingServerName = executingServerName;
             this.relativeModelPath = relativeModelPath;
@@ -225,15 +225,15 @@ namespace AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021 {
     public partial class ModelHistoryResponse {
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
-        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ModelHistoryData ModelHistoryResult;
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.ModelHistoryData ModelHistoryResult;
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
-        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.AdminFault adminFault;
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.AdminFault adminFault;
         
         public ModelHistoryResponse() {
         }
         
-        public ModelHistoryResponse(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ModelHistoryData ModelHistoryResult, AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.AdminFault adminFault) {
+        public ModelHistoryResponse(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.ModelHistoryData ModelHistoryResult, AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.AdminFault adminFault) {
             this.ModelHistoryResult = ModelHistoryResult;
             this.adminFault = adminFault;
         }
@@ -245,7 +245,7 @@ namespace AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021 {
     public partial class ModelThumbnailRequest {
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
-        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ServiceSessionToken sessionToken;
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.ServiceSessionToken sessionToken;
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
         public string executingServerName;
@@ -254,12 +254,12 @@ namespace AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021 {
         public string relativeModelPath;
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=3)]
-        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.Size previewSize;
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.Size previewSize;
         
         public ModelThumbnailRequest() {
         }
         
-        public ModelThumbnailRequest(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ServiceSessionToken sessionToken, string executingServerName, string relativeModelPath, AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.Size previewSize) {
+        public ModelThumbnailRequest(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.ServiceSessionToken sessionToken, string executingServerName, string relativeModelPath, AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.Size previewSize) {
             this.sessionToken = sessionToken;
             this.executingServerName = executingServerName;
             this.relativeModelPath = relativeModelPath;
@@ -273,15 +273,15 @@ namespace AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021 {
     public partial class ModelThumbnailResponse {
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
-        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ImageData ModelThumbnailResult;
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.ImageData ModelThumbnailResult;
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
-        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.AdminFault adminFault;
+        public AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.AdminFault adminFault;
         
         public ModelThumbnailResponse() {
         }
         
-        public ModelThumbnailResponse(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.ImageData ModelThumbnailResult, AdministratorConsole.ProjectType.RevitServer.RevitWebServices2021.AdminFault adminFault) {
+        public ModelThumbnailResponse(AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.ImageData ModelThumbnailResult, AdministratorConsole.ProjectType.RevitServer.RevitWebServices2026.AdminFault adminFault) {
             this.ModelThumbnailResult = ModelThumbnailResult;
             this.adminFault = adminFault;
         }
