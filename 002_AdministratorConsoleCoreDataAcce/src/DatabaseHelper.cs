@@ -106,6 +106,12 @@ namespace AdministratorConsole.Core.DataAccess
             return Convert.ToInt32(dt.Rows[0][0]) > 0;
         }
 
+        /// <summary>Whether the database holds a table or a view of this name (INFORMATION_SCHEMA.TABLES lists both).</summary>
+        public static bool CheckTableOrViewExists(string connectionString, string tableName)
+        {
+            return CheckTableExists(connectionString, tableName);
+        }
+
         /// <summary>An empty table with the columns of the given one.</summary>
         public static DataTable CopyTableDefinition(DataTable dt)
         {

@@ -821,19 +821,19 @@ namespace CentralServerWebServices
                     // task coordinator, read-only, then plain project user as the fallback.
                     if(user.IsProjectAdministrator(project.Id))
                     {
-                          webProjectAssignment.ProjectRole = ProjectUserRole.ProjectCoordinator;
+                          webProjectAssignment.ProjectRole = ProjectUserRole.Coordinator;
                     }
                     else if(user.isProjectTaskCoordinator(project.Id))
                     {
-                          webProjectAssignment.ProjectRole = ProjectUserRole.ProjectTaskCoordinator;
+                          webProjectAssignment.ProjectRole = ProjectUserRole.TaskCoordinator;
                     }
                     else if (user.isProjectReadOnlyUser(project.Id))
                     {
-                        webProjectAssignment.ProjectRole = ProjectUserRole.ReadOnly;
+                        webProjectAssignment.ProjectRole = ProjectUserRole.Viewer;
                     }
                     else
                     {
-                          webProjectAssignment.ProjectRole = ProjectUserRole.ProjectUser;
+                          webProjectAssignment.ProjectRole = ProjectUserRole.Standard;
 
                     }
                  webProjectAssignments.Add(webProjectAssignment);
@@ -972,19 +972,19 @@ namespace CentralServerWebServices
                     // the same role for a given user and project.
                     if(project.IsProjectAdministrator(user.Id))
                     {
-                          webProjectAssignment.ProjectRole = ProjectUserRole.ProjectCoordinator;
+                          webProjectAssignment.ProjectRole = ProjectUserRole.Coordinator;
                     }
                     else if (project.IsTaskCoordinator(user.Id))
                     {
-                        webProjectAssignment.ProjectRole = ProjectUserRole.ProjectTaskCoordinator;
+                        webProjectAssignment.ProjectRole = ProjectUserRole.TaskCoordinator;
                     }
                     else if(project.HasReadOnlyUserAssigned(user.Id))
                     {
-                        webProjectAssignment.ProjectRole = ProjectUserRole.ReadOnly;
+                        webProjectAssignment.ProjectRole = ProjectUserRole.Viewer;
                     }
                     else
                     {
-                          webProjectAssignment.ProjectRole = ProjectUserRole.ProjectUser;
+                          webProjectAssignment.ProjectRole = ProjectUserRole.Standard;
                     }
                     
                     webProjectAssignments.Add(webProjectAssignment);
@@ -1437,11 +1437,11 @@ namespace CentralServerWebServices
                         // The new row starts as a plain project user. The role calls below add at
                         // most one extra role on top of it. ProjectUser needs no further call.
                         projectrevituserRepo.Insert(projectRevitUser);
-                        if (projectAssignment.ProjectRole == ProjectUserRole.ProjectCoordinator)
+                        if (projectAssignment.ProjectRole == ProjectUserRole.Coordinator)
                               if (!projectrevituserRepo.SetProjectAdministrator(projectRevitUser)) successful = false;
-                        if (projectAssignment.ProjectRole == ProjectUserRole.ProjectTaskCoordinator)
+                        if (projectAssignment.ProjectRole == ProjectUserRole.TaskCoordinator)
                               if (!projectrevituserRepo.SetProjectTaskCoordinator(projectRevitUser)) successful = false;
-                        if (projectAssignment.ProjectRole == ProjectUserRole.ReadOnly)
+                        if (projectAssignment.ProjectRole == ProjectUserRole.Viewer)
                               if (!projectrevituserRepo.SetProjectReadOnlyUser(projectRevitUser)) successful = false;
                     }
                     else
@@ -1478,18 +1478,18 @@ namespace CentralServerWebServices
                         }
 
 
-                        if (projectAssignment.ProjectRole == ProjectUserRole.ProjectCoordinator)
+                        if (projectAssignment.ProjectRole == ProjectUserRole.Coordinator)
                         {
                             if(!projectrevituserRepo.SetProjectAdministrator(new ProjectRevitUser() { ProjectId = project.Id, RevitUserId = revitUser.Id }))
                                 successful = false;
                         }
-                        if (projectAssignment.ProjectRole == ProjectUserRole.ProjectTaskCoordinator)
+                        if (projectAssignment.ProjectRole == ProjectUserRole.TaskCoordinator)
                         {
                             if (!projectrevituserRepo.SetProjectTaskCoordinator(new ProjectRevitUser() { ProjectId = project.Id, RevitUserId = revitUser.Id }))
                                 successful = false;
 
                         }
-                        if (projectAssignment.ProjectRole == ProjectUserRole.ReadOnly)
+                        if (projectAssignment.ProjectRole == ProjectUserRole.Viewer)
                         {
                             if (!projectrevituserRepo.SetProjectReadOnlyUser(new ProjectRevitUser() { ProjectId = project.Id, RevitUserId = revitUser.Id }))
                                 successful = false;

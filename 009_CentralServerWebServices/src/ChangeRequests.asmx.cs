@@ -430,7 +430,7 @@ namespace CentralServerWebServices
 
                         if(!String.IsNullOrEmpty(templateFolder))
                         {
-                            EmailHelper.SendEmail(DatabaseConnectionStrings.DatabaseConnectionString, templateFolder, EmailType.RejectedChangeRequest, recipientEmail, parameters);
+                            EmailHelper.SendEmail(DatabaseConnectionStrings.DatabaseConnectionString, templateFolder, EmailType.ChangeRequestRejected, recipientEmail, parameters);
                         }
                     }
 

@@ -14,7 +14,6 @@ using System.Runtime.Caching;
 using System.Security.Cryptography.X509Certificates;
 using System.Web;
 using System.Linq;
-using Microsoft.AspNet.SignalR;
 using System.Timers;
 using System.Reflection;
 

@@ -498,7 +498,7 @@ namespace CentralServerWebServices
 
             UpdateRefreshingModelMetricsFlag(true);
 
-            Task.Run(() =>
+            System.Threading.Tasks.Task.Run(() =>
             {
                 var mds = new ModelMetricSummaryService(DatabaseConnectionStrings.DatabaseConnectionString, DatabaseConnectionStrings.ProjectConnectionString);
                 var pds = new ProjectDataRepository(DatabaseConnectionStrings.DatabaseConnectionString, DatabaseConnectionStrings.ProjectConnectionString);

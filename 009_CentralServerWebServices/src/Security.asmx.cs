@@ -19,7 +19,6 @@ using System.Web.Services;
 using System.Web.Services.Protocols;
 using System.Xml;
 using System.Xml.Serialization;
-using CentralServerWebservices.Models.SOAP;
 
 namespace CentralServerWebServices
 {
@@ -136,7 +135,7 @@ namespace CentralServerWebServices
                 {
                     _Log.Debug($"{webMethodSignature} - Decrypting password");
 
-                    var decryptPassword = EncryptionHelper.Decrypt(password, "YOUR_ENCRYPTION_KEY", true);
+                    var decryptPassword = Dalrafen.Tasks.Helpers.EncryptionHelper.Decrypt(password, "ENCRYPTION_KEY_PLACEHOLDER", true);
 
                     _Log.Debug($"{webMethodSignature} - Attempting to authenticate user");
 
@@ -232,7 +231,7 @@ namespace CentralServerWebServices
                             emailTokens["password"] = randomPassword;
                             emailTokens["serverurl"] = GetBaseUrl();
 
-                            if (EmailHelper.SendEmail(DatabaseConnectionStrings.DatabaseConnectionString, this.EmailTemplateFolder, EmailType.Password, user.Email, emailTokens))
+                            if (EmailHelper.SendEmail(DatabaseConnectionStrings.DatabaseConnectionString, this.EmailTemplateFolder, EmailType.PasswordReminder, user.Email, emailTokens))
                             {
                                 return "";
                             }

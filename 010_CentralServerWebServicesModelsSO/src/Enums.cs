@@ -107,16 +107,4 @@ namespace CentralServerWebServices.Models.SOAP
         Revit = 0,
         System = 1
     }
-
-    /// <summary>
-    /// Describes the type of error logging for a specific LogEntry
-    /// </summary>
-    [Serializable]
-    public enum LogType
-    {
-        /// <summary>
-        /// Error is the only member and is 0, so a default-initialized value is always Error.
-        /// </summary>
-        Error = 0
-    }
 }

@@ -22,6 +22,12 @@ namespace AdministratorConsole.Core.Models.DB
 
 		private string _State;
 
+		private System.Nullable<int> _SortOrder;
+
+		private string _DisplayName;
+
+		private string _Tooltip;
+
 		public TaskServerGlobalSetting()
 		{
 		}
@@ -130,6 +136,60 @@ namespace AdministratorConsole.Core.Models.DB
 					this.SendPropertyChanging();
 					this._State = value;
 					this.SendPropertyChanged("State");
+				}
+			}
+		}
+
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_SortOrder", DbType="Int")]
+		public System.Nullable<int> SortOrder
+		{
+			get
+			{
+				return this._SortOrder;
+			}
+			set
+			{
+				if ((this._SortOrder != value))
+				{
+					this.SendPropertyChanging();
+					this._SortOrder = value;
+					this.SendPropertyChanged("SortOrder");
+				}
+			}
+		}
+
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_DisplayName", DbType="NVarChar(250)")]
+		public string DisplayName
+		{
+			get
+			{
+				return this._DisplayName;
+			}
+			set
+			{
+				if ((this._DisplayName != value))
+				{
+					this.SendPropertyChanging();
+					this._DisplayName = value;
+					this.SendPropertyChanged("DisplayName");
+				}
+			}
+		}
+
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_Tooltip", DbType="NVarChar(MAX)")]
+		public string Tooltip
+		{
+			get
+			{
+				return this._Tooltip;
+			}
+			set
+			{
+				if ((this._Tooltip != value))
+				{
+					this.SendPropertyChanging();
+					this._Tooltip = value;
+					this.SendPropertyChanged("Tooltip");
 				}
 			}
 		}

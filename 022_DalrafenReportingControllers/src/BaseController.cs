@@ -76,9 +76,9 @@ namespace DalrafenReporting.Controllers
         }
 
         /// <summary>
-        /// Unlike the collection Get, this action has no EnableQuery, so OData query options are
-        /// not applied to single-item reads.
+        /// EnableQuery hands the one row of the SingleResult to the OData serializer.
         /// </summary>
+        [EnableQuery]
         [HttpBasicAuthorize(AccessKeyParameter = "accessKey")]
         public virtual SingleResult<T> Get([FromODataUri] string key, string accessKey)
         {

@@ -15,8 +15,8 @@ using AdministratorConsole.Core.Globals;
 using AdministratorConsole.Core.Helpers;
 using AdministratorConsole.Core.Models.DB;
 using AdministratorConsole.Core.Models.DB.Reporting;
+using FirmMetricGuidanceSummary = AdministratorConsole.Core.Models.DB.Reporting.FirmMetricGuidanceSummary;
 using AdministratorConsole.Core.Services;
-using DalrafenReporting.Extensions;
 using DalrafenReporting.Filters;
 using DalrafenReporting.Models;
 // ReSharper disable PossibleNullReferenceException

@@ -8,6 +8,7 @@ using Newtonsoft.Json.Linq;
 using log4net;
 using AdministratorConsole.Core.Services;
 using AdministratorConsole.Core.Models.DB.Reporting;
+using ModelMetricSummary = AdministratorConsole.Core.Models.DB.Reporting.ModelMetricSummary;
 using Microsoft.AspNet.OData;
 using DalrafenReporting.Filters;
 using AdministratorConsole.Core.Models.DB;

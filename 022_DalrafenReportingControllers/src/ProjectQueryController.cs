@@ -1,4 +1,3 @@
-using AdministratorConsole.Core.Models.DB.Identity;
 using AdministratorConsole.Core.Models.DB.Reporting;
 using AdministratorConsole.Core.Services;
 using AdministratorConsole.Core.Services.Models;

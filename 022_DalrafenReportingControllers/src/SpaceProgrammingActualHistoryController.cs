@@ -16,7 +16,6 @@ using Microsoft.AspNet.OData;
 //Custom Libraries
 using DalrafenReporting.Models;
 using DalrafenReporting.Filters;
-using DalrafenReporting.Globals;
 
 
 using AdministratorConsole.Core.Models.DB;
@@ -25,7 +24,6 @@ using AdministratorConsole.Core.Helpers;
 using AdministratorConsole.Core.Services;
 using AdministratorConsole.Core.Globals;
 using AdministratorConsole.Core.DataAccess;
-using AdministratorConsole.Core.DataAccess.Models;
 
 using log4net;
 using AdministratorConsole.Core.Models.DB.Reporting;

@@ -1,5 +1,4 @@
 using AdministratorConsole.Core.DataAccess;
-using AdministratorConsole.Core.Exceptions;
 using AdministratorConsole.Core.Globals;
 using AdministratorConsole.Core.Helpers;
 using AdministratorConsole.Core.Models.DB;

@@ -121,19 +121,7 @@ CREATE TABLE SpaceProgramRoomTypeFFERequirement (
     IsModeled BIT NULL
 )
 GO
--- The project settings the space planning pages read by name and category (ProjectSettingRepository).
-CREATE TABLE ProjectSettingCategory (
-    Id INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    Name NVARCHAR(250) NOT NULL
-)
-GO
-CREATE TABLE ProjectSetting (
-    Id INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    ProjectId INT NOT NULL,
-    CategoryId INT NOT NULL,
-    Name NVARCHAR(250) NOT NULL,
-    Value NVARCHAR(MAX) NULL
-)
-GO
+-- The category of the project settings the space planning pages read by name (ProjectSettingRepository);
+-- the ProjectSetting and ProjectSettingCategory tables are the core database's (020's mapping).
 INSERT INTO ProjectSettingCategory (Name) VALUES ('SpaceProgramSetup')
 GO

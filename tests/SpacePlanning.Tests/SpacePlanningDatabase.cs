@@ -14,7 +14,7 @@ namespace SpacePlanning.Tests
 {
     /// <summary>
     /// Starts the SQL Server stand-in, gives it the core tables the space planning scripts rest on
-    /// (Project, SettingCategories, SystemSettings), then runs the plug-in's own DbUp scripts: the main
+    /// (Project, SettingCategories, SystemSettings, ProjectSettingCategory, ProjectSetting), then runs the plug-in's own DbUp scripts: the main
     /// database's (DBUpgrade) and one project's (SetupService).
     /// </summary>
     public class SpacePlanningDatabase : IDisposable
@@ -53,6 +53,9 @@ namespace SpacePlanning.Tests
                                     Name NVARCHAR(250) NOT NULL, ProjectDatabase NVARCHAR(250) NULL)");
                     c.Execute(@"CREATE TABLE SettingCategories (Id INT IDENTITY(1,1) NOT NULL PRIMARY KEY, Name NVARCHAR(100) NOT NULL,
                                     Description NVARCHAR(MAX) NULL, SortOrder INT NULL, Visible BIT NOT NULL, IsPluginCategory BIT NOT NULL)");
+                    c.Execute(@"CREATE TABLE ProjectSettingCategory (Id INT IDENTITY(1,1) NOT NULL PRIMARY KEY, Name NVARCHAR(250) NOT NULL)");
+                    c.Execute(@"CREATE TABLE ProjectSetting (Id INT IDENTITY(1,1) NOT NULL PRIMARY KEY, ProjectId INT NOT NULL, CategoryId INT NOT NULL,
+                                    Name NVARCHAR(250) NOT NULL, Value NVARCHAR(MAX) NULL)");
                     c.Execute(@"CREATE TABLE SystemSettings (Id INT IDENTITY(1,1) NOT NULL PRIMARY KEY, Name NVARCHAR(100) NOT NULL,
                                     Value NVARCHAR(MAX) NOT NULL, DataType NVARCHAR(50) NOT NULL, Description NVARCHAR(500) NULL,
                                     SortOrder TINYINT NULL, CategoryId INT NULL, Range NVARCHAR(MAX) NULL)");

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Reflection;
 using AdministratorConsole.Core.Models.DB.Reporting;
 
@@ -10,7 +11,7 @@ namespace AdministratorConsole.Core.Services
     public class SqlDataReaderHelper
     {
         /// <summary>
-        /// One T per row: each column sets the property of its name (any case), converted to the
+        /// One T per row: each column sets the property of its name, converted to the
         /// property's type; a column with no property goes to an OData model's DynamicProperties.
         /// </summary>
         public List<T> GetList<T>(DataTable table) where T : new()
@@ -23,7 +24,7 @@ namespace AdministratorConsole.Core.Services
             var properties = new Dictionary<DataColumn, PropertyInfo>();
             foreach (DataColumn column in table.Columns)
             {
-                var property = typeof(T).GetProperty(column.ColumnName, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
+                var property = typeof(T).GetProperty(column.ColumnName, BindingFlags.Public | BindingFlags.Instance);
                 if (property != null && property.CanWrite)
                 {
                     properties[column] = property;
@@ -47,6 +48,16 @@ namespace AdministratorConsole.Core.Services
                 list.Add(item);
             }
             return list;
+        }
+
+        /// <summary>One T per row, with only the given report columns of each row.</summary>
+        public List<T> GetList<T>(IList<AdministratorConsole.Core.Services.Models.ReportQueryColumn> columns, DataRow[] rows) where T : new()
+        {
+            if (rows.Length == 0)
+            {
+                return new List<T>();
+            }
+            return GetList<T>(new DataView(rows.CopyToDataTable()).ToTable(false, columns.Select(c => c.ColumnName).ToArray()));
         }
 
         private static object ConvertTo(object value, Type type)

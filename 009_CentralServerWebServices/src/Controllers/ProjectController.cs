@@ -40,6 +40,10 @@ namespace CentralServerWebServices.Controllers
         /// will return the first match -
         /// </summary>
         [SwaggerResponse(HttpStatusCode.OK, "response", typeof(IOrderedEnumerable<DalrafenProject>))]
+        [HttpGet]
+        [Route("")]
+        [Route("~/REST/Projects")]
+        [Route("~/REST/Projects/name={name}")]
         public HttpResponseMessage GetAll(string projectId=null, string name = null, string number = null,string tag = null, string inactive=null)
         {
             // Any exception, including a missing claim or an unknown user, becomes a 500 with a

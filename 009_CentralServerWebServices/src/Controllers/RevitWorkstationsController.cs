@@ -12,7 +12,6 @@ using CentralServerWebServices.Filters;
 using CentralServerWebServices.Helpers;
 using AdministratorConsole.Core.Services;
 using AdministratorConsole.Core.Globals;
-using Revit = CentralServerWebServices.Models.Revit;
 
 namespace CentralServerWebServices.Controllers
 {

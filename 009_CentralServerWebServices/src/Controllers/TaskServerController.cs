@@ -11,13 +11,11 @@ using AdministratorConsole.Core.DataAccess;
 using AdministratorConsole.Core.Factories;
 using AdministratorConsole.Core.Globals;
 using AdministratorConsole.Core.Models;
-using TaskActionAPI.Helpers;
 using log4net.Repository.Hierarchy;
 using Swashbuckle.Swagger.Annotations;
 using AdministratorConsole.Core.Models.DB;
 using AdministratorConsole.Core.Services;
 using CentralServerWebServices.Helpers;
-using Task = AdministratorConsole.Core.Models.Task;
 using CentralServerWebServices.Filters;
 
 namespace CentralServerWebServices.Controllers

@@ -1,0 +1,1 @@
+<%@ Application Inherits="CentralServerWebServices.Global" Language="C#" %>

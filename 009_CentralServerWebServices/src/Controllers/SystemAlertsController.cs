@@ -1,0 +1,52 @@
+using System;
+using System.Net;
+using System.Net.Http;
+using System.Reflection;
+using System.Web.Http;
+using AdministratorConsole.Core.DataAccess.Classes;
+using AdministratorConsole.Core.Globals;
+using AdministratorConsole.Core.Models.DB;
+using CentralServerWebServices.Filters;
+using CentralServerWebServices.Models.REST;
+using log4net;
+
+namespace CentralServerWebServices.Controllers
+{
+    /// <summary>
+    /// Alerts the Dalrafen servers raise (service token). An alert of the same category, type and
+    /// context that is still active is not raised twice.
+    /// </summary>
+    [ServiceAuthenticationFilter]
+    [RoutePrefix("REST/SystemAlerts")]
+    public class SystemAlertsController : ApiController
+    {
+        private static readonly ILog _Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+
+        [HttpPost]
+        [Route("Send")]
+        public HttpResponseMessage Send(SystemAlertRequest alert)
+        {
+            if (alert == null)
+            {
+                return Request.CreateErrorResponse(HttpStatusCode.BadRequest, "No alert was sent.");
+            }
+            var repository = new SystemAlertDataRepository(DatabaseConnectionStrings.DatabaseConnectionString);
+            if (repository.GetAlertByTaskServerId(alert.CategoryId, alert.TypeId, alert.Context) != null)
+            {
+                return Request.CreateResponse(HttpStatusCode.OK);
+            }
+            repository.InsertAlert(new SystemAlert
+            {
+                SystemAlertCategoryId = alert.CategoryId,
+                SystemAlertTypeId = alert.TypeId,
+                Context = alert.Context,
+                Message = alert.Message,
+                CreatedBy = alert.CreatedBy,
+                Active = true,
+                DateCreated = DateTime.Now
+            });
+            _Log.Info("System alert raised by " + alert.CreatedBy + ": " + alert.Message);
+            return Request.CreateResponse(HttpStatusCode.Created);
+        }
+    }
+}

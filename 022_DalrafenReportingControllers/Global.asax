@@ -1,0 +1,1 @@
+<%@ Application Inherits="DalrafenReporting.WebApiApplication" Language="C#" %>

@@ -1,0 +1,161 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data.Linq;
+using System.Data.SqlClient;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using System.Web.SessionState;
+using AdministratorConsole.Core.Globals;
+using AdministratorConsole.Core.Models.DB;
+using AdministratorConsole.ProjectType.SpacePlanning.DataAccess;
+using AdministratorConsole.ProjectType.SpacePlanning.Service;
+using AdministratorConsole.ProjectType.SpacePlanning.Web;
+using SpacePlanning.Tests;
+using Xunit;
+
+namespace SpacePlanning.Web.Tests
+{
+    /// <summary>
+    /// The SQL Server stand-in with the central SelvaTia database (schema from RevitDataContext plus the
+    /// plug-in's DbUp scripts) and one project with its own database.
+    /// </summary>
+    public class SpacePlanningSite : IDisposable
+    {
+        public const string ProjectDatabaseName = "PlanningProject";
+
+        private readonly Process _server;
+        private readonly string _dataFolder;
+
+        public Project Project { get; }
+        public string ProjectConnectionString => DatabaseConnectionStrings.ProjectConnectionString.Replace("[DatabaseName]", ProjectDatabaseName);
+        public RevitUser User { get; }
+
+        public SpacePlanningSite()
+        {
+            log4net.Config.BasicConfigurator.Configure(); // DEBUG
+            _dataFolder = Path.Combine(Path.GetTempPath(), "spaceplanning-web-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(_dataFolder);
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            _server = SqlServerStandIn.Start(port, _dataFolder);
+            try
+            {
+                var server = $"Data Source=127.0.0.1,{port};User ID=sa;Password=sa;Connect Timeout=30;";
+                DatabaseConnectionStrings.DatabaseConnectionString = server + "Initial Catalog=SelvaTia;";
+                DatabaseConnectionStrings.ProjectConnectionString = server + "Initial Catalog=[DatabaseName];";
+                DatabaseConnectionStrings.MasterConnectionString = server + "Initial Catalog=master;";
+
+                using (var context = new RevitDataContext(DatabaseConnectionStrings.DatabaseConnectionString))
+                {
+                    foreach (var property in typeof(IRevitDataContext).GetProperties().Where(p => p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(ITable<>)))
+                    {
+                        property.GetValue(context);
+                    }
+                    context.CreateDatabase();
+                }
+                Execute(DatabaseConnectionStrings.MasterConnectionString, "CREATE DATABASE " + ProjectDatabaseName);
+                DBUpgrade.Upgrade();
+
+                using (var context = new RevitDataContext(DatabaseConnectionStrings.DatabaseConnectionString))
+                {
+                    User = new RevitUser
+                    {
+                        InternalId = Guid.NewGuid().ToString(), ExternalId = Guid.NewGuid().ToString(), Email = "planner@example.com",
+                        Firstname = "Plan", Lastname = "Ner", RevitUsername = "planner", AutodeskId = "", IsSystemAdmin = true, DateCreated = DateTime.Now
+                    };
+                    context.RevitUsers.InsertOnSubmit(User);
+                    Project = new Project { ExternalId = Guid.NewGuid().ToString(), Name = "Planning Project", ProjectDatabase = ProjectDatabaseName, RevitServerVersion = "2024", Active = true, DateCreated = DateTime.Now, WorkingFolder = _dataFolder };
+                    context.Projects.InsertOnSubmit(Project);
+                    context.SubmitChanges();
+                }
+                new SetupService().InitializeProjectSpacePlanning(ProjectDatabaseName, Project.Id);
+                // where uploaded spreadsheets are kept until they are imported
+                Execute(DatabaseConnectionStrings.DatabaseConnectionString,
+                    "INSERT INTO SystemSettings (Name, Value, DataType) VALUES ('Certificate Temp Path', '" + Path.Combine(_dataFolder, "uploads").Replace("'", "''") + "', 'String')");
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
+        }
+
+        public string NewFolder()
+        {
+            var folder = Path.Combine(_dataFolder, Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        public static void Execute(string connectionString, string sql)
+        {
+            using (var connection = new SqlConnection(connectionString))
+            using (var command = new SqlCommand(sql, connection))
+            {
+                connection.Open();
+                command.ExecuteNonQuery();
+            }
+        }
+
+        /// <summary>
+        /// The plug-in's controller as MVC gets it for one request (query string = the posted values), with
+        /// what RequiresAuthentication leaves for the action once the user and the licence pass.
+        /// </summary>
+        public SpacePlanningController Controller(string query = "", string referrer = null)
+        {
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/SpacePlanning", query), new HttpResponse(TextWriter.Null));
+            SessionStateUtility.AddHttpSessionStateToContext(context, Session);
+            HttpContext.Current = context;
+            var controller = new SpacePlanningController();
+            controller.ControllerContext = new ControllerContext(new PageContext(context, referrer), new RouteData(), controller);
+            controller.ViewData["DalrafenUser"] = User;
+            controller.ViewData["LicenseType"] = LicenseType.Host;
+            controller.ViewData["ProjectPlugins"] = new List<ProjectPlugin> { new ProjectPlugin { Name = "Space Planning" } };
+            return controller;
+        }
+
+        /// <summary>One session across the requests of a test run, as the browser keeps it.</summary>
+        public HttpSessionStateContainer Session { get; } = new HttpSessionStateContainer("spaceplanning", new SessionStateItemCollection(),
+            new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
+
+        public void Dispose()
+        {
+            if (_server != null) SqlServerStandIn.Stop(_server);
+            try { Directory.Delete(_dataFolder, true); } catch (IOException) { }
+        }
+    }
+
+    /// <summary>A request sent from a page of the site (the referrer the department tree's callbacks read).</summary>
+    internal class PageContext : HttpContextWrapper
+    {
+        private readonly HttpRequestBase _request;
+
+        public PageContext(HttpContext context, string referrer) : base(context)
+        {
+            _request = new PageRequest(context.Request, referrer);
+        }
+
+        public override HttpRequestBase Request => _request;
+
+        private class PageRequest : HttpRequestWrapper
+        {
+            private readonly string _referrer;
+
+            public PageRequest(HttpRequest request, string referrer) : base(request) { _referrer = referrer; }
+
+            public override Uri UrlReferrer => _referrer == null ? base.UrlReferrer : new Uri(_referrer);
+        }
+    }
+
+    [CollectionDefinition("SpacePlanning site")]
+    public class SpacePlanningSiteCollection : ICollectionFixture<SpacePlanningSite> { }
+}
