@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -15,6 +16,9 @@ using CentralServerWebServices.Controllers;
 using CentralServerWebServices.Filters;
 using CentralServerWebServices.Models.REST;
 using CentralServerWebServices.Models.SOAP;
+using AdministratorConsole.ProjectType.SpacePlanning.DataAccess;
+using AdministratorConsole.ProjectType.SpacePlanning.Service;
+using Dapper;
 using Xunit;
 
 namespace CentralServerWebServices.Tests
@@ -206,6 +210,42 @@ namespace CentralServerWebServices.Tests
             Assert.Equal(HttpStatusCode.OK, Controller(new SystemAlertsController()).Send(alert).StatusCode);
 
             Assert.Equal("Task server missing", Read(c => c.SystemAlerts.Single(a => a.Context == "TASKHOST9").Message));
+        }
+
+        // A17 REST/SpaceProgramming/{id}/snapshot: the program's requirements and actual spaces are
+        // recorded, with the names of their room types, in the project's history tables.
+        [Fact]
+        public void SpaceProgrammingSnapshotRecordsTheProgram()
+        {
+            var project = AddProject("Atrium");
+            DBUpgrade.Upgrade();
+            new SetupService().InitializeProjectSpacePlanning(CoreDatabase.ProjectDatabaseName, project.Id);
+            int roomTypeId;
+            using (var main = new SqlConnection(Db))
+            {
+                roomTypeId = main.QuerySingle<int>("INSERT INTO SpaceProgramRoomType (ExternalId, Name, ProjectId, Area) VALUES (@ExternalId, @Name, @ProjectId, @Area); SELECT CAST(SCOPE_IDENTITY() AS INT)",
+                    new { ExternalId = Guid.NewGuid().ToString(), Name = "Office", ProjectId = project.Id, Area = 250m });
+            }
+            using (var projectDb = new SqlConnection(Database.ProjectConnectionString))
+            {
+                int requirementId = projectDb.QuerySingle<int>("INSERT INTO SpaceProgramRequirement (ExternalId, RoomTypeId, NoRooms, Area, CreatedDate) VALUES (@ExternalId, @RoomTypeId, @NoRooms, @Area, @CreatedDate); SELECT CAST(SCOPE_IDENTITY() AS INT)",
+                    new { ExternalId = Guid.NewGuid().ToString(), RoomTypeId = roomTypeId, NoRooms = 4, Area = 250m, CreatedDate = DateTime.Now });
+                projectDb.Execute("INSERT INTO SpaceProgramActualSpace (ExternalId, CADIdentifier, ActualArea, RequirementId) VALUES (@ExternalId, @CADIdentifier, @ActualArea, @RequirementId)",
+                    new { ExternalId = Guid.NewGuid().ToString(), CADIdentifier = "Room 101", ActualArea = 240m, RequirementId = requirementId });
+            }
+
+            Assert.Equal(HttpStatusCode.OK, Controller(new SpaceProgrammingController()).Snapshot(project.ExternalId).StatusCode);
+            Assert.Equal(HttpStatusCode.NotFound, Controller(new SpaceProgrammingController()).Snapshot(Guid.NewGuid().ToString()).StatusCode);
+
+            using (var projectDb = new SqlConnection(Database.ProjectConnectionString))
+            {
+                var requirement = projectDb.QuerySingle("SELECT RoomType, NumRooms, TotalArea FROM SpaceProgramRequirementHistory");
+                Assert.Equal("Office", (string)requirement.RoomType);
+                Assert.Equal(1000m, (decimal)requirement.TotalArea);
+                var space = projectDb.QuerySingle("SELECT CADIdentifier, RoomType, ActualArea FROM SpaceProgramActualSpaceHistory");
+                Assert.Equal("Room 101", (string)space.CADIdentifier);
+                Assert.Equal("Office", (string)space.RoomType);
+            }
         }
 
         // A17 REST/{server}/RemoteProjects: the projects stored for a central server are listed;

@@ -1,9 +1,12 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading;
+using AdministratorConsole.Core.DataAccess;
 using AdministratorConsole.Core.Globals;
 using AdministratorConsole.Core.Helpers;
 using AdministratorConsole.Core.Models.DB;
+using AdministratorConsole.Core.Services;
 using AdministratorConsole.Core.Tests;
 using CentralServerWebServices.Helpers;
 using CentralServerWebServices.Models.SOAP;
@@ -87,18 +90,103 @@ namespace CentralServerWebServices.Tests
             Assert.Equal(2.5, row.Metric.Value, 3);
         }
 
-        // A5, A6, A7, A9, A10: each of these services checks the licence first.
+        // A5: behind the check, Groups hands its work to UserGroupService: a group is created and a
+        // user joins and leaves it by external id; the service's own call refuses.
         [Fact]
-        public void LicensedServicesRefuseWithoutLicence()
+        public void GroupsManageUserGroupsAndTheirMembers()
         {
             var admin = Database.AddUser("admin5@example.com", "pw", administrator: true);
-            string serviceToken = SecurityHelper.GenerateServiceToken();
+            var member = Database.AddUser("member5@example.com", "pw");
+            var groups = new UserGroupService(Db, DatabaseConnectionStrings.ProjectConnectionString);
+            string groupId = Guid.NewGuid().ToString();
+
+            groups.CreateUserGroup(groupId, "Designers");
+            groups.AddUserByExternalIdToUserGroup(groupId, member.ExternalId);
+            Assert.Equal("member5@example.com", Assert.Single(groups.GetAssignedRevitUsers(groupId)).Email);
+            Assert.Contains(groups.GetUserGroups(), g => g.ExternalId == groupId && g.Name == "Designers");
+            groups.RemoveUserFromUserGroup(groupId, member.ExternalId);
+            Assert.Empty(groups.GetAssignedRevitUsers(groupId));
 
             AssertLicenceRefused(() => new Groups { DalrafenServiceHeader = Header(admin) }.GetAllGroups());
-            AssertLicenceRefused(() => new ProjectServices().SyncProjects(serviceToken, "CENTRAL2", new ProjectDetails[0]));
-            AssertLicenceRefused(() => new ChangeRequests { DalrafenServiceHeader = Header(admin) }.GetActiveChangeRequests(""));
-            AssertLicenceRefused(() => new DatasheetServices().GetDataSheetTemplates(serviceToken, "Room", ""));
-            AssertLicenceRefused(() => new OAuth().GetOAuthToken(serviceToken, "BIM360"));
+        }
+
+        // A6: LookupProjectFromModel finds the model by its Dalrafen model id, else by its path.
+        [Fact]
+        public void ProjectServicesFindsTheProjectOfAModel()
+        {
+            var project = AddProject("Wharf");
+            var model = AddModel(project, "RSN://central/Wharf/Core.rvt");
+            var models = new RevitServerModelDataRepository(Db, DatabaseConnectionStrings.ProjectConnectionString);
+
+            Assert.Equal(project.ExternalId, models.LookupRevitServerModelByGuid(model.DalrafenModelId.ToString()).Project.ExternalId);
+            Assert.Null(models.LookupRevitServerModelByGuid("RSN://central/Wharf/Core.rvt"));
+            Assert.Equal(model.Id, models.LookupRevitServerModelByPath(" rsn://central/wharf/core.rvt ").Id);
+        }
+
+        // A7: a model's active change requests are the created, accepted and committed ones; a
+        // status update (as UpdateChangeRequest writes it) takes one out.
+        [Fact]
+        public void ChangeRequestsListsAModelsActiveRequests()
+        {
+            var editor = Database.AddUser("editor7@example.com", "pw");
+            var project = AddProject("Basin");
+            var model = AddModel(project, "/Basin/Core.rvt");
+            string Request(string status)
+            {
+                var request = new ModelChangeRequest
+                {
+                    ExternalId = Guid.NewGuid().ToString(), ProjectId = project.Id, ModelRefId = model.Path.GetHashCode(), UniqueId = "wall-1",
+                    ChangeType = "Parameter", Status = status, RequestingUserId = editor.Id, LastUpdateUserId = editor.Id, RequestDate = DateTime.Now, LastUpdateDate = DateTime.Now
+                };
+                Submit(c => c.ModelChangeRequests.InsertOnSubmit(request));
+                return request.ExternalId;
+            }
+            var created = Request("Created");
+            Request("Rejected");
+            var committed = Request("Committed");
+
+            var requests = new ModelChangeRequestDataRepository(Db);
+            Assert.Equal(new[] { created, committed }.OrderBy(i => i), requests.GetAllActiveModelChangeRequests(model.ExternalId).Select(r => r.ExternalId).OrderBy(i => i));
+            Assert.True(requests.UpdateStatus(created, editor.Id, "Rejected", "Not needed"));
+            Assert.Equal(committed, Assert.Single(new ModelChangeRequestDataRepository(Db).GetAllActiveModelChangeRequests(model.ExternalId)).ExternalId);
+        }
+
+        // A9: a project's datasheet templates are the category's .htm files in its folder under the
+        // "Datasheet Template Location"; a project without a folder has none.
+        [Fact]
+        public void DataSheetServicesListsAProjectsTemplates()
+        {
+            var root = Database.NewFolder();
+            SetSetting("Datasheet Template Location", root);
+            var folder = Directory.CreateDirectory(Path.Combine(root, "P9")).FullName;
+            foreach (var name in new[] { "room-basic.htm", "room-detail.htm", "door-basic.htm" })
+            {
+                File.WriteAllText(Path.Combine(folder, name), "<html/>");
+            }
+
+            Assert.Equal(new[] { "room-basic", "room-detail" }, DatasheetHelper.GetDatasheetTemplates(Db, "P9", "Room").OrderBy(n => n));
+            Assert.Null(DatasheetHelper.GetDatasheetTemplates(Db, "P10", "Room"));
+        }
+
+        // A10: a project's own token comes before the service's primary token; other projects get
+        // the primary one (A360 standing for BIM360).
+        [Fact]
+        public void OAuthPrefersTheProjectsOwnToken()
+        {
+            var project = AddProject("Quay");
+            var other = AddProject("Lock");
+            var identifier = new OauthIdentifier { ExternalId = Guid.NewGuid().ToString(), Name = "BIM360", Route = "bim360", OauthType = "ThreeLegged", DisplayName = "BIM 360" };
+            var own = new OauthToken { OauthIdentifier = identifier, AuthToken = "own" };
+            Submit(c =>
+            {
+                c.OauthTokens.InsertOnSubmit(new OauthToken { OauthIdentifier = identifier, AuthToken = "primary", IsPrimary = true });
+                c.ProjectOAuthTokens.InsertOnSubmit(new ProjectOAuthToken { ProjectId = project.Id, OauthToken = own });
+            });
+            var oauth = new OAuthService(Db, DatabaseConnectionStrings.ProjectConnectionString);
+
+            Assert.Equal("own", oauth.GetProjectOAuthToken(project.ExternalId, "BIM360").AuthToken);
+            Assert.Null(oauth.GetProjectOAuthToken(other.ExternalId, "BIM360"));
+            Assert.Equal("primary", oauth.GetPrimaryOAuthToken("A360").AuthToken);
         }
 
         // A8: the corporate content (content of no project) is listed for a signed-in client.

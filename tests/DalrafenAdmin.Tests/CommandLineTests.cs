@@ -9,7 +9,7 @@ namespace DalrafenAdmin.Tests
     /// </summary>
     public class CommandLineTests
     {
-        private static int Run(params string[] args)
+        internal static int Run(params string[] args)
         {
             MethodInfo main = typeof(Options).Assembly.EntryPoint;
             return (int)main.Invoke(null, new object[] { args });

@@ -184,6 +184,7 @@ namespace CentralServerWebServices.Controllers
 
         [RoleAuthorizationFilter(Roles = "Administrator")]
         [SwaggerResponse(HttpStatusCode.OK, "response", typeof(ProjectModel))]
+        [Route("")]
         public HttpResponseMessage Post(ProjectModel model)
         {
             try
@@ -276,6 +277,7 @@ namespace CentralServerWebServices.Controllers
         [RoleAuthorizationFilter(Roles = "Administrator")]
         [SwaggerResponse(HttpStatusCode.OK, "response", typeof(DalrafenProject))]
         [SwaggerResponse(HttpStatusCode.NotModified,"The project was not modified (nothing returned)")]
+        [Route("")]
         public HttpResponseMessage Put(DalrafenProject model)
         {
             try

@@ -577,6 +577,21 @@ namespace CentralServerWebServices.Controllers
         }
 
 
+        // PATCH request to pause or resume a Task Server (the body's Id and Paused)
+        [RoleAuthorizationFilter(Roles = "Administrator,Project Coordinator")]
+        public HttpResponseMessage Patch([FromBody] TaskServer ts)
+        {
+            if (null == ts)
+            {
+                return Request.CreateErrorResponse(HttpStatusCode.BadRequest, "Must pass the TaskServer in via body");
+            }
+            if (!new TaskProcessorService(DatabaseConnectionStrings.DatabaseConnectionString, DatabaseConnectionStrings.ProjectConnectionString).UpdateTaskProcessorPaused(ts.Id, ts.Paused))
+            {
+                return Request.CreateErrorResponse(HttpStatusCode.NotFound, "The specified task server ID does not exist: " + ts.Id.ToString());
+            }
+            return Request.CreateResponse(HttpStatusCode.OK, "Task Server was updated.");
+        }
+
         // POST request to create Task Server
         [RoleAuthorizationFilter]
         public HttpResponseMessage Post(TaskServer ts)

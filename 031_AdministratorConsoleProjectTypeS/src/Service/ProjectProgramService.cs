@@ -127,9 +127,12 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Service
                 _requirementsRepository.Delete(requirement.ExternalId);
         }
 
-        /// <summary>One room per requirement (the project's "room requirement one to one" setting).</summary>
+        /// <summary>One room per requirement when the project's IsRoomRequirementOneToOne setting is on.</summary>
         public void UpdateNumberOfRoomsToOne() =>
-            _requirementsRepository.Execute(c => c.Execute("UPDATE SpaceProgramRequirement SET NoRooms = @NoRooms", new { NoRooms = 1 }));
+            _requirementsRepository.Execute(c => c.Execute($@"UPDATE SpaceProgramRequirement SET NoRooms = @NoRooms
+                WHERE EXISTS (SELECT 1 FROM {Main}[ProjectSetting] ps JOIN {Main}[Project] p ON ps.ProjectId = p.Id
+                              WHERE p.ProjectDatabase = DB_NAME() AND ps.Name = @Name AND ps.Value = @Value)",
+                new { NoRooms = 1, Name = "IsRoomRequirementOneToOne", Value = bool.TrueString }));
 
         public void SetParameterValue(int requirementId, int parameterId, string value) =>
             _requirementsRepository.Execute(c =>
