@@ -1,0 +1,87 @@
+#!/bin/bash
+# Builds one of the web apps and serves it with fastcgi-mono-server4 behind nginx (both from
+# Debian) on 127.0.0.1. The site folder is the part's own folder: Global.asax, web.config, the
+# .asmx files or Views/, and bin/.
+#   ./run-site.sh 009|022|001        build, start the SQL Server stand-in on 14330 if nothing
+#                                    listens there, create SelvaTia from RevitDataContext's
+#                                    mapping if it doesn't exist, and serve
+#   ./run-site.sh 009|022|001 stop   stop what this script started
+#   009 CentralServerWebServices  http://127.0.0.1/CentralServerWebServices/  (PORT 80, FCGI_PORT 9009)
+#   022 DalrafenReporting         http://127.0.0.1:8082/                      (PORT 8082, FCGI_PORT 9082)
+#   001 AdministratorConsole      http://127.0.0.1:8081/                      (PORT 8081, FCGI_PORT 9081)
+set -e
+ROOT="$(cd "$(dirname "$0")" && pwd)"
+case "$1" in
+    009) NAME=CentralServerWebServices; SITE="$ROOT/009_CentralServerWebServices"; APP=/CentralServerWebServices/; PORT="${PORT:-80}"; FCGI_PORT="${FCGI_PORT:-9009}" ;;
+    022) NAME=DalrafenReporting; SITE="$ROOT/022_DalrafenReportingControllers"; APP=/; PORT="${PORT:-8082}"; FCGI_PORT="${FCGI_PORT:-9082}" ;;
+    001) NAME=AdministratorConsole; SITE="$ROOT/001_AdministratorConsoleModels"; APP=/; PORT="${PORT:-8081}"; FCGI_PORT="${FCGI_PORT:-9081}" ;;
+    *) echo "usage: $0 009|022|001 [stop]" >&2; exit 2 ;;
+esac
+RUN="${TMPDIR:-/tmp}/$NAME"
+DATA="${TMPDIR:-/tmp}/sqlserver-standin"
+mkdir -p "$RUN" "$DATA"
+
+stop() {
+    for p in nginx fastcgi; do
+        if [ -f "$RUN/$p.pid" ]; then
+            kill "$(cat "$RUN/$p.pid")" 2>/dev/null || true
+            rm -f "$RUN/$p.pid"
+        fi
+    done
+}
+
+if [ "$2" = "stop" ]; then
+    stop
+    exit 0
+fi
+stop
+
+dotnet build "$SITE/$NAME.csproj" -nologo -v q
+
+# The databases are on the SQL Server stand-in (web.config points at 127.0.0.1,14330); it is
+# left running for the other sites (stop it with: kill $(cat $DATA/sqlserver.pid)).
+if ! (exec 3<>/dev/tcp/127.0.0.1/14330) 2>/dev/null; then
+    dotnet build "$ROOT/stubs/SqlServer/SqlServer.csproj" -nologo -v q
+    nohup dotnet "$ROOT/stubs/SqlServer/bin/Debug/SqlServer.dll" --port 14330 --data "$DATA" >"$DATA/sqlserver.log" 2>&1 &
+    echo $! >"$DATA/sqlserver.pid"
+    for i in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/14330) 2>/dev/null && break; sleep 0.2; done
+fi
+# The schema of the central database is the project's own LINQ to SQL mapping: reading each
+# table property enters it in the model that CreateDatabase() builds.
+(cd "$SITE/bin" && csharp -r:System.Data.Linq -r:AdministratorConsole.Core.Models.DB.dll -e '
+    var c = new AdministratorConsole.Core.Models.DB.RevitDataContext("Data Source=127.0.0.1,14330;Initial Catalog=SelvaTia;User ID=sa;Password=x");
+    foreach (var p in typeof(AdministratorConsole.Core.Models.DB.IRevitDataContext).GetProperties()) if (p.PropertyType.IsGenericType) p.GetValue(c);
+    if (!c.DatabaseExists()) c.CreateDatabase();')
+
+VPATH="${APP%/}"
+nohup fastcgi-mono-server4 /applications="${VPATH:-/}":"$SITE" /socket=tcp:127.0.0.1:"$FCGI_PORT" \
+    /logfile="$RUN/fastcgi.log" /loglevels=Standard >"$RUN/fastcgi.out" 2>&1 &
+echo $! >"$RUN/fastcgi.pid"
+
+if [ "$APP" != / ]; then
+    mkdir -p "$RUN/www"
+    ln -sfn "$SITE" "$RUN/www$VPATH"
+fi
+cat >"$RUN/nginx.conf" <<CONF
+worker_processes 1;
+pid $RUN/nginx.pid;
+error_log $RUN/nginx-error.log;
+events { worker_connections 64; }
+http {
+    access_log $RUN/nginx-access.log;
+    client_body_temp_path $RUN/body;
+    fastcgi_temp_path $RUN/fastcgi_temp;
+    server {
+        listen 127.0.0.1:$PORT;
+        root $( [ "$APP" = / ] && echo "$SITE" || echo "$RUN/www" );
+        location $APP {
+            include /etc/nginx/fastcgi_params;
+            fastcgi_param PATH_INFO "";
+            fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
+            fastcgi_pass 127.0.0.1:$FCGI_PORT;
+        }
+    }
+}
+CONF
+nginx -c "$RUN/nginx.conf"
+echo "$NAME: http://127.0.0.1:$PORT$APP (logs in $RUN)"
