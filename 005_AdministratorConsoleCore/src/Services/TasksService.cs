@@ -65,9 +65,10 @@ namespace AdministratorConsole.Core.Services
         /// <summary>The tasks of the projects created in that period.</summary>
         public IList<Task> GetAllTasks(IList<int> projectIds, DateTime start, DateTime end)
         {
+            var ids = projectIds.ToArray();
             using (var context = new RevitDataContext(_databaseConnectionString))
             {
-                return context.Tasks.Where(t => t.ProjectId.HasValue && projectIds.Contains(t.ProjectId.Value) && t.DateCreated >= start && t.DateCreated <= end).ToList();
+                return context.Tasks.Where(t => t.ProjectId.HasValue && ids.Contains(t.ProjectId.Value) && t.DateCreated >= start && t.DateCreated <= end).ToList();
             }
         }
 
@@ -75,9 +76,10 @@ namespace AdministratorConsole.Core.Services
         public IList<Task> GetAllNewTasks(IList<int> projectIds)
         {
             var status = TaskStatus.New.ToString();
+            var ids = projectIds.ToArray();
             using (var context = new RevitDataContext(_databaseConnectionString))
             {
-                return context.Tasks.Where(t => t.ProjectId.HasValue && projectIds.Contains(t.ProjectId.Value) && t.Status == status).ToList();
+                return context.Tasks.Where(t => t.ProjectId.HasValue && ids.Contains(t.ProjectId.Value) && t.Status == status).ToList();
             }
         }
 

@@ -2,6 +2,7 @@
 // registered on every SQLite connection. Dates travel as text "yyyy-MM-dd HH:mm:ss.fff".
 using System;
 using System.Globalization;
+using System.Linq;
 using SQLitePCL;
 
 namespace SqlServerStandIn
@@ -41,6 +42,7 @@ namespace SqlServerStandIn
             Fn(db, "SYSUTCDATETIME", 0, a => Text(DateTime.UtcNow), false);
             Fn(db, "NEWID", 0, a => Guid.NewGuid().ToString(), false);
             Fn(db, "LEN", 1, a => a[0] == null ? null : (object)(long)Convert.ToString(a[0], CultureInfo.InvariantCulture).TrimEnd(' ').Length);
+            Fn(db, "REVERSE", 1, a => a[0] == null ? null : new string(Convert.ToString(a[0], CultureInfo.InvariantCulture).Reverse().ToArray()));
             Fn(db, "DATALENGTH", 1, a => a[0] == null ? null : a[0] is byte[] b ? b.Length : a[0] is string s ? s.Length * 2L : (object)8L);
             Fn(db, "CHARINDEX", 2, a => a[0] == null || a[1] == null ? null : (object)(long)(a[1].ToString().IndexOf(a[0].ToString(), StringComparison.OrdinalIgnoreCase) + 1));
             Fn(db, "CHARINDEX", 3, a =>
