@@ -14,7 +14,9 @@ ROOT="$(cd "$(dirname "$0")" && pwd)"
 case "$1" in
     009) NAME=CentralServerWebServices; SITE="$ROOT/009_CentralServerWebServices"; APP=/CentralServerWebServices/; PORT="${PORT:-80}"; FCGI_PORT="${FCGI_PORT:-9009}" ;;
     022) NAME=DalrafenReporting; SITE="$ROOT/022_DalrafenReportingControllers"; APP=/; PORT="${PORT:-8082}"; FCGI_PORT="${FCGI_PORT:-9082}" ;;
-    001) NAME=AdministratorConsole; SITE="$ROOT/001_AdministratorConsoleModels"; APP=/; PORT="${PORT:-8081}"; FCGI_PORT="${FCGI_PORT:-9081}" ;;
+    001) NAME=AdministratorConsole; SITE="$ROOT/001_AdministratorConsoleModels"; APP=/; PORT="${PORT:-8081}"; FCGI_PORT="${FCGI_PORT:-9081}"
+         # Building the SpacePlanning plug-in builds the console and puts the plug-in in its Plugins/.
+         BUILD="$ROOT/008_AdministratorConsoleProjectTypeS/AdministratorConsole.ProjectType.SpacePlanning.Web.csproj" ;;
     *) echo "usage: $0 009|022|001 [stop]" >&2; exit 2 ;;
 esac
 RUN="${TMPDIR:-/tmp}/$NAME"
@@ -36,7 +38,7 @@ if [ "$2" = "stop" ]; then
 fi
 stop
 
-dotnet build "$SITE/$NAME.csproj" -nologo -v q
+dotnet build "${BUILD:-$SITE/$NAME.csproj}" -nologo -v q
 
 # The databases are on the SQL Server stand-in (web.config points at 127.0.0.1,14330); it is
 # left running for the other sites (stop it with: kill $(cat $DATA/sqlserver.pid)).

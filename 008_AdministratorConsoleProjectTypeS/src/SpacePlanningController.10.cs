@@ -1,6 +1,4 @@
 using AdministratorConsole.ProjectType.SpacePlanning.Service;
-using AdministratorConsole.ProjectType.SpacePlanning.Service.Export;
-using AdministratorConsole.Web.Controllers;
 using log4net;
 using System;
 using System.Collections.Generic;
@@ -8,14 +6,10 @@ using System.ComponentModel.Composition;
 using System.Data;
 using System.IO;
 using System.Web.Mvc;
-using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.Room;
-using System.Web.Helpers;
-using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.Search;
 using DevExpress.Web;
 using DevExpress.Web.Mvc;
 
 using static AdministratorConsole.ProjectType.SpacePlanning.Service.ProjectSetupService;
-using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.Publish;
 
 
 using AdministratorConsole.Controllers;
@@ -26,9 +20,6 @@ using AdministratorConsole.ProjectType.SpacePlanning.DataAccess.Interfaces;
 using AdministratorConsole.ProjectType.SpacePlanning.DataAccess.Repository;
 using DevExpress.Utils;
 using System.Linq;
-using AdministratorConsole.ProjectType.SpacePlanning.Exceptions;
-using AdministratorConsole.ProjectType.SpacePlanning.Models.Assumptions;
-using AdministratorConsole.ProjectType.SpacePlanning.Services;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers.Spreadsheet;
 using DevExpress.Spreadsheet;
@@ -261,7 +252,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
 
                         //Update custom parameters
                         IEnumerable<Entities.Parameter> customParameters = _projectSetupService.GetParameters(project.Id)
-                        .Where(x => x.Name == CustomParameterCategoryEnum.RoomType.ToString());
+                        .Where(x => x.Element == CustomParameterCategoryEnum.RoomType.ToString());
 
                         roomType = _projectSetupService.GetRoomType(externalGUID);
 

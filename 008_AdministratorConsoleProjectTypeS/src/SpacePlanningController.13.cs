@@ -12,13 +12,10 @@ using AdministratorConsole.Controllers;
 using AdministratorConsole.Core.Helpers;
 using AdministratorConsole.Core.Models.DB;
 using AdministratorConsole.ProjectType.SpacePlanning.Entities;
-using AdministratorConsole.ProjectType.SpacePlanning.Helpers;
 using AdministratorConsole.ProjectType.SpacePlanning.Models;
 using AdministratorConsole.ProjectType.SpacePlanning.Service;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.FFERequirementsImport;
-using AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers.Program;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Model;
-using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.Reports;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.RoomTypeFFEItems;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.RoomTypeFFERequirementsImport;
 using log4net;
@@ -27,11 +24,13 @@ using DevExpress.Web.Mvc;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers.Parameters;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.ProjectProgram;
 
+using AdministratorConsole.ProjectType.SpacePlanning.Helpers;
+using Project = AdministratorConsole.Core.Models.DB.Project;
+
 namespace AdministratorConsole.ProjectType.SpacePlanning.Web
 {
     public partial class SpacePlanningController : Controller
     {
-        private static readonly log4net.ILog _Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
         [NoCache, RequiresAuthentication]
         public ActionResult Stacking(string id)
@@ -465,9 +464,9 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
 
                         // The session holder is created only once. Later uploads replace its
                         // Spreadsheet, so only the most recent file is kept for import.
-                        if (HttpContext.Current.Session["ProgramUploadInfo"] == null)
+                        if (System.Web.HttpContext.Current.Session["ProgramUploadInfo"] == null)
                         {
-                            HttpContext.Current.Session["ProgramUploadInfo"] = new ProgramUploadInfo();
+                            System.Web.HttpContext.Current.Session["ProgramUploadInfo"] = new ProgramUploadInfo();
                         }
 
                         ProgramSpreadsheet programSpreadsheet = new ProgramSpreadsheet
@@ -479,7 +478,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
                             FileType = e.UploadedFile.ContentType
                         };
 
-                        ((ProgramUploadInfo)HttpContext.Current.Session["ProgramUploadInfo"]).Spreadsheet =
+                        ((ProgramUploadInfo)System.Web.HttpContext.Current.Session["ProgramUploadInfo"]).Spreadsheet =
                             programSpreadsheet;
 
                         // Callback data is only returned when the sender is an
@@ -534,7 +533,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
                             FileType = e.UploadedFile.ContentType,
                         };
 
-                        HttpContext.Current.Session["FFERequirementSpreadsheet"] = spreadsheet;
+                        System.Web.HttpContext.Current.Session["FFERequirementSpreadsheet"] = spreadsheet;
 
                         var urlResolver = sender as IUrlResolutionService;
                         if (urlResolver != null)
@@ -595,9 +594,9 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
                         // identical. Otherwise the cast would read a different entry.
                         string roomTypeFFEItemUploadInfo = "RoomTypeFFEItemUploadInfo";
 
-                        if (HttpContext.Current.Session[roomTypeFFEItemUploadInfo] == null)
+                        if (System.Web.HttpContext.Current.Session[roomTypeFFEItemUploadInfo] == null)
                         {
-                            HttpContext.Current.Session[roomTypeFFEItemUploadInfo] = new RoomTypeFFEItemUploadInfo();
+                            System.Web.HttpContext.Current.Session[roomTypeFFEItemUploadInfo] = new RoomTypeFFEItemUploadInfo();
                         }
 
                         RoomTypeFFERequirementSpreadsheet roomTypeFFERequirementSpreadsheet = new RoomTypeFFERequirementSpreadsheet
@@ -609,7 +608,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
                             FileType = e.UploadedFile.ContentType
                         };
 
-                        ((RoomTypeFFEItemUploadInfo)HttpContext.Current.Session["RoomTypeFFEItemUploadInfo"]).Spreadsheet =
+                        ((RoomTypeFFEItemUploadInfo)System.Web.HttpContext.Current.Session["RoomTypeFFEItemUploadInfo"]).Spreadsheet =
                             roomTypeFFERequirementSpreadsheet;
 
                         IUrlResolutionService urlResolver = sender as IUrlResolutionService;

@@ -6,19 +6,13 @@ using AdministratorConsole.Core.Services;
 using AdministratorConsole.Models.Shared;
 using AdministratorConsole.ProjectType.SpacePlanning.Entities;
 using AdministratorConsole.ProjectType.SpacePlanning.Models;
-using AdministratorConsole.ProjectType.SpacePlanning.Models.FFECatalog;
-using AdministratorConsole.ProjectType.SpacePlanning.Models.History;
-using AdministratorConsole.ProjectType.SpacePlanning.Models.Mappers;
-using AdministratorConsole.ProjectType.SpacePlanning.Models.ProjectSetup;
 using AdministratorConsole.ProjectType.SpacePlanning.Service;
-using AdministratorConsole.ProjectType.SpacePlanning.Web.Entities;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers.Spreadsheet;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Model;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.History;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.ProjectProgram;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.ProjectSetup;
-using AdministratorConsole.Web.Exceptions;
 using DevExpress.Spreadsheet;
 using DevExpress.Web;
 using DevExpress.Web.Mvc;
@@ -32,11 +26,9 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.WebPages;
-using static AdministratorConsole.ProjectType.SpacePlanning.Service.ProgramLayoutMapper;
-using AdministratorConsole.ProjectType.SpacePlanning.Models.Revit;
-using AdministratorConsole.ProjectType.SpacePlanning.Service.Mappers;
-using AdministratorConsole.ProjectType.SpacePlanning.Web.Utils;
 using System.Web.UI.HtmlControls;
+using AdministratorConsole.ProjectType.SpacePlanning.Models.History;
+using AdministratorConsole.ProjectType.SpacePlanning.Models.FFECatalog;
 
 namespace AdministratorConsole.ProjectType.SpacePlanning.Web
 {
@@ -206,7 +198,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
                 NoReqRooms = reqRooms.Sum(x => x.NoRooms),
                 NoScenarios = programSetupService.GetNoScenarios(),
                 RequirementTotalArea = reqRooms.Sum(r => r.Area * r.NoRooms),
-                Status = noOfRooms > 0 || noOfReq > 0 ? ProgramStatusEnum.Developing : ProgramStatusEnum.NotAddedYet
+                Status = noOfRooms > 0 || noOfReq > 0 ? ProgramStatusEnum.InProgress : ProgramStatusEnum.New
             };
             //get project unit
             var currentProject = _projectDataAccess.GetProject(id);
@@ -219,7 +211,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
             Boolean.TryParse(SystemSettingsHelper.GetSystemSetting("Enable Modeling Activity Tracking"), out bool useModelingActivityTracking);
 
 
-            var model = new MenuNavigation.MenuNavigationModel
+            var model = new AdministratorConsole.Models.Shared.MenuNavigation.MenuNavigationModel
             {
                 TopMenu = "Server",
                 ActiveMenu = "SpacePlanning",

@@ -7,18 +7,12 @@ using AdministratorConsole.Controllers;
 using AdministratorConsole.Core.DataAccess;
 using System.Web.Mvc;
 using System.Web;
-using AdministratorConsole.ProjectType.SpacePlanning;
 using AdministratorConsole.ProjectType.SpacePlanning.Entities;
 using AdministratorConsole.ProjectType.SpacePlanning.Service;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers;
-using AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers.Json;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers.Spreadsheet;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.Paremeters;
-using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.Staffing;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.ProjectSetup;
-using AdministratorConsole.ProjectType.SpacePlanning.Web.Workfactor;
-using DevExpress.Data.Filtering;
-using DevExpress.Data.Linq.Helpers;
 using DevExpress.Web.Mvc;
 using DevExpress.Spreadsheet;
 using DevExpress.Web;
@@ -27,8 +21,9 @@ using AdministratorConsole.Core.Models.DB;
 using AdministratorConsole.ProjectType.SpacePlanning.DataAccess.Repository;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.Parameters;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.ParametersImport;
-using AdministratorConsole.ProjectType.SpacePlanning.Helpers;
 using Parameter = AdministratorConsole.ProjectType.SpacePlanning.Entities.Parameter;
+
+using AdministratorConsole.ProjectType.SpacePlanning.Helpers;
 
 namespace AdministratorConsole.ProjectType.SpacePlanning.Web
 {

@@ -6,20 +6,11 @@ using AdministratorConsole.Models.SpacePlanningController;
 using AdministratorConsole.ProjectType.SpacePlanning.DataAccess.Interfaces;
 using AdministratorConsole.ProjectType.SpacePlanning.DataAccess.Repository;
 using AdministratorConsole.ProjectType.SpacePlanning.Entities;
-using AdministratorConsole.ProjectType.SpacePlanning.Helpers;
-using AdministratorConsole.ProjectType.SpacePlanning.Helpers.PivotGrid;
 using AdministratorConsole.ProjectType.SpacePlanning.Models;
 using AdministratorConsole.ProjectType.SpacePlanning.Service;
-using AdministratorConsole.ProjectType.SpacePlanning.Web.Factories.RequestFactory;
-using AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers.ProgramImportExportUtility;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers.ProjectSummaryPivotGrid;
-using AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers.ProjectUtility;
-using AdministratorConsole.ProjectType.SpacePlanning.Web.Infrastructure;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.ProjectProgram;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.ProjectSetup;
-using AdministratorConsole.ProjectType.SpacePlanning.Web.TransitionHandlers.TransitionForImportScenarioHandler;
-using AdministratorConsole.ProjectType.SpacePlanning.Web.TransitionHandlers.TransitionForImportSpaceRequirementsHandler;
-using AdministratorConsole.ProjectType.SpacePlanning.Web.TransitionHandlers.TransitionForProgramImportHandler;
 using DevExpress.Web.Mvc;
 using log4net;
 using System;
@@ -30,6 +21,11 @@ using System.Linq;
 using System.Net;
 using System.Web.Hosting;
 using System.Web.Mvc;
+
+using Project = AdministratorConsole.Core.Models.DB.Project;
+using DepartmentViewModel = AdministratorConsole.ProjectType.SpacePlanning.Web.Model.ProjectProgram.DepartmentViewModel;
+
+using AdministratorConsole.ProjectType.SpacePlanning.Helpers;
 
 namespace AdministratorConsole.ProjectType.SpacePlanning.Web
 {

@@ -7,19 +7,11 @@ using AdministratorConsole.Core.Services.Models;
 using AdministratorConsole.ProjectType.SpacePlanning.DataAccess.Interfaces;
 using AdministratorConsole.ProjectType.SpacePlanning.DataAccess.Repository;
 using AdministratorConsole.ProjectType.SpacePlanning.Entities;
-using AdministratorConsole.ProjectType.SpacePlanning.Helpers;
 using AdministratorConsole.ProjectType.SpacePlanning.Models;
-using AdministratorConsole.ProjectType.SpacePlanning.Models.Constants;
-using AdministratorConsole.ProjectType.SpacePlanning.Models.Export;
-using AdministratorConsole.ProjectType.SpacePlanning.Models.Import.Grid;
 using AdministratorConsole.ProjectType.SpacePlanning.Service;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers;
-using AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers.CollectionGridViewStore;
-using AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers.GroupExpandState;
-using AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers.Import;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers.Spreadsheet;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.ProjectSetup;
-using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.Spreadsheet;
 using DevExpress.Spreadsheet;
 using DevExpress.Web.Mvc;
 using log4net;
@@ -30,6 +22,11 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Web.Mvc;
+using AdministratorConsole.ProjectType.SpacePlanning.Models.Export;
+
+using AdministratorConsole.ProjectType.SpacePlanning.Helpers;
+using Project = AdministratorConsole.Core.Models.DB.Project;
+using AdministratorConsole.Core.Globals;
 
 namespace AdministratorConsole.ProjectType.SpacePlanning.Web
 {

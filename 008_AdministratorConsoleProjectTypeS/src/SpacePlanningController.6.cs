@@ -6,7 +6,6 @@ using System.Web.Mvc;
 using AdministratorConsole.Controllers;
 using AdministratorConsole.Core.DataAccess;
 using AdministratorConsole.Core.Helpers;
-using AdministratorConsole.Core.Integration.Enum;
 using AdministratorConsole.Core.Models;
 using AdministratorConsole.Core.Models.DB;
 using AdministratorConsole.ProjectType.SpacePlanning.Entities;
@@ -14,19 +13,16 @@ using AdministratorConsole.ProjectType.SpacePlanning.Service;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.ProjectProgram;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.ProjectSetup;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers;
-using AdministratorConsole.Web;
 using DevExpress.Utils;
 using DevExpress.Web.Mvc;
+
+using Level = AdministratorConsole.ProjectType.SpacePlanning.Entities.Level;
 
 namespace AdministratorConsole.ProjectType.SpacePlanning.Web
 {
 	/// <summary>
 	/// The space planning controller class.
 	/// </summary>
-	[System.ComponentModel.Composition.Export("spaceplanning", typeof(IController))]
-	[System.ComponentModel.Composition.PartCreationPolicy(System.ComponentModel.Composition.CreationPolicy.NonShared)]
-	[NoCache]
-	[RequiresAuthentication]
 	public partial class SpacePlanningController : Controller
 	{
 		#region Program Setup Actions

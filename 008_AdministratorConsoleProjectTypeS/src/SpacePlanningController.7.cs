@@ -3,12 +3,14 @@ using AdministratorConsole.Core.Models.DB;
 using AdministratorConsole.ProjectType.SpacePlanning.Entities;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.ProjectProgram;
-using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.CustomParameter;
 using DevExpress.Web.Mvc;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web.Mvc;
+
+using Project = AdministratorConsole.Core.Models.DB.Project;
+using AdministratorConsole.ProjectType.SpacePlanning.Service;
 
 namespace AdministratorConsole.ProjectType.SpacePlanning.Web
 {

@@ -3,7 +3,6 @@ using AdministratorConsole.Core.DataAccess;
 using AdministratorConsole.ProjectType.SpacePlanning.DataAccess.Interfaces;
 using AdministratorConsole.ProjectType.SpacePlanning.DataAccess.Repository;
 using AdministratorConsole.ProjectType.SpacePlanning.Entities;
-using AdministratorConsole.ProjectType.SpacePlanning.Models.Spreadsheet;
 using AdministratorConsole.ProjectType.SpacePlanning.Service;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.ProjectProgram;

@@ -19,6 +19,7 @@ using AdministratorConsole.ProjectType.SpacePlanning.Web.Model;
 using AdministratorConsole.Core.Helpers;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.RoomTypeFFEItems;
 using AdministratorConsole.ProjectType.SpacePlanning.Models.RoomTypeFFERequirements;
+
 using AdministratorConsole.ProjectType.SpacePlanning.Helpers;
 
 namespace AdministratorConsole.ProjectType.SpacePlanning.Web

@@ -1,20 +1,10 @@
 using AdministratorConsole.Controllers;
 using AdministratorConsole.Core.DataAccess;
-using AdministratorConsole.Core.Globals.Constants;
-using AdministratorConsole.Core.Globals.Infrastructure.Services.Interface;
-using AdministratorConsole.Core.Globals.Models;
-using AdministratorConsole.Core.Globals.Models.BIM360;
 using AdministratorConsole.Core.Helpers;
 using AdministratorConsole.Core.Services;
-using AdministratorConsole.ProjectType.SpacePlanning;
 using AdministratorConsole.ProjectType.SpacePlanning.DataAccess.Interfaces;
 using AdministratorConsole.ProjectType.SpacePlanning.DataAccess.Repository;
 using AdministratorConsole.ProjectType.SpacePlanning.Entities;
-using AdministratorConsole.ProjectType.SpacePlanning.Models.ActiveSpace;
-using AdministratorConsole.ProjectType.SpacePlanning.Models.Adjacency;
-using AdministratorConsole.ProjectType.SpacePlanning.Models.FFECatalog;
-using AdministratorConsole.ProjectType.SpacePlanning.Models.Report;
-using AdministratorConsole.ProjectType.SpacePlanning.Models.RoomTypeCode;
 using AdministratorConsole.ProjectType.SpacePlanning.Service;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.FFERequirementsImport;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers;
@@ -22,7 +12,6 @@ using AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers.Spreadsheet;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.ProjectSetup;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.Setup;
 using AdministratorConsole.Core.Models.DB;
-using AdministratorConsole.Infrastructure;
 using AdministratorConsole.Models.Shared.MenuNavigation;
 using AdministratorConsole.ProjectType.SpacePlanning.DataAccess;
 using DevExpress.Spreadsheet;
@@ -36,6 +25,7 @@ using System.IO;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
+using AdministratorConsole.ProjectType.SpacePlanning.Models.FFECatalog;
 
 namespace AdministratorConsole.ProjectType.SpacePlanning.Web
 {

@@ -49,20 +49,6 @@ namespace SpacePlanning.Web.Tests
 
         private IProjectProgramService Program => AdministratorConsole.ProjectType.SpacePlanning.Helpers.ProjectProgramServiceHelper.GetProgramServiceInstance(_site.Project.ExternalId);
 
-        /// <summary>The upload control's file, as the browser posts it.</summary>
-        private class PostedFile : HttpPostedFileBase
-        {
-            private readonly Stream _content;
-            private readonly string _name;
-
-            public PostedFile(string path) { _content = new MemoryStream(File.ReadAllBytes(path)); _name = Path.GetFileName(path); }
-
-            public override int ContentLength => (int)_content.Length;
-            public override string FileName => _name;
-            public override string ContentType => "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet";
-            public override Stream InputStream => _content;
-        }
-
         [Fact]
         public void ProgramRequirementsAreExportedAndTheLevelsImportedBackThroughTheWizard()
         {
@@ -78,7 +64,7 @@ namespace SpacePlanning.Web.Tests
             using (var target = File.Create(file)) stream.CopyTo(target);
             using (var book = new XLWorkbook(file))
             {
-                Assert.Equal(new[] { "Program", "Room Types", "Levels", "Functional Area", "Departments" }.Take(book.Worksheets.Count), book.Worksheets.Select(w => w.Name));
+                Assert.Equal(new[] { "Program", "Room Types", "Levels" }, book.Worksheets.Select(w => w.Name).Take(3));
                 var program = book.Worksheet("Program");
                 Assert.Contains(program.RowsUsed().Skip(1), r => r.Cell(3).GetString() == "Exam Room" && r.Cell(4).GetDouble() == 4 && r.Cell(6).GetString() == "Upper");
             }
@@ -87,9 +73,7 @@ namespace SpacePlanning.Web.Tests
             _site.Controller().ClearLevelData(_site.Project.ExternalId);
             Assert.Empty(new LevelRepository().GetLevels(_site.Project.Id));
 
-            _site.Controller();
-            SpacePlanningController.ProgramUploadHelper.UcProgramImport_FileUploadComplete(null,
-                new FileUploadCompleteEventArgs(new UploadedFile(new PostedFile(file), SpacePlanningController.FileUploadHelper.ValidationSettings)));
+            _site.Upload(new SpacePlanningController.ProgramUploadBinder(), "ucProgramImport", file);
             _site.Controller(Project + "&TypeOfData=0").Step1UploadSpreadsheet();
             _site.Controller(Project + "&step2next=Next&cbLevels=C&Level=Sheet: Levels").Step2MappingTables();
             _site.Controller(Project + "&step3next=Next&LevelExternalId=0&LevelName=1&LevelNSF=2&LevelRevitLevel=3&LevelTotalArea=4").Step3MappingData(null);

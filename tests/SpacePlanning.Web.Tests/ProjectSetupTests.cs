@@ -1,7 +1,13 @@
+using System.IO;
 using System.Linq;
+using System.Web;
+using AdministratorConsole.ProjectType.SpacePlanning.Web;
+using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.Paremeters;
+using ClosedXML.Excel;
 using System.Web.Mvc;
 using AdministratorConsole.ProjectType.SpacePlanning.DataAccess.Repository;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.Parameters;
+using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.ProjectSetup;
 using Xunit;
 
 namespace SpacePlanning.Web.Tests
@@ -24,21 +30,21 @@ namespace SpacePlanning.Web.Tests
         [Fact]
         public void CalculatedParametersAreCheckedAgainstTheProjectsParameters()
         {
-            _site.Controller().InsertParameter(Form("Element", "RoomType", "Name", "Seats", "DataType", "Number", "IsCalculatedParameter", "false"));
+            _site.Controller().InsertParameter(Form("Element", "RoomType", "Name", "Seats", "DataType", "Number", "IsCalculatedParameter", "U"));
 
             var valid = (ValidateCalculatedParameterResponse)((JsonResult)_site.Controller().ValidateFormula(
-                Form("Element", "RoomType", "Name", "SeatArea", "DataType", "Number", "IsCalculatedParameter", "true", "Formula", "[Area] / [Seats]"))).Data;
+                Form("Element", "RoomType", "Name", "SeatArea", "DataType", "Number", "IsCalculatedParameter", "C", "Formula", "[Area] / [Seats]"))).Data;
             var unknown = (ValidateCalculatedParameterResponse)((JsonResult)_site.Controller().ValidateFormula(
-                Form("Element", "RoomType", "Name", "SeatArea", "DataType", "Number", "IsCalculatedParameter", "true", "Formula", "[Area] / [Chairs]"))).Data;
+                Form("Element", "RoomType", "Name", "SeatArea", "DataType", "Number", "IsCalculatedParameter", "C", "Formula", "[Area] / [Chairs]"))).Data;
             var broken = (ValidateCalculatedParameterResponse)((JsonResult)_site.Controller().ValidateFormula(
-                Form("Element", "RoomType", "Name", "SeatArea", "DataType", "Number", "IsCalculatedParameter", "true", "Formula", "[Area] / ("))).Data;
+                Form("Element", "RoomType", "Name", "SeatArea", "DataType", "Number", "IsCalculatedParameter", "C", "Formula", "[Area] / ("))).Data;
 
             Assert.True(valid.IsValid, valid.ErrorMessage);
             Assert.False(unknown.IsValid);
             Assert.Contains("Chairs", unknown.ErrorMessage);
             Assert.False(broken.IsValid);
 
-            _site.Controller().InsertParameter(Form("Element", "RoomType", "Name", "SeatArea", "DataType", "Number", "IsCalculatedParameter", "true", "Formula", "[Area] / [Seats]"));
+            _site.Controller().InsertParameter(Form("Element", "RoomType", "Name", "SeatArea", "DataType", "Number", "IsCalculatedParameter", "C", "Formula", "[Area] / [Seats]"));
             var parameters = new ParametersRepository().GetParameters(_site.Project.Id).ToList();
             Assert.Equal("RoomType", parameters.Single(p => p.Name == "SeatArea").Element);
             Assert.False(parameters.Single(p => p.Name == "SeatArea").HasError);
@@ -47,8 +53,8 @@ namespace SpacePlanning.Web.Tests
         [Fact]
         public void RoomTypesGetTheirCalculatedParameterValues()
         {
-            _site.Controller().InsertParameter(Form("Element", "RoomType", "Name", "Desks", "DataType", "Number", "IsCalculatedParameter", "false"));
-            _site.Controller().InsertParameter(Form("Element", "RoomType", "Name", "DeskArea", "DataType", "Number", "IsCalculatedParameter", "true", "Formula", "[Area] / [Desks]"));
+            _site.Controller().InsertParameter(Form("Element", "RoomType", "Name", "Desks", "DataType", "Number", "IsCalculatedParameter", "U"));
+            _site.Controller().InsertParameter(Form("Element", "RoomType", "Name", "DeskArea", "DataType", "Number", "IsCalculatedParameter", "C", "Formula", "[Area] / [Desks]"));
 
             _site.Controller().AddEditRoomTypes(Form("Id", "-1", "Name", "Open Office", "Area", "120", "GrossFactor", "1.2", "Occupancy", "12", "Code", "OPN", "Desks", "10"));
 
@@ -75,6 +81,57 @@ namespace SpacePlanning.Web.Tests
             Assert.Equal(950m, new LevelRepository().GetLevel(level.Id).NetSquareFeet);
             Assert.Equal("Ground Floor", new LevelRepository().GetLevel(level.Id).Name);
             Assert.Equal(clinic.Id, new DepartmentRepository().GetDepartments(_site.Project.Id).Single(d => d.Name == "Exam").ParentId);
+        }
+    
+
+        [Fact]
+        public void ProgramSettingsAreSavedAndOneRoomPerRequirementIsEnforced()
+        {
+            _site.Controller().FFECatalogsAddNewPartial(new AdministratorConsole.ProjectType.SpacePlanning.Entities.FFECatalog { Name = "Clinic Catalog", IsActive = true });
+            var catalog = new FFECatalogRepository().GetAll().Single(c => c.Name == "Clinic Catalog");
+            var program = AdministratorConsole.ProjectType.SpacePlanning.Helpers.ProjectProgramServiceHelper.GetProgramServiceInstance(_site.Project.ExternalId);
+            _site.Controller().AddEditRoomTypes(Form("Id", "-1", "Name", "Consult", "Area", "14", "GrossFactor", "1", "Occupancy", "2", "Code", ""));
+            var roomType = new RoomTypeRepository().GetRoomTypes(_site.Project.Id).Single(r => r.Name == "Consult");
+            program.AddRequirement(new AdministratorConsole.ProjectType.SpacePlanning.Entities.Requirement { RoomTypeId = roomType.Id, NoRooms = 6, Area = 14, CreatedBy = "test" });
+
+            _site.Controller().Setup(new PostProgramSetupViewModel { ExternalId = _site.Project.ExternalId, Units = "Metric", FFECatalog = catalog.ExternalId, IsRoomRequirementOneToOne = false });
+            Assert.Equal(6, program.GetRequirements().Single(r => r.RoomTypeId == roomType.Id).NoRooms);
+            _site.Controller().Setup(new PostProgramSetupViewModel { ExternalId = _site.Project.ExternalId, Units = "Metric", FFECatalog = catalog.ExternalId, IsRoomRequirementOneToOne = true });
+
+            var settings = (ProgramSetupViewModel)((ViewResult)_site.Controller().Setup(_site.Project.ExternalId)).Model;
+            Assert.Equal("Metric", settings.Units);
+            Assert.Equal(catalog.ExternalId, settings.FFECatalog);
+            Assert.True(settings.IsRoomRequirementOneToOne);
+            Assert.Contains(settings.Catalog, c => c.Name == "Clinic Catalog");
+            Assert.Equal(catalog.Id, new ProjectSettingRepository().GetActiveFFECatalog(_site.Project.Id).Id);
+            Assert.Equal(1, program.GetRequirements().Single(r => r.RoomTypeId == roomType.Id).NoRooms);
+        }
+    
+
+        [Fact]
+        public void ParametersAreImportedFromTheFilledInSampleTemplate()
+        {
+            var file = Path.Combine(_site.NewFolder(), "parameters.xlsx");
+            using (var stream = ((FileStreamResult)_site.Controller().DownloadParametersSampleTemplate()).FileStream)
+            using (var book = new XLWorkbook(stream))
+            {
+                var sheet = book.Worksheet("Parameters");
+                Assert.Equal("Element", sheet.Cell(1, 1).GetString());
+                sheet.Cell(2, 1).Value = "Requirement"; sheet.Cell(2, 2).Value = "Finish"; sheet.Cell(2, 3).Value = "Text"; sheet.Cell(2, 4).Value = "Floor finish";
+                sheet.Cell(3, 1).Value = "RoomType"; sheet.Cell(3, 2).Value = "Sinks"; sheet.Cell(3, 3).Value = "Number"; sheet.Cell(3, 4).Value = "Sinks per room";
+                book.SaveAs(file);
+            }
+
+            _site.Upload(new SpacePlanningController.ParametersUploadBinder(), "ucParameterImport", file);
+            _site.Controller("ExternalId=" + _site.Project.ExternalId + "&TypeOfData=1").Step1UploadParametersSpreadsheet();
+            var uploadInfo = (ParameterUploadInfo)HttpContext.Current.Session["ParameterUploadInfo"];
+            Assert.Empty(uploadInfo.Errors);
+            _site.Controller("ExternalId=" + _site.Project.ExternalId + "&step2next=Next").Step2UploadParameterSpreadsheetValidation();
+
+            var parameters = new ParametersRepository().GetParameters(_site.Project.Id).ToList();
+            Assert.Equal("Requirement", parameters.Single(p => p.Name == "Finish").Element);
+            Assert.Equal("Sinks per room", parameters.Single(p => p.Name == "Sinks").Description);
+            Assert.False(File.Exists(uploadInfo.Spreadsheet.FilePath));
         }
     }
 }

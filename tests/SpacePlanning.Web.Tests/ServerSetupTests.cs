@@ -5,6 +5,7 @@ using System.Web.Mvc;
 using AdministratorConsole.ProjectType.SpacePlanning.Entities;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.FFERequirementsImport;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.Setup;
+using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.ServerSetup;
 using ClosedXML.Excel;
 using Xunit;
 
@@ -72,6 +73,19 @@ namespace SpacePlanning.Web.Tests
 
             Assert.Equal("Private office", ((System.Collections.Generic.IEnumerable<RoomTypeCode>)((PartialViewResult)_site.Controller().RoomTypeCodesPartial()).Model).Single(c => c.Code == "OFF").Description);
             Assert.DoesNotContain((System.Collections.Generic.IEnumerable<DepartmentCode>)((PartialViewResult)_site.Controller().DepartmentCodesPartial()).Model, c => c.Code == "ADM");
+        }
+    
+
+        [Fact]
+        public void TerminologyRenamesTheProgramHierarchy()
+        {
+            _site.Controller().UpdateTerminology(new FormCollection { { "FunctionalArea", "Wing" }, { "Department", "Unit" }, { "SubDepartment", "Sub Unit" }, { "Level", "Floor" } });
+
+            var terminology = (TerminologySettingViewModel)((ViewResult)_site.Controller().Terminology()).Model;
+
+            Assert.Equal("Space Programming Terminology", terminology.Category);
+            Assert.Equal("Wing", terminology.Settings["FunctionalArea"].Value);
+            Assert.Equal("Sub Unit", terminology.Settings["SubDepartment"].Value);
         }
     }
 }

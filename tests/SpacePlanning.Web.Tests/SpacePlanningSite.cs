@@ -39,7 +39,6 @@ namespace SpacePlanning.Web.Tests
 
         public SpacePlanningSite()
         {
-            log4net.Config.BasicConfigurator.Configure(); // DEBUG
             _dataFolder = Path.Combine(Path.GetTempPath(), "spaceplanning-web-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(_dataFolder);
             var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -123,6 +122,18 @@ namespace SpacePlanning.Web.Tests
             return controller;
         }
 
+        /// <summary>Posts a file to the upload control of that name, through the action's upload binder.</summary>
+        public void Upload(IModelBinder binder, string name, string path)
+        {
+            var controller = Controller();
+            ((PageContext)controller.ControllerContext.HttpContext).Files[name] = new PostedFile(path);
+            binder.BindModel(controller.ControllerContext, new ModelBindingContext
+            {
+                ModelName = name,
+                ModelMetadata = new ModelMetadata(new EmptyModelMetadataProvider(), null, null, typeof(IEnumerable<DevExpress.Web.UploadedFile>), null)
+            });
+        }
+
         /// <summary>One session across the requests of a test run, as the browser keeps it.</summary>
         public HttpSessionStateContainer Session { get; } = new HttpSessionStateContainer("spaceplanning", new SessionStateItemCollection(),
             new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
@@ -137,7 +148,7 @@ namespace SpacePlanning.Web.Tests
     /// <summary>A request sent from a page of the site (the referrer the department tree's callbacks read).</summary>
     internal class PageContext : HttpContextWrapper
     {
-        private readonly HttpRequestBase _request;
+        private readonly PageRequest _request;
 
         public PageContext(HttpContext context, string referrer) : base(context)
         {
@@ -146,6 +157,8 @@ namespace SpacePlanning.Web.Tests
 
         public override HttpRequestBase Request => _request;
 
+        public Dictionary<string, HttpPostedFileBase> Files => _request.PostedFiles.Files;
+
         private class PageRequest : HttpRequestWrapper
         {
             private readonly string _referrer;
@@ -153,7 +166,35 @@ namespace SpacePlanning.Web.Tests
             public PageRequest(HttpRequest request, string referrer) : base(request) { _referrer = referrer; }
 
             public override Uri UrlReferrer => _referrer == null ? base.UrlReferrer : new Uri(_referrer);
+
+            public PostedFileCollection PostedFiles { get; } = new PostedFileCollection();
+
+            public override HttpFileCollectionBase Files => PostedFiles;
         }
+
+        private class PostedFileCollection : HttpFileCollectionBase
+        {
+            public Dictionary<string, HttpPostedFileBase> Files { get; } = new Dictionary<string, HttpPostedFileBase>();
+
+            public override int Count => Files.Count;
+            public override string[] AllKeys => Files.Keys.ToArray();
+            public override HttpPostedFileBase this[int index] => Files.Values.ElementAt(index);
+            public override HttpPostedFileBase this[string name] => Files.TryGetValue(name, out var file) ? file : null;
+        }
+    }
+
+    /// <summary>The upload control's file, as the browser posts it.</summary>
+    internal class PostedFile : HttpPostedFileBase
+    {
+        private readonly Stream _content;
+        private readonly string _name;
+
+        public PostedFile(string path) { _content = new MemoryStream(File.ReadAllBytes(path)); _name = Path.GetFileName(path); }
+
+        public override int ContentLength => (int)_content.Length;
+        public override string FileName => _name;
+        public override string ContentType => "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet";
+        public override Stream InputStream => _content;
     }
 
     [CollectionDefinition("SpacePlanning site")]

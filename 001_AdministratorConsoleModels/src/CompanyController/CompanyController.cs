@@ -1,4 +1,3 @@
-using AdministratorConsole.Core.Services.Tasks;
 using AdministratorConsole.Core.Helpers;
 using AdministratorConsole.Core.Models.DB;
 using AdministratorConsole.Models.Shared.MenuNavigation;

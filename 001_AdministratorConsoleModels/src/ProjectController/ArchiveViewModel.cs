@@ -1,5 +1,4 @@
 using AdministratorConsole.Core.Models.DB;
-using AdministratorConsole.Core.DataAccess.Factories;
 using System.Collections.Generic;
 using AdministratorConsole.Models.ProjectController.Partials;
 

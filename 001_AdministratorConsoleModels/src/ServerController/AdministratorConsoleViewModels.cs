@@ -15,6 +15,7 @@ using System.IO;
 using System.ComponentModel.DataAnnotations;
 using System.Web.Mvc;
 using TaskActionAPI;
+using CentralServerWebservices.Helpers;
 
 namespace AdministratorConsole.Models.ServerController
 {

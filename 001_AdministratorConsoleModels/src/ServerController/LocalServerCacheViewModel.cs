@@ -1,7 +1,6 @@
 using AdministratorConsole.Core.Helpers;
 using AdministratorConsole.Core.Models.DB;
 using DevExpress.Web.Mvc;
-using DevExpress.Web.Mvc.Internal.ExtensionsFactories;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using AdministratorConsole.Core.Models.DB;
 using AdministratorConsole.Models.Shared.MenuNavigation;
 using AdministratorConsole.Models.TaskController.Partials;
+using AdministratorConsole.Models.ProjectTasksController.Partials;
 
 namespace AdministratorConsole.Models.TaskController
 {

@@ -1,6 +1,7 @@
 using AdministratorConsole.Core;
 using AdministratorConsole.Core.Factories;
 using AdministratorConsole.Core.Helpers;
+using Dalrafen.Tasks.Helpers;
 using AdministratorConsole.Core.Models.DB;
 using AdministratorConsole.Models.Shared.MenuNavigation;
 using AdministratorConsole.Properties;

@@ -1028,7 +1028,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers
                         InsertOrUpdateRecord(newProgramRecord, isUpdate, ref added, ref updated);
 
                         //Assign Custom Parameters to the new or updated program
-                        if (programDataRange.Source == ProgramDataType.Requirement)
+                        if (programDataRange.Source == ProgramDataType.Program)
                         {
                             var programRecordId = newProgramRecord.Id;
                             foreach (var parameter in customParameters)

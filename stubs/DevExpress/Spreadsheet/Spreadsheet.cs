@@ -143,8 +143,12 @@ namespace DevExpress.Spreadsheet
             return last == null ? Range.FromLTRB(0, 0, 0, 0)
                 : Range.FromLTRB(0, 0, last.Address.ColumnNumber - 1, last.Address.RowNumber - 1);
         }
+    }
 
-        public void Import(IEnumerable data, int firstRowIndex, int firstColumnIndex, DataSourceImportOptions options)
+    public static class WorksheetExtensions
+    {
+        /// <summary>Writes one row per item from (firstRowIndex, firstColumnIndex), one column per property name.</summary>
+        public static void Import(this Worksheet worksheet, IEnumerable data, int firstRowIndex, int firstColumnIndex, DataSourceImportOptions options)
         {
             var row = firstRowIndex;
             foreach (var item in data)
@@ -154,18 +158,12 @@ namespace DevExpress.Spreadsheet
                 for (var i = 0; i < names.Length; i++)
                 {
                     var value = type.GetProperty(names[i])?.GetValue(item);
-                    var cell = Sheet.Cell(row + 1, firstColumnIndex + i + 1);
+                    var cell = worksheet.Sheet.Cell(row + 1, firstColumnIndex + i + 1);
                     if (value != null) cell.Value = value is Enum ? value.ToString() : value;
                 }
                 row++;
             }
         }
-    }
-
-    public static class WorksheetExtensions
-    {
-        public static void Import(Worksheet worksheet, IEnumerable data, int firstRowIndex, int firstColumnIndex, DataSourceImportOptions options)
-            => worksheet.Import(data, firstRowIndex, firstColumnIndex, options);
     }
 
     public class DataSourceImportOptions

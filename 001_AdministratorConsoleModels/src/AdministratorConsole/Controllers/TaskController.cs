@@ -1,4 +1,7 @@
 using AdministratorConsole.Core.DataAccess;
+using AdministratorConsole.Core.DataAccess.Classes;
+using AdministratorConsole.Core.DataAccess.Interfaces;
+using AdministratorConsole.Core.Globals;
 using AdministratorConsole.Core.Helpers;
 using AdministratorConsole.Core.Models.DB;
 using AdministratorConsole.Core.Services;
@@ -19,6 +22,29 @@ namespace AdministratorConsole.Controllers
 {
     public partial class TaskController : Controller
     {
+        private readonly ProjectService _projectService;
+        private readonly ITaskProcessorDataRepository _taskProcessorDataAccess;
+        private readonly TaskProcessorService _taskProcessorService;
+        private readonly DalrafenService _dalrafenService;
+        private readonly OfficeService _officeService;
+        private readonly OfficeFallbackService _officeFallbackService;
+        private readonly TasksService _tasksService;
+        private readonly ISystemAlertDataRepository _systemAlertDataAccess;
+        private readonly TaskServerGlobalSettingService _taskServerGlobalSettingService;
+
+        public TaskController()
+        {
+            _projectService = new ProjectService(DatabaseConnectionStrings.DatabaseConnectionString, DatabaseConnectionStrings.ProjectConnectionString);
+            _taskProcessorDataAccess = new TaskProcessorDataRepository(DatabaseConnectionStrings.DatabaseConnectionString);
+            _taskProcessorService = new TaskProcessorService(DatabaseConnectionStrings.DatabaseConnectionString, DatabaseConnectionStrings.ProjectConnectionString);
+            _dalrafenService = new DalrafenService();
+            _officeService = new OfficeService(DatabaseConnectionStrings.DatabaseConnectionString);
+            _officeFallbackService = new OfficeFallbackService(DatabaseConnectionStrings.DatabaseConnectionString);
+            _tasksService = new TasksService(DatabaseConnectionStrings.DatabaseConnectionString, DatabaseConnectionStrings.ProjectConnectionString);
+            _systemAlertDataAccess = new SystemAlertDataRepository(DatabaseConnectionStrings.DatabaseConnectionString);
+            _taskServerGlobalSettingService = new TaskServerGlobalSettingService(DatabaseConnectionStrings.DatabaseConnectionString);
+        }
+
         /// <summary>
         /// Tasks -> TaskServers Page
         /// </summary>

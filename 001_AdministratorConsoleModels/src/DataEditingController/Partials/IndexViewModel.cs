@@ -2,7 +2,6 @@ using AdministratorConsole.Core.Helpers;
 using AdministratorConsole.Core.Models.DB;
 using AdministratorConsole.Models.Shared.MenuNavigation;
 using AdministratorConsole.Properties;
-using VelbeDor.GlueAdapter;
 using System.Collections.Generic;
 
 namespace AdministratorConsole.Models.DataEditingController.Partials

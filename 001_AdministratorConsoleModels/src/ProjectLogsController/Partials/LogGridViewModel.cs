@@ -1,7 +1,6 @@
 using AdministratorConsole.Core.Models.DB;
 using AdministratorConsole.Models.Shared.MenuNavigation;
 using AdministratorConsole.Properties;
-using VelbeDor.GlueAdapter;
 using System;
 using System.Collections.Generic;
 

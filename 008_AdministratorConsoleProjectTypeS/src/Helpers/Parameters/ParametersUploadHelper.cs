@@ -6,15 +6,12 @@ using System.Reflection;
 using System.Web;
 using System.Web.UI;
 using AdministratorConsole.Core.Globals;
-using AdministratorConsole.Core.Services.External;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.ParametersImport;
-using AdministratorConsole.Core.DataAccess.Models;
 using AdministratorConsole.Core.DataAccess;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Model.Paremeters;
-using AdministratorConsole.Core.DataAccess.Repositories;
 using static AdministratorConsole.Core.Helpers.SystemSettingsHelper;
 using AdministratorConsole.Core.Helpers;
-using static SpacePlanningController;
+using static AdministratorConsole.ProjectType.SpacePlanning.Web.SpacePlanningController;
 
 namespace AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers.Parameters
 {

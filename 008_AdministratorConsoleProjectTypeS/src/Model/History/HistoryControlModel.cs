@@ -1,6 +1,5 @@
-using AdministratorConsole.ProjectType.SpacePlanning.Models.Entities;
-using AdministratorConsole.ProjectType.SpacePlanning.Models.History;
 using System.Collections.Generic;
+using AdministratorConsole.ProjectType.SpacePlanning.Models.History;
 
 namespace AdministratorConsole.ProjectType.SpacePlanning.Web.Model.History
 {

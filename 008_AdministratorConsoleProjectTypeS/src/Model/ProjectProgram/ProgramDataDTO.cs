@@ -1,4 +1,3 @@
-using AdministratorConsole.ProjectType.SpacePlanning.UI.ProjectObjects.Validators;
 using AdministratorConsole.ProjectType.SpacePlanning.Entities;
 using AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers;
 using DevExpress.Spreadsheet;

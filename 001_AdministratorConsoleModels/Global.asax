@@ -1,0 +1,1 @@
+<%@ Application Inherits="AdministratorConsole.MvcApplication" Language="C#" %>

@@ -1,0 +1,10 @@
+
+namespace AdministratorConsole.Models.Shared
+{
+    public enum ValidationStatusEnum
+    {
+        Valid,
+        Warning,
+        Error
+    }
+}
