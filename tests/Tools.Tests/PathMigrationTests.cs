@@ -55,9 +55,9 @@ namespace Tools.Tests
             }
         }
 
-        public string Read(string sql)
+        public string Read(string sql, string connectionString = null)
         {
-            using (var conn = new SqlConnection(ConnectionString))
+            using (var conn = new SqlConnection(connectionString ?? ConnectionString))
             {
                 conn.Open();
                 return (string)new SqlCommand(sql, conn).ExecuteScalar();

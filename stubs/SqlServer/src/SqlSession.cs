@@ -157,6 +157,7 @@ namespace SqlServerStandIn
             internal TokenWriter W;
             internal Dictionary<string, object> Vars;
             internal bool Rpc;
+            internal HashSet<string> Tables = new HashSet<string>(StringComparer.OrdinalIgnoreCase);   // DECLARE @v TABLE: temp table "#v"
         }
 
         private sealed class StopBatch : Exception { }
@@ -186,6 +187,8 @@ namespace SqlServerStandIn
                 w.Error(50000, e.GetType().Name + ": " + e.Message, 16);
                 failed = true;
             }
+            foreach (var table in run.Tables)
+                Exec("DROP TABLE IF EXISTS temp." + new Tok(TokKind.Name, "#" + table.Substring(1)).Sql(), quiet: true);
             if (rpc)
             {
                 w.ReturnStatus(failed ? -6 : 0);
@@ -240,9 +243,14 @@ namespace SqlServerStandIn
 
         private void RunSimple(List<Tok> t, Run run)
         {
+            if (run.Tables.Count > 0)
+                t = t.Select(x => x.Kind == TokKind.Var && run.Tables.Contains(x.Text) ? new Tok(TokKind.Name, "#" + x.Text.Substring(1)) : x).ToList();
             string w0 = Word(t, 0), w1 = Word(t, 1);
             switch (w0)
             {
+                case "MERGE":
+                    Merge(t, run);
+                    return;
                 case "USE":
                     UseDatabase(Significant(t)[1].Text, run);
                     return;
@@ -587,6 +595,18 @@ namespace SqlServerStandIn
             {
                 var d = Significant(def);
                 if (d.Count == 0 || d[0].Kind != TokKind.Var) continue;
+                if (d.Count > 1 && d[1].Is("TABLE"))
+                {
+                    var name = new Tok(TokKind.Name, "#" + d[0].Text.Substring(1));
+                    var create = TSql.Tokenize("CREATE TABLE ");
+                    create.Add(name);
+                    create.AddRange(def.Skip(def.IndexOf(d[1]) + 1));
+                    var ddl = new Translator { Database = Database, Attach = AttachDatabase };
+                    Exec("DROP TABLE IF EXISTS temp." + name.Sql(), quiet: true);
+                    Exec(TSql.Render(ddl.CreateTable(ddl.Names(create))));
+                    run.Tables.Add(d[0].Text);
+                    continue;
+                }
                 int eq = def.FindIndex(x => x.IsP("="));
                 object value = null;
                 if (eq >= 0)
@@ -598,6 +618,78 @@ namespace SqlServerStandIn
                 run.Vars[d[0].Text] = value;
             }
         }
+
+        /// <summary>
+        /// MERGE target USING (VALUES (...), ...) AS alias (columns) ON ... WHEN NOT MATCHED THEN INSERT (columns) VALUES (...)
+        /// [OUTPUT ... INTO table]: inserts the source rows in order, each one's OUTPUT values after it.
+        /// </summary>
+        private void Merge(List<Tok> t, Run run)
+        {
+            var s = Significant(t);
+            int at = s[1].Is("INTO") ? 2 : 1, usingAt = s.FindIndex(x => x.Is("USING")), k = usingAt + 3;
+            if (usingAt < 0 || !s[usingAt + 1].IsP("(") || !s[usingAt + 2].Is("VALUES"))
+                throw new SqlError(156, "The stand-in supports only MERGE ... USING (VALUES ...).");
+            var target = s.GetRange(at, usingAt - at);
+            var rows = new List<List<List<Tok>>>();
+            while (s[k].IsP("("))
+            {
+                rows.Add(TSql.Args(s, k, out int close));
+                k = s[close + 1].IsP(",") ? close + 2 : close + 1;
+            }
+            k += s[k + 1].Is("AS") ? 2 : 1;
+            string alias = s[k].Text;
+            var columns = TSql.Args(s, k + 1, out _);
+            int insertAt = s.FindIndex(k, x => x.Is("INSERT"));
+            var insertColumns = TSql.Args(s, insertAt + 1, out int c1);
+            var values = TSql.Args(s, c1 + 2, out int c2);
+            int outputAt = c2 + 1 < s.Count && s[c2 + 1].Is("OUTPUT") ? c2 + 1 : -1, intoAt = outputAt < 0 ? -1 : s.FindIndex(outputAt, x => x.Is("INTO"));
+            if (outputAt >= 0 && intoAt < 0)
+                throw new SqlError(156, "The stand-in supports only MERGE ... OUTPUT ... INTO.");
+            List<Tok> Row(List<Tok> expr, List<List<Tok>> row)
+            {
+                var r = new List<Tok>();
+                for (int i = 0; i < expr.Count; i++)
+                {
+                    int c = i + 2 < expr.Count && expr[i].Text.Equals(alias, StringComparison.OrdinalIgnoreCase) && expr[i + 1].IsP(".")
+                        ? columns.FindIndex(x => x[0].Text.Equals(expr[i + 2].Text, StringComparison.OrdinalIgnoreCase)) : -1;
+                    if (c < 0) { r.Add(expr[i]); continue; }
+                    r.Add(new Tok(TokKind.Punct, "("));
+                    r.AddRange(row[c]);
+                    r.Add(new Tok(TokKind.Punct, ")"));
+                    i += 2;
+                }
+                return r;
+            }
+            foreach (var row in rows)
+            {
+                var insert = Spaced(TSql.Tokenize("INSERT INTO").Concat(target).Append(new Tok(TokKind.Punct, "(")).Concat(Listed(insertColumns))
+                    .Concat(TSql.Tokenize(") VALUES (")).Concat(Listed(values.Select(v => Row(v, row)))).Append(new Tok(TokKind.Punct, ")")));
+                Query(Translate(insert, out _), run, out _);
+                if (outputAt < 0) continue;
+                var output = Spaced(TSql.Tokenize("INSERT INTO").Concat(s.Skip(intoAt + 1)).Append(new Tok(TokKind.Word, "SELECT"))
+                    .Concat(Row(s.GetRange(outputAt + 1, intoAt - outputAt - 1), row)).Append(new Tok(TokKind.Word, "FROM")).Concat(target).Concat(TSql.Tokenize("AS INSERTED")));
+                var sql = Translate(output, out _);
+                sql.AddRange(TSql.Tokenize(" WHERE INSERTED.rowid = last_insert_rowid()"));
+                Query(sql, run, out _);
+            }
+            Done(run, 0xC3, rows.Count);
+        }
+
+        /// <summary>The tokens with one space between each two, none around a dot.</summary>
+        private static List<Tok> Spaced(IEnumerable<Tok> tokens)
+        {
+            var r = new List<Tok>();
+            foreach (var tok in tokens.Where(x => x.Kind != TokKind.Space))
+            {
+                if (r.Count > 0 && !tok.IsP(".") && !r[r.Count - 1].IsP("."))
+                    r.Add(new Tok(TokKind.Space, " "));
+                r.Add(tok);
+            }
+            return r;
+        }
+
+        private static IEnumerable<Tok> Listed(IEnumerable<List<Tok>> items) =>
+            items.SelectMany((x, i) => i == 0 ? x : x.Prepend(new Tok(TokKind.Punct, ",")));
 
         private void Exec(List<Tok> t, Run run)
         {

@@ -307,6 +307,8 @@ namespace SqlServerStandIn
                 return true;
             if (InCase(so))
                 return true;
+            if (firstWord == "MERGE")    // a MERGE ends only at its semicolon
+                return true;
             if (tok.Is("SELECT") && (firstWord == "INSERT" || firstWord == "WITH") && !sawSelect && !sawValues)
                 return true;
             if (tok.Is("SET") && firstWord == "UPDATE" && !sawSet)
