@@ -8,6 +8,7 @@ using System.Net;
 using System.Net.Sockets;
 using AdministratorConsole.Core.Globals;
 using AdministratorConsole.Core.Models.DB;
+using AdministratorConsole.Core.Models.DB.Tests;
 using SpacePlanning.Tests;
 using Xunit;
 
@@ -46,14 +47,7 @@ namespace AdministratorConsole.Core.DataAccess.Tests
         public string NewDatabase()
         {
             string connectionString = ConnectionString("SelvaTia" + (++_databases));
-            using (var context = new RevitDataContext(connectionString))
-            {
-                foreach (var property in typeof(IRevitDataContext).GetProperties().Where(p => p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(ITable<>)))
-                {
-                    property.GetValue(context);
-                }
-                context.CreateDatabase();
-            }
+            SelvaTiaSchema.Create(connectionString);
             DatabaseConnectionStrings.DatabaseConnectionString = connectionString;
             DatabaseConnectionStrings.ProjectConnectionString = ConnectionString("[DatabaseName]");
             return connectionString;

@@ -24,7 +24,7 @@ namespace AdministratorConsole.Core.Models.DB.Tests
         {
             using (var context = new RevitDataContext(_database.ConnectionString))
             {
-                foreach (var table in SelvaTiaDatabase.TablesOf(context))
+                foreach (var table in SelvaTiaSchema.TablesOf(context))
                 {
                     // Reading selects every mapped column, so each table must exist with all of them.
                     ((IEnumerable)table).Cast<object>().ToList();

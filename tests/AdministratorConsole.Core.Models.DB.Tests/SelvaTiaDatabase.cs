@@ -33,22 +33,10 @@ namespace AdministratorConsole.Core.Models.DB.Tests
 
             ConnectionString = $"Data Source=127.0.0.1,{port};Initial Catalog=SelvaTia;User ID=sa;Password=sa;Connect Timeout=30;";
             DatabaseConnectionStrings.DatabaseConnectionString = ConnectionString;
-            using (var context = new RevitDataContext(ConnectionString))
-            {
-                // Reading each table property enters its table in the model CreateDatabase builds.
-                TablesOf(context);
-                context.CreateDatabase();
-            }
+            SelvaTiaSchema.Create(ConnectionString);
         }
 
         public string ConnectionString { get; }
-
-        public static List<ITable> TablesOf(RevitDataContext context)
-        {
-            return typeof(IRevitDataContext).GetProperties()
-                .Where(p => p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(ITable<>))
-                .Select(p => (ITable)p.GetValue(context)).ToList();
-        }
 
         public void Dispose()
         {

@@ -9,6 +9,7 @@ using System.Net;
 using System.Net.Sockets;
 using AdministratorConsole.Core.Globals;
 using AdministratorConsole.Core.Models.DB;
+using AdministratorConsole.Core.Models.DB.Tests;
 using SpacePlanning.Tests;
 using Xunit;
 
@@ -44,15 +45,7 @@ namespace AdministratorConsole.Core.Tests
                 DatabaseConnectionStrings.MasterConnectionString = server + "Initial Catalog=master;";
                 ProjectConnectionString = DatabaseConnectionStrings.ProjectConnectionString.Replace("[DatabaseName]", ProjectDatabaseName);
 
-                using (var context = new RevitDataContext(DatabaseConnectionStrings.DatabaseConnectionString))
-                {
-                    // Reading each table property enters its table in the model CreateDatabase builds.
-                    foreach (var property in typeof(IRevitDataContext).GetProperties().Where(p => p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(ITable<>)))
-                    {
-                        property.GetValue(context);
-                    }
-                    context.CreateDatabase();
-                }
+                SelvaTiaSchema.Create(DatabaseConnectionStrings.DatabaseConnectionString);
                 Execute(DatabaseConnectionStrings.MasterConnectionString, "CREATE DATABASE " + ProjectDatabaseName);
             }
             catch

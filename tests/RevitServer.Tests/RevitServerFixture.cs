@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using AdministratorConsole.Core.Models.DB;
+using AdministratorConsole.Core.Models.DB.Tests;
 using SpacePlanning.Tests;
 using Xunit;
 
@@ -47,15 +48,7 @@ namespace RevitServer.Tests
         private string NewDatabase(int port, string database, string useSecureRequests, string localRevitServer)
         {
             string connectionString = $"Data Source=127.0.0.1,{port};Initial Catalog={database};User ID=sa;Password=sa;Connect Timeout=30;";
-            using (var context = new RevitDataContext(connectionString))
-            {
-                // Reading each table property enters its table in the model CreateDatabase builds.
-                foreach (var property in typeof(IRevitDataContext).GetProperties().Where(p => p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(ITable<>)))
-                {
-                    property.GetValue(context);
-                }
-                context.CreateDatabase();
-            }
+            SelvaTiaSchema.Create(connectionString);
             using (var context = new RevitDataContext(connectionString))
             {
                 context.SystemSettings.InsertOnSubmit(new SystemSetting { Name = "Use Secure Requests", Value = useSecureRequests, DataType = "bool" });

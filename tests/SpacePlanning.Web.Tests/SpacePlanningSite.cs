@@ -14,6 +14,7 @@ using System.Web.Routing;
 using System.Web.SessionState;
 using AdministratorConsole.Core.Globals;
 using AdministratorConsole.Core.Models.DB;
+using AdministratorConsole.Core.Models.DB.Tests;
 using AdministratorConsole.ProjectType.SpacePlanning.DataAccess;
 using AdministratorConsole.ProjectType.SpacePlanning.Service;
 using AdministratorConsole.ProjectType.SpacePlanning.Web;
@@ -53,14 +54,7 @@ namespace SpacePlanning.Web.Tests
                 DatabaseConnectionStrings.ProjectConnectionString = server + "Initial Catalog=[DatabaseName];";
                 DatabaseConnectionStrings.MasterConnectionString = server + "Initial Catalog=master;";
 
-                using (var context = new RevitDataContext(DatabaseConnectionStrings.DatabaseConnectionString))
-                {
-                    foreach (var property in typeof(IRevitDataContext).GetProperties().Where(p => p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(ITable<>)))
-                    {
-                        property.GetValue(context);
-                    }
-                    context.CreateDatabase();
-                }
+                SelvaTiaSchema.Create(DatabaseConnectionStrings.DatabaseConnectionString);
                 Execute(DatabaseConnectionStrings.MasterConnectionString, "CREATE DATABASE " + ProjectDatabaseName);
                 DBUpgrade.Upgrade();
 

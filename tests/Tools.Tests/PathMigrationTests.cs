@@ -4,7 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
+using StandIn = SpacePlanning.Tests.SqlServerStandIn;
 using Dalrafen.PathMigration.Access;
 using Microsoft.Data.SqlClient;
 using Xunit;
@@ -12,7 +12,7 @@ using Xunit;
 namespace Tools.Tests
 {
     /// <summary>
-    /// Runs the SQL Server stand-in (stubs/SqlServer, built beforehand) on a free port of
+    /// Runs the SQL Server stand-in (stubs/SqlServer) on a free port of
     /// 127.0.0.1 with an empty data folder, and makes a database holding the rows the path
     /// migration rewrites.
     /// </summary>
@@ -23,18 +23,13 @@ namespace Tools.Tests
 
         public SqlServerStandIn()
         {
-            var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!Directory.Exists(Path.Combine(dir.FullName, "stubs", "SqlServer"))) { dir = dir.Parent; }
-            var standIn = Path.Combine(dir.FullName, "stubs", "SqlServer", "bin", "Debug", "SqlServer.dll");
-            Assert.True(File.Exists(standIn), "Build the SQL Server stand-in first: dotnet build stubs/SqlServer");
-
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             var data = Path.Combine(Path.GetTempPath(), "PathMigrationTests" + Guid.NewGuid().ToString("N"));
-            _server = Process.Start(new ProcessStartInfo("dotnet", $"\"{standIn}\" --port {port} --data \"{data}\"") { UseShellExecute = false, RedirectStandardOutput = true });
-            _server.StandardOutput.ReadLine();
+            Directory.CreateDirectory(data);
+            _server = StandIn.Start(port, data);
 
             Execute($"Server=127.0.0.1,{port};Database=master;User Id=sa;Password=x", "CREATE DATABASE SelvaTia");
             ConnectionString = $"Server=127.0.0.1,{port};Database=SelvaTia;User Id=sa;Password=x";
@@ -66,7 +61,7 @@ namespace Tools.Tests
 
         public void Dispose()
         {
-            _server.Kill();
+            StandIn.Stop(_server);
         }
     }
 
