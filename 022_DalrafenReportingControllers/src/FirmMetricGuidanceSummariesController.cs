@@ -143,11 +143,10 @@ namespace DalrafenReporting.Controllers
                                 var helper = new SqlDataReaderHelper();
                                 // No join is made here, so Metric is not selected by this query,
                                 // unlike the collection Get.
-                                var furnitureTypes = helper.GetList<FirmMetricGuidanceSummary>(DatabaseHelper.ExecuteGetQuery(DatabaseConnectionStrings.DatabaseConnectionString, "SELECT * FROM FirmMetricGuidanceSummary WHERE ProjectId = @ProjectId AND ModelPath = @ModelPath", true, new Dictionary<string, object> { { "@ProjectId", project.Id }, { "@ModelPath", key } }));
+                                var furnitureTypes = helper.GetList<FirmMetricGuidanceSummary>(DatabaseHelper.ExecuteGetQuery(DatabaseConnectionStrings.DatabaseConnectionString, "SELECT * FROM FirmMetricGuidanceSummary WHERE ProjectId = @ProjectId AND Id = @Id", true, new Dictionary<string, object> { { "@ProjectId", project.Id }, { "@Id", key } }));
 
                                 // SingleResult over an empty sequence lets OData answer with not
-                                // found. If several rows share the ModelPath, the serializer will
-                                // fail on the extra rows.
+                                // found.
                                 return SingleResult.Create(furnitureTypes.AsQueryable());
                             }
                             else

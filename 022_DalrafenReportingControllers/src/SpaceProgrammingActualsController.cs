@@ -68,11 +68,10 @@ namespace DalrafenReporting.Controllers
 
                             var helper = new SqlDataReaderHelper();
 
-                            // [DatabaseName] here is only a placeholder in the text; the query
-                            // runs against the project database chosen through the connection
-                            // string below. The left joins keep spaces that have no model or
-                            // requirement.
-                            string query = $@"SELECT Actual.ExternalId,Actual.CADIdentifier,Actual.CADType,Actual.ActualArea, Actual.RequirementId, Actual.UniqueId, Actual.CreatedBy, Actual.CreatedDate, Actual.ModifiedBy, Actual.ModifiedDate, Actual.ModelRefId as ModelRefId, RM.Name as ModelName   FROM [DatabaseName].[dbo].[SpaceProgramActualSpace] ACTUAL   LEFT JOIN RevitModels RM ON RM.Id = Actual.ModelRefId   LEFT JOIN SpaceProgramRequirement REQ ON REQ.ReqId = ACTUAL.RequirementId";
+                            // The tables are named without a database, so the query runs
+                            // against the project database the connection string below names.
+                            // The left joins keep spaces that have no model or requirement.
+                            string query = $@"SELECT Actual.ExternalId,Actual.CADIdentifier,Actual.CADType,Actual.ActualArea, Actual.RequirementId, Actual.UniqueId, Actual.CreatedBy, Actual.CreatedDate, Actual.ModifiedBy, Actual.ModifiedDate, Actual.ModelRefId as ModelRefId, RM.Name as ModelName   FROM [SpaceProgramActualSpace] ACTUAL   LEFT JOIN RevitModels RM ON RM.Id = Actual.ModelRefId   LEFT JOIN SpaceProgramRequirement REQ ON REQ.ReqId = ACTUAL.RequirementId";
                             // The project connection string carries a [DatabaseName] token that is
                             // replaced with the project's own database, so each project reads its
                             // own copy of the tables.
@@ -142,10 +141,9 @@ namespace DalrafenReporting.Controllers
                             {
                                 _Log.Debug($"Project successfully retrieved");
                                 var helper = new SqlDataReaderHelper();
-                                // ExternalId goes in as the @eid parameter. The database name is
-                                // written into the text, so the connection string's database
-                                // decides which tables are read only where that name matches.
-                                string query = $@"SELECT Actual.ExternalId,Actual.CADIdentifier,Actual.CADType,Actual.ActualArea, Actual.RequirementId, Actual.UniqueId, Actual.CreatedBy, Actual.CreatedDate, Actual.ModifiedBy, Actual.ModifiedDate, Actual.ModelRefId as ModelRefId, RM.Name as ModelName   FROM [AdvancedFlat].[dbo].[SpaceProgramActualSpace] ACTUAL   LEFT JOIN RevitModels RM ON RM.Id = Actual.ModelRefId   LEFT JOIN SpaceProgramRequirement REQ ON REQ.ReqId = ACTUAL.RequirementId WHERE ACTUAL.ExternalId=@eid";
+                                // ExternalId goes in as the @eid parameter; the tables are those
+                                // of the project database the connection string names.
+                                string query = $@"SELECT Actual.ExternalId,Actual.CADIdentifier,Actual.CADType,Actual.ActualArea, Actual.RequirementId, Actual.UniqueId, Actual.CreatedBy, Actual.CreatedDate, Actual.ModifiedBy, Actual.ModifiedDate, Actual.ModelRefId as ModelRefId, RM.Name as ModelName   FROM [SpaceProgramActualSpace] ACTUAL   LEFT JOIN RevitModels RM ON RM.Id = Actual.ModelRefId   LEFT JOIN SpaceProgramRequirement REQ ON REQ.ReqId = ACTUAL.RequirementId WHERE ACTUAL.ExternalId=@eid";
                                 string connstr = DatabaseConnectionStrings.ProjectConnectionString.Replace("[DatabaseName]", project.ProjectDatabase);
                                 // The third argument and the dictionary make this a parameterized
                                 // call: the key from the URI becomes @eid and is never spliced

@@ -79,9 +79,17 @@ namespace DalrafenReporting.Controllers
                                 return (new List<SpaceProgFFERequirement>()).AsQueryable<SpaceProgFFERequirement>();
                             }
 
-                            // This is a direct unboxing cast, so the Value column must hold an
-                            // int. Any other stored type throws InvalidCastException here.
-                            int ffeCatalogId = (int)ffeSetting["Value"];
+                            // The setting's text is the ExternalId of the project's catalog, as the
+                            // SpacePlanning setup saves it; '' (no catalog set) finds none.
+                            var ffeCatalog = DatabaseHelper.ExecuteSingleGetQuery(DatabaseConnectionStrings.DatabaseConnectionString,
+                                "SELECT Id FROM SpaceProgramFFECatalog WHERE ExternalId=@p1", true,
+                                new Dictionary<string, object>() { { "p1", (string)ffeSetting["Value"] } });
+                            if (ffeCatalog == null)
+                            {
+                                _Log.Info("NOTE: Project " + project.Name + " does not have an FFE Catalog set.");
+                                return (new List<SpaceProgFFERequirement>()).AsQueryable<SpaceProgFFERequirement>();
+                            }
+                            int ffeCatalogId = (int)ffeCatalog["Id"];
 
                             // Reads the main database, not a per-project one. Although CAT is left
                             // joined, the CAT.FFECatalogId condition in WHERE drops requirements
@@ -157,8 +165,17 @@ namespace DalrafenReporting.Controllers
                                     return SingleResult.Create((new List<SpaceProgFFERequirement>()).AsQueryable<SpaceProgFFERequirement>());
                                 }
 
-                                // Value must be stored as an int for this unboxing to succeed.
-                                int ffeCatalogId = (int)ffeSetting["Value"];
+                                // The setting's text is the ExternalId of the project's catalog, as the
+                                // SpacePlanning setup saves it; '' (no catalog set) finds none.
+                                var ffeCatalog = DatabaseHelper.ExecuteSingleGetQuery(DatabaseConnectionStrings.DatabaseConnectionString,
+                                    "SELECT Id FROM SpaceProgramFFECatalog WHERE ExternalId=@p1", true,
+                                    new Dictionary<string, object>() { { "p1", (string)ffeSetting["Value"] } });
+                                if (ffeCatalog == null)
+                                {
+                                    _Log.Info("NOTE: Project " + project.Name + " does not have an FFE Catalog set.");
+                                    return SingleResult.Create((new List<SpaceProgFFERequirement>()).AsQueryable<SpaceProgFFERequirement>());
+                                }
+                                int ffeCatalogId = (int)ffeCatalog["Id"];
 
                                 // TOP 1 keeps the result to a single row, as SingleResult needs,
                                 // even if an ExternalId matched several catalog rows. This query

@@ -65,6 +65,14 @@ namespace DalrafenReporting.Tests
             Assert.Equal(HttpStatusCode.NotFound, _site.Get(ReportingSite.ProjectKey + "/project/Doors('d-9')").StatusCode);
         }
 
+        // B1: PipeMaterialTypes, a set of the project model, has its controller.
+        [Fact]
+        public void PipeMaterialTypesServesItsTable()
+        {
+            var row = Assert.Single(Read(ReportingSite.ProjectKey + "/project/PipeMaterialTypes")["value"].ToObject<JObject[]>());
+            Assert.Equal("Copper", (string)row["Material"]);
+        }
+
         // B1: ProjectTables serves any table of the project database named by the table parameter.
         [Fact]
         public void ProjectTablesServesTheNamedTable()
@@ -99,6 +107,23 @@ namespace DalrafenReporting.Tests
             var row = Assert.Single(guidance);
             Assert.Equal("Warnings", (string)row["Metric"]);
             Assert.Equal(12.0, (double)row["Value"]);
+        }
+
+        // B3: a guidance summary is read by its Id, the key of its model.
+        [Fact]
+        public void FirmMetricGuidanceSummaryIsReadByItsId()
+        {
+            var row = Read(ReportingSite.ProjectKey + "/metrics/FirmMetricGuidanceSummaries(" + _site.GuidanceSummaryId + ")");
+            Assert.Equal(_site.GuidanceSummaryId, (int)row["Id"]);
+            Assert.Equal("Tower/Arch.rvt", (string)row["ModelPath"]);
+        }
+
+        // B4: $count on an admin feed counts its rows in the database (LINQ to SQL's COUNT_BIG).
+        [Fact]
+        public void AdminFeedsCountTheirRows()
+        {
+            var tasks = Read(ReportingSite.AdminKey + "/admin/Tasks?$count=true");
+            Assert.Equal(1, (int)tasks["@odata.count"]);
         }
 
         // B4: the admin feeds list what the signed-in user may see, and need a key for the central

@@ -9,6 +9,8 @@ using System.Web.Http;
 using AdministratorConsole.Core.Globals;
 using AdministratorConsole.Core.Models.DB;
 using AdministratorConsole.Core.Tests;
+using AdministratorConsole.ProjectType.SpacePlanning.DataAccess;
+using AdministratorConsole.ProjectType.SpacePlanning.Service;
 using DalrafenReporting;
 using Xunit;
 
@@ -33,6 +35,7 @@ namespace DalrafenReporting.Tests
 
         public int ProjectId { get; }
         public int OtherProjectId { get; }
+        public int GuidanceSummaryId { get; }
 
         /// <summary>The "Report Query Location" (a folder per project) and "Project Query Location".</summary>
         public string QueryFolder { get; }
@@ -64,7 +67,10 @@ namespace DalrafenReporting.Tests
                 context.ExternalAccessKeys.InsertOnSubmit(new ExternalAccessKey { AccessKey = ProjectKey, RevitUserId = user.Id, ResourceName = "ProjectDatabase", QueryParams = "{\"Project\":\"" + ProjectExternalId + "\"}" });
                 context.ExternalAccessKeys.InsertOnSubmit(new ExternalAccessKey { AccessKey = AdminKey, RevitUserId = user.Id, ResourceName = "DalrafenDatabase", QueryParams = "{}" });
                 var guidance = new FirmMetricGuidance { Metric = "Warnings", Type = "Count", SourceApplication = "Revit" };
-                context.FirmMetricGuidanceSummaries.InsertOnSubmit(new FirmMetricGuidanceSummary { Project = project, FirmMetricGuidance = guidance, ModelPath = "Tower/Arch.rvt", Status = "OK", Value = 12, Created = new DateTime(2026, 1, 5) });
+                var guidanceSummary = new FirmMetricGuidanceSummary { Project = project, FirmMetricGuidance = guidance, ModelPath = "Tower/Arch.rvt", Status = "OK", Value = 12, Created = new DateTime(2026, 1, 5) };
+                context.FirmMetricGuidanceSummaries.InsertOnSubmit(guidanceSummary);
+                var schedule = new TaskSchedule { Project = project, Name = "Export", TaskType = "Export", Scope = "Project", Target = "Tower", ScheduleOption = "Daily", Enabled = true, LastModified = new DateTime(2026, 1, 5) };
+                context.TaskSchedules.InsertOnSubmit(schedule);
                 var other = new Project { ExternalId = "P-200", Name = "Depot", ProjectDatabase = "Depot", RevitServerVersion = "2024", Active = true };
                 context.ExternalAccessKeys.InsertOnSubmit(new ExternalAccessKey { AccessKey = FormReportKey, RevitUserId = user.Id, ResourceName = "FormReport", QueryParams = "{\"Project\":\"" + ProjectExternalId + "\",\"Report\":\"fire-doors.xml\"}" });
                 context.SystemSettings.InsertOnSubmit(new SystemSetting { Name = "Report Query Location", Value = QueryFolder, DataType = "string" });
@@ -72,6 +78,8 @@ namespace DalrafenReporting.Tests
                 context.SubmitChanges();
                 ProjectId = project.Id;
                 OtherProjectId = other.Id;
+                GuidanceSummaryId = guidanceSummary.Id;
+                context.Tasks.InsertOnSubmit(new Task { RevitUserId = user.Id, TypeName = "Export", Scope = "Project", Target = "Tower", Status = "Complete", DateCreated = new DateTime(2026, 1, 5), DefinitionId = schedule.Id });
                 context.ExternalAccessKeys.InsertOnSubmit(new ExternalAccessKey { AccessKey = ProjectQueryKey, RevitUserId = user.Id, ResourceName = "ProjectQuery", QueryParams = "{\"Projects\":\"" + ProjectId + "," + OtherProjectId + "\",\"Report\":\"models.xml\"}" });
                 context.SubmitChanges();
             }
@@ -86,7 +94,14 @@ namespace DalrafenReporting.Tests
                 "INSERT INTO Doors VALUES ('d-3', 1, 103, 'D3', 'L2', '60', 0.8);" +
                 "CREATE TABLE Walls (UniqueId nvarchar(100) NOT NULL PRIMARY KEY, ModelRefId int, Id bigint, Mark nvarchar(50), Length float, FinishCode nvarchar(20));" +
                 "INSERT INTO Walls VALUES ('w-1', 1, 201, 'W1', 12.5, 'PT1');" +
-                "INSERT INTO Walls VALUES ('w-2', 1, 202, 'W2', 4.0, 'PT2');");
+                "INSERT INTO Walls VALUES ('w-2', 1, 202, 'W2', 4.0, 'PT2');" +
+                "CREATE TABLE RevitModels (Id int NOT NULL PRIMARY KEY, Name nvarchar(250), Path nvarchar(400));" +
+                "INSERT INTO RevitModels VALUES (1, 'Arch.rvt', 'Tower/Arch.rvt');" +
+                "CREATE TABLE PipeMaterialTypes (UniqueId nvarchar(100) NOT NULL PRIMARY KEY, ModelRefId int, Id bigint, Name nvarchar(100), Material nvarchar(100));" +
+                "INSERT INTO PipeMaterialTypes VALUES ('pm-1', 1, 301, 'Copper L', 'Copper');");
+            // The SpacePlanning plug-in's own scripts: its tables of the central database and the project's.
+            DBUpgrade.Upgrade();
+            new SetupService().InitializeProjectSpacePlanning(CoreDatabase.ProjectDatabaseName, ProjectId);
         }
 
         /// <summary>A GET with Basic credentials, as a feed client sends it; the filter reads the caller's address from HttpContext.</summary>

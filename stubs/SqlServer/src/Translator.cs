@@ -376,6 +376,7 @@ namespace SqlServerStandIn
                     return close;
                 case "COUNT_BIG":
                     EmitCall("COUNT", args.Select((x, k) => A(k)).ToArray());
+                    Hint(TSql.Tokenize("bigint"), t, close);
                     return close;
                 case "LEFT":
                     if (args.Count == 2) { EmitCall("substr", A(0), TSql.Tokenize("1"), A(1)); return close; }
