@@ -10,13 +10,17 @@
 #   022 DalrafenReporting         http://127.0.0.1:8082/                      (PORT 8082, FCGI_PORT 9082)
 #   001 AdministratorConsole      http://127.0.0.1:8081/                      (PORT 8081, FCGI_PORT 9081)
 set -e
+# Debian puts nginx in /usr/sbin, which is not on every user's PATH.
+PATH="$PATH:/usr/sbin"
 ROOT="$(cd "$(dirname "$0")" && pwd)"
 case "$1" in
     009) NAME=CentralServerWebServices; SITE="$ROOT/009_CentralServerWebServices"; APP=/CentralServerWebServices/; PORT="${PORT:-80}"; FCGI_PORT="${FCGI_PORT:-9009}" ;;
     022) NAME=DalrafenReporting; SITE="$ROOT/022_DalrafenReportingControllers"; APP=/; PORT="${PORT:-8082}"; FCGI_PORT="${FCGI_PORT:-9082}" ;;
     001) NAME=AdministratorConsole; SITE="$ROOT/001_AdministratorConsoleModels"; APP=/; PORT="${PORT:-8081}"; FCGI_PORT="${FCGI_PORT:-9081}"
-         # Building the SpacePlanning plug-in builds the console and puts the plug-in in its Plugins/.
-         BUILD="$ROOT/008_AdministratorConsoleProjectTypeS/AdministratorConsole.ProjectType.SpacePlanning.Web.csproj" ;;
+         # Building the SpacePlanning plug-in builds the console and puts the plug-in in its Plugins/;
+         # the Revit Server plug-in's build puts it in Plugins/RevitServer/.
+         BUILD="$ROOT/008_AdministratorConsoleProjectTypeS/AdministratorConsole.ProjectType.SpacePlanning.Web.csproj"
+         PLUGIN="$ROOT/007_AdministratorConsoleProjectTypeR/AdministratorConsole.ProjectType.RevitServer.csproj" ;;
     *) echo "usage: $0 009|022|001 [stop]" >&2; exit 2 ;;
 esac
 RUN="${TMPDIR:-/tmp}/$NAME"
@@ -39,6 +43,7 @@ fi
 stop
 
 dotnet build "${BUILD:-$SITE/$NAME.csproj}" -nologo -v q
+[ -z "$PLUGIN" ] || dotnet build "$PLUGIN" -nologo -v q
 
 # The databases are on the SQL Server stand-in (web.config points at 127.0.0.1,14330); it is
 # left running for the other sites (stop it with: kill $(cat $DATA/sqlserver.pid)).

@@ -22,6 +22,7 @@ namespace AdministratorConsole
 
         protected void Application_Start(object sender, EventArgs e)
         {
+            log4net.Config.XmlConfigurator.Configure();
             _Log.Info("======= Dalrafen Administrator Console started. ==============");
             RegisterRoutes(RouteTable.Routes);
 

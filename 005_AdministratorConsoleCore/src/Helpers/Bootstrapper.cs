@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition.Hosting;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using log4net;
 
@@ -27,7 +28,9 @@ namespace AdministratorConsole.Core.Helpers
             {
                 if (Directory.Exists(folder))
                 {
-                    catalog.Catalogs.Add(new DirectoryCatalog(folder));
+                    var directoryCatalog = new DirectoryCatalog(folder);
+                    _Log.Info("Compose(): " + folder + ": " + string.Join(", ", directoryCatalog.Parts.SelectMany(p => p.ExportDefinitions).Select(e => e.ContractName)));
+                    catalog.Catalogs.Add(directoryCatalog);
                 }
                 else
                 {

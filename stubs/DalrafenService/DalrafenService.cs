@@ -1,3 +1,5 @@
+// Stands in for the client of the maker's update server, which can't be had: the task-server
+// page (001's TaskController) asks it whether a newer task server build exists.
 namespace AdministratorConsole.Core.Services
 {
     /// <summary>
