@@ -94,6 +94,42 @@ namespace CentralServerWebServices.Tests
             Assert.Equal("IFC", Assert.Single(definition.Parameters).Value);
         }
 
+        // A14 through the app's own Web API (WebApiConfig, all but the licence filter): a task
+        // server reports its plug-in; with a user's REST/Auth token the types are listed, a
+        // definition of one is created, and it is copied to another project the user may reach.
+        [Fact]
+        public void TaskDefinitionsAreCreatedListedAndCopiedWithAUserToken()
+        {
+            SetSetting("Client ID", "dalrafen-admin");
+            var admin = Database.AddUser("defs@example.com", "pw", administrator: true);
+            var source = AddProject("Wharf");
+            var target = AddProject("Basin");
+            var config = new HttpConfiguration();
+            WebApiConfig.Register(config);
+            config.Filters.Remove(config.Filters.Select(f => f.Instance).OfType<LicenseFilterAttribute>().Single());
+            using (var client = new HttpClient(new HttpServer(config)) { BaseAddress = new Uri("http://127.0.0.1/REST/") })
+            {
+                var signIn = client.PostAsJsonAsync("Auth/Authenticate", new { ClientId = "dalrafen-admin", Username = admin.Email, Password = "pw" }).Result;
+                client.DefaultRequestHeaders.Add("Token", signIn.Content.ReadAsAsync<AccessTokenResponse>().Result.access_token);
+                var server = new TaskServer { ServerName = "TASKHOST8", ProcessorType = "ExtractionProcess", DalrafenVersion = "3.2.130", MaxNumberOfProcesses = 1, MaxMemoryConsumption = 1024,
+                    Environment = new TaskServerEnvironment { TimeZone = "UTC" },
+                    Plugins = new List<TaskPluginDefinition> { new TaskPluginDefinition { Type = "AuditTask.Audit", Version = "2.0", DisplayName = "Model Audit", Scopes = "Project,File" } } };
+                Assert.Equal(HttpStatusCode.Created, client.PostAsJsonAsync("TaskServer", server).Result.StatusCode);
+
+                var types = client.GetAsync("TaskDefinition/types").Result;
+                Assert.Contains("Model Audit", types.Content.ReadAsStringAsync().Result);
+                var created = client.PostAsync("TaskDefinition?typeName=model%20audit&projectId=" + source.ExternalId, null).Result;
+                Assert.Equal(HttpStatusCode.Created, created.StatusCode);
+                var definition = created.Content.ReadAsAsync<WebTaskDefinition>().Result;
+                Assert.Equal("AuditTask.Audit", definition.TypeName);
+                var copy = client.PostAsync("TaskDefinition/CopyFrom/" + definition.Id + "/" + target.ExternalId, null).Result;
+
+                Assert.Equal(HttpStatusCode.OK, copy.StatusCode);
+                Assert.Equal(target.ExternalId, copy.Content.ReadAsAsync<WebTaskDefinition>().Result.ProjectId);
+                Assert.Equal("Model Audit", Read(c => c.TaskSchedules.Single(t => t.ProjectId == target.Id)).Name);
+            }
+        }
+
         // A15: a task server registers with its plug-ins and is listed.
         [Fact]
         public void TaskServerControllerRegistersAndListsTaskServers()

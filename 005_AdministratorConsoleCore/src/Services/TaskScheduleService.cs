@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.Linq;
 using System.Linq;
 using AdministratorConsole.Core.DataAccess;
 using AdministratorConsole.Core.Models.DB;
@@ -26,9 +27,13 @@ namespace AdministratorConsole.Core.Services
             }
         }
 
+        /// <summary>The projects' task schedules, with their parameters and post-task action parameters.</summary>
         public List<TaskSchedule> GetAllTaskSchedulesByProjectId(List<int> projectIds)
         {
-            using (var repository = new TaskScheduleDataRepository(_databaseConnectionString))
+            var options = new DataLoadOptions();
+            options.LoadWith<TaskSchedule>(t => t.TaskScheduleParameters);
+            options.LoadWith<TaskSchedule>(t => t.TaskActionParameters);
+            using (var repository = new TaskScheduleDataRepository(new RevitDataContext(_databaseConnectionString) { LoadOptions = options }))
             {
                 return repository.GetAllProjectTaskSchedules(projectIds);
             }

@@ -20,7 +20,9 @@ namespace CentralServerWebServices.Filters
     /// <summary>
     /// Lets a request through only with a valid token, and sets the caller as the request's
     /// principal: claim "Type" holds the kind of token (a DalrafenOAuthTokenType name),
-    /// "ExternalId" the user's external id where the token acts for a user.
+    /// "ExternalId" the user's external id where the token acts for a user. A token a client program
+    /// holds (from REST/Auth, or a signed-in client's security token) carries a second "Type" claim,
+    /// App, which the actions that take tokens of programs acting for their user ask for.
     /// A REST access token (from REST/Auth) is always accepted, in the "Token" header or as
     /// "Authorization: Bearer". AcceptServiceToken also accepts the service token of the
     /// Dalrafen servers (a two-legged caller); AcceptSecurityToken the security token of a signed-in
@@ -53,7 +55,7 @@ namespace CentralServerWebServices.Filters
             IDalrafenOAuthToken accessToken = DalrafenOAuthToken.Find(token);
             if (accessToken != null)
             {
-                identity = CreateIdentity(accessToken.GetTokenType(), (accessToken as ThreeLeggedOAuthToken)?.Username, (accessToken as ThreeLeggedOAuthToken)?.ExternalId);
+                identity = CreateIdentity(accessToken.GetTokenType(), (accessToken as ThreeLeggedOAuthToken)?.Username, (accessToken as ThreeLeggedOAuthToken)?.ExternalId, DalrafenOAuthTokenType.App);
             }
             else if (AcceptServiceToken && SecurityHelper.ServiceTokenValid(token))
             {
@@ -68,7 +70,7 @@ namespace CentralServerWebServices.Filters
                     RevitUser user = new UserService(DatabaseConnectionStrings.DatabaseConnectionString).GetUserByUserName(userName);
                     if (user != null)
                     {
-                        identity = CreateIdentity(DalrafenOAuthTokenType.ThreeLegged, userName, user.ExternalId);
+                        identity = CreateIdentity(DalrafenOAuthTokenType.ThreeLegged, userName, user.ExternalId, DalrafenOAuthTokenType.App);
                     }
                 }
             }
@@ -101,9 +103,10 @@ namespace CentralServerWebServices.Filters
             return request.Headers.TryGetValues(name, out values) ? values.FirstOrDefault() : null;
         }
 
-        private static ClaimsIdentity CreateIdentity(DalrafenOAuthTokenType type, string userName, string externalId)
+        private static ClaimsIdentity CreateIdentity(DalrafenOAuthTokenType type, string userName, string externalId, params DalrafenOAuthTokenType[] alsoTypes)
         {
             var claims = new List<Claim> { new Claim(TypeClaim, type.ToString()) };
+            claims.AddRange(alsoTypes.Select(t => new Claim(TypeClaim, t.ToString())));
             if (!String.IsNullOrEmpty(userName))
             {
                 claims.Add(new Claim(ClaimTypes.Name, userName));

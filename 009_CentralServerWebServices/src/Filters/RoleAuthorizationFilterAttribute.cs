@@ -16,7 +16,7 @@ namespace CentralServerWebServices.Filters
 {
     /// <summary>
     /// Runs after AuthenticationFilter. SupportedTokenTypes limits the kinds of token accepted
-    /// (all when unset). Roles (comma separated global roles, e.g. "Administrator,Project
+    /// (all when unset): one of the token's "Type" claims must be among them. Roles (comma separated global roles, e.g. "Administrator,Project
     /// Coordinator") requires the user a token acts for to hold one of them; a token acting for no
     /// user (two-legged) is not checked for roles.
     /// </summary>
@@ -37,9 +37,10 @@ namespace CentralServerWebServices.Filters
                 return;
             }
 
-            if (SupportedTokenTypes != null && !SupportedTokenTypes.Any(t => t.ToString() == tokenType))
+            var tokenTypes = identity.FindAll(AuthenticationFilterAttribute.TypeClaim).Select(c => c.Value).ToList();
+            if (SupportedTokenTypes != null && !SupportedTokenTypes.Any(t => tokenTypes.Contains(t.ToString())))
             {
-                actionContext.Response = actionContext.Request.CreateErrorResponse(HttpStatusCode.Forbidden, "This kind of token (" + tokenType + ") is not accepted here.");
+                actionContext.Response = actionContext.Request.CreateErrorResponse(HttpStatusCode.Forbidden, "This kind of token (" + string.Join("/", tokenTypes) + ") is not accepted here.");
                 return;
             }
 
