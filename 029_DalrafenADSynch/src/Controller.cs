@@ -56,7 +56,9 @@ namespace DalrafenADSynch {
         }
 
         public void Synch() {
-            var token = ServiceFactory.GetSecurity(_config.DalrafenServer, _config.UseSSL).DalrafenSignIn(_config.DalrafenUser, _config.DalrafenPassword, Environment.MachineName);
+            // The password is encrypted before it is sent to the sign-in service.
+            var password = CentralServerWebServices.Helpers.EncryptionHelper.Encrypt(_config.DalrafenPassword, "ENCRYPTION_KEY_PLACEHOLDER", true);
+            var token = ServiceFactory.GetSecurity(_config.DalrafenServer, _config.UseSSL).DalrafenSignIn(_config.DalrafenUser, password, Environment.MachineName);
             if ( string.IsNullOrEmpty(token) ) {
                 throw new ApplicationException("Unable to sign in to Dalrafen as " + _config.DalrafenUser);
             }

@@ -3,8 +3,14 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.ServiceModel;
+using System.Threading.Tasks;
+using System.Xml.Linq;
 using DalrafenADSynch;
 using DalrafenADSynch.AdminService;
+using DalrafenADSynch.SecurityService;
 using Xunit;
 
 namespace Tools.Tests
@@ -87,6 +93,48 @@ namespace Tools.Tests
                 Assert.Equal(new[] { "Design" }, anna.AssignedGroups);
                 Assert.False(rules["jdoe"].SetGlobalProjectCoordYes);
             }
+        }
+
+        // Synch signs in to 009's Security first, with the config's password encrypted as
+        // Security decrypts it (its helper and key). The sign-in request is read where 009 would
+        // answer it: the config names no port, so 029's Security client is pointed at this one.
+        // Security's answer and all that follows lie behind 009's licence check.
+        [Fact]
+        public void SynchSignsInWithThePasswordEncryptedAsSecurityDecryptsIt()
+        {
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            var signIn = Task.Run(() =>
+            {
+                var context = listener.GetContext();
+                var body = XDocument.Load(context.Request.InputStream);
+                context.Response.StatusCode = 503;
+                context.Response.Close();
+                return body;
+            });
+            var cache = typeof(Controller).Assembly.GetType("DalrafenADSynch.ServiceFactory").GetField("_SecurityCache", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+            cache.SetValue(null, new Dictionary<string, SecuritySoapClient> { { _config.DalrafenServer + _config.UseSSL, new SecuritySoapClient(new BasicHttpBinding(), new EndpointAddress("http://127.0.0.1:" + port + "/CentralServerWebServices/Security.asmx")) } });
+            try
+            {
+                using (var ldap = new LDAPProvider(_config))
+                {
+                    Assert.ThrowsAny<Exception>(() => new Controller(_config, ldap).Synch());
+                }
+            }
+            finally
+            {
+                cache.SetValue(null, null);
+                listener.Close();
+            }
+
+            string sent = signIn.Result.Descendants().Single(e => e.Name.LocalName == "password").Value;
+            Assert.NotEqual(_config.DalrafenPassword, sent);
+            Assert.Equal(_config.DalrafenPassword, Dalrafen.Tasks.Helpers.EncryptionHelper.Decrypt(sent, "ENCRYPTION_KEY_PLACEHOLDER", true));
         }
 
         [Fact]
