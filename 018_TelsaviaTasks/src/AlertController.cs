@@ -953,7 +953,7 @@ namespace Telsavia.Tasks
             List<ServerHealthPackage> recent = null;
             if (package.LocalServer != null)
                 recent = context.ServerHealthPackages.Where(s => s.LocalServer.Name.ToUpper() == package.LocalServer.Name.ToUpper()
-                                                                    && s.ContainsDiagnostic(diagnostic.Name)).OrderByDescending(h => h.DateCreated).Take(recentTables).ToList();
+                                                                    && s.ServerDiagnostics.Any(sd => sd.Name.Trim().ToLower() == diagnostic.Name.Trim().ToLower())).OrderByDescending(h => h.DateCreated).Take(recentTables).ToList();
             else
                 recent = _centralServerHealthPackages.Where(shd => shd.ContainsDiagnostic(diagnostic.Name)).OrderByDescending(h => h.DateCreated).Take(recentTables).ToList();
 

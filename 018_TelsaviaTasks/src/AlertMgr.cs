@@ -94,7 +94,7 @@ namespace Telsavia.Tasks
 				// AddMetricAlerts do nothing without one. Its watch interval overwrites the
 				// interval given to the constructor.
 				AddAlerts(30, 30, alerts);
-				alerts.Clear();
+				alerts = new List<HealthAlert>();
 
 				foreach (var a in dc.TaskServerMetricAlerts.Where(a => a.Active == true).ToList())
 				{

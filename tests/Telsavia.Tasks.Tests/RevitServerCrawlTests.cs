@@ -82,7 +82,8 @@ namespace Telsavia.Tasks.Tests
                 using (var context = new TaskDataClassesDataContext(_db.ConnectionString))
                 {
                     var found = context.RevitServerModels.Single(m => m.ProjectId == projectId);
-                    Assert.EndsWith("Core.rvt", found.Path);
+                    // Stored as on a Windows host, below the "Projects" folder: the form the other readers of the path split.
+                    Assert.Equal(@"Tower\Core.rvt", found.Path);
                     Assert.Equal(3, found.VersionNumber);
                     Assert.Equal("ada", found.LastModifiedBy);
                     Assert.Equal(2048, found.ModelSize);

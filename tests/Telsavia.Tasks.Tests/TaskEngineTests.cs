@@ -103,14 +103,44 @@ namespace Telsavia.Tasks.Tests
                 Assert.Equal(Task.TaskStatusEnum.InProgress.ToString(), context.Tasks.Single(t => t.Id == taskId).Status);
         }
 
-        // The service finds its project monitors as MEF exports in its own folder: the two in this
+        // An active health rule (CPU over 90 on any server) and a local server's reading of 97.5:
+        // the alert manager's pass mails the rule's recipients through the SMTP server the system
+        // settings name.
+        [Fact]
+        public void HealthRulePastItsLimitSendsItsAlertMail()
+        {
+            using (var smtp = new SmtpListener())
+            {
+                using (var context = new TaskDataClassesDataContext(_db.ConnectionString))
+                {
+                    context.SystemSettings.InsertOnSubmit(new SystemSetting { Name = "Smtp Server", Value = "127.0.0.1", DataType = "String" });
+                    context.SystemSettings.InsertOnSubmit(new SystemSetting { Name = "Smtp Port", Value = smtp.Port.ToString(), DataType = "Int" });
+                    var package = new ServerHealthPackage { LocalServer = new LocalServer { Name = "ACCEL1", WebserviceInstallation = "", ConnectionType = "LAN" }, DateCreated = DateTime.Now.AddMinutes(-5) };
+                    package.ServerDiagnostics.Add(new ServerDiagnostic { Name = "CPU", Value = 97.5 });
+                    context.ServerHealthPackages.InsertOnSubmit(package);
+                    context.ServerMetricAlerts.InsertOnSubmit(new ServerMetricAlert { Active = true, LocalServer = "ALL", Metric = "CPU", ChangeType = "GT", Amount = 90, Notify = "ops@firm.example" });
+                    context.SubmitChanges();
+                }
+
+                var manager = new ScheduleManager("TASKHOST", _db.ConnectionString);
+                manager.InitAlertMgr(null);
+                manager.AlertMgr.Synch();
+
+                var mail = smtp.Received(TimeSpan.FromSeconds(10));
+                Assert.Contains("RCPT TO:<ops@firm.example>", mail);
+                Assert.Contains("Subject: Diagnostic Alert for Server: ACCEL1", mail);
+            }
+        }
+
+        // The service finds its project monitors as MEF exports in its own folder: the three in this
         // library and the ProjectWise plug-in.
         [Fact]
-        public void MefScanFindsTheThreeMonitors()
+        public void MefScanFindsTheFourMonitors()
         {
             var monitors = new ProjectMonitorManager(_db.ConnectionString, new Settings(_db.ConnectionString), null, new ExceptionCounts(), null, false, false, true, true, false);
 
-            Assert.Equal(3, monitors.AvailableNumberOfProjects);
+            Assert.Equal(4, monitors.AvailableNumberOfProjects);
+            Assert.Equal("Telsavia.Tasks.ProjectMonitors.FileBasedProjectMonitor", monitors.GetProjectMonitor("FileBased").GetType().FullName);
             Assert.Equal("Telsavia.Tasks.DataAccess.BIM360Monitor", monitors.GetProjectMonitor("BIM360DOCS").GetType().FullName);
             Assert.Equal("Telsavia.Tasks.ProjectMonitors.RemoteRevitServerProjectMonitor", monitors.GetProjectMonitor("RemoteRevitServer").GetType().FullName);
             Assert.Equal("Dalrafen.ProjectWiseMonitor.ProjectWiseMonitor", monitors.GetProjectMonitor("ProjectWise").GetType().FullName);

@@ -394,7 +394,7 @@ namespace Telsavia.Tasks.ProjectMonitors {
                if (folder.Length < baseFolder.Length) {
                   _log.Warn("Weird situation attempting to parse folder: " + folder + "  - Base Folder: " + baseFolder);
                } else {
-                  String relativePath = folder.Substring(baseFolder.Length + 1);
+                  String relativePath = folder.Substring(baseFolder.Length + 1).Replace(Path.DirectorySeparatorChar, '\\');
                   int endProject = relativePath.IndexOfAny(new char[] {'\\', '/'});
                   if (endProject < 0) {
                      _log.Warn("A model is potentially in the project folder directly, not a subfolder? " + folder);
@@ -708,7 +708,7 @@ namespace Telsavia.Tasks.ProjectMonitors {
       }
       private String extractRelativePath(RevitServerInfo.RSVersionEnum version, String folder) {
          String baseFolder = getRSBaseFolder(version);
-         String relativePath = folder.Substring(baseFolder.Length + 1);
+         String relativePath = folder.Substring(baseFolder.Length + 1).Replace(Path.DirectorySeparatorChar, '\\');
 
          //Originally some sort of strange path problem... Not sure why it was done this weird way, or if its not done on asynchronousOps...
          //Fix 1/14/2014 - I think this should not have been throwing an error... but it was!

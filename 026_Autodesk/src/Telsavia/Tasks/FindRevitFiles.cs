@@ -117,13 +117,13 @@ namespace Telsavia.Tasks
             try
             {
                 string fileName = Path.GetFileName(d);
-                if (foundFiles.Contains(dir + @"\" + fileName))
+                if (foundFiles.Contains(Path.Combine(dir, fileName)))
                 {
                     return;
                 }
                 if (!IgnoreNumericBackupFiles || !_backupRegex.IsMatch(fileName.Trim())) //don't include any back up files
                 {
-                    foundFiles.Add(dir + @"\" + fileName);
+                    foundFiles.Add(Path.Combine(dir, fileName));
                 }
             }
             catch (Exception ex)
