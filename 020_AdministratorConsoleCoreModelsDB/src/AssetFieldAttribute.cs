@@ -14,6 +14,22 @@ namespace AdministratorConsole.Core.Models.DB
 
 		private int _ProjectId;
 
+		private string _TableName;
+
+		private string _FieldName;
+
+		private string _GroupName;
+
+		private string _DisplayName;
+
+		private string _Tooltip;
+
+		private bool _IsEditable;
+
+		private string _DataType;
+
+		private string _Additional;
+
 		private EntityRef<Project> _Project;
 
 		public AssetFieldAttribute()
@@ -57,6 +73,150 @@ namespace AdministratorConsole.Core.Models.DB
 					this.SendPropertyChanging();
 					this._ProjectId = value;
 					this.SendPropertyChanged("ProjectId");
+				}
+			}
+		}
+
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_TableName", DbType="NVarChar(250)")]
+		public string TableName
+		{
+			get
+			{
+				return this._TableName;
+			}
+			set
+			{
+				if ((this._TableName != value))
+				{
+					this.SendPropertyChanging();
+					this._TableName = value;
+					this.SendPropertyChanged("TableName");
+				}
+			}
+		}
+
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_FieldName", DbType="NVarChar(250) NOT NULL", CanBeNull=false)]
+		public string FieldName
+		{
+			get
+			{
+				return this._FieldName;
+			}
+			set
+			{
+				if ((this._FieldName != value))
+				{
+					this.SendPropertyChanging();
+					this._FieldName = value;
+					this.SendPropertyChanged("FieldName");
+				}
+			}
+		}
+
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_GroupName", DbType="NVarChar(250)")]
+		public string GroupName
+		{
+			get
+			{
+				return this._GroupName;
+			}
+			set
+			{
+				if ((this._GroupName != value))
+				{
+					this.SendPropertyChanging();
+					this._GroupName = value;
+					this.SendPropertyChanged("GroupName");
+				}
+			}
+		}
+
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_DisplayName", DbType="NVarChar(250)")]
+		public string DisplayName
+		{
+			get
+			{
+				return this._DisplayName;
+			}
+			set
+			{
+				if ((this._DisplayName != value))
+				{
+					this.SendPropertyChanging();
+					this._DisplayName = value;
+					this.SendPropertyChanged("DisplayName");
+				}
+			}
+		}
+
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_Tooltip", DbType="NVarChar(MAX)")]
+		public string Tooltip
+		{
+			get
+			{
+				return this._Tooltip;
+			}
+			set
+			{
+				if ((this._Tooltip != value))
+				{
+					this.SendPropertyChanging();
+					this._Tooltip = value;
+					this.SendPropertyChanged("Tooltip");
+				}
+			}
+		}
+
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_IsEditable", DbType="Bit NOT NULL")]
+		public bool IsEditable
+		{
+			get
+			{
+				return this._IsEditable;
+			}
+			set
+			{
+				if ((this._IsEditable != value))
+				{
+					this.SendPropertyChanging();
+					this._IsEditable = value;
+					this.SendPropertyChanged("IsEditable");
+				}
+			}
+		}
+
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_DataType", DbType="NVarChar(50)")]
+		public string DataType
+		{
+			get
+			{
+				return this._DataType;
+			}
+			set
+			{
+				if ((this._DataType != value))
+				{
+					this.SendPropertyChanging();
+					this._DataType = value;
+					this.SendPropertyChanged("DataType");
+				}
+			}
+		}
+
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_Additional", DbType="NVarChar(MAX)")]
+		public string Additional
+		{
+			get
+			{
+				return this._Additional;
+			}
+			set
+			{
+				if ((this._Additional != value))
+				{
+					this.SendPropertyChanging();
+					this._Additional = value;
+					this.SendPropertyChanged("Additional");
 				}
 			}
 		}

@@ -76,6 +76,8 @@ namespace AdministratorConsole.Core.Models.DB {
 		private bool _IsSecure;
 		
 		private string _RemoteMachine;
+
+		private System.DateTime _LastScanDate;
 		
 		private EntitySet<AssetFieldAttribute> _AssetFieldAttributes;
 		
@@ -905,6 +907,16 @@ namespace AdministratorConsole.Core.Models.DB {
 					this._RemoteMachine = value;
 					this.SendPropertyChanged("RemoteMachine");
 				}
+			}
+		}
+		
+		// Written by the monitoring service (018) after each scan; a new row takes the default.
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_LastScanDate", DbType="DateTime NOT NULL DEFAULT GETUTCDATE()", IsDbGenerated=true, AutoSync=AutoSync.Never, UpdateCheck=UpdateCheck.Never)]
+		public System.DateTime LastScanDate
+		{
+			get
+			{
+				return this._LastScanDate;
 			}
 		}
 		

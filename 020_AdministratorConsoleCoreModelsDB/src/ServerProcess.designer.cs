@@ -24,6 +24,8 @@ namespace AdministratorConsole.Core.Models.DB
 
 		private System.Nullable<System.DateTime> _Completed;
 
+		private string _Log;
+
 		private EntityRef<Project> _Project;
 
 		public ServerProcess()
@@ -157,6 +159,24 @@ namespace AdministratorConsole.Core.Models.DB
 					this.SendPropertyChanging();
 					this._Completed = value;
 					this.SendPropertyChanged("Completed");
+				}
+			}
+		}
+
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Name="[Log]", Storage="_Log", DbType="NVarChar(MAX)")]
+		public string Log
+		{
+			get
+			{
+				return this._Log;
+			}
+			set
+			{
+				if ((this._Log != value))
+				{
+					this.SendPropertyChanging();
+					this._Log = value;
+					this.SendPropertyChanged("Log");
 				}
 			}
 		}

@@ -16,7 +16,7 @@ namespace AdministratorConsole.Core.Models.DB
 
 		private string _Target;
 
-		private long _TotalTaskTime;
+		private int _TotalTaskTime;
 
 		public TaskScheduleTimeSummary()
 		{
@@ -76,8 +76,8 @@ namespace AdministratorConsole.Core.Models.DB
 			}
 		}
 
-		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_TotalTaskTime", DbType="BigInt NOT NULL")]
-		public long TotalTaskTime
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Name="TimeToComplete", Storage="_TotalTaskTime", DbType="Int NOT NULL")]
+		public int TotalTaskTime
 		{
 			get
 			{

@@ -266,7 +266,7 @@ namespace Dalrafen.TaskUtility
         }
 
         /// <summary>
-        /// Database errors are caught and only written to the log, so the caller does not see them.
+        /// A database error is written to the log and passed on to the caller.
         /// FirstOrDefault forces a real query, not just an existence check.
         /// </summary>
         public void TestConnect()
@@ -280,6 +280,7 @@ namespace Dalrafen.TaskUtility
             catch (Exception ex)
             {
                 _view.AddToLog("Database Error: " + ex.GetType().Name + ": " + ex.Message);
+                throw;
             }
         }
 

@@ -28,8 +28,7 @@ namespace Dalrafen.TaskUtility
                 {
                     this.Cursor = Cursors.WaitCursor;
                     UpdateStatus("Testing connection to " + frm.Server);
-                    // TestConnect logs database errors itself and returns normally, so this catch
-                    // only sees failures outside it.
+                    // TestConnect logs a database error and passes it on to this catch.
                     _controller.TestConnect();
                     UpdateStatus("Connection is Good.");
                     actionToolStripMenuItem.Enabled = true;

@@ -1,4 +1,5 @@
 using Dalrafen.PathMigration.Models;
+using System.Linq;
 using Microsoft.EntityFrameworkCore;
 
 namespace Dalrafen.PathMigration.Helpers
@@ -21,6 +22,12 @@ namespace Dalrafen.PathMigration.Helpers
 			public DbSet<Project> Project { get; set; }
 			public DbSet<ServerProcess> ServerProcess { get; set; }
 			public DbSet<SystemSetting> SystemSettings { get; set; }
+
+			// SelvaTia has no CollatedProject table: the connection check reads the project ids.
+			protected override void OnModelCreating(ModelBuilder modelBuilder)
+			{
+				modelBuilder.Entity<CollatedProject>().HasNoKey().ToQuery(() => Project.Select(p => new CollatedProject { Id = p.Id }));
+			}
 		}
 	}
 }

@@ -3,11 +3,11 @@ using System.Data.Linq.Mapping;
 namespace DalrafenDataEditor.Models
 {
     /// <summary>
-    /// Maps a row of dbo.AssetFieldAttributes: how one field of a project's additional table shows
+    /// Maps a row of dbo.AssetFieldAttribute: how one field of a project's additional table shows
     /// in the editor (caption, band, tooltip, editable, editor kind; Additional holds a combo's
     /// comma list or lookup query).
     /// </summary>
-    [Table(Name = "dbo.AssetFieldAttributes")]
+    [Table(Name = "dbo.AssetFieldAttribute")]
     public class AssetFieldAttribute
     {
         [Column(AutoSync = AutoSync.OnInsert, DbType = "Int NOT NULL IDENTITY", IsPrimaryKey = true, IsDbGenerated = true)]

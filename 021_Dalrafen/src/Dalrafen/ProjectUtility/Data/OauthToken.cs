@@ -3,8 +3,8 @@ using System.Data.Linq.Mapping;
 
 namespace Dalrafen.ProjectUtility.Data
 {
-    /// <summary>Maps a row of dbo.OauthTokens: a stored OAuth token of a provider.</summary>
-    [Table(Name = "dbo.OauthTokens")]
+    /// <summary>Maps a row of dbo.OauthToken: a stored OAuth token of a provider.</summary>
+    [Table(Name = "dbo.OauthToken")]
     public class OauthToken
     {
         [Column(AutoSync = AutoSync.OnInsert, DbType = "Int NOT NULL IDENTITY", IsPrimaryKey = true, IsDbGenerated = true)]

@@ -2,8 +2,8 @@ using System.Data.Linq.Mapping;
 
 namespace Dalrafen.ProjectUtility.Data
 {
-    /// <summary>Maps a row of dbo.ProjectTags: a tag on a project.</summary>
-    [Table(Name = "dbo.ProjectTags")]
+    /// <summary>Maps a row of dbo.ProjectTag: a tag on a project.</summary>
+    [Table(Name = "dbo.ProjectTag")]
     public class ProjectTag
     {
         [Column(AutoSync = AutoSync.OnInsert, DbType = "Int NOT NULL IDENTITY", IsPrimaryKey = true, IsDbGenerated = true)]

@@ -2,8 +2,8 @@ using System.Data.Linq.Mapping;
 
 namespace Dalrafen.ProjectUtility.Data
 {
-    /// <summary>Maps a row of dbo.SkyscraperProjectOAuthTokens: which token reaches which BIM360/ACC project.</summary>
-    [Table(Name = "dbo.SkyscraperProjectOAuthTokens")]
+    /// <summary>Maps a row of dbo.SkyscraperProjectOAuthToken: which token reaches which BIM360/ACC project.</summary>
+    [Table(Name = "dbo.SkyscraperProjectOAuthToken")]
     public class SkyscraperProjectOAuthToken
     {
         [Column(AutoSync = AutoSync.OnInsert, DbType = "Int NOT NULL IDENTITY", IsPrimaryKey = true, IsDbGenerated = true)]

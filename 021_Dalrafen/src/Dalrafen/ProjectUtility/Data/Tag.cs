@@ -2,8 +2,8 @@ using System.Data.Linq.Mapping;
 
 namespace Dalrafen.ProjectUtility.Data
 {
-    /// <summary>Maps a row of dbo.Tags: a tag projects can carry.</summary>
-    [Table(Name = "dbo.Tags")]
+    /// <summary>Maps a row of dbo.Tag: a tag projects can carry.</summary>
+    [Table(Name = "dbo.Tag")]
     public class Tag
     {
         [Column(AutoSync = AutoSync.OnInsert, DbType = "Int NOT NULL IDENTITY", IsPrimaryKey = true, IsDbGenerated = true)]
