@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using Dalrafen.UnifiedSyncMigration.Helpers;
 using Dalrafen.UnifiedSyncMigration.Models;
+using Db = AdministratorConsole.Core.Models.DB;
 using Xunit;
 
 namespace Tools.Tests
@@ -22,51 +21,38 @@ namespace Tools.Tests
         }
 
         [Fact]
-        public void TheToolReplacesALegacySyncTaskWithAUnifiedSyncTask()
+        public void TheToolReplacesTheLegacySyncTasksWithUnifiedSyncTasks()
         {
             using (var db = new SqlServerStandIn())
             {
-                var master = db.ConnectionString.Replace("Database=SelvaTia", "Database=master");
-                var conn = db.ConnectionString.Replace("Database=SelvaTia", "Database=UnifiedSync");
-                db.Execute(master, "CREATE DATABASE UnifiedSync");
-                db.Execute(conn,
-                    "CREATE TABLE TaskSchedules (Id int IDENTITY(1,1) PRIMARY KEY, Name nvarchar(max), Enabled bit NOT NULL DEFAULT 0, TaskType nvarchar(max), Scope nvarchar(max), Target nvarchar(max), " +
-                    "ProjectId int NOT NULL, ScheduleOption nvarchar(max), ScheduleTime time, LastRunTime datetime, NextRunTime datetime, ManualLaunchable bit NOT NULL DEFAULT 0, " +
-                    "EmailNotification bit NOT NULL DEFAULT 0, AdministratorRequired bit NOT NULL DEFAULT 0, Notes nvarchar(max), Priority int NOT NULL DEFAULT 0, DaysOfWeek nvarchar(max), " +
-                    "PostTaskActionType nvarchar(max), OnlyOnChange bit NOT NULL DEFAULT 0, LastModified datetime NOT NULL DEFAULT GETDATE(), TimedScheduleType nvarchar(max), DaysOfMonth nvarchar(max), " +
-                    "TaskTemplateId int, IsTemplate bit NOT NULL DEFAULT 0, Starting datetime, SpecificUserCredentials bit NOT NULL DEFAULT 0, Username nvarchar(max), Password nvarchar(max), " +
-                    "ManualTarget bit NOT NULL DEFAULT 0, WebTriggerId nvarchar(max), TriggerType nvarchar(max))",
-                    "CREATE TABLE TaskScheduleParameter (Id int IDENTITY(1,1) PRIMARY KEY, TaskScheduleId int NOT NULL, Name nvarchar(max), Value nvarchar(max), IsCustomizable bit NOT NULL DEFAULT 0)",
-                    "CREATE TABLE TaskActionParameter (Id int IDENTITY(1,1) PRIMARY KEY, TaskScheduleId int NOT NULL, ActionType nvarchar(max), ParameterName nvarchar(max), ParameterValue nvarchar(max))",
-                    "CREATE TABLE TaskScheduleTimeSummary (Id int IDENTITY(1,1) PRIMARY KEY, TaskScheduleId int NOT NULL, Target nvarchar(max), TimeToComplete int NOT NULL)",
-                    "INSERT INTO TaskSchedules (Name, TaskType, Target, ProjectId) VALUES ('Drive', 'GoogleDriveSync', 'Shared/Project', 5)",
-                    "INSERT INTO TaskScheduleParameter (TaskScheduleId, Name, Value) VALUES (1, 'DestinationPath', '/srv/Incoming'), (1, 'SynchronizeOption', 'Download')",
-                    "INSERT INTO TaskActionParameter (TaskScheduleId, ActionType, ParameterName, ParameterValue) VALUES (1, 'Email', 'To', 'a@b.c')",
-                    "INSERT INTO TaskScheduleTimeSummary (TaskScheduleId, Target, TimeToComplete) VALUES (1, 'Shared/Project', 3)");
-
-                // The tool finds its database through Mono's registry (IIS root) and that root's web.config.
-                var folder = Path.Combine(Path.GetTempPath(), "UnifiedSyncTests" + Guid.NewGuid().ToString("N"));
-                var registry = Directory.CreateDirectory(Path.Combine(folder, "registry", "LocalMachine", "software", "microsoft", "inetstp")).FullName;
-                File.WriteAllText(Path.Combine(registry, "values.xml"), $"<values><value name=\"PathWWWRoot\" type=\"string\">{folder}</value></values>");
-                Directory.CreateDirectory(Path.Combine(folder, "CentralAdministrator"));
-                File.WriteAllText(Path.Combine(folder, "CentralAdministrator", "web.config"),
-                    $"<configuration><connectionStrings><add name=\"SelvaTiaConnectionString\" connectionString=\"{conn}\" /></connectionStrings></configuration>");
-                var info = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Dalrafen.UnifiedSyncMigration.exe") + "\"") { UseShellExecute = false, RedirectStandardOutput = true };
-                info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(folder, "registry");
-                using (var tool = Process.Start(info))
+                using (var dc = new Db.RevitDataContext(db.ConnectionString))
                 {
-                    var output = tool.StandardOutput.ReadToEnd();
-                    tool.WaitForExit();
-                    Assert.True(tool.ExitCode == 0, output);
+                    var project = new Db.Project { Name = "Tower", ExternalId = Guid.NewGuid().ToString(), RevitServerVersion = "File", Active = true };
+                    dc.Projects.InsertOnSubmit(project);
+                    dc.SubmitChanges();
+                    var tasks = new[] { ("Drive", "GoogleDriveSync"), ("Box", "BoxSync") }.Select(t => new Db.TaskSchedule
+                        { Name = t.Item1, TaskType = t.Item2, Scope = "Project", ScheduleOption = "Daily", Target = "Shared/" + t.Item1, ProjectId = project.Id, LastModified = DateTime.Now }).ToArray();
+                    foreach (var task in tasks)
+                    {
+                        task.TaskScheduleParameters.Add(new Db.TaskScheduleParameter { Name = "DestinationPath", Value = "/srv/" + task.Name });
+                        task.TaskScheduleParameters.Add(new Db.TaskScheduleParameter { Name = "SynchronizeOption", Value = "Download" });
+                        task.TaskActionParameters.Add(new Db.TaskActionParameter { ActionType = "Email", ParameterName = "To", ParameterValue = "a@b.c" });
+                    }
+                    dc.GetTable<Db.TaskSchedule>().InsertAllOnSubmit(tasks);
+                    dc.SubmitChanges();
+                    dc.GetTable<Db.TaskScheduleTimeSummary>().InsertAllOnSubmit(tasks.Select(t => new Db.TaskScheduleTimeSummary { TaskScheduleId = t.Id, Target = t.Target, TotalTaskTime = 3 }));
+                    dc.SubmitChanges();
                 }
-                Directory.Delete(folder, true);
 
-                var newId = db.Read("SELECT CAST(Id AS nvarchar(10)) FROM TaskSchedules WHERE TaskType = 'UnifiedSync' AND Name = 'Drive'", conn);
-                Assert.Equal("0", db.Read("SELECT CAST(COUNT(*) AS nvarchar(10)) FROM TaskSchedules WHERE Id = 1", conn));
-                Assert.Equal("0", db.Read("SELECT CAST((SELECT COUNT(*) FROM TaskScheduleParameter WHERE TaskScheduleId = 1) + (SELECT COUNT(*) FROM TaskActionParameter) + (SELECT COUNT(*) FROM TaskScheduleTimeSummary) AS nvarchar(10))", conn));
-                Assert.Equal("GoogleDrive", db.Read($"SELECT Value FROM TaskScheduleParameter WHERE TaskScheduleId = {newId} AND Name = 'ProviderType1'", conn));
-                Assert.Equal("{\"networkPath\":\"/srv/Incoming\"}", db.Read($"SELECT Value FROM TaskScheduleParameter WHERE TaskScheduleId = {newId} AND Name = 'Provider2'", conn));
-                Assert.Equal("Download", db.Read($"SELECT Value FROM TaskScheduleParameter WHERE TaskScheduleId = {newId} AND Name = 'Direction'", conn));
+                db.Run("Dalrafen.UnifiedSyncMigration.exe");
+
+                Assert.Equal("0", db.Read("SELECT CAST(COUNT(*) AS nvarchar(10)) FROM TaskSchedules WHERE Id IN (1, 2) OR TaskType <> 'UnifiedSync'"));
+                Assert.Equal("0", db.Read("SELECT CAST((SELECT COUNT(*) FROM TaskScheduleParameter WHERE TaskScheduleId IN (1, 2)) + (SELECT COUNT(*) FROM TaskActionParameter) + (SELECT COUNT(*) FROM TaskScheduleTimeSummary) AS nvarchar(10))"));
+                var boxId = db.Read("SELECT CAST(Id AS nvarchar(10)) FROM TaskSchedules WHERE Name = 'Box'");
+                Assert.Equal("Box", db.Read($"SELECT Value FROM TaskScheduleParameter WHERE TaskScheduleId = {boxId} AND Name = 'ProviderType1'"));
+                Assert.Equal("{\"networkPath\":\"/srv/Box\"}", db.Read($"SELECT Value FROM TaskScheduleParameter WHERE TaskScheduleId = {boxId} AND Name = 'Provider2'"));
+                Assert.Equal("Download", db.Read($"SELECT Value FROM TaskScheduleParameter WHERE TaskScheduleId = {boxId} AND Name = 'Direction'"));
+                Assert.Equal("GoogleDrive", db.Read("SELECT Value FROM TaskScheduleParameter p JOIN TaskSchedules t ON t.Id = p.TaskScheduleId WHERE t.Name = 'Drive' AND p.Name = 'ProviderType1'"));
             }
         }
 
