@@ -4,13 +4,16 @@ using System.Data.SqlClient;
 using System.Linq;
 using DalrafenDataEditor;
 using DalrafenDataEditor.Models;
+using AdministratorConsole.Core.Models.DB.Tests;
+using Db = AdministratorConsole.Core.Models.DB;
 using Xunit;
 
 namespace WinFormsTools.Tests
 {
     /// <summary>
     /// 019 DalrafenDataEditor: the Controller's jobs on SelvaTia, a project database (model tables)
-    /// and its additional database (editable tables) in the stand-in.
+    /// and its additional database (editable tables) in the stand-in; SelvaTia is made from the
+    /// shared mapping and seeded through it.
     /// </summary>
     [Collection("SqlServer")]
     public class DataEditorTests
@@ -29,12 +32,17 @@ namespace WinFormsTools.Tests
         {
             _sql = sql;
             var selvaTia = _sql.ConnectionString("SelvaTia");
-            using (var dc = new SelvaTiaDataContext(selvaTia))
+            using (var dc = new Db.RevitDataContext(selvaTia))
+                if (!dc.DatabaseExists()) SelvaTiaSchema.Create(selvaTia);
+            _projectName = "Tower " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            _projDb = "P" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            using (var dc = new Db.RevitDataContext(selvaTia))
             {
-                if (!dc.DatabaseExists()) dc.CreateDatabase();
-                _projectName = "Tower " + Guid.NewGuid().ToString("N").Substring(0, 6);
-                _projDb = "P" + Guid.NewGuid().ToString("N").Substring(0, 8);
-                dc.Projects.InsertOnSubmit(new Project { Name = _projectName, ProjectDatabase = _projDb });
+                var project = new Db.Project { Name = _projectName, ProjectDatabase = _projDb, ExternalId = Guid.NewGuid().ToString(), RevitServerVersion = "File", Active = true };
+                dc.Projects.InsertOnSubmit(project);
+                dc.SubmitChanges();
+                dc.AssetFieldAttributes.InsertOnSubmit(new Db.AssetFieldAttribute { ProjectId = project.Id, TableName = "Doors", FieldName = "Notes", GroupName = "Notes",
+                    DisplayName = "Door Notes", Tooltip = "Free text", IsEditable = true, DataType = "Combo", Additional = "fire,acoustic" });
                 dc.SubmitChanges();
             }
             exec("master", "CREATE DATABASE " + _projDb, "CREATE DATABASE " + _projDb + "Additional");
@@ -68,7 +76,7 @@ namespace WinFormsTools.Tests
         }
 
         [Fact]
-        public void LoadMatchAndSave_WritesTheEditedCellBack()
+        public void OpenAddMissingAndSave_WritesTheRowsBack()
         {
             var c = controller();
             var table = c.GetTables().Single(t => t.Name == "DoorsAdditional");
@@ -77,31 +85,23 @@ namespace WinFormsTools.Tests
 
             var data = c.GetData(table);
 
+            Assert.Equal("Notes:Door Notes:Combo:fire,acoustic", data.FieldAttributes.Select(a => a.FieldName + ":" + a.DisplayName + ":" + a.DataType + ":" + a.Additional).Single());
             Assert.Equal(3, data.Table.Rows.Count);
             Assert.Equal("D1:1", data.MatchDictionary["1:a"].MatchInfo);
             Assert.Equal(DataMatch.MatchTypeEnum.NoRevit, data.MatchDictionary["2:z"].MatchType);
             Assert.Equal(new[] { "1:b", "1:d" }, data.AllDataMatches.Where(m => m.MatchType == DataMatch.MatchTypeEnum.NoData).Select(m => m.UniqueId));
 
-            data.Table.Select("UniqueId='1:a'")[0]["Notes"] = "edited";
+            c.AddMissingDB(data);
+            data = c.GetData(table);
+            data.Table.Select("UniqueId='1:b'")[0]["Notes"] = "edited";
             c.Update(data);
 
             var saved = DatabaseHelper.ExecuteGetQuery(_sql.ConnectionString(_projDb + "Additional"), "SELECT UniqueId, Notes FROM DoorsAdditional", false);
             var notes = saved.Rows.Cast<System.Data.DataRow>().ToDictionary(r => r["UniqueId"].ToString(), r => r["Notes"].ToString());
-            Assert.Equal("edited", notes["1:a"]);
+            Assert.Equal(new[] { "1:a", "1:b", "1:c", "1:d", "2:z" }, notes.Keys.OrderBy(k => k));
+            Assert.Equal("edited", notes["1:b"]);
             // The row matched through its FamilyTypeHash was given the model's UniqueId, saved too.
             Assert.Equal("by hash", notes["1:c"]);
-        }
-
-        [Fact]
-        public void AddMissingDB_InsertsARowForEachUnmatchedModelElement()
-        {
-            var c = controller();
-            var data = c.GetData(c.GetTables().Single(t => t.Name == "DoorsAdditional"));
-
-            c.AddMissingDB(data);
-
-            var rows = DatabaseHelper.ExecuteGetQueryAndReturnStrings(_sql.ConnectionString(_projDb + "Additional"), "SELECT UniqueId FROM DoorsAdditional", false);
-            Assert.Equal(new[] { "1:a", "1:b", "1:c", "1:d", "2:z" }, rows.OrderBy(r => r));
         }
 
         [Fact]

@@ -5,13 +5,16 @@ using System.Linq;
 using ProjectUtility::Dalrafen.ProjectUtility.Business;
 using ProjectUtility::Dalrafen.ProjectUtility.Data;
 using ProjectUtility::Dalrafen.ProjectUtility.Objects;
+using AdministratorConsole.Core.Models.DB.Tests;
+using Db = AdministratorConsole.Core.Models.DB;
 using Xunit;
 
 namespace WinFormsTools.Tests
 {
     /// <summary>
     /// 021 Dalrafen.ProjectUtility: listing the server's projects and finding file-based projects in
-    /// a folder of .rvt files, on a SelvaTia database in the stand-in.
+    /// a folder of .rvt files, tags, on a SelvaTia database made from the shared mapping in the
+    /// stand-in; rows are seeded through that mapping.
     /// </summary>
     [Collection("SqlServer")]
     public class ProjectUtilityTests : IDisposable
@@ -27,7 +30,7 @@ namespace WinFormsTools.Tests
             ProjectUtility::Dalrafen.ProjectUtility.Properties.Settings.Default["SelvaTiaConnectionString"] =
                 "Data Source=[Server];Initial Catalog=" + db + ";User ID=sa;Password=sa;";
             _connStr = _sql.ConnectionString(db);
-            using (var dc = new SelvaTiaDataContext(_connStr)) dc.CreateDatabase();
+            SelvaTiaSchema.Create(_connStr);
             _root = Path.Combine(Path.GetTempPath(), "rvt-" + Guid.NewGuid().ToString("N"));
         }
 
@@ -38,9 +41,9 @@ namespace WinFormsTools.Tests
 
         private void addProject(string name, string version, string workingFolder, int? officeId = null)
         {
-            using (var dc = new SelvaTiaDataContext(_connStr))
+            using (var dc = new Db.RevitDataContext(_connStr))
             {
-                dc.Projects.InsertOnSubmit(new Project { Name = name, ExternalId = Guid.NewGuid().ToString(), RevitServerVersion = version, WorkingFolder = workingFolder, OfficeId = officeId });
+                dc.Projects.InsertOnSubmit(new Db.Project { Name = name, ExternalId = Guid.NewGuid().ToString(), RevitServerVersion = version, WorkingFolder = workingFolder, OfficeId = officeId, Active = true });
                 dc.SubmitChanges();
             }
         }
@@ -55,9 +58,9 @@ namespace WinFormsTools.Tests
         public void GetAllProjects_ListsTheProjectsWithTypeAndOffice()
         {
             int officeId;
-            using (var dc = new SelvaTiaDataContext(_connStr))
+            using (var dc = new Db.RevitDataContext(_connStr))
             {
-                var office = new Office { Name = "Boston" };
+                var office = new Db.Office { Name = "Boston" };
                 dc.Offices.InsertOnSubmit(office);
                 dc.SubmitChanges();
                 officeId = office.Id;
@@ -74,6 +77,21 @@ namespace WinFormsTools.Tests
             Assert.Equal("Boston", files.Office);
             Assert.Equal("/data/Files", files.WorkingFolder);
             Assert.Equal(DalrafenProject.StatusEnum.Existing, files.Status);
+        }
+
+        [Fact]
+        public void Tags_AreAddedListedAndSetOnAProject()
+        {
+            addProject("Tower", "File", null);
+            var dalrafen = new ProjectUtility::Dalrafen.ProjectUtility.Business.Dalrafen(_sql.Server);
+            var project = dalrafen.GetAllProjects().Single();
+
+            var tag = dalrafen.AddTag("Phase 2");
+            var set = dalrafen.UpdateProjectTags(tag, new[] { new DalrafenProjectTag { ProjectId = project.DbId, TagId = tag.Id } }, new DalrafenProjectTag[0]);
+
+            Assert.Equal(1, set);
+            Assert.Equal("Phase 2", dalrafen.GetAllTags().Single().Name);
+            Assert.Equal(project.DbId + ":" + tag.Id, dalrafen.GetProjectTags().Select(pt => pt.ProjectId + ":" + pt.TagId).Single());
         }
 
         [Fact]

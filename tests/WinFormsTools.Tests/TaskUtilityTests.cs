@@ -3,11 +3,16 @@ using System.Collections.Generic;
 using System.Linq;
 using Dalrafen.TaskUtility;
 using Dalrafen.TaskUtility.Data;
+using AdministratorConsole.Core.Models.DB.Tests;
+using Db = AdministratorConsole.Core.Models.DB;
 using Xunit;
 
 namespace WinFormsTools.Tests
 {
-    /// <summary>023 Dalrafen.TaskUtility: the Controller's jobs on a SelvaTia database in the stand-in.</summary>
+    /// <summary>
+    /// 023 Dalrafen.TaskUtility: the Controller's jobs on a SelvaTia database made from the shared
+    /// mapping in the stand-in; rows are seeded through that mapping.
+    /// </summary>
     [Collection("SqlServer")]
     public class TaskUtilityTests
     {
@@ -28,37 +33,79 @@ namespace WinFormsTools.Tests
             Dalrafen.TaskUtility.Properties.Settings.Default["SelvaTiaConnectionString"] =
                 "Data Source=[DBSERVER];Initial Catalog=" + db + ";User ID=sa;Password=sa;";
             _connStr = _sql.ConnectionString(db);
-            using (var dc = new SelvaTiaDataContext(_connStr)) dc.CreateDatabase();
+            SelvaTiaSchema.Create(_connStr);
         }
 
-        private static Project project(string name)
+        private static Db.Project project(string name)
         {
-            return new Project { Name = name, ExternalId = Guid.NewGuid().ToString(), RevitServerVersion = "File", Active = true, LastScanDate = DateTime.Now };
+            return new Db.Project { Name = name, ExternalId = Guid.NewGuid().ToString(), RevitServerVersion = "File", Active = true };
         }
 
-        private static Task task(Project p, string status, string error = null)
+        private static Db.Task task(Db.Project p, string status, string error = null)
         {
-            return new Task { TypeName = "Export", Scope = "Project", Target = "x", Status = status, ErrorMessage = error, DateCreated = DateTime.Now, ProjectId = p.Id, Name = status };
+            return new Db.Task { TypeName = "Export", Scope = "Project", Target = "x", Status = status, ErrorMessage = error, DateCreated = DateTime.Now, ProjectId = p.Id, Name = status };
         }
 
-        private static TaskSchedule schedule(Project p, string name, string type)
+        private static Db.TaskSchedule schedule(Db.Project p, string name, string type)
         {
-            return new TaskSchedule { Name = name, TaskType = type, Scope = "Project", Target = "t", ProjectId = p.Id, ScheduleOption = "Daily", Enabled = true, LastModified = DateTime.Now };
+            return new Db.TaskSchedule { Name = name, TaskType = type, Scope = "Project", Target = "t", ProjectId = p.Id, ScheduleOption = "Daily", Enabled = true, LastModified = DateTime.Now };
+        }
+
+        [Fact]
+        public void ManageCurrentTasksAndTaskSetups_FindTheirListsAfterAGoodConnectionTest()
+        {
+            using (var dc = new Db.RevitDataContext(_connStr))
+            {
+                var office = new Db.Office { Name = "Boston" };
+                dc.Offices.InsertOnSubmit(office);
+                dc.SubmitChanges();
+                var p = project("P1");
+                p.OfficeId = office.Id;
+                dc.Projects.InsertOnSubmit(p);
+                dc.SubmitChanges();
+                dc.GetTable<Db.Task>().InsertAllOnSubmit(new[] { task(p, "New"), task(p, "Claimed"), task(p, "Error") });
+                dc.TaskSchedules.InsertOnSubmit(schedule(p, "Nightly", "Export"));
+                dc.SubmitChanges();
+            }
+
+            var controller = new Controller(_sql.Server, new Feedback());
+            controller.TestConnect();
+
+            // What the two forms load when they open.
+            Assert.Equal(new[] { "Claimed", "New" }, controller.GetCurrentTasks().Select(t => t.Status).OrderBy(s => s));
+            Assert.Equal("P1 Boston", controller.GetAllProjects().Select(p => p.Name + " " + p.Office.Name).Single());
+            Assert.Equal("Nightly", controller.GetAllTaskSchedules().Single().Name);
+        }
+
+        [Fact]
+        public void TestConnect_PassesOnTheErrorOfADatabaseWithoutTheSchema()
+        {
+            var db = "NoSchema" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            using (var conn = new System.Data.SqlClient.SqlConnection(_sql.ConnectionString("master")))
+            {
+                conn.Open();
+                new System.Data.SqlClient.SqlCommand("CREATE DATABASE " + db, conn).ExecuteNonQuery();
+            }
+            Dalrafen.TaskUtility.Properties.Settings.Default["SelvaTiaConnectionString"] = "Data Source=[DBSERVER];Initial Catalog=" + db + ";User ID=sa;Password=sa;";
+            var feedback = new Feedback();
+
+            Assert.ThrowsAny<Exception>(() => new Controller(_sql.Server, feedback).TestConnect());
+            Assert.Contains(feedback.Lines, l => l.StartsWith("Database Error"));
         }
 
         [Fact]
         public void PurgeErrorTasks_DeletesErrorTasksWithTheirLogsAndParameters()
         {
-            using (var dc = new SelvaTiaDataContext(_connStr))
+            using (var dc = new Db.RevitDataContext(_connStr))
             {
                 var p = project("P1");
                 dc.Projects.InsertOnSubmit(p);
                 dc.SubmitChanges();
                 var error = task(p, "Error", "boom");
-                dc.Tasks.InsertAllOnSubmit(new[] { error, task(p, "New"), task(p, "CompletedWithErrors"), task(p, "Completed", "warn"), task(p, "Completed", "") });
+                dc.GetTable<Db.Task>().InsertAllOnSubmit(new[] { error, task(p, "New"), task(p, "CompletedWithErrors"), task(p, "Completed", "warn"), task(p, "Completed", "") });
                 dc.SubmitChanges();
-                dc.TaskLogs.InsertOnSubmit(new TaskLog { TaskId = error.Id, Created = DateTime.Now, LogEntry = "failed" });
-                dc.TaskParameters.InsertOnSubmit(new TaskParameter { TaskId = error.Id, Name = "Dalrafen.Project", Value = "P1" });
+                dc.TaskLogs.InsertOnSubmit(new Db.TaskLog { TaskId = error.Id, Created = DateTime.Now, LogEntry = "failed" });
+                dc.TaskParameters.InsertOnSubmit(new Db.TaskParameter { TaskId = error.Id, Name = "Dalrafen.Project", Value = "P1" });
                 dc.SubmitChanges();
             }
 
@@ -80,12 +127,12 @@ namespace WinFormsTools.Tests
         [Fact]
         public void GetErrorTasks_WithCompletedWithErrors_AddsCompletedTasksThatCarryAMessage()
         {
-            using (var dc = new SelvaTiaDataContext(_connStr))
+            using (var dc = new Db.RevitDataContext(_connStr))
             {
                 var p = project("P1");
                 dc.Projects.InsertOnSubmit(p);
                 dc.SubmitChanges();
-                dc.Tasks.InsertAllOnSubmit(new[] { task(p, "Error"), task(p, "New"), task(p, "CompletedWithErrors"), task(p, "Completed", "warn"), task(p, "Completed", ""), task(p, "Completed") });
+                dc.GetTable<Db.Task>().InsertAllOnSubmit(new[] { task(p, "Error"), task(p, "New"), task(p, "CompletedWithErrors"), task(p, "Completed", "warn"), task(p, "Completed", ""), task(p, "Completed") });
                 dc.SubmitChanges();
             }
 
@@ -99,20 +146,20 @@ namespace WinFormsTools.Tests
         public void CopyTaskSchedules_CopiesParametersAndRebuildsTheSequenceInTheTargetProject()
         {
             int targetId;
-            using (var dc = new SelvaTiaDataContext(_connStr))
+            using (var dc = new Db.RevitDataContext(_connStr))
             {
                 var source = project("Source");
                 var target = project("Target");
-                dc.Projects.InsertAllOnSubmit(new[] { source, target });
+                dc.GetTable<Db.Project>().InsertAllOnSubmit(new[] { source, target });
                 dc.SubmitChanges();
                 targetId = target.Id;
                 var seq = schedule(source, "Nightly", "TaskSequence");
                 var child = schedule(source, "Export", "Export");
-                child.TaskScheduleParameters.Add(new TaskScheduleParameter { Name = "Format", Value = "IFC" });
-                child.TaskActionParameters.Add(new TaskActionParameter { ActionType = "copy files", ParameterName = "Destination", ParameterValue = "/out" });
-                dc.TaskSchedules.InsertAllOnSubmit(new[] { seq, child });
+                child.TaskScheduleParameters.Add(new Db.TaskScheduleParameter { Name = "Format", Value = "IFC" });
+                child.TaskActionParameters.Add(new Db.TaskActionParameter { ActionType = "copy files", ParameterName = "Destination", ParameterValue = "/out" });
+                dc.GetTable<Db.TaskSchedule>().InsertAllOnSubmit(new[] { seq, child });
                 dc.SubmitChanges();
-                dc.TaskSequences.InsertOnSubmit(new TaskSequence { ParentId = seq.Id, ChildId = child.Id, SequenceNo = 1 });
+                dc.TaskSequences.InsertOnSubmit(new Db.TaskSequence { ParentId = seq.Id, ChildId = child.Id, SequenceNo = 1 });
                 dc.SubmitChanges();
             }
 
@@ -138,12 +185,12 @@ namespace WinFormsTools.Tests
         [Fact]
         public void SetTaskStatus_Killed_LogsEachTaskAndAuditsTheChange()
         {
-            using (var dc = new SelvaTiaDataContext(_connStr))
+            using (var dc = new Db.RevitDataContext(_connStr))
             {
                 var p = project("P1");
                 dc.Projects.InsertOnSubmit(p);
                 dc.SubmitChanges();
-                dc.Tasks.InsertAllOnSubmit(new[] { task(p, "New"), task(p, "Claimed"), task(p, "Error") });
+                dc.GetTable<Db.Task>().InsertAllOnSubmit(new[] { task(p, "New"), task(p, "Claimed"), task(p, "Error") });
                 dc.SubmitChanges();
             }
 
