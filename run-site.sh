@@ -3,8 +3,8 @@
 # Debian) on 127.0.0.1. The site folder is the part's own folder: Global.asax, web.config, the
 # .asmx files or Views/, and bin/.
 #   ./run-site.sh 009|022|001        build, start the SQL Server stand-in on 14330 if nothing
-#                                    listens there, create SelvaTia from RevitDataContext's
-#                                    mapping if it doesn't exist, and serve
+#                                    listens there, create SelvaTia if it doesn't exist
+#                                    (020's create-selvatia.sh), and serve
 #   ./run-site.sh 009|022|001 stop   stop what this script started
 #   009 CentralServerWebServices  http://127.0.0.1/CentralServerWebServices/  (PORT 80, FCGI_PORT 9009)
 #   022 DalrafenReporting         http://127.0.0.1:8082/                      (PORT 8082, FCGI_PORT 9082)
@@ -48,12 +48,8 @@ if ! (exec 3<>/dev/tcp/127.0.0.1/14330) 2>/dev/null; then
     echo $! >"$DATA/sqlserver.pid"
     for i in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/14330) 2>/dev/null && break; sleep 0.2; done
 fi
-# The schema of the central database is the project's own LINQ to SQL mapping: reading each
-# table property enters it in the model that CreateDatabase() builds.
-(cd "$SITE/bin" && csharp -r:System.Data.Linq -r:AdministratorConsole.Core.Models.DB.dll -e '
-    var c = new AdministratorConsole.Core.Models.DB.RevitDataContext("Data Source=127.0.0.1,14330;Initial Catalog=SelvaTia;User ID=sa;Password=x");
-    foreach (var p in typeof(AdministratorConsole.Core.Models.DB.IRevitDataContext).GetProperties()) if (p.PropertyType.IsGenericType) p.GetValue(c);
-    if (!c.DatabaseExists()) c.CreateDatabase();')
+# The central database: the tables of RevitDataContext's mapping, then 020's SelvaTia.sql.
+"$ROOT/020_AdministratorConsoleCoreModelsDB/create-selvatia.sh"
 
 VPATH="${APP%/}"
 nohup fastcgi-mono-server4 /applications="${VPATH:-/}":"$SITE" /socket=tcp:127.0.0.1:"$FCGI_PORT" \

@@ -163,7 +163,7 @@ namespace DalrafenReporting.Controllers
                                 // The query is scoped by ProjectId as well as ModelPath, so a key
                                 // for one project cannot read another project's row with the same
                                 // path.
-                                var reader = DatabaseHelper.ExecuteGetQuery(DatabaseConnectionStrings.DatabaseConnectionString, "SELECT * FROM ModelMetricSummary WHERE ProjectId = @ProjectId AND ModelPath = @ModelPath", true, new Dictionary<string, object>() { { "@ProjectId", project.Id }, { "@ModelPath", key } });
+                                var reader = DatabaseHelper.ExecuteGetQuery(DatabaseConnectionStrings.DatabaseConnectionString, "SELECT CAST(ProjectId as nvarchar)+'_'+ModelPath AS [Id],* FROM ModelMetricSummary WHERE ProjectId = @ProjectId AND ModelPath = @ModelPath", true, new Dictionary<string, object>() { { "@ProjectId", project.Id }, { "@ModelPath", key } });
                                 List<ModelMetricSummary> summaries = sqlHelper.GetList<ModelMetricSummary>(reader);
                                 // SingleResult wraps the list. An empty list makes OData answer
                                 // not found, and several rows matching one ModelPath are not

@@ -1,5 +1,8 @@
 using System;
 using System.Collections;
+using System.Data;
+using System.Data.SqlClient;
+using System.IO;
 using System.Linq;
 using AdministratorConsole.Core.Models;
 using AdministratorConsole.Core.Models.DB;
@@ -74,6 +77,42 @@ namespace AdministratorConsole.Core.Models.DB.Tests
             Assert.Equal("API", byApi.UserEmail);
 
             Assert.False(new ArchiveSettings(Guid.NewGuid().ToString()).IsValid);
+        }
+
+        // The monitoring service's weekly backup (018 SelvaTiaBackupManager) runs the schema's
+        // RunSelvaTiaBackup as it does: a stored procedure call with its ServerProcess row and the
+        // backup file; the file is written and the row completed, which the next week's check reads.
+        // (The manager itself stops before the call under Mono: the machine-level TEMP it reads is
+        // Windows' registry.)
+        [Fact]
+        public void TheBackupProcedureWritesTheBackupAndCompletesItsServerProcess()
+        {
+            var job = new ServerProcess { ActionType = "SelvaTiaBackup", Created = DateTime.Now, Status = "", CreatedBy = "monitor" };
+            using (var context = new RevitDataContext(_database.ConnectionString))
+            {
+                context.ServerProcesses.InsertOnSubmit(job);
+                context.SubmitChanges();
+            }
+            var backup = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".bak");
+            using (var connection = new SqlConnection(_database.ConnectionString))
+            using (var command = new SqlCommand("RunSelvaTiaBackup", connection) { CommandType = CommandType.StoredProcedure })
+            {
+                command.Parameters.Add("@ServerProcessId", SqlDbType.Int).Value = job.Id;
+                command.Parameters.Add("@BackupLocation", SqlDbType.NVarChar).Value = backup;
+                connection.Open();
+                command.ExecuteNonQuery();
+            }
+            try
+            {
+                Assert.True(new FileInfo(backup).Length > 0);
+                using (var context = new RevitDataContext(_database.ConnectionString))
+                {
+                    var done = context.ServerProcesses.Single(p => p.Id == job.Id);
+                    Assert.Equal("Completed", done.Status);
+                    Assert.NotNull(done.Completed);
+                }
+            }
+            finally { File.Delete(backup); }
         }
 
         private static RevitUser NewUser(string username, string firstname)

@@ -6,19 +6,14 @@ using AdministratorConsole.Core.Models.DB;
 namespace AdministratorConsole.Core.Models.DB.Tests
 {
     /// <summary>
-    /// The SelvaTia database made from the model itself (RevitDataContext.CreateDatabase); the test
-    /// fixtures that need the central database share it.
+    /// The SelvaTia database made as the sites make it (SelvaTiaSetup.CreateDatabase: the model's
+    /// tables, then SelvaTia.sql); the test fixtures that need the central database share it.
     /// </summary>
     public static class SelvaTiaSchema
     {
         public static void Create(string connectionString)
         {
-            using (var context = new RevitDataContext(connectionString))
-            {
-                // Reading each table property enters its table in the model CreateDatabase builds.
-                TablesOf(context);
-                context.CreateDatabase();
-            }
+            SelvaTiaSetup.CreateDatabase(connectionString);
         }
 
         public static List<ITable> TablesOf(RevitDataContext context)

@@ -1,4 +1,8 @@
+using System;
 using System.Linq;
+using AdministratorConsole.Core.Globals;
+using AdministratorConsole.Core.Models.DB;
+using AdministratorConsole.Core.Services;
 using System.Net;
 using System.Net.Http;
 using Newtonsoft.Json.Linq;
@@ -86,14 +90,30 @@ namespace DalrafenReporting.Tests
             Assert.Equal(HttpStatusCode.Unauthorized, _site.Get(ReportingSite.ProjectKey + "/project/Doors", "bob@example.com", "pw").StatusCode);
         }
 
-        // B3: the metrics feeds hold the summaries of the key's project only.
+        // B3: the model metric summaries, computed from the models' metric readings as HealthServices
+        // refreshes them (each model's latest reading of each metric), are served for the key's
+        // project only, as a feed and by model path.
         [Fact]
         public void MetricsFeedsServeTheProjectsSummaries()
         {
-            var summaries = Read(ReportingSite.ProjectKey + "/metrics/ModelMetricSummaries")["value"].ToObject<JObject[]>();
-            var summary = Assert.Single(summaries);
+            using (var context = new RevitDataContext(DatabaseConnectionStrings.DatabaseConnectionString))
+            {
+                foreach (var (project, path, value, day) in new[] { (_site.ProjectId, "Tower/Arch.rvt", 20.0, 1), (_site.ProjectId, "Tower/Arch.rvt", 12.0, 5), (_site.OtherProjectId, "Depot/Arch.rvt", 3.0, 5) })
+                    context.RevitPerformances.InsertOnSubmit(new RevitPerformance { ProjectId = project, ModelPath = path, Operation = "Warnings", Metric = value, Created = new DateTime(2026, 1, day), ModelSize = 150, RevitUsername = "ada", RevitVersion = "2024", FromMachine = "WS1", SourceApplication = "Revit" });
+                context.SubmitChanges();
+            }
+            var service = new ModelMetricSummaryService(DatabaseConnectionStrings.DatabaseConnectionString, DatabaseConnectionStrings.ProjectConnectionString);
+            service.RebuildProjectAllModelMetricSummary(_site.ProjectId);
+            service.RebuildProjectAllModelMetricSummary(_site.OtherProjectId);
+            service.UpdateModelMetricSummary(null);
+
+            var summary = Assert.Single(Read(ReportingSite.ProjectKey + "/metrics/ModelMetricSummaries")["value"].ToObject<JObject[]>());
             Assert.Equal(_site.ProjectId + "_Tower/Arch.rvt", (string)summary["Id"]);
-            Assert.Equal(150.5, (double)summary["ModelSize"]);
+            Assert.Equal(12.0, (double)summary["Value"]);
+            Assert.Equal(150.0, (double)summary["ModelSize"]);
+            var byKey = Read(ReportingSite.ProjectKey + "/metrics/ModelMetricSummaries('Tower%2FArch.rvt')");
+            Assert.Equal("Warnings", (string)byKey["Metric"]);
+            Assert.Equal(12.0, (double)byKey["Value"]);
 
             var guidance = Read(ReportingSite.ProjectKey + "/metrics/FirmMetricGuidanceSummaries")["value"].ToObject<JObject[]>();
             var row = Assert.Single(guidance);

@@ -75,10 +75,6 @@ namespace DalrafenReporting.Tests
                 context.ExternalAccessKeys.InsertOnSubmit(new ExternalAccessKey { AccessKey = ProjectQueryKey, RevitUserId = user.Id, ResourceName = "ProjectQuery", QueryParams = "{\"Projects\":\"" + ProjectId + "," + OtherProjectId + "\",\"Report\":\"models.xml\"}" });
                 context.SubmitChanges();
             }
-            CoreDatabase.Execute(DatabaseConnectionStrings.DatabaseConnectionString,
-                "CREATE TABLE ModelMetricSummary (ProjectId int NOT NULL, ModelPath nvarchar(400) NOT NULL, Metric nvarchar(100), Value float, Created datetime, ModelSize float);" +
-                "INSERT INTO ModelMetricSummary VALUES (" + ProjectId + ", 'Tower/Arch.rvt', 'Warnings', 12, '2026-01-05', 150.5);" +
-                "INSERT INTO ModelMetricSummary VALUES (" + (ProjectId + 1000) + ", 'Other/Arch.rvt', 'Warnings', 3, '2026-01-05', 10);");
             CoreDatabase.Execute(Database.ProjectConnectionString,
                 "CREATE TABLE Doors (UniqueId nvarchar(100) NOT NULL PRIMARY KEY, ModelRefId int, Id bigint, Mark nvarchar(50), Level nvarchar(50), FireRating nvarchar(50), Width float);" +
                 "INSERT INTO Doors VALUES ('d-1', 1, 101, 'D1', 'L1', '60', 0.9);" +

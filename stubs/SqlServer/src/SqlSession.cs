@@ -10,7 +10,7 @@ using SQLitePCL;
 
 namespace SqlServerStandIn
 {
-    internal sealed class SqlSession : IDisposable
+    internal sealed partial class SqlSession : IDisposable
     {
         private const string DateFormat = "yyyy-MM-dd HH:mm:ss.fff";
         private readonly string _folder;
@@ -172,8 +172,9 @@ namespace SqlServerStandIn
             {
                 if (_db == null)
                     throw new SqlError(4060, "Not logged in.");
-                foreach (var statement in TSql.Split(TSql.Tokenize(sql)))
-                    RunStatement(statement, run);
+                if (!CreateProcedure(sql, run))
+                    foreach (var statement in TSql.Split(TSql.Tokenize(sql)))
+                        RunStatement(statement, run);
             }
             catch (SqlError e)
             {
@@ -709,6 +710,8 @@ namespace SqlServerStandIn
                 RunBatchText(stmt ?? "", run);
                 return;
             }
+            if (ExecProcedure(s, run))
+                return;
             throw new SqlError(2812, "Could not find stored procedure '" + (s.Count > 1 ? s[1].Text : "") + "'.");
         }
 

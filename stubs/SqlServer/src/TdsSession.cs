@@ -212,7 +212,12 @@ namespace SqlServerStandIn
                 r.Byte(); // status flags
                 values.Add((name, r.TypedValue()));
             }
-            if (!proc.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase) || values.Count == 0)
+            if (!proc.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase))
+            {
+                _sql.ExecuteProcedure(proc, values, w);
+                return;
+            }
+            if (values.Count == 0)
             {
                 w.Error(2812, "Could not find stored procedure '" + proc + "'.", 16);
                 w.Done(0xFE, 0x02, 0, 0);
