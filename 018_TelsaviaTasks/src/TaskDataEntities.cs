@@ -199,7 +199,7 @@ namespace Telsavia.Tasks {
 		public override string ToString() { return Name; }
 	}
 
-	[Table(Name="dbo.ReadOnlyUser")]
+	[Table(Name="dbo.ReadOnlyUsers")]
 	public class ReadOnlyUser {
 		private EntityRef<Project> _Project;
 		private EntityRef<RevitUser> _RevitUser;
@@ -404,7 +404,7 @@ namespace Telsavia.Tasks {
 		[Column(DbType="NVarChar(MAX)")] public string Name { get; set; }
 		[Column(DbType="NVarChar(MAX)")] public string Value { get; set; }
 		[Column(Storage="_ProjectId", DbType="Int NOT NULL")] public int ProjectId { get { return _ProjectId; } set { _ProjectId = value; } }
-		[Column(Storage="_ProjectSettingCategoryId", DbType="Int")] public int? ProjectSettingCategoryId { get { return _ProjectSettingCategoryId; } set { _ProjectSettingCategoryId = value; } }
+		[Column(Storage="_ProjectSettingCategoryId", Name="CategoryId", DbType="Int")] public int? ProjectSettingCategoryId { get { return _ProjectSettingCategoryId; } set { _ProjectSettingCategoryId = value; } }
 
 		[Association(Name="Project_ProjectSetting", Storage="_Project", ThisKey="ProjectId", OtherKey="Id", IsForeignKey=true)]
 		public Project Project { get { return _Project.Entity; } set { EntityLinks.Set(ref _Project, value, this, p => p.ProjectSettings, p => _ProjectId = p?.Id ?? default(int)); } }
