@@ -44,6 +44,7 @@ namespace Telsavia.Tasks {
 		[Column(DbType="NVarChar(MAX)")] public string OutputRootFolder { get; set; }
 		[Column(DbType="Bit NOT NULL")] public bool IsLocal { get; set; }
 		[Column(DbType="Int")] public int? ErrorNumber { get; set; }
+		[Column(DbType="Int NOT NULL")] public int RetryCount { get; set; }
 		[Column(DbType="NVarChar(MAX)")] public string ActivityMessage { get; set; }
 		[Column(DbType="NVarChar(MAX)")] public string ActivityURL { get; set; }
 		[Column(DbType="NVarChar(MAX)")] public string ThumbnailURL { get; set; }

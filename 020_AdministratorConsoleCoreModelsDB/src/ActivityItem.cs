@@ -16,7 +16,7 @@ namespace AdministratorConsole.Core.Models.DB
 
 		private System.Nullable<int> _FileId;
 
-		private int _UserId;
+		private System.Nullable<int> _UserId;
 
 		private string _Type;
 
@@ -86,8 +86,8 @@ namespace AdministratorConsole.Core.Models.DB
 			}
 		}
 
-		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_UserId", DbType="Int NOT NULL")]
-		public int UserId
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_UserId", DbType="Int")]
+		public System.Nullable<int> UserId
 		{
 			get
 			{
