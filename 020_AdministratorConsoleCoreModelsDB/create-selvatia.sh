@@ -7,4 +7,4 @@ set -e
 cd "$(dirname "$0")/bin/Debug"
 SELVATIA="${1:-Data Source=127.0.0.1,14330;Initial Catalog=SelvaTia;User ID=sa;Password=x}" \
     csharp -r:System.Data -r:System.Data.Linq -r:AdministratorConsole.Core.Models.DB.dll \
-    -e 'AdministratorConsole.Core.Models.DB.SelvaTiaSetup.CreateDatabase(System.Environment.GetEnvironmentVariable("SELVATIA"));'
+    -e 'System.Console.WriteLine(AdministratorConsole.Core.Models.DB.SelvaTiaSetup.CreateDatabase(System.Environment.GetEnvironmentVariable("SELVATIA")) ? "SelvaTia created" : "SelvaTia exists");'
