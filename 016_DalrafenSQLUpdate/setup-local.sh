@@ -2,7 +2,8 @@
 # Local set-up for Dalrafen.SQLUpdate (016) against the SQL Server stand-in (stubs/SqlServer):
 #  - Mono's emulated registry: HKLM\SOFTWARE\Microsoft\InetStp PathWWWRoot = <wwwroot>
 #  - <wwwroot>/CentralAdministrator/web.config with SelvaTiaConnectionString -> 127.0.0.1,<port>
-#  - the SelvaTia database in the stand-in's data folder, if it is not there yet.
+#  - the SelvaTia database with its schema (020's create-selvatia.sh), if it is not there yet;
+#    the stand-in must be listening on <port>.
 # Usage: setup-local.sh <port> <stand-in data folder> <wwwroot folder>
 set -euo pipefail
 port="${1:?port}"; data="${2:?data folder}"; www="${3:?wwwroot folder}"
@@ -27,5 +28,5 @@ cat > "$www/CentralAdministrator/web.config" <<XML
 </configuration>
 XML
 
-# An empty SQLite file is an empty database to the stand-in.
-[ -e "$data/SelvaTia.db" ] || : > "$data/SelvaTia.db"
+# SelvaTia with its schema, made as run-site.sh makes it (the stand-in listens on <port>).
+"$(dirname "$0")/../020_AdministratorConsoleCoreModelsDB/create-selvatia.sh" "Data Source=127.0.0.1,$port;Initial Catalog=SelvaTia;User ID=sa;Password=x"
