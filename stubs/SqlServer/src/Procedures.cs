@@ -16,6 +16,8 @@ namespace SqlServerStandIn
         /// <summary>CREATE [OR ALTER] PROC[EDURE] name [(]@p type [= default], ...[)] AS body: stored, replacing one of that name.</summary>
         private bool CreateProcedure(string sql, Run run)
         {
+            if (sql.IndexOf("PROC", StringComparison.OrdinalIgnoreCase) < 0)
+                return false;
             var t = TSql.Tokenize(sql);
             var s = Significant(t);
             int at = s.Count > 3 && s[1].Is("OR") && s[2].Is("ALTER") ? 3 : 1;
