@@ -121,7 +121,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
                 TempData["AlertMessage"] = "An error occurred updating the Program Settings";
             }
 
-            return RedirectToAction("Setup", new { programSetup.ExternalId });
+            return RedirectToAction("Setup", new { id = programSetup.ExternalId });
         }
 
         public ActionResult Index()

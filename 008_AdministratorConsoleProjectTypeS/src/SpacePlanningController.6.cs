@@ -119,7 +119,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
 				TempData["AlertMessage"] = "An error occurred adding the Level";
 			}
 
-			return RedirectToAction("Levels", new { externalId });
+			return RedirectToAction("Levels", new { id = externalId });
 		}
 
 		[HttpPost]
@@ -145,7 +145,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
 				TempData["AlertMessage"] = "An error occurred deleting the Level";
 			}
 
-			return RedirectToAction("Levels", new { externalId });
+			return RedirectToAction("Levels", new { id = externalId });
 		}
 
 		#endregion
@@ -190,7 +190,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
 				TempData["CurrentStep"] = "step2";
 			}
 
-			return RedirectToAction("ImportExport", new { externalId });
+			return RedirectToAction("ImportExport", new { id = externalId });
 		}
 
 		private SpreadsheetDataRangeSourceType GetDataRangeSourceType(string source)

@@ -278,7 +278,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
 
             // Every branch ends with this redirect. The wizard page picks its step from
             // TempData["CurrentStep"].
-            return RedirectToAction("ImportExport", new { externalId });
+            return RedirectToAction("ImportExport", new { id = externalId });
         }
 
         /// <summary>
@@ -333,7 +333,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
                 TempData["CurrentStep"] = "step1";
             }
 
-            return RedirectToAction("ImportExport", new { externalId });
+            return RedirectToAction("ImportExport", new { id = externalId });
         }
         #endregion
     }

@@ -112,7 +112,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
                 }
             }
 
-            return RedirectToAction("FunctionalArea", new { externalId });
+            return RedirectToAction("FunctionalArea", new { id = externalId });
         }
 
 
@@ -228,7 +228,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
 
                 if (!HasFFECatalogSetup(projectId, ffeCatalog))
                 {
-                    return RedirectToAction("Setup", new { projectId = projectId });
+                    return RedirectToAction("Setup", new { id = projectId });
                 }
 
                 ViewBag.ProjectSetupParameters = InitializeLayout(projectId);
@@ -251,7 +251,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
 			{
 				_Log.Error($"[ManageFFERequirements]: {ex.Message}", ex);
 			}
-			return RedirectToAction("Setup", new { projectId = projectId });
+			return RedirectToAction("Setup", new { id = projectId });
 		}
 
 		private bool HasFFECatalogSetup(string projectId, string ffeCatalog)
@@ -293,7 +293,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
 		private ActionResult RoomTypeFFERequirementsDefaultAction(string projectId)
 		{
 
-			return RedirectToAction("RoomTypes", new { projectId = projectId });
+			return RedirectToAction("RoomTypes", new { id = projectId });
 
 		}
 

@@ -82,6 +82,11 @@ namespace SpacePlanning.Web.Tests
             }
         }
 
+        private ConsolePages _pages;
+
+        /// <summary>The console's pages, hosted once for the test run.</summary>
+        public ConsolePages Pages => _pages ?? (_pages = new ConsolePages(this));
+
         public string NewFolder()
         {
             var folder = Path.Combine(_dataFolder, Guid.NewGuid().ToString("N"));
@@ -134,6 +139,7 @@ namespace SpacePlanning.Web.Tests
 
         public void Dispose()
         {
+            _pages?.Dispose();
             if (_server != null) SqlServerStandIn.Stop(_server);
             try { Directory.Delete(_dataFolder, true); } catch (IOException) { }
         }
