@@ -58,13 +58,16 @@ namespace SpacePlanning.Web.Tests
             }
         }
 
-        public Page Get(string url) => _host.Request("GET", url, null, null);
+        private string _referrer;
+
+        /// <summary>A page asked for; the forms posted next are sent from it (its address as the Referer).</summary>
+        public Page Get(string url) => _host.Request("GET", _referrer = url, null, null, null);
 
         /// <summary>A form posted as the browser posts it (urlencoded name=value pairs).</summary>
         public Page Post(string url, params string[] fields)
         {
             var body = string.Join("&", Enumerable.Range(0, fields.Length / 2).Select(i => HttpUtility.UrlEncode(fields[2 * i]) + "=" + HttpUtility.UrlEncode(fields[2 * i + 1])));
-            return _host.Request("POST", url, "application/x-www-form-urlencoded", Encoding.UTF8.GetBytes(body));
+            return _host.Request("POST", url, "application/x-www-form-urlencoded", Encoding.UTF8.GetBytes(body), _referrer);
         }
 
         /// <summary>A form with a file input posted as the browser posts it (multipart/form-data).</summary>
@@ -79,7 +82,7 @@ namespace SpacePlanning.Web.Tests
             var content = File.ReadAllBytes(path);
             body.Write(content, 0, content.Length);
             Write($"\r\n--{boundary}--\r\n");
-            return _host.Request("POST", url, "multipart/form-data; boundary=" + boundary, body.ToArray());
+            return _host.Request("POST", url, "multipart/form-data; boundary=" + boundary, body.ToArray(), _referrer);
         }
 
         public void Dispose()
@@ -100,30 +103,41 @@ namespace SpacePlanning.Web.Tests
 
         /// <summary>
         /// The fields that the page's form posting to that action sends as rendered (inputs in it and those naming it by
-        /// its id; a select's selected or first option; unchecked boxes left out), with the given values put in.
+        /// its id; a select's selected or first option; unticked boxes left out), with the given values put in (a box
+        /// given a value is ticked).
         /// </summary>
         public string[] Form(string action, params string[] values)
         {
             var form = Regex.Match(Text, "<form (?:id=\"([^\"]*)\" )?method=\"post\"[^>]*action=\"" + Regex.Escape(action) + "\"[^>]*>(.*?)</form>", RegexOptions.Singleline);
             Assert.True(form.Success, "no form posting to " + action);
-            var inside = form.Groups[2].Value + string.Concat(Regex.Matches(Text, "<(?:input|select)[^>]* form=\"" + Regex.Escape(form.Groups[1].Value) + "\"[^>]*>(?:.*?</select>)?", RegexOptions.Singleline)
+            var inside = form.Groups[2].Value + string.Concat(Regex.Matches(Text, "<input[^>]* form=\"" + Regex.Escape(form.Groups[1].Value) + "\"[^>]*>|<select[^>]* form=\"" + Regex.Escape(form.Groups[1].Value) + "\"[^>]*>.*?</select>", RegexOptions.Singleline)
                 .Cast<Match>().Where(m => form.Groups[1].Success).Select(m => m.Value));
             var fields = new List<string>();
-            foreach (Match field in Regex.Matches(inside, "<(input|select)([^>]*)>(.*?</select>)?", RegexOptions.Singleline))
+            var unticked = new List<string>();
+            foreach (Match field in Regex.Matches(inside, "<input([^>]*)>|<select([^>]*)>(.*?)</select>", RegexOptions.Singleline))
             {
-                var attributes = field.Groups[2].Value;
+                var attributes = field.Groups[1].Value + field.Groups[2].Value;
                 var name = Regex.Match(attributes, "name=\"([^\"]*)\"").Groups[1].Value;
-                if (name == "" || attributes.Contains("type=\"submit\"") || attributes.Contains("type=\"file\"") || (attributes.Contains("type=\"checkbox\"") && !attributes.Contains("checked"))) continue;
+                var box = attributes.Contains("type=\"checkbox\"") && !attributes.Contains("checked");
+                if (box) unticked.Add(name);
+                if (name == "" || box || attributes.Contains("type=\"submit\"") || attributes.Contains("type=\"file\"")) continue;
                 var options = Regex.Matches(field.Groups[3].Value, "<option([^>]*)>([^<]*)").Cast<Match>().ToList();
                 var option = options.FirstOrDefault(o => o.Groups[1].Value.Contains("selected")) ?? options.FirstOrDefault();
-                var value = field.Groups[1].Value == "input" ? Regex.Match(attributes, "value=\"([^\"]*)\"").Groups[1].Value
-                    : option == null ? "" : Regex.Match(option.Groups[1].Value, "value=\"([^\"]*)\"").Success ? Regex.Match(option.Groups[1].Value, "value=\"([^\"]*)\"").Groups[1].Value : option.Groups[2].Value;
+                var optionValue = option == null ? null : Regex.Match(option.Groups[1].Value, "value=\"([^\"]*)\"");
+                var value = field.Groups[1].Success ? Regex.Match(attributes, "value=\"([^\"]*)\"").Groups[1].Value
+                    : option == null ? "" : optionValue.Success ? optionValue.Groups[1].Value : option.Groups[2].Value;
                 fields.Add(name);
                 fields.Add(HttpUtility.HtmlDecode(value));
             }
             for (var i = 0; i < values.Length; i += 2)
             {
                 var at = fields.IndexOf(values[i]);
+                if (unticked.Contains(values[i]))
+                {
+                    // a box ticked: its value goes before the hidden default of the same name, as the browser sends it
+                    fields.InsertRange(at < 0 ? fields.Count : at, new[] { values[i], values[i + 1] });
+                    continue;
+                }
                 Assert.True(at >= 0 && at % 2 == 0, "the form posting to " + action + " has no field " + values[i]);
                 fields[at + 1] = values[i + 1];
             }
@@ -144,14 +158,14 @@ namespace SpacePlanning.Web.Tests
         public void Start(int userId)
         {
             _userId = userId;
-            HttpRuntime.ProcessRequest(new PageRequest("GET", "", null, null));
+            HttpRuntime.ProcessRequest(new PageRequest("GET", "", null, null, null));
         }
 
         public void Stop() => HttpRuntime.UnloadAppDomain();
 
-        public Page Request(string method, string url, string contentType, byte[] body)
+        public Page Request(string method, string url, string contentType, byte[] body, string referrer)
         {
-            var worker = new PageRequest(method, url, contentType, body);
+            var worker = new PageRequest(method, url, contentType, body, referrer == null ? null : "http://127.0.0.1" + referrer);
             var context = new HttpContext(worker);
             HttpContext.Current = context;
             SessionStateUtility.AddHttpSessionStateToContext(context, _session);
@@ -186,21 +200,21 @@ namespace SpacePlanning.Web.Tests
     /// <summary>One request to the hosted site, its response kept whole (status, headers, bytes).</summary>
     internal class PageRequest : SimpleWorkerRequest
     {
-        private readonly string _method, _contentType;
+        private readonly string _method, _contentType, _referrer;
         private readonly byte[] _body;
         private readonly MemoryStream _output = new MemoryStream();
         private readonly Dictionary<string, string> _headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private int _status = 200;
 
-        public PageRequest(string method, string url, string contentType, byte[] body)
+        public PageRequest(string method, string url, string contentType, byte[] body, string referrer)
             : base(url.Split('?')[0].TrimStart('/'), url.Contains("?") ? url.Substring(url.IndexOf('?') + 1) : "", TextWriter.Null)
         {
-            _method = method; _contentType = contentType; _body = body ?? new byte[0];
+            _method = method; _contentType = contentType; _body = body ?? new byte[0]; _referrer = referrer;
         }
 
         public override string GetHttpVerbName() => _method;
         public override string GetKnownRequestHeader(int index) =>
-            index == HeaderContentType ? _contentType : index == HeaderContentLength ? _body.Length.ToString() : base.GetKnownRequestHeader(index);
+            index == HeaderContentType ? _contentType : index == HeaderContentLength ? _body.Length.ToString() : index == HeaderReferer ? _referrer : base.GetKnownRequestHeader(index);
         public override byte[] GetPreloadedEntityBody() => _body;
         public override int GetPreloadedEntityBodyLength() => _body.Length;
         public override int GetTotalEntityBodyLength() => _body.Length;
