@@ -18,8 +18,8 @@ namespace SpacePlanning.Web.Tests
 {
     /// <summary>
     /// The console's site as run-site.sh serves it (Global.asax, web.config, views, bin, Plugins; the
-    /// plug-in's views from its own folder; this assembly added to bin for the host) hosted in-process by ASP.NET's own ApplicationHost, as the FastCGI server
-    /// hosts it. Pages are asked for from behind the licence check: the signed-in user is set as
+    /// plug-in's views from its own folder; this assembly added to bin for the host), hosted in-process
+    /// by ASP.NET's own ApplicationHost, as the FastCGI server hosts it. Pages are asked for from behind the licence check: the signed-in user is set as
     /// RequiresAuthentication leaves it, and MVC runs everything else (routing, binding, filters,
     /// Razor views, child actions).
     /// </summary>
@@ -70,14 +70,12 @@ namespace SpacePlanning.Web.Tests
             return _host.Request("POST", url, "application/x-www-form-urlencoded", Encoding.UTF8.GetBytes(body), _referrer);
         }
 
-        /// <summary>A form with a file input posted as the browser posts it (multipart/form-data).</summary>
-        public Page Upload(string url, string fileField, string path, params string[] fields)
+        /// <summary>A form with one file input posted as the browser posts it (multipart/form-data).</summary>
+        public Page Upload(string url, string fileField, string path)
         {
             const string boundary = "----page-form-boundary";
             var body = new MemoryStream();
             void Write(string text) { var bytes = Encoding.UTF8.GetBytes(text); body.Write(bytes, 0, bytes.Length); }
-            for (var i = 0; i < fields.Length; i += 2)
-                Write($"--{boundary}\r\nContent-Disposition: form-data; name=\"{fields[i]}\"\r\n\r\n{fields[i + 1]}\r\n");
             Write($"--{boundary}\r\nContent-Disposition: form-data; name=\"{fileField}\"; filename=\"{Path.GetFileName(path)}\"\r\nContent-Type: application/vnd.openxmlformats-officedocument.spreadsheetml.sheet\r\n\r\n");
             var content = File.ReadAllBytes(path);
             body.Write(content, 0, content.Length);
