@@ -156,6 +156,9 @@ namespace SpacePlanning.Web.Tests
         public void Start(int userId)
         {
             _userId = userId;
+            // This assembly in bin names the plug-in, which the site loads from Plugins/: loaded first, as
+            // the console's own bin holds nothing that names it.
+            System.Reflection.Assembly.LoadFrom(Path.Combine(HttpRuntime.AppDomainAppPath, "Plugins", "SpacePlanning", "AdministratorConsole.ProjectType.SpacePlanning.Web.dll"));
             HttpRuntime.ProcessRequest(new PageRequest("GET", "", null, null, null));
         }
 
