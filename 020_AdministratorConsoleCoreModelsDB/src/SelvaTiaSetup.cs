@@ -15,7 +15,8 @@ namespace AdministratorConsole.Core.Models.DB
         /// <summary>Creates the database unless it exists; true when it was created.</summary>
         public static bool CreateDatabase(string connectionString)
         {
-            using (var context = new RevitDataContext(connectionString))
+            // No retry of the failed log-in to a database that doesn't exist yet (SqlClient waits 10 s).
+            using (var context = new RevitDataContext(new SqlConnectionStringBuilder(connectionString) { ConnectRetryCount = 0 }.ConnectionString))
             {
                 // Reading each table property enters its table in the model CreateDatabase builds.
                 foreach (var table in typeof(IRevitDataContext).GetProperties().Where(p => p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(ITable<>)))
