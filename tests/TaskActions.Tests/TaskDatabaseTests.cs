@@ -3,25 +3,17 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using AdministratorConsole.Core.Models.DB;
+using AdministratorConsole.Core.Models.DB.Tests;
 using SpacePlanning.Tests;
 using TaskActionAPI;
+using Task = TaskActionAPI.Task;
 using Xunit;
 
 namespace TaskActions.Tests
 {
     public class TaskDatabaseTests
     {
-        private static void Execute(string connectionString, params string[] statements)
-        {
-            using (var connection = new SqlConnection(connectionString))
-            {
-                connection.Open();
-                foreach (var statement in statements)
-                    using (var command = new SqlCommand(statement, connection))
-                        command.ExecuteNonQuery();
-            }
-        }
-
         // A task definition's action parameters come from the database, and the action's log lines
         // go back into the task's log there.
         [Fact]
@@ -35,23 +27,34 @@ namespace TaskActions.Tests
             var server = SqlServerStandIn.Start(port, data);
             try
             {
-                Execute($"Server=127.0.0.1,{port};Database=master;User Id=sa;Password=x", "CREATE DATABASE SelvaTia");
                 string connectionString = $"Server=127.0.0.1,{port};Database=SelvaTia;User Id=sa;Password=x";
-                Execute(connectionString,
-                    "CREATE TABLE TaskActionParameter (Id int IDENTITY(1,1) PRIMARY KEY, TaskScheduleId int NOT NULL, ActionType nvarchar(250), ParameterName nvarchar(250) NOT NULL, ParameterValue nvarchar(max))",
-                    "CREATE TABLE TaskLog (Id int IDENTITY(1,1) PRIMARY KEY, TaskId int NOT NULL, Created datetime NOT NULL, LogEntry nvarchar(max))",
-                    "INSERT INTO TaskActionParameter (TaskScheduleId, ActionType, ParameterName, ParameterValue) VALUES (3, 'Move/Copy Files', 'targetFolder', 'D:\\Issued\\[Project]')",
-                    "INSERT INTO TaskActionParameter (TaskScheduleId, ActionType, ParameterName, ParameterValue) VALUES (3, 'Move/Copy Files', 'moveOrCopy', 'Move')",
-                    "INSERT INTO TaskActionParameter (TaskScheduleId, ActionType, ParameterName, ParameterValue) VALUES (4, 'Post to FTP', 'server', 'ftp.example.com')");
+                SelvaTiaSchema.Create(connectionString);
+                int scheduleId, taskId;
+                using (var context = new RevitDataContext(connectionString))
+                {
+                    var project = new Project { Name = "Tower", ExternalId = Guid.NewGuid().ToString(), RevitServerVersion = "2024" };
+                    Func<string, TaskSchedule> schedule = action => new TaskSchedule { Name = action, TaskType = "Task Action", Scope = "Project", Target = "", ScheduleOption = "Manual", LastModified = DateTime.Now, Project = project };
+                    TaskSchedule issue = schedule("Move/Copy Files"), post = schedule("Post to FTP");
+                    issue.TaskActionParameters.Add(new TaskActionParameter { ActionType = "Move/Copy Files", ParameterName = "targetFolder", ParameterValue = "D:\\Issued\\[Project]" });
+                    issue.TaskActionParameters.Add(new TaskActionParameter { ActionType = "Move/Copy Files", ParameterName = "moveOrCopy", ParameterValue = "Move" });
+                    post.TaskActionParameters.Add(new TaskActionParameter { ActionType = "Post to FTP", ParameterName = "server", ParameterValue = "ftp.example.com" });
+                    var task = new AdministratorConsole.Core.Models.DB.Task { TypeName = "Task Action", Scope = "Project", Target = "", Status = "Running", DateCreated = DateTime.Now };
+                    context.TaskSchedules.InsertOnSubmit(issue);
+                    context.TaskSchedules.InsertOnSubmit(post);
+                    context.Tasks.InsertOnSubmit(task);
+                    context.SubmitChanges();
+                    scheduleId = issue.Id;
+                    taskId = task.Id;
+                }
 
-                var parameters = new TaskActionService(connectionString).GetTaskActionParameterDictionary(3);
+                var parameters = new TaskActionService(connectionString).GetTaskActionParameterDictionary(scheduleId);
                 Assert.Equal(2, parameters.Count);
                 Assert.Equal("D:\\Issued\\[Project]", parameters["targetFolder"]);
                 Assert.Equal("Move", parameters["moveOrCopy"]);
 
-                new Task(connectionString) { Id = 7 }.AddToLog("Copied 2 files");
+                new Task(connectionString) { Id = taskId }.AddToLog("Copied 2 files");
                 using (var connection = new SqlConnection(connectionString))
-                using (var command = new SqlCommand("SELECT LogEntry FROM TaskLog WHERE TaskId = 7", connection))
+                using (var command = new SqlCommand("SELECT LogEntry FROM TaskLog WHERE TaskId = " + taskId, connection))
                 {
                     connection.Open();
                     Assert.Equal("Copied 2 files", command.ExecuteScalar());

@@ -1,16 +1,16 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using AdministratorConsole.Core.Models.DB.Tests;
 using SpacePlanning.Tests;
 
 namespace Telsavia.Tasks.Tests
 {
     /// <summary>
-    /// The task engine's database on the SQL Server stand-in, its schema made by
-    /// TaskDataClassesDataContext.CreateDatabase().
+    /// The task engine's database on the SQL Server stand-in, its schema made as the sites make
+    /// SelvaTia (the shared SelvaTiaSchema).
     /// </summary>
     public sealed class SelvaTiaDatabase : IDisposable
     {
@@ -29,13 +29,7 @@ namespace Telsavia.Tasks.Tests
             listener.Stop();
             _server = SqlServerStandIn.Start(port, _dataFolder);
             ConnectionString = $"Data Source=127.0.0.1,{port};Initial Catalog=SelvaTia;User ID=sa;Password=sa;Connect Timeout=30;";
-            using (var context = new TaskDataClassesDataContext(ConnectionString))
-            {
-                // Reading each table property enters its table in the model CreateDatabase builds.
-                foreach (var table in typeof(TaskDataClassesDataContext).GetProperties().Where(p => p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(System.Data.Linq.Table<>)))
-                    table.GetValue(context);
-                context.CreateDatabase();
-            }
+            SelvaTiaSchema.Create(ConnectionString);
         }
 
         public void Dispose()
