@@ -5,6 +5,8 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using AdministratorConsole.Core.Globals;
+using AdministratorConsole.Core.Models.DB;
+using AdministratorConsole.Core.Models.DB.Tests;
 using AdministratorConsole.ProjectType.SpacePlanning.DataAccess;
 using AdministratorConsole.ProjectType.SpacePlanning.Service;
 using Dapper;
@@ -13,9 +15,9 @@ using Xunit;
 namespace SpacePlanning.Tests
 {
     /// <summary>
-    /// Starts the SQL Server stand-in, gives it the core tables the space planning scripts rest on
-    /// (Project, SettingCategories, SystemSettings, ProjectSettingCategory, ProjectSetting), then runs the plug-in's own DbUp scripts: the main
-    /// database's (DBUpgrade) and one project's (SetupService).
+    /// Starts the SQL Server stand-in, makes SelvaTia as the sites make it (the shared SelvaTiaSchema) with
+    /// two projects, then runs the plug-in's own DbUp scripts: the main database's (DBUpgrade) and one
+    /// project's (SetupService).
     /// </summary>
     public class SpacePlanningDatabase : IDisposable
     {
@@ -39,32 +41,19 @@ namespace SpacePlanning.Tests
                 DatabaseConnectionStrings.DatabaseConnectionString = server + "Initial Catalog=SelvaTia;";
                 DatabaseConnectionStrings.ProjectConnectionString = server + "Initial Catalog=[DatabaseName];";
 
+                SelvaTiaSchema.Create(DatabaseConnectionStrings.DatabaseConnectionString);
                 using (var master = new SqlConnection(server + "Initial Catalog=master;"))
                 {
                     master.Open();
-                    master.Execute("CREATE DATABASE SelvaTia");
                     master.Execute("CREATE DATABASE " + ProjectDatabaseName);
                 }
 
-                using (var c = new SqlConnection(DatabaseConnectionStrings.DatabaseConnectionString))
+                using (var context = new RevitDataContext(DatabaseConnectionStrings.DatabaseConnectionString))
                 {
-                    c.Open();
-                    c.Execute(@"CREATE TABLE Project (Id INT IDENTITY(1,1) NOT NULL PRIMARY KEY, ExternalId NVARCHAR(50) NOT NULL,
-                                    Name NVARCHAR(250) NOT NULL, ProjectDatabase NVARCHAR(250) NULL)");
-                    c.Execute(@"CREATE TABLE SettingCategories (Id INT IDENTITY(1,1) NOT NULL PRIMARY KEY, Name NVARCHAR(100) NOT NULL,
-                                    Description NVARCHAR(MAX) NULL, SortOrder INT NULL, Visible BIT NOT NULL, IsPluginCategory BIT NOT NULL)");
-                    c.Execute(@"CREATE TABLE ProjectSettingCategory (Id INT IDENTITY(1,1) NOT NULL PRIMARY KEY, Name NVARCHAR(250) NOT NULL)");
-                    c.Execute(@"CREATE TABLE ProjectSetting (Id INT IDENTITY(1,1) NOT NULL PRIMARY KEY, ProjectId INT NOT NULL, CategoryId INT NOT NULL,
-                                    Name NVARCHAR(250) NOT NULL, Value NVARCHAR(MAX) NULL)");
-                    c.Execute(@"CREATE TABLE SystemSettings (Id INT IDENTITY(1,1) NOT NULL PRIMARY KEY, Name NVARCHAR(100) NOT NULL,
-                                    Value NVARCHAR(MAX) NOT NULL, DataType NVARCHAR(50) NOT NULL, Description NVARCHAR(500) NULL,
-                                    SortOrder TINYINT NULL, CategoryId INT NULL, Range NVARCHAR(MAX) NULL)");
-                    c.Execute("INSERT INTO Project (ExternalId, Name, ProjectDatabase) VALUES (@ExternalId, @Name, @ProjectDatabase)",
-                        new[]
-                        {
-                            new { ExternalId = Guid.NewGuid().ToString(), Name = "Space Planning Project", ProjectDatabase = ProjectDatabaseName },
-                            new { ExternalId = Guid.NewGuid().ToString(), Name = "Other Project", ProjectDatabase = "OtherProject" }
-                        });
+                    // ProjectId and OtherProjectId, in that order
+                    foreach (var project in new[] { ("Space Planning Project", ProjectDatabaseName), ("Other Project", "OtherProject") })
+                        context.Projects.InsertOnSubmit(new Project { ExternalId = NewId(), Name = project.Item1, ProjectDatabase = project.Item2, RevitServerVersion = "2024", Active = true, DateCreated = DateTime.Now });
+                    context.SubmitChanges();
                 }
 
                 DBUpgrade.Upgrade();
