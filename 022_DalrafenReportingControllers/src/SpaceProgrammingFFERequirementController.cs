@@ -79,17 +79,12 @@ namespace DalrafenReporting.Controllers
                                 return (new List<SpaceProgFFERequirement>()).AsQueryable<SpaceProgFFERequirement>();
                             }
 
-                            // The setting's text is the ExternalId of the project's catalog, as the
-                            // SpacePlanning setup saves it; '' (no catalog set) finds none.
-                            var ffeCatalog = DatabaseHelper.ExecuteSingleGetQuery(DatabaseConnectionStrings.DatabaseConnectionString,
-                                "SELECT Id FROM SpaceProgramFFECatalog WHERE ExternalId=@p1", true,
-                                new Dictionary<string, object>() { { "p1", (string)ffeSetting["Value"] } });
-                            if (ffeCatalog == null)
+                            int? ffeCatalogId = FFECatalogId((string)ffeSetting["Value"]);
+                            if (ffeCatalogId == null)
                             {
                                 _Log.Info("NOTE: Project " + project.Name + " does not have an FFE Catalog set.");
                                 return (new List<SpaceProgFFERequirement>()).AsQueryable<SpaceProgFFERequirement>();
                             }
-                            int ffeCatalogId = (int)ffeCatalog["Id"];
 
                             // Reads the main database, not a per-project one. Although CAT is left
                             // joined, the CAT.FFECatalogId condition in WHERE drops requirements
@@ -165,17 +160,12 @@ namespace DalrafenReporting.Controllers
                                     return SingleResult.Create((new List<SpaceProgFFERequirement>()).AsQueryable<SpaceProgFFERequirement>());
                                 }
 
-                                // The setting's text is the ExternalId of the project's catalog, as the
-                                // SpacePlanning setup saves it; '' (no catalog set) finds none.
-                                var ffeCatalog = DatabaseHelper.ExecuteSingleGetQuery(DatabaseConnectionStrings.DatabaseConnectionString,
-                                    "SELECT Id FROM SpaceProgramFFECatalog WHERE ExternalId=@p1", true,
-                                    new Dictionary<string, object>() { { "p1", (string)ffeSetting["Value"] } });
-                                if (ffeCatalog == null)
+                                int? ffeCatalogId = FFECatalogId((string)ffeSetting["Value"]);
+                                if (ffeCatalogId == null)
                                 {
                                     _Log.Info("NOTE: Project " + project.Name + " does not have an FFE Catalog set.");
                                     return SingleResult.Create((new List<SpaceProgFFERequirement>()).AsQueryable<SpaceProgFFERequirement>());
                                 }
-                                int ffeCatalogId = (int)ffeCatalog["Id"];
 
                                 // TOP 1 keeps the result to a single row, as SingleResult needs,
                                 // even if an ExternalId matched several catalog rows. This query
@@ -221,6 +211,17 @@ namespace DalrafenReporting.Controllers
             }
         }
 
+        /// <summary>
+        /// The Id of the catalog that the project's FFECatalog setting names: the setting's text is
+        /// the catalog's ExternalId, as the SpacePlanning setup saves it; '' (no catalog set) finds none.
+        /// </summary>
+        private static int? FFECatalogId(string externalId)
+        {
+            var ffeCatalog = DatabaseHelper.ExecuteSingleGetQuery(DatabaseConnectionStrings.DatabaseConnectionString,
+                "SELECT Id FROM SpaceProgramFFECatalog WHERE ExternalId=@p1", true,
+                new Dictionary<string, object>() { { "p1", externalId } });
+            return ffeCatalog == null ? (int?)null : (int)ffeCatalog["Id"];
+        }
 
         protected override void Dispose(bool disposing)
         {
