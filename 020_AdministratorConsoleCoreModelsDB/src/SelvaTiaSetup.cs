@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Data.Linq;
 using System.Data.SqlClient;
 using System.IO;
@@ -18,9 +19,7 @@ namespace AdministratorConsole.Core.Models.DB
             // No retry of the failed log-in to a database that doesn't exist yet (SqlClient waits 10 s).
             using (var context = new RevitDataContext(new SqlConnectionStringBuilder(connectionString) { ConnectRetryCount = 0 }.ConnectionString))
             {
-                // Reading each table property enters its table in the model CreateDatabase builds.
-                foreach (var table in typeof(IRevitDataContext).GetProperties().Where(p => p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(ITable<>)))
-                    table.GetValue(context);
+                TablesOf(context);
                 if (context.DatabaseExists())
                     return false;
                 context.CreateDatabase();
@@ -36,6 +35,17 @@ namespace AdministratorConsole.Core.Models.DB
                         command.ExecuteNonQuery();
             }
             return true;
+        }
+
+        /// <summary>
+        /// Every table of the context; reading each table property enters its table in the model
+        /// that CreateDatabase builds.
+        /// </summary>
+        public static List<ITable> TablesOf(RevitDataContext context)
+        {
+            return typeof(IRevitDataContext).GetProperties()
+                .Where(p => p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(ITable<>))
+                .Select(p => (ITable)p.GetValue(context)).ToList();
         }
     }
 }

@@ -27,7 +27,7 @@ namespace AdministratorConsole.Core.Models.DB.Tests
         {
             using (var context = new RevitDataContext(_database.ConnectionString))
             {
-                foreach (var table in SelvaTiaSchema.TablesOf(context))
+                foreach (var table in SelvaTiaSetup.TablesOf(context))
                 {
                     // Reading selects every mapped column, so each table must exist with all of them.
                     ((IEnumerable)table).Cast<object>().ToList();

@@ -1,6 +1,3 @@
-using System.Collections.Generic;
-using System.Data.Linq;
-using System.Linq;
 using AdministratorConsole.Core.Models.DB;
 
 namespace AdministratorConsole.Core.Models.DB.Tests
@@ -14,13 +11,6 @@ namespace AdministratorConsole.Core.Models.DB.Tests
         public static void Create(string connectionString)
         {
             SelvaTiaSetup.CreateDatabase(connectionString);
-        }
-
-        public static List<ITable> TablesOf(RevitDataContext context)
-        {
-            return typeof(IRevitDataContext).GetProperties()
-                .Where(p => p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(ITable<>))
-                .Select(p => (ITable)p.GetValue(context)).ToList();
         }
     }
 }
