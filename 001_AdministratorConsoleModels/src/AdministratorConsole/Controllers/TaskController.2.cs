@@ -127,7 +127,7 @@ namespace AdministratorConsole.Controllers
             // Tasks are bucketed by the short date plus the 24-hour hour, so a task created at
             // 14:37 joins the key for hour 14 of its day. The key depends on the current culture's
             // short-date pattern.
-            foreach (var taskGroup in _tasksService.GetAllTasks(projectIds, startTime, endTime).GroupBy(task => task.DateCreated.ToString("d - H")))
+            foreach (var taskGroup in _tasksService.GetAllTasks(projectIds, startTime, endTime).GroupBy(task => task.DateCreated.ToString("d") + " - " + task.DateCreated.Hour))
             {
                 foreach (var task in taskGroup)
                 {
@@ -199,7 +199,7 @@ namespace AdministratorConsole.Controllers
             modal.StartTime = startTime;
             modal.EndTime = endTime;
 
-            foreach (var taskGroup in _tasksService.GetAllTasks(activeProjectIds, startTime, endTime).GroupBy(task => task.DateCreated.ToString("d - H")))
+            foreach (var taskGroup in _tasksService.GetAllTasks(activeProjectIds, startTime, endTime).GroupBy(task => task.DateCreated.ToString("d") + " - " + task.DateCreated.Hour))
             {
                 foreach (var task in taskGroup)
                 {
