@@ -298,7 +298,7 @@ namespace AdministratorConsole.Controllers
         /// "Task Server -> Purge Task Server"
         /// </summary>
         [NoCache]
-        [RequiresAuthentication(AuthenticationLevel = "Coordinator")]
+        [RequiresAuthentication(AuthenticationLevel = "Administrator")]
         public ActionResult PurgeTaskServer(int? id)
         {
             if (id.HasValue)
