@@ -56,7 +56,7 @@ namespace AdministratorConsole.Models.ReportEditorController
                 CategoryReportQuery = CategoryReportQuery,
                 CategoryReportDataEditorLayoutManager = CategoryReportDataEditorLayoutManager,
                 FormFields = FormFields,
-                SortBy = CategoryReportDataEditorLayoutManager.GetColumns().First()
+                SortBy = CategoryReportDataEditorLayoutManager.GetColumns().FirstOrDefault() ?? string.Empty
             };
         }
     }
