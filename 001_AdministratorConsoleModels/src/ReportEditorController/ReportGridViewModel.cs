@@ -180,9 +180,8 @@ namespace AdministratorConsole.Models.ReportEditorController
             // background to the rule's HTML colour.
             settings.HtmlDataCellPrepared = (sender, e) =>
                                                 {
-                                                    // A null cell value throws here, because ToString is
-                                                    // called on the result of GetValue.
-                                                    var rule = reportDataEditorLayoutManager.CheckForBrokenDataEditRule(e.DataColumn.FieldName, e.GetValue(e.DataColumn.FieldName).ToString());
+                                                    // A null cell value is checked as an empty string.
+                                                    var rule = reportDataEditorLayoutManager.CheckForBrokenDataEditRule(e.DataColumn.FieldName, System.Convert.ToString(e.GetValue(e.DataColumn.FieldName)));
                                                     if (rule != null)
                                                     {
                                                         e.Cell.BackColor = System.Drawing.ColorTranslator.FromHtml(rule.DisplayColor);
