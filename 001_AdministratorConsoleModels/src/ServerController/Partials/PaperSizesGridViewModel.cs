@@ -61,7 +61,7 @@ namespace AdministratorConsole.Models.ServerController.Partials
             // Text with no digits, or with two dots such as "1.2.3", fails to parse and gives -1.
             try
             {
-                return double.Parse(rval);
+                return double.Parse(rval, System.Globalization.CultureInfo.InvariantCulture);
             }
             catch (Exception)
             {
