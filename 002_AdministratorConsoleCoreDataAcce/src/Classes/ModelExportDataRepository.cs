@@ -142,18 +142,24 @@ namespace AdministratorConsole.Core.DataAccess.Classes
         /// <returns></returns>
         public ModelExport Insert(ModelExport modelExport)
         {
+            bool queued = false;
             try
             {
-                // Errors are logged but not rethrown, so the object comes back even when it was
-                // not saved; on failure the pending insert also stays queued and is retried by the
-                // next Save on this context.
+                // Errors are logged but not rethrown; on failure the pending insert is withdrawn
+                // from the context and null is returned.
                 _dbContext.ModelExports.InsertOnSubmit(modelExport);
+                queued = true;
 
                 Save();
             }
             catch (Exception ex)
             {
                 _logger.Error($"Insert(modelExport) - There was an error inserting the model export. Error: " + ex.Message, ex);
+                if (queued)
+                {
+                    _dbContext.ModelExports.DeleteOnSubmit(modelExport);
+                }
+                return null;
             }
 
             return modelExport;
