@@ -60,14 +60,20 @@ namespace AdministratorConsole.Core.DataAccess
 
 		public CommonTaskTargets Insert(CommonTaskTargets taskTargets)
 		{
+			bool queued = false;
 			try
 			{
 				_dbContext.CommonTaskTargets.InsertOnSubmit(taskTargets);
+				queued = true;
 				Save();
 				return taskTargets;
 			}
 			catch (Exception ex)
 			{
+				if (queued)
+				{
+					_dbContext.CommonTaskTargets.DeleteOnSubmit(taskTargets);
+				}
 				_Log.Error("Insert(): Error inserting Common Task Targets", ex);
 				return null;
 			}
@@ -87,6 +93,9 @@ namespace AdministratorConsole.Core.DataAccess
 			}
 			if (taskTargets != null)
 			{
+				var oldName = taskTargets.Name;
+				var oldValue = taskTargets.Value;
+				var oldType = taskTargets.TargetType;
 				try
 				{
 					taskTargets.Name = name;
@@ -96,6 +105,9 @@ namespace AdministratorConsole.Core.DataAccess
 				}
 				catch (Exception ex)
 				{
+					taskTargets.Name = oldName;
+					taskTargets.Value = oldValue;
+					taskTargets.TargetType = oldType;
 					_Log.Error("Update(): Error updating Common Task Targets", ex);
 				}
 			}
