@@ -317,6 +317,11 @@ namespace AdministratorConsole.Core.DataAccess
                 _Log.Error("Delete(): An exception occured retrieving external model.", ex);
                 return false;
             }
+
+            if (target == null)
+            {
+                return false;
+            }
            
             // delete it
             this._dbContext.ExternalRevitModels.DeleteOnSubmit(target);
