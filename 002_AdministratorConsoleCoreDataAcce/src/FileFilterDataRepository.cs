@@ -51,7 +51,7 @@ namespace AdministratorConsole.Core.DataAccess
             }
         }
         /// <summary>
-        /// No catch here, but Save swallows submit errors, so callers get no signal that the insert
+        /// No catch here; submit errors from Save are rethrown, so callers see that the insert
         /// failed.
         /// </summary>
         public void Insert(FileFilter fileFilter)
@@ -100,7 +100,7 @@ namespace AdministratorConsole.Core.DataAccess
             Save();
         }
         /// <summary>
-        /// Errors are logged and swallowed, so every void caller finishes normally even when
+        /// Errors are logged and rethrown, so void callers do not finish normally when
         /// nothing was saved.
         /// </summary>
         public void Save()
@@ -112,6 +112,7 @@ namespace AdministratorConsole.Core.DataAccess
             catch (System.Exception e)
             {
                 _Log.Error("Save(): An exception occured updating the database", e);
+                throw;
             }
         }
     }
