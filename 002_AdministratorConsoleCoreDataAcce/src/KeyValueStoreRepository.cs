@@ -76,14 +76,22 @@ namespace AdministratorConsole.Core.DataAccess
 				// New keys are inserted with the same UTC clock used on update, keeping
 				// DateLastUpdated comparable across both paths.
 				this._dbContext.KeyValueStores.InsertOnSubmit(foundRow);
-				this.Save();
+				try
+				{
+					this.Save();
+				}
+				catch
+				{
+					this._dbContext.KeyValueStores.DeleteOnSubmit(foundRow);
+					throw;
+				}
 
 				return foundRow;
 			}
 			catch (Exception ex)
 			{
-				// Returns null on failure; a row queued by InsertOnSubmit stays pending in the
-				// shared context and is retried by the next Save.
+				// Returns null on failure; a row queued by InsertOnSubmit is withdrawn from the
+				// shared context so the next Save does not resubmit it.
 				_Log.Error($"Upsert({key}): An exception occured updating Sync Task History.", ex);
 				return null;
 			}
