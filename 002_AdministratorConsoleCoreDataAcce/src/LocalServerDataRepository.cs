@@ -131,14 +131,14 @@ namespace AdministratorConsole.Core.DataAccess
                 _Log.Error("Delete(" + serverId + "): An exception occured deleting the local server.", e);
             }
 
-            // Save logs and swallows any submit error, so a failed delete of the server row never
+            // Save logs any submit error and rethrows it, so a failed delete of the server row
             // reaches the caller.
             Save();
 		}
 
 		/// <summary>
-		/// Submit errors are logged and not rethrown. Insert and Delete therefore return normally
-		/// even when nothing was written.
+		/// Submit errors are logged and rethrown. Insert and Delete therefore throw when nothing
+		/// was written.
 		/// </summary>
 		public void Save()
         {
@@ -149,6 +149,7 @@ namespace AdministratorConsole.Core.DataAccess
             catch (Exception e)
             {
                 _Log.Error("Save(): An exception occured updating the database", e);
+                throw;
             }
         }
     }
