@@ -138,7 +138,17 @@ namespace AdministratorConsole.Core.DataAccess
                 _dbContext.Logs.InsertOnSubmit(log);
                 // Save also writes every other change pending on this context, not just this
                 // entry.
-                Save();
+                try
+                {
+                    Save();
+                }
+                catch
+                {
+                    // Save has logged the error. The failed entry is withdrawn so later saves on
+                    // this context do not resubmit it; it is not rethrown, because LogHelper
+                    // inserts on background threads, where an exception would end the process.
+                    _dbContext.Logs.DeleteOnSubmit(log);
+                }
             }
         }
 
@@ -149,13 +159,13 @@ namespace AdministratorConsole.Core.DataAccess
         {
             try
             {
-                // Errors are logged and not rethrown, so Insert returns normally even when the row
-                // was not stored.
+                // Errors are logged and rethrown; Insert catches them and withdraws its entry.
                 _dbContext.SubmitChanges();
             }
             catch (Exception ex)
             {
                 _Log.Error($"Save(): An exception occured updating the database", ex);
+                throw;
             }
         }
         #endregion Public Methods
