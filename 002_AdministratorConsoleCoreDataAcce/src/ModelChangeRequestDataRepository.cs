@@ -499,7 +499,7 @@ namespace AdministratorConsole.Core.DataAccess
         /// Inserts a new model change request.
         /// </summary>
         /// <param name="modelChangeRequest">A model change request.</param>
-        /// <returns>The inserted model change request, or null if its project or user is not found.</returns>
+        /// <returns>The inserted model change request, or null if its project or user is not found or the save fails.</returns>
         public ModelChangeRequest Insert(ModelChangeRequest modelChangeRequest)
         {
             // A failed project or user lookup is logged and left null, so the insert is refused
@@ -529,9 +529,8 @@ namespace AdministratorConsole.Core.DataAccess
             if (projectRequest != null && userRequest != null)
             {
                 _dbContext.ModelChangeRequests.InsertOnSubmit(modelChangeRequest);
-                // The result of Save is ignored. The request is returned even if the submit
-                // failed.
-                Save();
+                // The request is returned only when the submit succeeds; otherwise null.
+                if (!Save()) return null;
                 return modelChangeRequest;
             }
 
