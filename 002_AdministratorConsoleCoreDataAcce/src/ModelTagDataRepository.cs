@@ -44,8 +44,8 @@ namespace AdministratorConsole.Core.DataAccess
                 // the catch below, so nothing is applied.
                 var existingClassificationModelTags = _dbContext.ModelModelTags.Where(t => t.ProjectId == projectId.Value
                                                                                  && t.ModelPath == modelPath).ToList();
-                // Only the first Classification tag found is considered; it is compared by its own
-                // Id against the matched ModelTag Id.
+                // Only the first Classification tag found is considered; its ModelTagId is compared
+                // against the matched Classification ModelTag Id.
                 var existingClassificationModelTag = existingClassificationModelTags.FirstOrDefault(t => t.ModelTag.ModelTagCategory.Name == "Classification");
 
                 bool containsChange = false;
@@ -63,7 +63,8 @@ namespace AdministratorConsole.Core.DataAccess
                     }
 
                     //check to see if existing class tags need to be updated.
-                    if (existingClassificationModelTag != null && match.Id != existingClassificationModelTag.Id)
+                    if (existingClassificationModelTag != null && match.ModelTagCategory.Name == "Classification"
+                        && match.Id != existingClassificationModelTag.ModelTagId)
                     {
                         containsChange = true;
                         _dbContext.ModelModelTags.DeleteOnSubmit(existingClassificationModelTag);
