@@ -292,20 +292,23 @@ namespace AdministratorConsole.Core.DataAccess
 
         public void AssignUserToOffice(int officeId, int userId)
         {
+            OfficeRevitUser assignment = new OfficeRevitUser()
+            {
+                OfficeId = officeId,
+                RevitUserId = userId
+            };
             try
             {
                 // No check for an existing assignment is made here; a duplicate pair is inserted
                 // unless the database rejects it.
-                _dbContext.OfficeRevitUsers.InsertOnSubmit(new OfficeRevitUser()
-                {
-                    OfficeId = officeId,
-                    RevitUserId = userId
-                });
+                _dbContext.OfficeRevitUsers.InsertOnSubmit(assignment);
                 Save();
             }
             catch (Exception exc)
             {
                 _Log.Error("Error saving user assignment", exc);
+                _dbContext.OfficeRevitUsers.DeleteOnSubmit(assignment);
+                throw;
             }
         }
 
