@@ -66,9 +66,12 @@ namespace AdministratorConsole.Core.DataAccess
             try
             {
                 _dbContext.PreferredTaskProcessorOffices.InsertOnSubmit(preferredTaskProcessorOffice);
-                // Save returns false instead of throwing, and that result is ignored here, so the
-                // entity is returned even when the write failed.
-                Save();
+                // Save returns false instead of throwing, so its result is checked here and null
+                // is returned when the write failed.
+                if (!Save())
+                {
+                    return null;
+                }
                 return preferredTaskProcessorOffice;
             }
             catch (Exception ex)
