@@ -51,8 +51,8 @@ namespace AdministratorConsole.Core.DataAccess
 
         /// <summary>
         /// Creates a new administrator row from the user's project and user ids; it does not check
-        /// for an existing row first. Because Save does not throw, true means the row was queued,
-        /// and any submit error is only in the log.
+        /// for an existing row first. It submits directly, so true means the row was saved, and a
+        /// submit error is logged and returns false.
         /// </summary>
         public bool SetProjectAdministrator(ProjectRevitUser projectRevitUser)
         {
@@ -66,7 +66,7 @@ namespace AdministratorConsole.Core.DataAccess
 
                 _dbContext.ProjectAdministrators.InsertOnSubmit(administrator);
 
-                Save();
+                _dbContext.SubmitChanges();
 
                 return true;
             }
@@ -92,7 +92,7 @@ namespace AdministratorConsole.Core.DataAccess
 
                 _dbContext.ProjectTaskCoordinators.InsertOnSubmit(ptc);
 
-                Save();
+                _dbContext.SubmitChanges();
 
                 return true;
             }
@@ -118,7 +118,7 @@ namespace AdministratorConsole.Core.DataAccess
 
                 _dbContext.ReadOnlyUsers.InsertOnSubmit(administrator);
 
-                Save();
+                _dbContext.SubmitChanges();
 
                 return true;
             }
@@ -147,7 +147,7 @@ namespace AdministratorConsole.Core.DataAccess
 
                 _dbContext.ProjectAdministrators.DeleteOnSubmit(admin);
 
-                Save();
+                _dbContext.SubmitChanges();
 
                 return true;
             }
@@ -176,7 +176,7 @@ namespace AdministratorConsole.Core.DataAccess
 
                 _dbContext.ProjectTaskCoordinators.DeleteOnSubmit(admin);
 
-                Save();
+                _dbContext.SubmitChanges();
 
                 return true;
             }
@@ -205,7 +205,7 @@ namespace AdministratorConsole.Core.DataAccess
 
                 _dbContext.ReadOnlyUsers.DeleteOnSubmit(viewOnlyUser);
 
-                Save();
+                _dbContext.SubmitChanges();
 
                 return true;
             }
@@ -235,7 +235,7 @@ namespace AdministratorConsole.Core.DataAccess
                 }
 
                 _dbContext.ProjectRevitUsers.DeleteOnSubmit(entity);
-                Save();
+                _dbContext.SubmitChanges();
 
                 return true;
             }  
@@ -247,8 +247,8 @@ namespace AdministratorConsole.Core.DataAccess
         }
 
         /// <summary>
-        /// Logs and swallows submit failures, so methods that call it return true as soon as their
-        /// changes are queued.
+        /// Logs and swallows submit failures, so methods that call it are not told when their
+        /// queued changes fail to save.
         /// </summary>
         public void Save()
         {
