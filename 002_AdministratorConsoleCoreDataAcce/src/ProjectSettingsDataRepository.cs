@@ -182,8 +182,7 @@ namespace AdministratorConsole.Core.DataAccess
 				return false;
             }
 
-            // The entity is queued before the try, so if Save fails it stays pending in the
-            // context and is submitted again by the next Save on this repository.
+            // The entity is queued before the try; if Save fails it is taken off the context again.
             _dbContext.ProjectSettings.InsertOnSubmit(projectSetting);
 
             try
@@ -194,6 +193,7 @@ namespace AdministratorConsole.Core.DataAccess
             catch (Exception e)
             {
                 _Log.Error("InsertSetting(): An exception occured inserting project setting", e);
+                _dbContext.ProjectSettings.DeleteOnSubmit(projectSetting);
                 return false;
             }
         }
@@ -205,6 +205,7 @@ namespace AdministratorConsole.Core.DataAccess
         public bool UpsertProjectSettings(List<ProjectSetting> projectSettings)
         {
             bool success = false;
+            var pendingChanges = new List<Action>();
             foreach (ProjectSetting projectSetting in projectSettings)
             {
                 // Rows are matched only by Id. A setting whose Id is not found, such as a new row
@@ -222,8 +223,10 @@ namespace AdministratorConsole.Core.DataAccess
                     {
                         _Log.Error("UpsertProjectSettings(List<ProjectSetting> projectSettings) - Category " + projectSetting.ProjectSettingCategory.Name + " does not exist.");
                         // This returns on the first unknown category. Inserts and updates queued
-                        // for earlier items are not saved here, but they stay pending in the
-                        // shared context and go out with the next Save.
+                        // for earlier items are undone, last first, so they are not left in the
+                        // shared context.
+                        pendingChanges.Reverse();
+                        pendingChanges.ForEach(undo => undo());
                         return success;
                     }
 
@@ -239,11 +242,14 @@ namespace AdministratorConsole.Core.DataAccess
                     localProjectSetting.Value = projectSetting.Value;
 
                     _dbContext.ProjectSettings.InsertOnSubmit(localProjectSetting);
+                    pendingChanges.Add(() => _dbContext.ProjectSettings.DeleteOnSubmit(localProjectSetting));
                     continue;
                 }
 
                 // Only Value is copied onto an existing row. Changes to name, project or category
                 // in the input are ignored.
+                var previousValue = localProjectSetting.Value;
+                pendingChanges.Add(() => localProjectSetting.Value = previousValue);
                 localProjectSetting.Value = projectSetting.Value;
             }
 
@@ -274,6 +280,7 @@ namespace AdministratorConsole.Core.DataAccess
             catch (Exception e)
             {
                 _Log.Error("InsertCategory(): An exception occured inserting project setting category", e);
+                _dbContext.ProjectSettingCategories.DeleteOnSubmit(projectSettingCategory);
                 return false;
             }
         }
