@@ -37,6 +37,7 @@ namespace AdministratorConsole.Core.DataAccess
             catch (Exception ex)
             {
                 _Log.Error("DeleteAll(): An exception occured deleting project tag", ex);
+                throw;
             }
         }
 
