@@ -92,7 +92,7 @@ namespace AdministratorConsole.Core.DataAccess
         }
 
         /// <summary>
-        /// Exceptions from queuing propagate, but a failed submit is only logged by Save.
+        /// Exceptions from queuing propagate, and a failed submit is logged and rethrown by Save.
         /// </summary>
         public void Insert(RemoteProject remoteProject)
         {
@@ -157,7 +157,7 @@ namespace AdministratorConsole.Core.DataAccess
         }
 
         /// <summary>
-        /// Failures are logged and swallowed, so Insert, Delete and DeleteMultiple never report a
+        /// Failures are logged and rethrown, so Insert, Delete and DeleteMultiple report a
         /// failed submit.
         /// </summary>
         public void Save()
@@ -169,6 +169,7 @@ namespace AdministratorConsole.Core.DataAccess
             catch (Exception ex)
             {
                 _Log.Error("Save(): An exception occured updating the database", ex);
+                throw;
             }
         }
     }
