@@ -459,9 +459,9 @@ namespace AdministratorConsole.Core.DataAccess
                 var values = new List<string>();
                 for (int i = start; i < end; i++)
                 {
-                    values.Add("('" + EscapeSqlString(perfs[i].SourceApplication) + "', '" + EscapeSqlString(perfs[i].RevitUsername) + "', '" + EscapeSqlString(perfs[i].SourceIP) + "', " + perfs[i].ModelId + ", " + perfs[i].ModelSize + ", "
+                    values.Add("('" + EscapeSqlString(perfs[i].SourceApplication) + "', '" + EscapeSqlString(perfs[i].RevitUsername) + "', '" + EscapeSqlString(perfs[i].SourceIP) + "', " + (perfs[i].ModelId == null ? "NULL" : perfs[i].ModelId.ToString()) + ", " + perfs[i].ModelSize + ", "
                      + perfs[i].Duration.ToString("F4", CultureInfo.InvariantCulture) + ", '" + EscapeSqlString(perfs[i].RevitVersion) + "', '" + EscapeSqlString(perfs[i].Operation) + "', '" + EscapeSqlString(perfs[i].FromMachine) + "', '" + EscapeSqlString(perfs[i].Accelerator) + "', '"
-                     + perfs[i].Created.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture) + "', '" + perfs[i].ModelPath.Replace("'", "''") + "', " + perfs[i].ProjectId + ", "
+                     + perfs[i].Created.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture) + "', '" + EscapeSqlString(perfs[i].ModelPath) + "', " + (perfs[i].ProjectId == null ? "NULL" : perfs[i].ProjectId.ToString()) + ", "
                      + (perfs[i].Metric == null ? "NULL" : perfs[i].Metric.GetValueOrDefault().ToString("F4", CultureInfo.InvariantCulture)) + ")");
                 }
                 _Log.Debug("InsertMultiple: Built " + values.Count + " SQL values");
