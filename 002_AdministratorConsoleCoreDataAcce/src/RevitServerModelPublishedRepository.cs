@@ -61,40 +61,53 @@ namespace AdministratorConsole.Core.DataAccess
 		{
 			// Reads model before the try, so a null model throws instead of being logged.
 			string methodName = $"Insert(model) - RevitServerModelExternalId: {model.RevitServerModelExternalId} ";
+			bool queued = false;
 			try
 			{
 				_log.Info($"{methodName} - Inserting RevitServerModelPublic");
 				this._dbContext.RevitServerModelPublisheds.InsertOnSubmit(model);
+				queued = true;
 				this.Save();
 			}
 			catch (Exception ex)
 			{
 				_log.Error($"{methodName} - Error inserting RevitServerModelPublic.", ex);
+				if (queued)
+				{
+					this._dbContext.RevitServerModelPublisheds.DeleteOnSubmit(model);
+				}
+				return null;
 			}
-			// The model is returned even when the insert failed, so a returned value does not mean
-			// it was stored.
+			// The model is returned only when the insert succeeded; null means it was not stored.
 			return model;
 		}
 
 		public List<RevitServerModelPublished> BatchInsert(List<RevitServerModelPublished> models)
 		{
 			string methodName = $"BatchInsert(models)";
+			int queued = 0;
 			try
 			{
 				foreach (RevitServerModelPublished model in models)
 				{
 					_log.Info($"{methodName} - Inserting RevitServerModelPublic with RevitServerModelExternalId: {model.RevitServerModelExternalId}");
 					this._dbContext.RevitServerModelPublisheds.InsertOnSubmit(model);
+					queued++;
 				}
-				// One SubmitChanges for all models: either all are written or none, but the failed
-				// entities stay queued in the context.
+				// One SubmitChanges for all models: either all are written or none, and on failure
+				// the queued entities are withdrawn from the context.
 				this.Save();
 			}
 			catch (Exception ex)
 			{
 				_log.Error($"{methodName} - Error inserting RevitServerModelPublic.", ex);
+				for (int i = 0; i < queued; i++)
+				{
+					this._dbContext.RevitServerModelPublisheds.DeleteOnSubmit(models[i]);
+				}
+				return null;
 			}
-			// Like Insert, returns the input list whether or not saving succeeded.
+			// Like Insert, returns the input list only when saving succeeded; null means nothing was stored.
 			return models;
 		}
 
