@@ -132,10 +132,9 @@ namespace AdministratorConsole.Core.DataAccess
                     _dbContext.RevitUserRoles.InsertOnSubmit(revitUserRole);
                 }
 
-                // The result of Save is ignored: if submitting fails, Save logs it and this method
-                // still returns true.
-                this.Save();
-                return true;
+                // The result of Save is the result of this method: if submitting fails, Save logs
+                // it and this method returns false.
+                return this.Save();
             }
             catch (Exception e)
             {
