@@ -62,12 +62,20 @@ namespace AdministratorConsole.Core.DataAccess
 
         /// <summary>
         /// The insert is queued on the context and submitted at once. If the submit fails, the row
-        /// stays pending in this context.
+        /// is removed from the pending changes of this context.
         /// </summary>
         public void Insert(RevitWarning revitWarning)
         {
             this._dbContext.RevitWarnings.InsertOnSubmit(revitWarning);
-            Save($"Insert({revitWarning.Guid},{revitWarning.Name})");
+            try
+            {
+                this._dbContext.SubmitChanges();
+            }
+            catch (Exception ex)
+            {
+                this._dbContext.RevitWarnings.DeleteOnSubmit(revitWarning);
+                _Log.Error($"Save(): An exception occured updating Revit Warnings in the database.Insert({revitWarning.Guid},{revitWarning.Name})", ex);
+            }
         }
 
         /// <summary>
