@@ -112,7 +112,7 @@ namespace AdministratorConsole.Core.DataAccess
         public bool Insert(List<RevitWorkstationAddin> revitWorkstationAddins)
         {
             // Queuing happens outside the try, so a null list or null item throws to the caller
-            // instead of returning false. If Save fails, the inserts stay pending on the context.
+            // instead of returning false. If Save fails, the inserts are withdrawn from the context.
             foreach (RevitWorkstationAddin revitWorkstationAddin in revitWorkstationAddins)
             {
                 _dbContext.RevitWorkstationAddins.InsertOnSubmit(revitWorkstationAddin);
@@ -126,6 +126,10 @@ namespace AdministratorConsole.Core.DataAccess
             catch (Exception ex)
             {
                 _Log.Error($"Insert({revitWorkstationAddins.Count}) Error inserting RevitWorkstationAddins", ex);
+                foreach (RevitWorkstationAddin revitWorkstationAddin in revitWorkstationAddins)
+                {
+                    _dbContext.RevitWorkstationAddins.DeleteOnSubmit(revitWorkstationAddin);
+                }
                 return false;
             }
         }
