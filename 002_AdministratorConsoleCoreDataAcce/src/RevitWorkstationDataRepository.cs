@@ -100,7 +100,15 @@ namespace AdministratorConsole.Core.DataAccess
             try
             {
                 _dbContext.RevitWorkstations.InsertOnSubmit(revitWorkstation);
-                Save();
+                try
+                {
+                    Save();
+                }
+                catch
+                {
+                    _dbContext.RevitWorkstations.DeleteOnSubmit(revitWorkstation);
+                    throw;
+                }
                 // Database-generated keys are written back onto this instance after the submit.
                 return revitWorkstation;
             }
