@@ -71,8 +71,8 @@ namespace AdministratorConsole.Core.DataAccess
             try
             {
                 _dbContext.SecurityRuleCriterias.InsertOnSubmit(ruleCriteria);
-                // Save catches and logs its own exceptions, so a failed write does not reach this
-                // catch and the entity is still returned.
+                // Save logs and rethrows its exceptions, so a failed write reaches this catch and
+                // null is returned.
                 Save();
                 return ruleCriteria;
             }
@@ -136,8 +136,8 @@ namespace AdministratorConsole.Core.DataAccess
                 if (storedRuleCriteria != null)
                 {
                     _dbContext.SecurityRuleCriterias.DeleteOnSubmit(storedRuleCriteria);
-                    // True means the delete was queued and Save ran. Save swallows errors, so true
-                    // does not prove the row is gone.
+                    // True means the delete was queued and Save succeeded. Save rethrows errors,
+                    // so a failed delete returns false.
                     Save();
                     return true;
                 }
@@ -159,9 +159,8 @@ namespace AdministratorConsole.Core.DataAccess
         /// </summary>
         public void Save()
         {
-            // Exceptions are logged and swallowed, so every caller carries on as if the submit
-            // succeeded. On failure the pending changes stay queued on the context and go out with
-            // the next Save.
+            // Exceptions are logged and rethrown to the caller. On failure an owned context is
+            // replaced, so the pending changes do not go out with the next Save.
             try
             {
                 // submit changes
@@ -170,6 +169,12 @@ namespace AdministratorConsole.Core.DataAccess
             catch (Exception ex)
             {
                 _Log.Error(@"Save(): An exception occured updating the database", ex);
+                if (_databaseConnectionString != null)
+                {
+                    _dbContext.Dispose();
+                    _dbContext = new RevitDataContext(_databaseConnectionString);
+                }
+                throw;
             }
         }
 
