@@ -13,8 +13,8 @@ namespace AdministratorConsole.Core.DataAccess
     public class SecurityRuleDataRepository : ISecurityRuleDataRepository
     {
         /// <summary>
-        /// One context serves every call on this instance. Update and Delete change the entities it
-        /// tracks, and Save submits them.
+        /// One context serves every call on this instance until a submit fails. Update and Delete change
+        /// the entities it tracks, and Save submits them.
         /// </summary>
         private IRevitDataContext _dbContext;
         private static readonly ILog _Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
@@ -64,8 +64,7 @@ namespace AdministratorConsole.Core.DataAccess
         /// <returns>The inserted security rule</returns>
         public SecurityRule Insert(SecurityRule securityRule)
         {
-            // There is no try block here, but Save swallows submit errors, so the argument is
-            // returned whether or not the row was written.
+            // There is no try block here, so a submit failure from Save is thrown to the caller.
             _dbContext.SecurityRules.InsertOnSubmit(securityRule);
             Save();
             return securityRule;
@@ -128,8 +127,7 @@ namespace AdministratorConsole.Core.DataAccess
             if (storedSecurityRule != null)
             {
                 _dbContext.SecurityRules.DeleteOnSubmit(storedSecurityRule);
-                // Save swallows submit errors, so true means the delete was attempted, not that
-                // the row is gone.
+                // Save throws on a submit failure, so true means the row was deleted.
                 Save();
                 return true;
             }
@@ -151,8 +149,15 @@ namespace AdministratorConsole.Core.DataAccess
             }
             catch (Exception ex)
             {
-                // Exceptions are logged and swallowed, so callers never see a failed submit.
+                // Exceptions are logged and thrown to the caller. A context built here is replaced
+                // so the failed pending changes are not submitted again.
                 _Log.Error(@"Save(): An exception occured updating the database", ex);
+                if (_databaseConnectionString != null)
+                {
+                    _dbContext.Dispose();
+                    _dbContext = new RevitDataContext(_databaseConnectionString);
+                }
+                throw;
             }
         }
         
