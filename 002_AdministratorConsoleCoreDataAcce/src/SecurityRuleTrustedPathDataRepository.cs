@@ -13,11 +13,12 @@ namespace AdministratorConsole.Core.DataAccess
     public class SecurityRuleTrustedPathDataRepository : ISecurityRuleTrustedPathDataRepository
     {
         /// <summary>
-        /// One context serves every call on this instance. Update and Delete change the entities it
-        /// tracks, and Save submits them.
+        /// One context serves every call on this instance until a submit fails. Update and Delete
+        /// change the entities it tracks, and Save submits them.
         /// </summary>
         private IRevitDataContext _dbContext;
         private static readonly ILog _Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        private String _databaseConnectionString;
 
         /// <summary>
         /// The constructor for the security rule trusted path data repository. Creates a new DataBaseContext object using the supplied connection string.
@@ -26,6 +27,7 @@ namespace AdministratorConsole.Core.DataAccess
         public SecurityRuleTrustedPathDataRepository(String connectionString)
         {
             _dbContext = new RevitDataContext(connectionString);
+            _databaseConnectionString = connectionString;
         }
 
         /// <summary>
@@ -68,8 +70,8 @@ namespace AdministratorConsole.Core.DataAccess
             try
             {
                 _dbContext.SecurityRuleTrustedPaths.InsertOnSubmit(trustedPath);
-                // Save catches and logs its own exceptions, so a failed write does not reach this
-                // catch and the path is still returned.
+                // Save logs and rethrows its exceptions, so a failed write reaches this catch and
+                // null is returned.
                 Save();
                 return trustedPath;
             }
@@ -130,8 +132,7 @@ namespace AdministratorConsole.Core.DataAccess
                 if (storedSecurityRuleTrustedPath != null)
                 {
                     _dbContext.SecurityRuleTrustedPaths.DeleteOnSubmit(storedSecurityRuleTrustedPath);
-                    // Save swallows submit errors, so true means the delete was attempted, not
-                    // that the row is gone.
+                    // Save rethrows submit errors, so a failed delete returns false.
                     Save();
                     return true;
                 }
@@ -159,8 +160,15 @@ namespace AdministratorConsole.Core.DataAccess
             }
             catch (Exception ex)
             {
-                // Exceptions are logged and swallowed, so callers never see a failed submit.
+                // Exceptions are logged and rethrown, so callers see a failed submit. A context
+                // built here is replaced so the failed pending changes are not submitted again.
                 _Log.Error(@"Save(): An exception occured updating the database", ex);
+                if (_databaseConnectionString != null)
+                {
+                    _dbContext.Dispose();
+                    _dbContext = new RevitDataContext(_databaseConnectionString);
+                }
+                throw;
             }
         }
 
