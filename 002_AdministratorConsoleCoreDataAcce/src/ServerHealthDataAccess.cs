@@ -68,10 +68,9 @@ namespace AdministratorConsole.Core.DataAccess
         {
             try
             {
-                // Only the stored name is lowercased; the argument is trimmed but keeps its case,
-                // so a machineName with capitals does not match a stored lowercase name. Several
-                // matches throw, which is logged and returns null.
-                return this._dbContext.LocalServers.SingleOrDefault(ls => ls.Name.Trim().ToLower() == machineName.Trim().Trim());
+                // Both the stored name and the argument are trimmed and lowercased before
+                // comparison. Several matches throw, which is logged and returns null.
+                return this._dbContext.LocalServers.SingleOrDefault(ls => ls.Name.Trim().ToLower() == machineName.Trim().ToLower());
             }
             catch (Exception e)
             {
