@@ -69,6 +69,15 @@ namespace AdministratorConsole.Core.DataAccess
             catch (Exception ex)
             {
                 _Log.Error("Insert(): An exception occured inserting ModelMetricAlert", ex);
+                try
+                {
+                    // Withdraw the pending insert so later saves on this context are not affected.
+                    this._dbContext.ServerMetricAlerts.DeleteOnSubmit(serverMetricAlert);
+                }
+                catch (Exception removeEx)
+                {
+                    _Log.Error("Insert(): An exception occured removing the pending ServerMetricAlert", removeEx);
+                }
                 return null;
             }
         }
