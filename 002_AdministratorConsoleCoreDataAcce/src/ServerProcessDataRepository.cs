@@ -150,14 +150,22 @@ namespace AdministratorConsole.Core.DataAccess
             {
                 this._context.ServerProcesses.InsertOnSubmit(serverProcess);
                 // Save does not catch, so a submit failure lands in the catch below and null is
-                // returned. The pending insert stays queued on the context and is retried by the
-                // next submit.
+                // returned. The pending insert is then withdrawn from the context so later submits
+                // are not affected.
                 this.Save();
                 return serverProcess;
             }
             catch (Exception e)
             {
                 _Log.Error("Insert: Error inserting server process", e);
+                try
+                {
+                    this._context.ServerProcesses.DeleteOnSubmit(serverProcess);
+                }
+                catch (Exception removeError)
+                {
+                    _Log.Error("Insert: Error withdrawing pending server process", removeError);
+                }
                 return null;
             }
         }
