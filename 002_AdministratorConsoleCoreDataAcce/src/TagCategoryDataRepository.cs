@@ -82,6 +82,15 @@ namespace AdministratorConsole.Core.DataAccess
             catch (Exception ex)
             {
                 _Log.Error($"Insert(): An exception occured saving TagCategory", ex);
+                try
+                {
+                    // Drop the pending insert so later submits on this context are not blocked by it.
+                    this._dbContext.TagCategories.DeleteOnSubmit(tagCategory);
+                }
+                catch (Exception removeEx)
+                {
+                    _Log.Error($"Insert(): Unable to discard pending TagCategory insert", removeEx);
+                }
                 return null;
             }
         }
