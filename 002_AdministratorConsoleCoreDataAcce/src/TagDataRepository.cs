@@ -61,6 +61,11 @@ namespace AdministratorConsole.Core.DataAccess {
 				return tag;
 			} catch (Exception e) {
 				_Log.Error("Insert(): An exception occured saving tag", e);
+				try {
+					// Withdraw the pending insert so later submits on this context are not blocked by it.
+					_dbContext.Tags.DeleteOnSubmit(tag);
+				} catch (Exception) {
+				}
 				return null;
 			}
 		}
