@@ -98,14 +98,13 @@ namespace AdministratorConsole.Core.DataAccess
 			try
 			{
 				this._dbContext.TaskDashboardLayouts.InsertOnSubmit(taskDashboardLayout);
-				this.Save();
+				this._dbContext.SubmitChanges();
 
 				return taskDashboardLayout;
 			}
 			catch (Exception ex)
 			{
-				// Null on failure; a failed Save logs and does not throw, so this catch does not
-				// see Save errors.
+				// Null on failure, including errors from submitting the changes.
 				_Log.Error($"Insert(): An exception occured saving task log", ex);
 				return null;
 			}
@@ -153,8 +152,8 @@ namespace AdministratorConsole.Core.DataAccess
 			}
 			catch (Exception ex)
 			{
-				// Errors are logged and swallowed, so Insert and both deletes report no failure to
-				// their callers.
+				// Errors are logged and swallowed, so both deletes report no failure to their
+				// callers.
 				_Log.Error("Save(): An exception occured updating the database", ex);
 			}
 		}
