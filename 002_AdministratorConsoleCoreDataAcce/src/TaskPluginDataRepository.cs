@@ -45,9 +45,10 @@ namespace AdministratorConsole.Core.DataAccess
                 // A name repeated in the list adds the same latest plugin once per occurrence.
                 foreach (var taskPluginName in taskPluginNames)
                 {
-                    // Version is ordered as a string, so "10" sorts before "9" and Last() picks
-                    // the greatest value in string order, not numeric order.
-                    var latestCopyOfTaskPlugin = matchingPlugins.Where(tskPlugin => tskPlugin.TaskType.Trim().ToLower() == taskPluginName.Trim().ToLower()).OrderBy(tsk => tsk.Version).ToList();
+                    // Version is ordered part by part, numerically where both parts are numbers,
+                    // so Last() picks the greatest version.
+                    var latestCopyOfTaskPlugin = matchingPlugins.Where(tskPlugin => tskPlugin.TaskType.Trim().ToLower() == taskPluginName.Trim().ToLower()).ToList();
+                    latestCopyOfTaskPlugin.Sort((a, b) => CompareVersions(a.Version, b.Version));
                     if (latestCopyOfTaskPlugin.Count() > 0)
                     {
                         taskPlugins.Add(latestCopyOfTaskPlugin.Last());
@@ -90,8 +91,9 @@ namespace AdministratorConsole.Core.DataAccess
             try
             {
                 // The trim and lower-case comparison is translated into SQL; Last() then gives the
-                // greatest Version in string order.
-                var taskPlugins = _dbContext.TaskPlugins.Where(tskPlugin => tskPlugin.TaskType.Trim().ToLower() == taskPluginName.Trim().ToLower()).OrderBy(tsk => tsk.Version).ToList();
+                // greatest Version in version order.
+                var taskPlugins = _dbContext.TaskPlugins.Where(tskPlugin => tskPlugin.TaskType.Trim().ToLower() == taskPluginName.Trim().ToLower()).ToList();
+                taskPlugins.Sort((a, b) => CompareVersions(a.Version, b.Version));
                 if(taskPlugins.Count() > 0)
                 {
                     return taskPlugins.Last();
@@ -186,6 +188,33 @@ namespace AdministratorConsole.Core.DataAccess
                 // succeeded.
                 _Log.Error("Save(): An exception occured updating the database from " + callingMethod, ex);
             }
+        }
+
+        private static int CompareVersions(string a, string b)
+        {
+            var x = (a ?? "").Split('.');
+            var y = (b ?? "").Split('.');
+            for (int i = 0; i < Math.Max(x.Length, y.Length); i++)
+            {
+                string p = i < x.Length ? x[i].Trim() : "0";
+                string q = i < y.Length ? y[i].Trim() : "0";
+                long m;
+                long n;
+                int c;
+                if (long.TryParse(p, out m) && long.TryParse(q, out n))
+                {
+                    c = m.CompareTo(n);
+                }
+                else
+                {
+                    c = string.Compare(p, q);
+                }
+                if (c != 0)
+                {
+                    return c;
+                }
+            }
+            return 0;
         }
 
         public void Dispose()
