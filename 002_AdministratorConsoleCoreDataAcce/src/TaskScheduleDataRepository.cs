@@ -623,7 +623,7 @@ namespace AdministratorConsole.Core.DataAccess
                 // is not secure. Other users see the projects they are assigned to directly, plus
                 // those reached through their user groups, but only if those projects are active.
                 var accessibleProjectIds = projects
-                    .Union(accessibleThroughProjectAccounts)
+                    .Union(accessibleThroughProjectAccounts).AsEnumerable()
                     .Union(accessibleThroughProjectGroup)
                     .Select(p => p.Id).Distinct().ToList();
 
@@ -735,7 +735,7 @@ namespace AdministratorConsole.Core.DataAccess
                     .SelectMany(ugru => ugru.UserGroup.UserGroupProjects).Where(ugp => ugp.Project != null && ugp.Project.Active).Select(ugp => ugp.Project);
 
                 var accessibleProjectIds = projects
-                    .Union(accessibleThroughProjectAccounts)
+                    .Union(accessibleThroughProjectAccounts).AsEnumerable()
                     .Union(accessibleThroughProjectGroup)
                     .Select(p => p.Id).Distinct().ToList();
 
