@@ -85,9 +85,11 @@ namespace AdministratorConsole.Core.DataAccess
         /// <param name="taskScheduleTimeSummary">The object to be inserted into the datasource</param>
         public Boolean InsertTaskScheduleTimeSummary(TaskScheduleTimeSummary taskScheduleTimeSummary)
         {
+            bool queued = false;
             try
             {
                 _dbContext.TaskScheduleTimeSummaries.InsertOnSubmit(taskScheduleTimeSummary);
+                queued = true;
                 // This Save does not catch, so a submit failure reaches the catch below and the
                 // method returns false.
                 Save();
@@ -97,8 +99,12 @@ namespace AdministratorConsole.Core.DataAccess
             catch (Exception ex)
             {
                 _Log.Error(@"InsertTaskScheduleTimeSummary(): Error inserting TaskScheduleTimeSummary", ex);
-                // After a failed submit the entity stays queued on the context, and the next Save
-                // submits it again.
+                // After a failed submit the entity is taken off the context's pending inserts, so
+                // the next Save does not submit it again.
+                if (queued)
+                {
+                    _dbContext.TaskScheduleTimeSummaries.DeleteOnSubmit(taskScheduleTimeSummary);
+                }
                 return false;
             }
         }
