@@ -76,8 +76,7 @@ namespace AdministratorConsole.Core.DataAccess
                 return (from ts in _dbContext.TaskSchedules
                         join seq in _dbContext.TaskSequences on ts.Id equals seq.ParentId
                         where ts.ProjectId == projectId && ts.IsTemplate == false
-                        orderby ts.NextRunTime descending
-                        select ts).Distinct().ToList();
+                        select ts).Distinct().OrderByDescending(ts => ts.NextRunTime).ToList();
             }
             catch (Exception ex)
             {
@@ -177,10 +176,10 @@ namespace AdministratorConsole.Core.DataAccess
         /// <returns>The bound taskSequence.</returns>
         public TaskSequence Insert(TaskSequence taskSequence)
         {
-            // InsertOnSubmit only queues the row, and Save commits it. The same instance is
+            // InsertOnSubmit only queues the row, and SubmitChanges commits it. The same instance is
             // returned so the caller sees any values set on submit.
             _dbContext.TaskSequences.InsertOnSubmit(taskSequence);
-            Save();
+            _dbContext.SubmitChanges();
             return taskSequence;
         }
 
@@ -202,7 +201,7 @@ namespace AdministratorConsole.Core.DataAccess
                 }
                 // One submit commits every queued delete together. If the parent has no links,
                 // nothing is queued and the method still returns true.
-                Save();
+                _dbContext.SubmitChanges();
                 return true;
             }
             catch (Exception ex)
