@@ -66,9 +66,9 @@ namespace AdministratorConsole.Core.DataAccess
 
 
         /// <summary>
-        /// Upsert done as delete then insert in two separate submits. Because Save swallows errors,
-        /// a failed insert after a successful delete leaves the setting missing, and the caller is
-        /// not told.
+        /// Upsert: an existing row has its value updated in one submit, otherwise a new row is
+        /// inserted. Because Save swallows errors, a failed write leaves the previous state, and the
+        /// caller is not told.
         /// </summary>
         public void Insert(string name, string value)
         {
@@ -88,8 +88,9 @@ namespace AdministratorConsole.Core.DataAccess
 
             if(setting != null)
             {
-                _dbContext.VpnSettings.DeleteOnSubmit(setting);
+                setting.Value = value;
                 Save();
+                return;
             }
 
             VpnSetting insert = new VpnSetting();
