@@ -105,10 +105,9 @@ namespace AdministratorConsole.Core.Helpers
 
 		static Image GetImageFromByteArray(byte[] iamgeData)
 		{
-			using (var m = new MemoryStream(iamgeData))
-			{
-				return Image.FromStream(m);
-			}
+			// The stream must stay open for the lifetime of the image.
+			var m = new MemoryStream(iamgeData);
+			return Image.FromStream(m);
 
 		}
 
