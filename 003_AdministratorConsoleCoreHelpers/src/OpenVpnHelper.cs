@@ -86,7 +86,7 @@ namespace AdministratorConsole.Core.Helpers
         /// </summary>
         public static void RestartOpenVpn()
         {
-            // Refresh only re-reads the service state; it does not stop or start the service. Any
+            // The service is stopped, if it is not already stopped, and then started again. Any
             // error is swallowed.
             ServiceController sc = new ServiceController("OpenVPNService", Environment.MachineName);
             if (sc != null)
@@ -94,6 +94,12 @@ namespace AdministratorConsole.Core.Helpers
                 try
                 {
                     sc.Refresh();
+                    if (sc.Status != ServiceControllerStatus.Stopped)
+                    {
+                        sc.Stop();
+                        sc.WaitForStatus(ServiceControllerStatus.Stopped);
+                    }
+                    sc.Start();
                     sc.Close();
                 }
                 catch (Exception)
