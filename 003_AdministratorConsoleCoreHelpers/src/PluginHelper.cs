@@ -69,10 +69,10 @@ namespace AdministratorConsole.Core.Helpers
                 {
                     foreach (Type t in types)
                     {
-                        // Interfaces are skipped, but abstract classes are not; those, or types
-                        // without a public parameterless constructor, throw in CreateInstance and
+                        // Interfaces and abstract classes are skipped; types without a public
+                        // parameterless constructor throw in CreateInstance and
                         // lose every plugin from this file through the general catch.
-                        if (typeof(T).IsAssignableFrom(t) && !t.IsInterface)
+                        if (typeof(T).IsAssignableFrom(t) && !t.IsInterface && !t.IsAbstract)
                         {
                             _Log.Info("    Found " + typeof(T).Name + " Plugin: " + t.FullName + " in " + pluginAssembly.FullName);
 
