@@ -939,7 +939,7 @@ WHERE
         /// <returns></returns>
         public static int CountInstances(string projectConnectionString, int familyTypeHash, int phaseSeq)
         {
-            var dt = DatabaseHelper.ExecuteGetQuery(projectConnectionString, "SELECT COUNT(FamilyInstance.UniqueId) As QTY FROM FamilyInstance INNER JOIN FamilyType ON FamilyInstance.FamilyTypeId = FamilyType.UniqueId WHERE FamilyType.FamilyTypeHash = @familyTypeHash AND FamilyInstance.PhaseCreatedSeq <= @phaseSeq AND (FamilyInstance.PhaseDemolishedSeq IS NULL OR FamilyInstance.PhaseDemolished > @phaseSeq)", true,
+            var dt = DatabaseHelper.ExecuteGetQuery(projectConnectionString, "SELECT COUNT(FamilyInstance.UniqueId) As QTY FROM FamilyInstance INNER JOIN FamilyType ON FamilyInstance.FamilyTypeId = FamilyType.UniqueId WHERE FamilyType.FamilyTypeHash = @familyTypeHash AND FamilyInstance.PhaseCreatedSeq <= @phaseSeq AND (FamilyInstance.PhaseDemolishedSeq IS NULL OR FamilyInstance.PhaseDemolishedSeq > @phaseSeq)", true,
                 new Dictionary<string, object>()
                 {
                     {"@familyTypeHash",familyTypeHash},
@@ -1263,7 +1263,7 @@ WHERE
                             }
                             if (check is string)
                             {
-                                return check.ToString();
+                                return HttpUtility.HtmlEncode(check.ToString());
                             }
                             {
                                 decimal val;
@@ -1402,7 +1402,7 @@ WHERE
                     circleElement.Attributes["fill"].Value = "#ff0000";
 
                     // Append the circle to the first node of the document
-                    xmlDoc.FirstChild.AppendChild(circleElement);
+                    xmlDoc.DocumentElement.AppendChild(circleElement);
                 }
             }
 
@@ -1449,7 +1449,7 @@ WHERE
                     circleElement.Attributes["fill"].Value = "#ff0000";
 
                     // Append the circle to the first node of the document
-                    xmlDoc.FirstChild.AppendChild(circleElement);
+                    xmlDoc.DocumentElement.AppendChild(circleElement);
                 }
             }
 #endregion
