@@ -146,7 +146,7 @@ ORDER BY ModelName";
                         $"with page: {i} and " +
                         $"pagedTagIds: {string.Join(",", pagedTagIds)}");
                     var listOfProjectParameters = GetProjectParameters(pagedTagIds, user);
-                    var sqlTagIdCondition = string.Join(",", listOfProjectParameters.Keys);
+                    var sqlTagIdCondition = string.Join(",", listOfProjectParameters.Keys.Where(k => k != "@userId"));
                     var sqlQuery = GetSqlQuery(user, sqlTagIdCondition);
 
                     _logger.Info($"{methodName}" +
