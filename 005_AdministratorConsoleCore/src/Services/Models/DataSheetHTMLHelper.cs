@@ -17,11 +17,10 @@ namespace AdministratorConsole.Core.Services.Models
 	public class DataSheetHTMLHelper
 	{
 		/// <summary>
-		/// Greedy match, so it spans from the first &lt;style to the last &lt;/style&gt;, including
-		/// any content between several style blocks. Line breaks are matched only as \r\n, because
-		/// '.' does not match a newline.
+		/// Lazy match, so each match covers a single style block. Singleline mode lets '.'
+		/// match any line break.
 		/// </summary>
-		private static Regex _StylesMarkers = new Regex(@"<style(.*?)>((.|\r\n)*)</style>");
+		private static Regex _StylesMarkers = new Regex(@"<style(.*?)>(.*?)</style>", RegexOptions.Singleline);
 		private static readonly ILog _Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
 		#region Get Template Contents
@@ -59,12 +58,11 @@ namespace AdministratorConsole.Core.Services.Models
 			if (sTemplateFile != null && File.Exists(sTemplateFile))
 			{
 				String sTemplateHTML = File.ReadAllText(sTemplateFile);
-				Match m = _StylesMarkers.Match(sTemplateHTML);
-				if (m.Success)
+				foreach (Match m in _StylesMarkers.Matches(sTemplateHTML))
 				{
 					// Value holds the whole match, including the opening and closing style tags,
 					// not just the CSS.
-					content = m.Value;
+					content += m.Value;
 				}
 			}
 
