@@ -14,7 +14,7 @@ namespace AdministratorConsole.Core.Services.Models.DatasheetHTMLBuilder.Helpers
         public static string GetParsedToken(IDataSheet dataSheet, string templateContent)
         {
             _Log.Debug("Starting template keyword marker replacements");
-            Regex exeRegex = new Regex(@"Evaluate\{(.+)\}", RegexOptions.IgnoreCase);
+            Regex exeRegex = new Regex(@"Evaluate\{(.+?)\}", RegexOptions.IgnoreCase);
 
             foreach (Match match in exeRegex.Matches(templateContent))
             {
