@@ -19,7 +19,7 @@ namespace AdministratorConsole.Core.Services.Models
 
     public class RoomDatasheetHTMLBuilder : IDatasheetHTMLBuilder
     {
-        private static Regex _StoredProcReplaceMarkers = new Regex("Room\\{(.+)\\}");
+        private static Regex _StoredProcReplaceMarkers = new Regex("Room\\{(.+?)\\}");
 
         private static Regex _ReplaceMarkers = new Regex(@"\[([^\]]+):(.+?)\]");
 
@@ -1178,7 +1178,7 @@ namespace AdministratorConsole.Core.Services.Models
 
 
             #region EvaluateExpressions
-            var reExpressions = new Regex("Evaluate\\{(.+)\\}", RegexOptions.IgnoreCase);
+            var reExpressions = new Regex("Evaluate\\{(.+?)\\}", RegexOptions.IgnoreCase);
             foreach (Match regexExpressionMatch in reExpressions.Matches(templateContent))
             {
                 var expressionVal = regexExpressionMatch.Groups[0].Value;
