@@ -8,6 +8,7 @@ using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Net.Security;
 using System.Text.RegularExpressions;
+using System.Globalization;
 
 namespace AdministratorConsole.Core.Services
 {
@@ -146,15 +147,15 @@ namespace AdministratorConsole.Core.Services
                 }
                 //We will likely find what we're looking for right at the end of the response string (HTML response text)
                 Regex aipre = new Regex(@"[0-9]{1,3}.[0-9]{1,3}.[0-9]{1,3}.[0-9]{1,3}");
-                if (!aipre.Match(aip).Success)
+                Match wM = aipre.Match(aip);
+                if (!wM.Success)
                 {
                     //Not found...
                     throw new Exception("results did not contain the expected!" + aip);
                 }
-                // Because the full body is returned, extra text or whitespace in it reaches Dns
-                // and IPAddress.Parse in LookupServerInfo, where a parse failure falls into the
-                // host-name fallback.
-                return aip;
+                // Only the matched address is returned, so extra text or whitespace in the body
+                // does not reach Dns and IPAddress.Parse in LookupServerInfo.
+                return wM.Value;
             }
             catch (Exception ex)
             {
@@ -198,9 +199,9 @@ namespace AdministratorConsole.Core.Services
             float lat = 0;
             int n = 0;
             // Fields that fail to parse leave the numeric property at 0, which is why a 0 latitude
-            // is treated as "no location" by GeoLocateIP. Parsing follows the current culture.
-            if (float.TryParse(arr[5], out lat)) { res.Latitude = lat; }
-            if (float.TryParse(arr[6], out lat)) { res.Longitude = lat; }
+            // is treated as "no location" by GeoLocateIP. Coordinates are parsed with the invariant culture.
+            if (float.TryParse(arr[5], NumberStyles.Float, CultureInfo.InvariantCulture, out lat)) { res.Latitude = lat; }
+            if (float.TryParse(arr[6], NumberStyles.Float, CultureInfo.InvariantCulture, out lat)) { res.Longitude = lat; }
             if (int.TryParse(arr[7], out n)) { res.MetroCode = n; }
             if (int.TryParse(arr[8], out n)) { res.AreaCode = n; }
             res.TimeZone = arr[9];
