@@ -89,12 +89,17 @@ namespace AdministratorConsole.Core.Services
                     }
                 }
 
-                // Deletes run before inserts, and the two calls are separate; if the insert fails,
-                // the deletes have already happened.
-                _revitServerModelPublishedRepository.BatchDelete(modelIdsToDelete);
+                // Inserts run before deletes, and the two calls are separate; if the insert fails
+                // (BatchInsert returns null), nothing is deleted.
                 modelsToAdd = PopulateProperties(modelsToAdd);
+                var insertedModels = _revitServerModelPublishedRepository.BatchInsert(modelsToAdd);
+                if (insertedModels == null)
+                {
+                    return insertedModels;
+                }
+                _revitServerModelPublishedRepository.BatchDelete(modelIdsToDelete);
                 // Returns only the newly inserted entries, not the full synced list.
-                return _revitServerModelPublishedRepository.BatchInsert(modelsToAdd);
+                return insertedModels;
             }
             catch (Exception e)
             {
@@ -107,8 +112,8 @@ namespace AdministratorConsole.Core.Services
 
 
         /// <summary>
-        /// Fills each entry in place and returns the same list, so it still holds entries for which
-        /// no source model was found.
+        /// Fills each entry in place and returns a list holding only the entries for which a
+        /// source model was found.
         /// </summary>
         private List<RevitServerModelPublished> PopulateProperties(List<RevitServerModelPublished> models)
         {
@@ -118,12 +123,16 @@ namespace AdministratorConsole.Core.Services
                 return models;
             }
 
+            var populatedModels = new List<RevitServerModelPublished>();
             foreach(var model in models)
             {
-                PopulateProperties(model);
+                if (PopulateProperties(model) != null)
+                {
+                    populatedModels.Add(model);
+                }
             }
 
-            return models;
+            return populatedModels;
         }
 
         private RevitServerModelPublished PopulateProperties(RevitServerModelPublished model)
@@ -142,7 +151,7 @@ namespace AdministratorConsole.Core.Services
             {
                 _logger.Warn("BatchUpdate - PopulateProperties found no RevitServerModel for the model.");
                 // The entry is left unchanged when no source model is found, and the list caller
-                // ignores this null return.
+                // drops it on this null return.
                 return null;
             }
             
