@@ -1004,7 +1004,7 @@ namespace AdministratorConsole.ProjectType.RevitServer.DataAccess
             try
             {
                 string fullBase = Path.GetFullPath(string.IsNullOrEmpty(basePath) ? "." : basePath);
-                if (string.IsNullOrEmpty(basePath))
+                if (!fullBase.EndsWith(Path.DirectorySeparatorChar.ToString()))
                 {
                     fullBase = fullBase.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
                 }
@@ -1060,7 +1060,7 @@ namespace AdministratorConsole.ProjectType.RevitServer.DataAccess
         }
 
         /// <summary>
-        /// A single attempt; only a thrown exception yields an error message.
+        /// A single attempt; a thrown exception or a returned fault yields an error message.
         /// </summary>
         public string LockItem(string relativePath)
         {
@@ -1068,6 +1068,11 @@ namespace AdministratorConsole.ProjectType.RevitServer.DataAccess
             try
             {
                 _adminServiceClient.Lock(_serviceSessionToken, _executingServer, relativePath, out AdminFault revitException);
+                if (revitException != null)
+                {
+                    _Log.Error($"LockItem({relativePath}): An exception occured locking an item.", new Exception(revitException.Exception));
+                    return revitException.Exception;
+                }
             }
             catch (Exception e)
             {
@@ -1084,6 +1089,11 @@ namespace AdministratorConsole.ProjectType.RevitServer.DataAccess
             try
             {
                 _adminServiceClient.Unlock(_serviceSessionToken, _executingServer, relativePath, true, out AdminFault revitException);
+                if (revitException != null)
+                {
+                    _Log.Error($"UnlockItem({relativePath}): An exception occured unlocking an item.", new Exception(revitException.Exception));
+                    return revitException.Exception;
+                }
             }
             catch (Exception e)
             {
@@ -1339,7 +1349,7 @@ namespace AdministratorConsole.ProjectType.RevitServer.DataAccess
             if (Directory.Exists(_projectArtifactPath.Replace(Environment.NewLine, "") + sourceFolder))
             {
                 // Directories are recreated before files are copied, so every File.Copy
-                // destination folder already exists. File.Copy does not overwrite existing files.
+                // destination folder already exists. Existing files are overwritten, as in the server paste.
                 foreach (string folder in Directory.GetDirectories(_projectArtifactPath.Replace(Environment.NewLine, "") + sourceFolder, "*", SearchOption.AllDirectories))
                 {
                     Directory.CreateDirectory(folder.Replace(_projectArtifactPath.Replace(Environment.NewLine, "") + sourceFolder, _projectArtifactPath.Replace(Environment.NewLine, "") + targetFolder));
@@ -1347,7 +1357,7 @@ namespace AdministratorConsole.ProjectType.RevitServer.DataAccess
 
                 foreach (string file in Directory.GetFiles(_projectArtifactPath.Replace(Environment.NewLine, "") + sourceFolder, "*.*", SearchOption.AllDirectories))
                 {
-                    File.Copy(file, file.Replace(_projectArtifactPath.Replace(Environment.NewLine, "") + sourceFolder, _projectArtifactPath.Replace(Environment.NewLine, "") + targetFolder));
+                    File.Copy(file, file.Replace(_projectArtifactPath.Replace(Environment.NewLine, "") + sourceFolder, _projectArtifactPath.Replace(Environment.NewLine, "") + targetFolder), true);
                 }
             }
 
