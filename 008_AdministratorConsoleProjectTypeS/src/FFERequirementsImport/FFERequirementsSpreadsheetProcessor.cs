@@ -63,8 +63,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.FFERequirementsImpo
 
                 var dbEntry = GetDBRecord(row, dbRecords, columnIndex, ffeCodeToken);
                 // Spreadsheet column position maps to item property: column 0 is FFECode through
-                // column 6 IsModeled. A cell in any column past 6 throws KeyNotFoundException,
-                // which is not caught and ends the whole import.
+                // column 6 IsModeled. A cell in any column past 6 is ignored.
                 var fieldIndex = new Dictionary<int, string>
                 {
                     {0, nameof(FFECatalogItem.FFECode) },
@@ -78,7 +77,11 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.FFERequirementsImpo
 
                 foreach (var cell in row.Cells)
                 {                    
-                    SetValue(dbEntry, cell, fieldIndex[cell.ColumnIndex]);
+                    string propertyName;
+                    if (fieldIndex.TryGetValue(cell.ColumnIndex, out propertyName))
+                    {
+                        SetValue(dbEntry, cell, propertyName);
+                    }
                 }
 
                 // Only items found by code carry a positive Id; new items start at 0, so this
@@ -191,7 +194,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.FFERequirementsImpo
             }
 
             // No match yields a blank item with Id 0, so the row is inserted.
-            return new FFECatalogItem();       
+            return GetDefaultFFEItem();       
         }
 
         /// <summary>
