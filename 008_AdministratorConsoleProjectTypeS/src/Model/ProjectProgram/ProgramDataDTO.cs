@@ -288,7 +288,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.Model.ProjectProgra
                     {
                         if (rule.ColumnName.Equals("ProgramRoomExternalId"))
                         {
-                            if (!Requirements.Any(x => x.ExternalId.Equals(currentCell.Value.TextValue, System.StringComparison.InvariantCultureIgnoreCase)))
+                            if (!Requirements.Any(x => string.Equals(x.ExternalId, currentCell.Value.ToString(), System.StringComparison.InvariantCultureIgnoreCase)))
                             {
                                 errors.Add($"Provided External Id: {currentCell.Value} was not found in the program source");
 
