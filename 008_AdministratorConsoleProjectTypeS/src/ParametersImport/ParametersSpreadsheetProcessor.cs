@@ -53,7 +53,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.ParametersImport
 
         /// <summary>
         /// Maps a zero-based worksheet column index to the Parameter property it fills. A cell in a
-        /// column past index 5 has no entry, so the dictionary lookup throws KeyNotFoundException.
+        /// column past index 5 has no entry and is ignored.
         /// </summary>
         private Dictionary<int, string> GetDefaultCellValues()
         {
@@ -106,7 +106,11 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.ParametersImport
                 {
                     // Cell order within a row is whatever the data range yields, so a check never
                     // depends on another cell of the same row.
-                    string propertyName = defaultCells[cell.ColumnIndex];
+                    string propertyName;
+                    if (!defaultCells.TryGetValue(cell.ColumnIndex, out propertyName))
+                    {
+                        continue;
+                    }
 
                     if (propertyName.Equals("Element", StringComparison.InvariantCultureIgnoreCase))
                     {
@@ -170,7 +174,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.ParametersImport
                     }
                     else if (propertyName.Equals("Description", StringComparison.InvariantCultureIgnoreCase))
                     {
-                        if (!cell.CellValue.IsText)
+                        if (!cell.CellValue.IsText && !cell.CellValue.IsEmpty)
                         {
                             currentRowErrors.Add("Description must be a valid Text");
                             continue;
@@ -261,8 +265,13 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.ParametersImport
                     foreach (var cell in record.Cells)
                     {
                         Dictionary<int, string> defaultCells = GetDefaultCellValues();
+                        string propertyName;
+                        if (!defaultCells.TryGetValue(cell.ColumnIndex, out propertyName))
+                        {
+                            continue;
+                        }
 
-                        var success = SetValue(dataRecord, cell, defaultCells[cell.ColumnIndex]);
+                        var success = SetValue(dataRecord, cell, propertyName);
 
                         hasNoErrors = hasNoErrors && success;
                     }
