@@ -92,8 +92,12 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.RoomTypeFFERequirem
                 foreach (var currentCell in currentRecord.Cells)
                 {
                     // Column indexes come straight from the data range; a column beyond index 3
-                    // has no entry and throws KeyNotFoundException.
-                    var currentProperty = cellValues[currentCell.ColumnIndex];
+                    // has no entry and is ignored.
+                    string currentProperty;
+                    if (!cellValues.TryGetValue(currentCell.ColumnIndex, out currentProperty))
+                    {
+                        continue;
+                    }
                     if (currentProperty.Equals("RoomType", StringComparison.InvariantCultureIgnoreCase))
                     {
                         if (!currentCell.CellValue.IsText)
@@ -288,7 +292,11 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.RoomTypeFFERequirem
                     foreach (var currentCell in currentRecord.Cells)
                     {
                         var cellValues = GetDefaultCellValues();
-                        var currentProperty = cellValues[currentCell.ColumnIndex];
+                        string currentProperty;
+                        if (!cellValues.TryGetValue(currentCell.ColumnIndex, out currentProperty))
+                        {
+                            continue;
+                        }
                         if (currentProperty.Equals("RoomType", StringComparison.InvariantCultureIgnoreCase))
                         {
                             if (currentCell.CellValue.IsEmpty || !currentCell.CellValue.IsText)
