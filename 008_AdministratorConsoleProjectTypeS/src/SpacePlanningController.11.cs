@@ -93,7 +93,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
                 }
                 finally
                 {
-                    string filePath = ((RoomTypeFFEItemUploadInfo)System.Web.HttpContext.Current.Session[nameof(RoomTypeFFEItemUploadInfo)]).Spreadsheet.FilePath;
+                    string filePath = ((RoomTypeFFEItemUploadInfo)System.Web.HttpContext.Current.Session[nameof(RoomTypeFFEItemUploadInfo)])?.Spreadsheet?.FilePath;
 
                     try
                     {
@@ -230,9 +230,12 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
             return RedirectToAction("Scenarios", new { id });
         }
         [HttpPost, ValidateInput(false)]
+        [RequiresAuthentication]
         public ActionResult ScenariosUpdatePartial([ModelBinder(typeof(DevExpressEditorsBinder))] Scenario scenario)
         {
             string externalId = Request.Params["ExternalId"];
+            if (!CanModifyProgram(externalId, GetCurrentUser()))
+                return new HttpStatusCodeResult(System.Net.HttpStatusCode.Forbidden);
             if (ModelState.IsValid)
             {
                 var programService = GetProgramServiceInstance(externalId);
@@ -249,9 +252,12 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
             return ScenariosPartial(externalId);
         }
         [HttpPost, ValidateInput(false)]
+        [RequiresAuthentication]
         public ActionResult ScenariosDeletePartial([ModelBinder(typeof(DevExpressEditorsBinder))] int id = -1)
         {
             string externalId = Request.Params["ExternalId"];
+            if (!CanModifyProgram(externalId, GetCurrentUser()))
+                return new HttpStatusCodeResult(System.Net.HttpStatusCode.Forbidden);
             if (id > 0)
             {
                 var programService = GetProgramServiceInstance(externalId);
@@ -263,9 +269,12 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
             return ScenariosPartial(externalId);
         }
         [HttpPost, ValidateInput(false)]
+        [RequiresAuthentication]
         public ActionResult ScenariosAddNewPartial([ModelBinder(typeof(DevExpressEditorsBinder))] Scenario scenario)
         {
             string externalId = Request.Params["ExternalId"];
+            if (!CanModifyProgram(externalId, GetCurrentUser()))
+                return new HttpStatusCodeResult(System.Net.HttpStatusCode.Forbidden);
             if (ModelState.IsValid)
             {
                 var programService = GetProgramServiceInstance(externalId);
