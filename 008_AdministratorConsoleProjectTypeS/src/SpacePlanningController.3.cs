@@ -281,7 +281,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
                     }
                     finally
                     {
-                        string filePath = ((ParameterUploadInfo) System.Web.HttpContext.Current.Session["ParameterUploadInfo"]).Spreadsheet.FilePath;
+                        string filePath = ((ParameterUploadInfo) System.Web.HttpContext.Current.Session["ParameterUploadInfo"])?.Spreadsheet.FilePath;
 
                         try
                         {
