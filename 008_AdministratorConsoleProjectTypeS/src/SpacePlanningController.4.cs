@@ -180,6 +180,10 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
             var projectSetupService = new ProjectSettingService(projectSettingRepository);
 
             string programSetupUnitKey = projectSetupService.Get("Units", projectId, PROJECT_SETUP_SETTING)?.Value;
+            if (programSetupUnitKey == null)
+            {
+                return string.Empty;
+            }
             return unitDescriptions[programSetupUnitKey];
         }
 
@@ -197,7 +201,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
             var projectSetupService = new ProjectSettingService(projectSettingRepository);
             var isRoomRequirementOneToOneSetting = projectSetupService.Get("IsRoomRequirementOneToOne", project.Id, PROJECT_SETUP_SETTING);
             bool isRoomRequirementOneToOne = false;
-            bool.TryParse(isRoomRequirementOneToOneSetting.Value, out isRoomRequirementOneToOne);
+            bool.TryParse(isRoomRequirementOneToOneSetting?.Value, out isRoomRequirementOneToOne);
             ViewData["IsRoomRequirementOneToOne"] = isRoomRequirementOneToOne;
 
             GetProjectDatabase(project);
@@ -339,6 +343,10 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
         [HttpPost]
         public ActionResult ClearProgramData(string projectId)
         {
+            if (!CanModifyProgram(projectId, GetCurrentUser()))
+            {
+                return new HttpStatusCodeResult(HttpStatusCode.Forbidden);
+            }
             var projectProgramService = GetProgramServiceInstance(projectId);
 
             ExecuteProcess(() => projectProgramService.ClearProgramData());
