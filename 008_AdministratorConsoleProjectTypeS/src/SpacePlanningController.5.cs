@@ -88,11 +88,11 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
                         {
                             if (customParameterInserts.ContainsKey(rowIndex))
                             {
-                                customParameterInserts[rowIndex].Add(new ParameterEntryModel() { Id = param.Id, Value = newValues });
+                                customParameterInserts[rowIndex].Add(new ParameterEntryModel() { Id = param.Id, Value = PrepareParameterValue(param, newValues) });
                             }
                             else
                             {
-                                customParameterInserts.Add(rowIndex, new List<ParameterEntryModel>() { new ParameterEntryModel() { Id = param.Id, Value = newValues } });
+                                customParameterInserts.Add(rowIndex, new List<ParameterEntryModel>() { new ParameterEntryModel() { Id = param.Id, Value = PrepareParameterValue(param, newValues) } });
                             }
                         }
                     }
@@ -337,19 +337,19 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
             if (string.IsNullOrEmpty(id))
             {
                 _Log.Error("InitializeLayout", new ArgumentException("Project Id was not provided"));
-                RedirectToAction("Introduction");
+                throw new ArgumentException("Project Id was not provided");
             }
 
             RevitUser revitUser = (RevitUser)ViewData["DalrafenUser"];
             Project currentProject = _projectDataAccess.GetProject(id); //this is an External id
 
-            _spacePlanningService.InitializeProjectSpacePlanning(currentProject.ProjectDatabase, currentProject.Id);
-
             if (currentProject == null)
             {
                 _Log.Error("InitializeLayout", new ArgumentException($"Project {id} was not found"));
-                RedirectToAction("Introduction");
+                throw new ArgumentException($"Project {id} was not found");
             }
+
+            _spacePlanningService.InitializeProjectSpacePlanning(currentProject.ProjectDatabase, currentProject.Id);
 
             ViewData["ExternalId"] = id;
             ViewData["ProjectId"] = currentProject.Id;
