@@ -159,7 +159,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
                 }
                 finally
                 {
-                    string filePath = ((ProgramUploadInfo)System.Web.HttpContext.Current.Session["ProgramUploadInfo"]).Spreadsheet.FilePath;
+                    string filePath = ((ProgramUploadInfo)System.Web.HttpContext.Current.Session["ProgramUploadInfo"])?.Spreadsheet.FilePath;
                     try
                     {
                         if (System.IO.File.Exists(filePath))
@@ -224,6 +224,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
         }
 
         [ValidateInput(false)]
+        [RequiresAuthentication]
         public ActionResult FunctionalAreasPartial(int projectId, string projectExternalId)
         {
             string pathString = "ProjectSetup/FunctionalArea/Partial/_FunctionalAreasPartial";
@@ -238,8 +239,13 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
 
         [HttpPost]
         [ValidateInput(false)]
+        [RequiresAuthentication]
         public ActionResult ClearParametersData(string projectId)
         {
+            if (!CanModifyProgram(projectId, GetCurrentUser()))
+            {
+                return new HttpStatusCodeResult(System.Net.HttpStatusCode.Forbidden);
+            }
             var ProgramService = GetProgramServiceInstance(projectId);
             ExecuteProcess(() => { ProgramService.ClearParametersData(projectId); });
             return new HttpStatusCodeResult(System.Net.HttpStatusCode.OK);
@@ -247,8 +253,13 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
 
         [HttpPost]
         [ValidateInput(false)]
+        [RequiresAuthentication]
         public ActionResult ClearRoomTypeData(string projectId)
         {
+            if (!CanModifyProgram(projectId, GetCurrentUser()))
+            {
+                return new HttpStatusCodeResult(System.Net.HttpStatusCode.Forbidden);
+            }
             var ProgramService = GetProgramServiceInstance(projectId);
             ExecuteProcess(() => { ProgramService.ClearRoomTypeData(projectId); });
             return new HttpStatusCodeResult(System.Net.HttpStatusCode.OK);
@@ -256,8 +267,13 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
 
         [HttpPost]
         [ValidateInput(false)]
+        [RequiresAuthentication]
         public ActionResult ClearLevelData(string projectId)
         {
+            if (!CanModifyProgram(projectId, GetCurrentUser()))
+            {
+                return new HttpStatusCodeResult(System.Net.HttpStatusCode.Forbidden);
+            }
             var ProgramService = GetProgramServiceInstance(projectId);
             ExecuteProcess(() => { ProgramService.ClearLevelData(projectId); });
             return new HttpStatusCodeResult(System.Net.HttpStatusCode.OK);
@@ -265,8 +281,13 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
 
          [HttpPost]
          [ValidateInput(false)]
+         [RequiresAuthentication]
          public ActionResult ClearFunctionalAreaData(string projectId)
          {
+             if (!CanModifyProgram(projectId, GetCurrentUser()))
+             {
+                 return new HttpStatusCodeResult(System.Net.HttpStatusCode.Forbidden);
+             }
              var ProgramService = GetProgramServiceInstance(projectId);
              ExecuteProcess(() => { ProgramService.ClearFunctionalAreaData(projectId); });
              return new HttpStatusCodeResult(System.Net.HttpStatusCode.OK);
@@ -274,8 +295,13 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
 
          [HttpPost]
          [ValidateInput(false)]
+         [RequiresAuthentication]
          public ActionResult ClearDepartmentsData(string projectId)
          {
+             if (!CanModifyProgram(projectId, GetCurrentUser()))
+             {
+                 return new HttpStatusCodeResult(System.Net.HttpStatusCode.Forbidden);
+             }
              var ProgramService = GetProgramServiceInstance(projectId);
              ExecuteProcess(() => { ProgramService.ClearDepartmentsData(projectId); });
              return new HttpStatusCodeResult(System.Net.HttpStatusCode.OK);
