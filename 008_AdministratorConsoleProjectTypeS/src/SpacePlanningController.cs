@@ -123,7 +123,11 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
         public ActionResult AdjacencyRulesUpdatePartial([ModelBinder(typeof(DevExpressEditorsBinder))] AdjacencyRule adjacencyRule)
         {
             string externalId = Request.Params["ExternalId"];
-            if (ModelState.IsValid)
+            if (!CanModifyProgram(externalId, GetCurrentUser()))
+            {
+                ViewData["EditError"] = "You are not allowed to modify the program";
+            }
+            else if (ModelState.IsValid)
             {
                 var spacePlanningService = GetProgramServiceInstance(externalId);
                 ExecuteProcess(() => spacePlanningService.UpdateAdjacencyRule(adjacencyRule));
@@ -138,7 +142,11 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
         public ActionResult AdjacencyRulesDeletePartial([ModelBinder(typeof(DevExpressEditorsBinder))] int id = -1)
         {
             string externalId = Request.Params["ExternalId"];
-            if(id > 0)
+            if (!CanModifyProgram(externalId, GetCurrentUser()))
+            {
+                ViewData["EditError"] = "You are not allowed to modify the program";
+            }
+            else if(id > 0)
             {
                 var spacePlanningService = GetProgramServiceInstance(externalId);
                 ExecuteProcess(() => spacePlanningService.DeleteAdjacencyRule(id));
@@ -150,7 +158,11 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
         public ActionResult AdjacencyRulesAddNewPartial([ModelBinder(typeof(DevExpressEditorsBinder))] AdjacencyRule adjacencyRule)
         {
             string externalId = Request.Params["ExternalId"];
-            if (ModelState.IsValid)
+            if (!CanModifyProgram(externalId, GetCurrentUser()))
+            {
+                ViewData["EditError"] = "You are not allowed to modify the program";
+            }
+            else if (ModelState.IsValid)
             {
                 var spacePlanningService = GetProgramServiceInstance(externalId);
                 ExecuteProcess(() => spacePlanningService.InsertAdjacencyRule(adjacencyRule));
