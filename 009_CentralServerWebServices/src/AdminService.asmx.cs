@@ -1423,6 +1423,12 @@ namespace CentralServerWebServices
                 {
                     // Projects are looked up by the external id carried in each assignment.
                     Project project = projectRepo.GetProject(projectAssignment.ProjectId);
+                    if (project == null)
+                    {
+                        _Log.Info("   Project not found: " + projectAssignment.ProjectId);
+                        successful = false;
+                        continue;
+                    }
 
                     // A user with no existing row for this project gets a new assignment row. Any
                     // user already assigned keeps that row and only has their role reset in the
@@ -1509,7 +1515,7 @@ namespace CentralServerWebServices
                     }
                 }
 
-                // This is false when any role set or remove call failed. The inserts and deletes
+                // This is false when any project id was not found or any role set or remove call failed. The inserts and deletes
                 // above do not change it.
                 return successful;
             }
