@@ -399,7 +399,7 @@ namespace CentralServerWebServices.Controllers
                 string tokenType = claimsId.FindFirst("Type")?.Value;
                 RevitUser user = null;
 
-                if (tokenType != DalrafenOAuthTokenType.UserInteractive.ToString())
+                if (claimsId != null)
                 {
                     Claim extIdC = claimsId.FindFirst("ExternalId");
                     if (extIdC == null)
