@@ -231,10 +231,9 @@ namespace CentralServerWebServices
                                 // case; other file types keep the GetFile handler.
                                 if (ext.EndsWith(".JPG") || ext.EndsWith(".PNG") || ext.EndsWith(".GIF"))
                                 {
-                                    // Like the replacements above, this renames every "GetFile" in
-                                    // the content, including links to non-image files, once any
-                                    // one image link is seen.
-                                    content = content.Replace(imgType, "GetDataSheetNotifyingImage");
+                                    // Only this image link is renamed; links to non-image files
+                                    // keep the GetFile handler.
+                                    content = content.Replace(match.Value, match.Value.Replace("/" + imgType + "/", "/GetDataSheetNotifyingImage/"));
                                 }
                             }
                         }
