@@ -64,9 +64,9 @@ namespace CentralServerWebServices.Helpers
                                  .OrderBy(name => ParsePartNameToIndex(name))
                                  .ToArray();
 
-                // OpenOrCreate does not truncate, so an existing longer file keeps its trailing
-                // bytes beyond the merged length.
-                using (Stream fileBytes = new FileStream(filePath, FileMode.OpenOrCreate, FileAccess.ReadWrite))
+                // Create truncates, so an existing longer file keeps no trailing bytes beyond
+                // the merged length.
+                using (Stream fileBytes = new FileStream(filePath, FileMode.Create, FileAccess.ReadWrite))
                 {
                     foreach (var part in parts)
                     {
