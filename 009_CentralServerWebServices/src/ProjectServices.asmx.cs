@@ -149,7 +149,7 @@ namespace CentralServerWebServices
                     newProject.Name = project.Name;
                     newProject.DateCreated = project.DateCreated;
                     newProject.ProjectType = project.RevitServerVersion;
-                    newProject.CentralServerName = project.CentralServerName;
+                    newProject.CentralServerName = centralServerName;
                     remoteProjectDataRepository.Insert(newProject);
                     // Adding the new project to remoteProjects keeps the deletion pass from
                     // removing it, and it also makes a later duplicate ExternalId in the same
@@ -262,8 +262,8 @@ namespace CentralServerWebServices
                 if (model.Project != null)
                 {
                     // CentralServerName is this machine's name, not the stored value.
-                    // DateCreated.Value throws when the project has no creation date.
-                    return new ProjectDetails { CentralServerName = Environment.MachineName, DateCreated = model.Project.DateCreated.Value, ExternalId = model.Project.ExternalId, Name = model.Project.Name, RevitServerVersion = model.Project.RevitServerVersion };
+                    // A missing creation date is returned as the default date.
+                    return new ProjectDetails { CentralServerName = Environment.MachineName, DateCreated = model.Project.DateCreated.GetValueOrDefault(), ExternalId = model.Project.ExternalId, Name = model.Project.Name, RevitServerVersion = model.Project.RevitServerVersion };
                 }
                 else
                 {
