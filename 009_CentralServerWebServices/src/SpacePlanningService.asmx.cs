@@ -401,12 +401,15 @@ namespace CentralServerWebServices
                                     // In single-action mode the parameter dictionary itself is the
                                     // action's parameters, and adding TaskPluginFolder writes into
                                     // that dictionary. A name with no loaded plugin leaves
-                                    // loadedTaskAction null, which throws on GetName or inside the
-                                    // action.
+                                    // loadedTaskAction null, and the action is then skipped.
                                     TaskActionAPI.TaskActionConfig actionConfig = new TaskActionAPI.TaskActionConfig(systemSettingsService.LoadPostTaskActionSettings(project != null ? project.ExternalId : (string)null, true)) { Parameters = parameterDictionary };
                                     actionConfig.Parameters[("TaskPluginFolder")] = TaskActionService.PluginFolder;
 
-                                    if (safeAccessTokenHandle != null)
+                                    if (loadedTaskAction == null)
+                                    {
+                                        _Log.Warn("Post task action not loaded: " + postTaskAction);
+                                    }
+                                    else if (safeAccessTokenHandle != null)
                                     {
                                         _Log.Info("Running the selected task action with impersonation: " + loadedTaskAction.GetName());
                                         System.Security.Principal.WindowsIdentity.RunImpersonated(safeAccessTokenHandle, () => ExecuteThreadedPostAction(loadedTaskAction, actionConfig, task));
