@@ -369,7 +369,7 @@ namespace CentralServerWebServices
                 {
                     TasksDataRepository taskDataAccess = new TasksDataRepository(DatabaseConnectionStrings.DatabaseConnectionString, DatabaseConnectionStrings.ProjectConnectionString);
 
-                    SetPostTaskActionFailed(taskDataAccess, webTask.Id, taskActionProcessor.GetName());
+                    SetPostTaskActionFailed(taskDataAccess, webTask.Id, taskActionProcessor?.GetName());
                 }
             })
             { IsBackground = true }.Start();
@@ -387,7 +387,7 @@ namespace CentralServerWebServices
                     Thread.Sleep(Properties.Settings.Default.PostActionWait * 1000);
                 }
 
-                _Log.Info("Starting post task action: " + taskActionProcessor.GetName());
+                _Log.Info("Starting post task action: " + taskActionProcessor?.GetName());
 
                 if (taskActionProcessor != null)
                 {
