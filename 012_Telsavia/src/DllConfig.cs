@@ -127,8 +127,7 @@ namespace Telsavia
         private string _configFile;
         private string _userConfigFile;
         /// <summary>
-        /// Set to true only when SetUserFile finds the file on disk. Nothing in this class sets it
-        /// back to false.
+        /// Set by SetUserFile to whether the file was found on disk.
         /// </summary>
         private bool _userFileExists = false;
 
@@ -232,10 +231,7 @@ namespace Telsavia
             {
                 // A missing file is allowed; the path is still stored so SaveUserFile can create
                 // the file later.
-                if (File.Exists(strFilename))
-                {
-                    _userFileExists = true;
-                }
+                _userFileExists = File.Exists(strFilename);
                 _userConfigFile = strFilename;
 
                 // Without a reset, values already loaded stay in memory after the path changes,
@@ -644,10 +640,13 @@ namespace Telsavia
         {
             // The main file must already have been read by a Get call; SetFile clears the cache,
             // so read again after it. Only memory changes until SaveFile runs.
-            if (_values == null)
-                throw new System.Exception("Please initialize first!");
+            lock (_fileLock)
+            {
+                if (_values == null)
+                    throw new System.Exception("Please initialize first!");
 
-            _values[key] = value;
+                _values[key] = value;
+            }
         }
 
         /// <summary>
@@ -657,13 +656,17 @@ namespace Telsavia
         /// <param name="value">The value to be written at the key</param>
         public void UpdateUserValue(string key, string value)
         {
-            // If nothing was loaded yet, this new dictionary stops later reads from loading the
-            // user file. SaveUserFile then writes a fresh document holding only keys set through
-            // this method.
-            if (_userValues == null)
-                _userValues = new Dictionary<string, string>();
+            // If nothing was loaded yet, the user file is read first, so its other values and
+            // objects are kept when SaveUserFile runs.
+            lock (_userFileLock)
+            {
+                if (_userValues == null)
+                    readUserData_locked();
+                if (_userValues == null)
+                    _userValues = new Dictionary<string, string>();
 
-            _userValues[key] = value;
+                _userValues[key] = value;
+            }
         }
 
         /// <summary>
@@ -691,7 +694,7 @@ namespace Telsavia
 
         public void UpdateUserValue(string key, System.DateTime dt)
         {
-            UpdateUserValue(key, dt.ToLongTimeString());
+            UpdateUserValue(key, dt.ToString("o", CultureInfo.InvariantCulture));
         }
 
         /// <summary>
@@ -701,18 +704,21 @@ namespace Telsavia
         {
             // Only add elements already in the document are rewritten. A key added through
             // UpdateValue with no element is not written to the file.
-            if (_values == null)
-                throw new System.Exception("Please initialize first!");
-
-            foreach (KeyValuePair<string, string> kvp in _values)
+            lock (_fileLock)
             {
-                XmlNode node = _xml.SelectSingleNode("/configuration/appSettings/add[@key='" + kvp.Key + "']");
-                if (node != null)
-                    node.Attributes["value"].InnerText = kvp.Value;
-            }
+                if (_values == null)
+                    throw new System.Exception("Please initialize first!");
 
-            // Saves the whole document, including sections other than appSettings.
-            _xml.Save(_configFile);
+                foreach (KeyValuePair<string, string> kvp in _values)
+                {
+                    XmlNode node = _xml.SelectSingleNode("/configuration/appSettings/add[@key='" + kvp.Key + "']");
+                    if (node != null)
+                        node.Attributes["value"].InnerText = kvp.Value;
+                }
+
+                // Saves the whole document, including sections other than appSettings.
+                _xml.Save(_configFile);
+            }
         }
 
         /// <summary>
