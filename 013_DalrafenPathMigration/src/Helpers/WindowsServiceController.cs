@@ -80,6 +80,7 @@ namespace Dalrafen.PathMigration.Helpers
 						{
 							Logger.WriteLine("Stopping " + _serviceName);
 							svc.Stop();
+							svc.WaitForStatus(ServiceControllerStatus.Stopped);
 						}
 					}
 				}
