@@ -96,7 +96,7 @@ namespace Dalrafen.ProjectWiseFileAccessor
        
         internal static string GetHash(ProjectWisePluginSettings settings)
         {
-            var srv = $"{settings.Server.ToLower()}_{settings.DataSource.ToLower()}_{settings.User.ToLower()}_{settings.Password.ToLower()}";
+            var srv = $"{settings.Server.ToLower()}_{settings.DataSource.ToLower()}_{settings.User.ToLower()}_{settings.Password?.ToLower()}";
             var bytes = Encoding.Unicode.GetBytes(srv);
             return Convert.ToBase64String( SHA256.Create().ComputeHash(bytes));
         }
