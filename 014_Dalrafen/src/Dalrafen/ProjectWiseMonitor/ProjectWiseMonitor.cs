@@ -26,6 +26,7 @@ namespace Dalrafen.ProjectWiseMonitor
         private const string _name = "ProjectWise";
         private string _currentLoginKey = null;
         private double _crawlInterval = 15;
+        private Dictionary<string, int> _crawlModelsMatched = null;
         #endregion
 
         #region Public Properties
@@ -131,8 +132,8 @@ namespace Dalrafen.ProjectWiseMonitor
         }
 
         /// <summary>
-        /// Returns false only when changes is null or a project scan reports failure. Exceptions
-        /// are logged and the current result is returned.
+        /// Returns false when changes is null, a project scan reports failure or an exception is
+        /// thrown. Exceptions are logged.
         /// </summary>
         public bool Crawl(ProjectData projData, ref ProjectChanges changes)
         {
@@ -164,6 +165,7 @@ namespace Dalrafen.ProjectWiseMonitor
                     sw.Start();
 
                     _log.Info("Getting all projectwise documents");
+                    _crawlModelsMatched = new Dictionary<string, int>();
 
                     foreach (var mainFolder in mainProjects)
                     {
@@ -179,6 +181,7 @@ namespace Dalrafen.ProjectWiseMonitor
             catch (Exception ex)
             {
                 _log.Fatal("Error Crawling ProjectWise folders!", ex);
+                res = false;
             }
             return res;
         }
@@ -294,7 +297,7 @@ namespace Dalrafen.ProjectWiseMonitor
             _log.Info("Found " + allChildFolders.Count.ToString() + "  ProjectWise folders.");
 
             //Keep track of models found by path.. then loop thru project data to find models that aren't there
-            var modelsMatched = new Dictionary<string, int>();
+            var modelsMatched = _crawlModelsMatched ?? new Dictionary<string, int>();
 
             _log.Info("Examining main project " + mainFolder.Name);
             var allDocumentsInProject = _pw.GetDocuments(mainFolder);
@@ -346,7 +349,14 @@ namespace Dalrafen.ProjectWiseMonitor
                     {
                         changes.removedFiles = new List<Dalrafen.IProjectMonitor.FileDetails>();
                     }
-                    changes.removedFiles.Add(model);
+                    if (!changes.removedFiles.Contains(model))
+                    {
+                        changes.removedFiles.Add(model);
+                    }
+                }
+                else if (changes.removedFiles != null)
+                {
+                    changes.removedFiles.Remove(model);
                 }
             }
 
@@ -400,6 +410,10 @@ namespace Dalrafen.ProjectWiseMonitor
                         else
                         {
                             modelsMatched.Add(relativePath, pwd.VersionNo);
+                        }
+                        if (relativePath != fd.RelativePath && !modelsMatched.ContainsKey(fd.RelativePath))
+                        {
+                            modelsMatched.Add(fd.RelativePath, (int)fd.VersionNumber);
                         }
 
                         // A bit set of ModifiedType flags, so one file can report several kinds of
