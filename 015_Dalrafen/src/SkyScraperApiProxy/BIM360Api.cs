@@ -271,11 +271,10 @@ namespace Dalrafen.SkyScraperApiProxy
         }
 
         /// <summary>
-        /// Static and created once. Every later BIM360Api instance reuses the token delegate, token
-        /// identifier, request helper and folder-name option of the first instance that called
-        /// GetFolderUtil.
+        /// Created once per BIM360Api instance, on first use, with this instance's token delegate,
+        /// token identifier, request helper and folder-name option.
         /// </summary>
-        static BIM360Folders _folderUtil = null;
+        BIM360Folders _folderUtil = null;
 
         public BIM360Folders GetFolderUtil()
         {
@@ -1243,6 +1242,8 @@ namespace Dalrafen.SkyScraperApiProxy
                         {
                             _scanSwitchHelper.Add429Call();
                         }
+                        errorsOccurred = true;
+                        loadMore = false;
                     }
                     totalCount++;
 
@@ -1407,8 +1408,6 @@ namespace Dalrafen.SkyScraperApiProxy
                         // Need to run the GetModelsInProjectWithContents
                         return GetModelsInProjectWithContents(a360Project, modSearchParams, foldersFound, 0, currentModels, ref errorsOccurred);
                     }
-                    else
-                        errorsOccurred = false;
 
                     //  SEARCH RESULTS
                     foreach (JObject itemJSON in (JArray)itemsJSON["data"])
@@ -2092,9 +2091,9 @@ namespace Dalrafen.SkyScraperApiProxy
                         JArray dataMountain = (JArray)rfisJSON["results"];
                         if (dataMountain.Count > 0)
                         {
-                            // The offset comes from the loop count. The first request has no
-                            // offset, then the offsets run 2, 3, 4 and so on.
-                            nextHref = "/bim360/rfis/v2/containers/" + containerId + "/rfis?offset=" + (totalCount + 2);
+                            // The offset is the number of RFIs collected so far, including this
+                            // page. The first request has no offset.
+                            nextHref = "/bim360/rfis/v2/containers/" + containerId + "/rfis?offset=" + (allRfis.Count + dataMountain.Count);
                             loadMore = true;
                         }
                         else
@@ -2268,7 +2267,7 @@ namespace Dalrafen.SkyScraperApiProxy
 
                 IRestResponse l_requestResponse = null;
                 //limit needs to be 100: last hour - 100 items had some missing on the monitored date as well
-                var queryUrl = $"/construction/issues/v1/projects/{projectId}/issues?limit=100&offset={totalCount}";
+                var queryUrl = $"/construction/issues/v1/projects/{projectId}/issues?limit=100&offset={allIssues.Count}";
                 // These helper settings are changed on every page and are not restored afterwards.
                 _reqRespHelper.SetNoCacheOption(false);
                 _reqRespHelper.AddPaginationLimitQueryToRequests(false);
@@ -2344,7 +2343,7 @@ namespace Dalrafen.SkyScraperApiProxy
 
                 IRestResponse l_requestResponse = null;
                 //limit needs to be 100: last hour - 100 items had some missing on the monitored date as well
-                var queryUrl = $"/issues/v2/containers/{containerId}/issues?limit=100&offset={totalCount}";
+                var queryUrl = $"/issues/v2/containers/{containerId}/issues?limit=100&offset={allIssues.Count}";
                 _reqRespHelper.SetNoCacheOption(false);
                 _reqRespHelper.AddPaginationLimitQueryToRequests(false);
                 var url = queryUrl;
@@ -2423,7 +2422,7 @@ namespace Dalrafen.SkyScraperApiProxy
 
                 IRestResponse l_requestResponse = null;
                 //limit needs to be 100: last hour - 100 items had some missing on the monitored date as well
-                var queryUrl = $"/issues/v2/containers/{containerId}/issue-types?include=subtypes&limit=100&offset={totalCount}";
+                var queryUrl = $"/issues/v2/containers/{containerId}/issue-types?include=subtypes&limit=100&offset={allIssueTypes.Count}";
                 var url = queryUrl;
                 if (this._reqRespHelper.SendGETRequest(url, accessToken, (Dictionary<string, string>)null, ref l_requestResponse))
                 {
@@ -2490,7 +2489,7 @@ namespace Dalrafen.SkyScraperApiProxy
 
                 IRestResponse l_requestResponse = null;
                 //limit needs to be 100: last hour - 100 items had some missing on the monitored date as well
-                var queryUrl = $"/issues/v2/containers/{containerId}/issue-attribute-definitions?limit=100&offset={totalCount}";
+                var queryUrl = $"/issues/v2/containers/{containerId}/issue-attribute-definitions?limit=100&offset={allIssueAttributes.Count}";
                 var url = queryUrl;
                 if (this._reqRespHelper.SendGETRequest(url, accessToken, (Dictionary<string, string>)null, ref l_requestResponse))
                 {
@@ -2557,7 +2556,7 @@ namespace Dalrafen.SkyScraperApiProxy
 
                 IRestResponse l_requestResponse = null;
                 //limit needs to be 100: last hour - 100 items had some missing on the monitored date as well
-                var queryUrl = $"/issues/v2/containers/{containerId}/issue-attribute-mappings?limit=100&offset={totalCount}";
+                var queryUrl = $"/issues/v2/containers/{containerId}/issue-attribute-mappings?limit=100&offset={allIssueAttributeMaps.Count}";
                 var url = queryUrl;
                 if (this._reqRespHelper.SendGETRequest(url, accessToken, (Dictionary<string, string>)null, ref l_requestResponse))
                 {
@@ -2624,7 +2623,7 @@ namespace Dalrafen.SkyScraperApiProxy
 
                 IRestResponse l_requestResponse = null;
                 //limit needs to be 100: last hour - 100 items had some missing on the monitored date as well
-                var queryUrl = $"/issues/v2/containers/{containerId}/issue-root-cause-categories?limit=100&offset={totalCount}";
+                var queryUrl = $"/issues/v2/containers/{containerId}/issue-root-cause-categories?limit=100&offset={allIssueRootCauses.Count}";
                 var url = queryUrl;
                 if (this._reqRespHelper.SendGETRequest(url, accessToken, (Dictionary<string, string>)null, ref l_requestResponse))
                 {
@@ -2696,12 +2695,13 @@ namespace Dalrafen.SkyScraperApiProxy
             {
                 itemIndex++;
                 var totalCount = 0;
+                var issueResultCount = 0;
                 do
                 {
 
                     IRestResponse l_requestResponse = null;
                     //limit needs to be 100: last hour - 100 items had some missing on the monitored date as well
-                    var queryUrl = $"/issues/v2/containers/{containerId}/issues/{issueId}/comments?limit=100&offset={totalCount}";
+                    var queryUrl = $"/issues/v2/containers/{containerId}/issues/{issueId}/comments?limit=100&offset={issueResultCount}";
                     var url = queryUrl;
                     if (this._reqRespHelper.SendGETRequest(url, accessToken, (Dictionary<string, string>)null, ref l_requestResponse))
                     {
@@ -2723,10 +2723,11 @@ namespace Dalrafen.SkyScraperApiProxy
                         _logExt.Debug($"Issues Page {totalCount} TotalCount: {totalResults}");
 
                         allResults.Merge(resultsJSON["results"]);
+                        issueResultCount += ((JArray)resultsJSON["results"]).Count;
 
-                        // The comparison uses the array collected across all issues against this
+                        // The comparison uses the count collected for this issue against this
                         // issue's own total.
-                        if (allResults.Count < totalResults)
+                        if (issueResultCount < totalResults)
                         {
                             // continue the loop to get the next issues page;
                             // nope this is the first call and the APS model seems to have odd counts...
@@ -2785,12 +2786,13 @@ namespace Dalrafen.SkyScraperApiProxy
             foreach (var issueId in issueIds)
             {
                 var totalCount = 0;
+                var issueResultCount = 0;
                 do
                 {
 
                     IRestResponse l_requestResponse = null;
                     //limit needs to be 100: last hour - 100 items had some missing on the monitored date as well
-                    var queryUrl = $"/issues/v2/containers/{containerId}/issues/{issueId}/attachments?limit=100&offset={totalCount}";
+                    var queryUrl = $"/issues/v2/containers/{containerId}/issues/{issueId}/attachments?limit=100&offset={issueResultCount}";
                     var url = queryUrl;
                     if (this._reqRespHelper.SendGETRequest(url, accessToken, (Dictionary<string, string>)null, ref l_requestResponse))
                     {
@@ -2812,8 +2814,9 @@ namespace Dalrafen.SkyScraperApiProxy
                         _logExt.Info($"Issues Page {totalCount} TotalCount: {totalResults}");
 
                         allResults.Merge(resultsJSON["results"]);
+                        issueResultCount += ((JArray)resultsJSON["results"]).Count;
 
-                        if (allResults.Count < totalResults)
+                        if (issueResultCount < totalResults)
                         {
                             // continue the loop to get the next issues page;
                             // nope this is the first call and the APS model seems to have odd counts...
