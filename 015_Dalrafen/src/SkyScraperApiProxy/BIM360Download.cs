@@ -237,14 +237,18 @@ namespace Dalrafen.SkyScraperApiProxy
                     unzipRevitFiles(destinationLocation, unzip != UnzipOptions.UnzipNo);
                 }
 
-                // Errors while moving extracted files are ignored, and the result is still
-                // success.
+                // A new extracted file that cannot be moved out makes the result a failure. Other
+                // errors while moving extracted files are ignored.
                 try
                 {
                     if (unzip != UnzipOptions.UnzipNo)
                     {
                         copyFromSubFolders(destinationLocation, unzip);
                     }
+                }
+                catch (IOException)
+                {
+                    throw;
                 }
                 catch
                 {
@@ -299,7 +303,11 @@ namespace Dalrafen.SkyScraperApiProxy
             _log.Debug("Unzipping file: " + target + " to folder : " + unzipdir);
 
             // A .zip download already has the target name and is not renamed. If another file
-            // already holds that name, the download is left as is and that file is opened instead.
+            // already holds that name, the download is renamed to a unique .zip name instead.
+            if (File.Exists(target) && !string.Equals(Path.GetFullPath(target), Path.GetFullPath(parentFullFileName), StringComparison.OrdinalIgnoreCase))
+            {
+                target = Path.Combine(Path.GetDirectoryName(parentFullFileName), Path.GetFileNameWithoutExtension(parentFullFileName) + "_" + Guid.NewGuid().ToString("N") + ".zip");
+            }
             if (!File.Exists(target))
             {
                 try
@@ -391,6 +399,7 @@ namespace Dalrafen.SkyScraperApiProxy
         /// </summary>
         private void copyFromSubFolders(string parentFilename, UnzipOptions unzipOptions)
         {
+            var moveFailed = false;
             try
             {
                 var unzipdir = Path.Combine(Path.GetDirectoryName(parentFilename), Path.GetFileNameWithoutExtension(parentFilename));
@@ -480,7 +489,7 @@ namespace Dalrafen.SkyScraperApiProxy
                             }
                             catch
                             {
-                                //Do nothing
+                                moveFailed = true;
                             }
                         }
                     }
@@ -509,8 +518,11 @@ namespace Dalrafen.SkyScraperApiProxy
                 try
                 {
                     // Removes whatever was not moved, including all other files under
-                    // UnzipMainDocOnly.
-                    Directory.Delete(unzipdir, true);
+                    // UnzipMainDocOnly. Kept when a new file could not be moved out.
+                    if (!moveFailed)
+                    {
+                        Directory.Delete(unzipdir, true);
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -520,6 +532,11 @@ namespace Dalrafen.SkyScraperApiProxy
             catch (Exception ex)
             {
                 _log.Warn("Error during the zip subfolder cleanup process: " + ex.GetType().Name + ": " + ex.Message);
+            }
+
+            if (moveFailed)
+            {
+                throw new IOException("Unable to move extracted files out of the subfolder for " + Path.GetFileName(parentFilename));
             }
         }
     }
