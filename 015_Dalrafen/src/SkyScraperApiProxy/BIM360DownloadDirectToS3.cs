@@ -104,8 +104,10 @@ namespace Dalrafen.SkyScraperApiProxy
                         // output is their plain concatenation.
                         foreach (KeyValuePair<string,string> chunk in signedS3Data.Urls)
                         {
+                            long chunkStart = outputStream.Length;
                             RetryHelper.RetryOnExceptionExpBackoff(ExponentialBackoff.GetDefaultExponentalBackoff(), () =>
                             {
+                                outputStream.SetLength(chunkStart);
                                 _log.Info("Direct-From-S3 CopyTo Downloading piece(s) of file (" + (float)signedS3Data.Size/1024/1024 + " MB)");
 
                                 var request = (HttpWebRequest)WebRequest.Create(chunk.Value);
@@ -113,9 +115,10 @@ namespace Dalrafen.SkyScraperApiProxy
                                 if(RetryHelper.RetryStatusCode((int)response.StatusCode))
                                 {
                                     var stream = response.GetResponseStream();                         
-                                    // Unlike the in-memory path, a failed attempt here is not
-                                    // rolled back, so a retry appends the new response after any
-                                    // bytes a broken earlier attempt already wrote.
+                                    // As in the in-memory path, a failed attempt here is rolled
+                                    // back, so a retry overwrites any bytes a broken earlier
+                                    // attempt already wrote.
+                                    outputStream.Seek(chunkStart, SeekOrigin.Begin);
                                     stream.CopyTo(outputStream);
                                     response.Close();                            
                                 }
