@@ -53,6 +53,7 @@ namespace Dalrafen.SkyScraperApiProxy
             
             _log.Info($"[ADD SYNC WEBHOOKS] Adding Sync webhooks for {projectsToWatch.Count} projects : {string.Join(",", projectsToWatch.Select(x => x.Name))}");
             var readyProjects = new Dictionary<string, SkyScraperApiProject>();
+            var pendingProjectIds = new List<string>();
             var folderCount = 0;
 
 
@@ -60,7 +61,7 @@ namespace Dalrafen.SkyScraperApiProxy
             {
                 // Non-Docs projects and projects already handled by this instance add nothing to
                 // the batch.
-                if (proj.IsBIM360Docs() && !_synchFolderSuccesses.Contains(proj.Id))
+                if (proj.IsBIM360Docs() && !_synchFolderSuccesses.Contains(proj.Id) && !pendingProjectIds.Contains(proj.Id))
                 {
                     List<string> topFolders;
                     if (rootDictionary.TryGetValue(proj.Id, out topFolders) && topFolders != null && topFolders.Count > 0)
@@ -94,10 +95,10 @@ namespace Dalrafen.SkyScraperApiProxy
                             folderCount++;
                         }
                         
-                        // The project is recorded as done before the request is sent, so a later
-                        // call skips it even if the batch fails or some of its folders are
+                        // The project is recorded as done only once the batch request returns
+                        // folder results, so a later call still skips it if some of its folders are
                         // rejected; this list is only ever added to for the life of the instance.
-                        _synchFolderSuccesses.Add(proj.Id);
+                        pendingProjectIds.Add(proj.Id);
                     }
                     else
                     {
@@ -117,6 +118,11 @@ namespace Dalrafen.SkyScraperApiProxy
             // False covers both a failed request and a batch where only some folders succeeded, so
             // the per-folder log below is what tells them apart.
             var createAllWebHooks = createWebHooks(folders, out var folderSyncResponse);
+
+            if (createAllWebHooks || (folderSyncResponse != null && folderSyncResponse.Count > 0))
+            {
+                _synchFolderSuccesses.AddRange(pendingProjectIds);
+            }
 
             // Never true, since createWebHooks always sets the out value to a list before
             // returning; an empty list just means nothing is logged per folder below.
