@@ -544,69 +544,73 @@ namespace Dalrafen.SkyScraperApiProxy
 		private string getFile(string projectId, string folderId, string filename, Func<string, bool> isAcceptableFileType)
 		{
 			IRestResponse response = null;
-			if (_reqRespHelper.SendGETRequest("data/v1/projects/" + projectId + "/folders/" + folderId + "/contents?filter[type]=items",
-							_getAccessToken(), null, ref response))
+			for (int pageNumber = 0; ; pageNumber++)
 			{
-				try
+				if (_reqRespHelper.SendGETRequest("data/v1/projects/" + projectId + "/folders/" + folderId + "/contents?filter[type]=items&page[number]=" + pageNumber,
+								_getAccessToken(), null, ref response))
 				{
-					var jsonContent = JsonConvert.DeserializeObject<JObject>(response.Content);
-					if (jsonContent == null)
+					try
 					{
-						throw new ApplicationException();
-					}
-					else
-					{
-						JArray arr = (JArray)jsonContent["data"];
-						if (arr != null)
+						var jsonContent = JsonConvert.DeserializeObject<JObject>(response.Content);
+						if (jsonContent == null)
 						{
-							foreach (JObject obj in arr)
+							throw new ApplicationException();
+						}
+						else
+						{
+							JArray arr = (JArray)jsonContent["data"];
+							if (arr != null)
 							{
-								// Only the first page of the folder contents is examined.
-								var n = JSONUtils.LookupJSONValue(obj, "attributes.displayName").Trim().ToLower();
-								if (n == Path.GetFileName(filename).Trim().ToLower())
+								foreach (JObject obj in arr)
 								{
-									// got a candidate file
-									var fileType = JSONUtils.LookupJSONValue(obj, "attributes.extension.type");
-									if (isAcceptableFileType(JSONUtils.LookupJSONValue(obj, "attributes.extension.type").ToLower()))
+									// Each page of the folder contents is examined in turn.
+									var n = JSONUtils.LookupJSONValue(obj, "attributes.displayName").Trim().ToLower();
+									if (n == Path.GetFileName(filename).Trim().ToLower())
 									{
-										var versionNumber = "UNKNOWN";
-										try
+										// got a candidate file
+										var fileType = JSONUtils.LookupJSONValue(obj, "attributes.extension.type");
+										if (isAcceptableFileType(JSONUtils.LookupJSONValue(obj, "attributes.extension.type").ToLower()))
 										{
-											versionNumber =
-												BIM360JSONHelper.getTipVersionNumber(JSONUtils.LookupJSONValue(obj,
-													"relationships.tip.data.id"));
-										}
-										catch (Exception ae)
-										{
-											_log.Warn("Unable to aquire version number from api : " + ae.Message);
-										}
+											var versionNumber = "UNKNOWN";
+											try
+											{
+												versionNumber =
+													BIM360JSONHelper.getTipVersionNumber(JSONUtils.LookupJSONValue(obj,
+														"relationships.tip.data.id"));
+											}
+											catch (Exception ae)
+											{
+												_log.Warn("Unable to aquire version number from api : " + ae.Message);
+											}
 
-										_log.Debug("Initial File = " + n + " V" + versionNumber);
-										return obj["id"].ToString();
+											_log.Debug("Initial File = " + n + " V" + versionNumber);
+											return obj["id"].ToString();
+										}
+										else
+											throw new InvalidDataException("Unable replace " + filename +
+																" because it already exists with a different BIM360 file type : " +
+																BIM360Utils.PrintableFileType(fileType) + ".");
 									}
-									else
-										throw new InvalidDataException("Unable replace " + filename +
-															" because it already exists with a different BIM360 file type : " +
-															BIM360Utils.PrintableFileType(fileType) + ".");
 								}
 							}
+							if (string.IsNullOrEmpty((string)jsonContent.SelectToken("links.next.href"))) break;
 						}
 					}
+					catch (InvalidDataException)
+					{
+						throw;
+					}
+					catch (Exception ae)
+					{
+						throw new ApplicationException("Unable to parse response to find file " + Path.GetFileName(filename) +
+														". Details: " + ae.Message);
+					}
 				}
-				catch (InvalidDataException)
+				else
 				{
-					throw;
+					throw new ApplicationException(
+						ResponseFormatter.FormatResponseMinimum("Get File from storage request failed with: " + " ", response));
 				}
-				catch (Exception ae)
-				{
-					throw new ApplicationException("Unable to parse response to find file " + Path.GetFileName(filename) +
-													". Details: " + ae.Message);
-				}
-			}
-			else
-			{
-				throw new ApplicationException(
-					ResponseFormatter.FormatResponseMinimum("Get File from storage request failed with: " + " ", response));
 			}
 
 			return string.Empty;
