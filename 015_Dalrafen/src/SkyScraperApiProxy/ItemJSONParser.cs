@@ -173,7 +173,11 @@ namespace Dalrafen.SkyScraperApiProxy
 
                     // Maybe the name doesn't have an extension and the source filename does
                     if (String.IsNullOrEmpty(name) || String.IsNullOrEmpty(Path.GetExtension(name)))
-                        name = JSONUtils.LookupJSONValue(_itemJson, "attributes.extension.data.sourceFileName", false);
+                    {
+                        var sourceName = JSONUtils.LookupJSONValue(_itemJson, "attributes.extension.data.sourceFileName", false);
+                        if (!String.IsNullOrEmpty(sourceName))
+                            name = sourceName;
+                    }
 
                     // A model's name may be stored in the version details rather than in the item
                     if (UseDetailsForModelName && _tipVersionJson != null)
