@@ -142,8 +142,9 @@ namespace Dalrafen.SkyScraperApiProxy
         /// </summary>
         internal void Add429Call()
         {
-            if (_numberOf429 == 0)
+            if (_numberOf429 == 0 || (DateTime.Now - DateStart429Check).TotalMinutes >= 4)
             {
+                _numberOf429 = 0;
                 DateStart429Check = DateTime.Now;
             }
             _numberOf429 += 1;
