@@ -142,9 +142,9 @@ namespace Dalrafen.SkyScraperApiProxy
         /// </summary>
         public void SetSizeL(long s)
         {
-            string curSize = "0";
+            string curSize = Size;
 
-            long l = Convert.ToInt64(Size);
+            long l = string.IsNullOrEmpty(curSize) ? 0 : Convert.ToInt64(curSize);
 
             if (string.IsNullOrEmpty(curSize) || l == 0)
             {
