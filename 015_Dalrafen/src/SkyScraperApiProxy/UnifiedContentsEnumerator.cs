@@ -73,8 +73,8 @@ namespace Dalrafen.SkyScraperApiProxy
                     _log?.Info($"Starting enumeration from folder: {startingFolder.Name} ({startingFolder.Id})");
 
                     // Top folders use an empty root so their search paths keep the top folder
-                    // name. A resolved start folder uses its request path as the root, and that
-                    // root is stripped from each file path.
+                    // name. A resolved start folder uses its path in the project as the root, and
+                    // that root is stripped from each file path.
                     var startingFolderPath = startingFolder.IsTopFolder ? "" : (startingFolder.RelativePath ?? "");
 
                     SearchResultStatus searchResult = SearchResultStatus.None;
@@ -180,7 +180,7 @@ namespace Dalrafen.SkyScraperApiProxy
                     LastModifiedTimeRollUp = folderInfo?.Item2 ?? DateTime.MinValue
                 });
 
-                _log.Info("Search Starting Folder: Using provided starting folder ID: " + string.Join(", ", folders.Select(tf => tf.Name)));
+                _log?.Info("Search Starting Folder: Using provided starting folder ID: " + string.Join(", ", folders.Select(tf => tf.Name)));
 
                 return folders;
             }
@@ -194,11 +194,11 @@ namespace Dalrafen.SkyScraperApiProxy
                     folders.Add(new StartingFolder { 
                         Id = resolvedPath.FolderId, 
                         Name = resolvedPath.FolderName, 
-                        RelativePath = request.StartingPath,
+                        RelativePath = resolvedPath.Path ?? request.StartingPath,
                         LastModifiedTimeRollUp = resolvedPath.LastModifiedTimeRollUp
                     });
                 }
-                _log.Info("Search Starting Folder: Using provided starting folder Path: " + string.Join(", ", folders.Select(tf => tf.Name)));
+                _log?.Info("Search Starting Folder: Using provided starting folder Path: " + string.Join(", ", folders.Select(tf => tf.Name)));
 
                 return folders;
             }
@@ -222,7 +222,7 @@ namespace Dalrafen.SkyScraperApiProxy
                 });
             }
 
-            _log.Info("Search Starting Folder: Using TOP Folders: " + string.Join(", ", folders.Select(tf => tf.Name)));
+            _log?.Info("Search Starting Folder: Using TOP Folders: " + string.Join(", ", folders.Select(tf => tf.Name)));
 
             return folders;
         }
@@ -262,6 +262,7 @@ namespace Dalrafen.SkyScraperApiProxy
                 string nextUrl = paginationCheck.InitialPageUrl;
                 int pageCount = 0;
                 const int MaxPages = 49; // ACC API limit
+                var searchItems = new List<ContentsItem>();
 
                 // Pages are followed by their next links, up to at most 49 requests.
                 while (!string.IsNullOrEmpty(nextUrl) && pageCount < MaxPages)
@@ -273,20 +274,22 @@ namespace Dalrafen.SkyScraperApiProxy
                         return SearchResultStatus.Failure;
                     }
 
-                    // Process items from this page
-                    ProcessSearchItems(projectId, page.Items, currentPath, folderId, result);
+                    // Collect items from this page
+                    if (page.Items != null) searchItems.AddRange(page.Items);
 
                     nextUrl = page.NextPageUrl;
                     pageCount++;
                 }
 
                 // Hitting the cap reports TooManyPages, which makes the caller run contents
-                // recursion for this folder. Items from the pages already read stay in the result.
+                // recursion for this folder. Items from the pages already read are not added to the result.
                 if (pageCount >= MaxPages)
                 {
                     _log?.Warn($"Search pagination limit reached for folder: {currentPath}");
                     return SearchResultStatus.TooManyPages;
                 }
+
+                ProcessSearchItems(projectId, searchItems, currentPath, folderId, result);
 
                 return SearchResultStatus.Success;
             }
@@ -715,6 +718,7 @@ namespace Dalrafen.SkyScraperApiProxy
                     {
                         FolderId = topFolderMatch.TopFolder.Id,
                         FolderName = topFolderMatch.TopFolder.Name,
+                        Path = topFolderMatch.TopFolder.Name,
                         LastModifiedTimeRollUp = topFolderMatch.TopFolder.LastModifiedTimeRollUp
                     };
                 }
@@ -872,6 +876,7 @@ namespace Dalrafen.SkyScraperApiProxy
                 {
                     FolderId = startingFolderId,
                     FolderName = startingFolderName,
+                    Path = startingFolderName,
                     LastModifiedTimeRollUp = DateTime.MinValue  // No folder info when starting directly
                 };
             }
@@ -900,6 +905,7 @@ namespace Dalrafen.SkyScraperApiProxy
             {
                 FolderId = currentFolderId,
                 FolderName = currentFolderName,
+                Path = startingFolderName + "/" + string.Join("/", pathParts),
                 LastModifiedTimeRollUp = currentLastModTime
             };
         }
@@ -1019,6 +1025,8 @@ namespace Dalrafen.SkyScraperApiProxy
         {
             public string FolderId { get; set; }
             public string FolderName { get; set; }
+            // The folder's path in the project from its top folder, e.g. "Project Files/A/B".
+            public string Path { get; set; }
             public DateTime LastModifiedTimeRollUp { get; internal set; }
         }
 
@@ -1198,9 +1206,10 @@ namespace Dalrafen.SkyScraperApiProxy
                     }
 
                     // Strip the current path to make it relative to the enumeration root
-                    if (fullRelativePath.StartsWith(currentPath))
+                    var rootPath = NormalizePath(currentPath);
+                    if (fullRelativePath.TrimStart('/').StartsWith(rootPath, StringComparison.OrdinalIgnoreCase))
                     {
-                        fullRelativePath = fullRelativePath.Substring(currentPath.Length).TrimStart('/');
+                        fullRelativePath = fullRelativePath.TrimStart('/').Substring(rootPath.Length).TrimStart('/');
                     }
 
                     var relativePath = fullRelativePath;
