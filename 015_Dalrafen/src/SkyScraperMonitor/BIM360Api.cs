@@ -115,7 +115,7 @@ namespace Dalrafen.SkyScraperMonitor
                 }
                 else
                 {
-                    _log.Debug(message);
+                    _log.Debug(message, exception);
                 }
             }
         }
@@ -325,7 +325,7 @@ namespace Dalrafen.SkyScraperMonitor
                 }
                 else
                 {
-                    _log.Debug(message);
+                    _log.Fatal(message, exception);
                 }
             }
         }
@@ -469,7 +469,7 @@ namespace Dalrafen.SkyScraperMonitor
                 }
                 else
                 {
-                    _log.Info(message);
+                    _log.Info(message, exception);
                 }
             }
         }
@@ -570,7 +570,7 @@ namespace Dalrafen.SkyScraperMonitor
                 }
                 else
                 {
-                    _log.Warn(message);
+                    _log.Warn(message, exception);
                 }
             }
         }
