@@ -207,9 +207,10 @@ namespace Dalrafen.SkyScraperMonitor.ForgeAPIHelpers
             {
                 if (itemIdToResponse.TryGetValue(itemId, out var response) && !string.IsNullOrEmpty(response))
                 {
-                    // A cached response is reused without a request. Its raw path is returned
-                    // unconverted, so '/' separators are not changed to '\'.
-                    return JSONUtils.LookupJSONValue(JsonConvert.DeserializeObject<JObject>(response), "data.attributes.pathInProject", false);
+                    // A cached response is reused without a request. Its path is converted and
+                    // trimmed the same way as a fresh response.
+                    var cachedPath = JSONUtils.LookupJSONValue(JsonConvert.DeserializeObject<JObject>(response), "data.attributes.pathInProject", false);
+                    return string.IsNullOrEmpty(cachedPath) ? String.Empty : cachedPath.Replace("/", "\\").TrimStart(new[] {'\\'});
                 } 
 
                 var token = _getAccessToken();
