@@ -99,10 +99,11 @@ namespace Dalrafen.SkyScraperMonitor.ModelScanRefactor
             }
             else
             {
-                // Contains is a case-sensitive substring test and does not compare whole segments.
+                // The last path segment is compared case-sensitively as a whole segment.
                 // For example, folderName "Arch" with fullFolderName "Project Files\Architecture"
-                // is treated as already present, so nothing is appended.
-                if (!string.IsNullOrEmpty(folderName) && !fullFolderName.Contains(folderName))
+                // is not treated as already present, so it is appended.
+                string[] segments = fullFolderName.Split('\\', '/');
+                if (!string.IsNullOrEmpty(folderName) && segments[segments.Length - 1] != folderName)
                 {
                     // Example: "Project Files" and "Level 2" give "Project Files\Level 2". A
                     // leading separator on fullFolderName is removed only after the two parts are
@@ -111,8 +112,8 @@ namespace Dalrafen.SkyScraperMonitor.ModelScanRefactor
                 }
                 else
                 {
-                    // This branch is taken when folderName is empty or already appears in
-                    // fullFolderName. The name is not appended, so it is not duplicated.
+                    // This branch is taken when folderName is empty or is already the last segment
+                    // of fullFolderName. The name is not appended, so it is not duplicated.
                     fullFolderPath = fullFolderName?.TrimStart(new[] { '/', '\\' });
                 }
             }
