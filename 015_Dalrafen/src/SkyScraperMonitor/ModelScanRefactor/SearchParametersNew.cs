@@ -21,8 +21,7 @@ namespace Dalrafen.SkyScraperMonitor.ModelScanRefactor
     public class SearchParametersNew : ISearchParameters
     {
         /// <summary>
-        /// Set only through the factory methods. The copy constructor does not copy this field, so
-        /// copies lose the full-path flag unless the scan type is Full.
+        /// Set through the factory methods and carried over by the copy constructor.
         /// </summary>
         internal bool _populateFullPath;
 
@@ -177,10 +176,9 @@ namespace Dalrafen.SkyScraperMonitor.ModelScanRefactor
         public override string ToString()
         {
             var sb = new StringBuilder();
-            // This assumes SearchFolders is set. Several factories leave it null, and then the
-            // next line throws.
+            // Several factories leave SearchFolders null, and then the folder line is empty.
             sb.AppendLine(string.Format("ScanType: {0}    APIType: {1}", SearchAlgorithmType, SearchApiAlgorithmType));
-            sb.AppendLine(SearchFolders.ToString());
+            sb.AppendLine(SearchFolders?.ToString());
             // The filter string written to the log starts with '?'.
             if (HasFilters()) sb.AppendLine(BuildFilterString());
          
@@ -233,6 +231,7 @@ namespace Dalrafen.SkyScraperMonitor.ModelScanRefactor
             {
                 SearchAlgorithmType = ScanType.Scan,
                 SearchApiAlgorithmType = SearchApiType.Content,
+                IncludeSubfolders = recurse,
                 SearchFolders = new SearchFolders().HasFolders? new SearchFolders() : null
             };
         }
@@ -261,8 +260,8 @@ namespace Dalrafen.SkyScraperMonitor.ModelScanRefactor
         public static SearchParametersNew getScanContents(string ft, 
             SearchFolderDetails folderDetails = null)
         {
-            // Without folderDetails the folder scope is null, and IsValid and ToString would
-            // throw. InitFolders can supply the folders later.
+            // Without folderDetails the folder scope is null. InitFolders can supply the
+            // folders later.
             return new SearchParametersNew()
             {
                 SearchFolders = folderDetails != null ? new SearchFolders(folderDetails.Id, folderDetails.Name) : null,
@@ -358,13 +357,15 @@ namespace Dalrafen.SkyScraperMonitor.ModelScanRefactor
         public SearchParametersNew(SearchParametersNew sp)
         : this()
         {
-            // Folders and filter are shared by reference, not copied. The flags
-            // PopulateRevitVersion, IncludeSubfolders, ForcedContentSearch and _populateFullPath
-            // are not carried over.
+            // Folders and filter are shared by reference, not copied.
             SearchFolders = sp.SearchFolders;
             SearchFilter = sp.SearchFilter;
             SearchAlgorithmType = sp.SearchAlgorithmType;
             SearchApiAlgorithmType = sp.SearchApiAlgorithmType;
+            PopulateRevitVersion = sp.PopulateRevitVersion;
+            IncludeSubfolders = sp.IncludeSubfolders;
+            ForcedContentSearch = sp.ForcedContentSearch;
+            _populateFullPath = sp._populateFullPath;
         }
 
         /// <summary>
@@ -419,10 +420,10 @@ namespace Dalrafen.SkyScraperMonitor.ModelScanRefactor
         /// <returns>True if search configuration is valid, false otherwise</returns>
         internal bool IsValid()
         {
-            // This throws if SearchFolders is null, which is the case for most factories until
-            // InitFolders runs. The filter syntax is checked only when HasFilters reports that a
-            // filter applies.
-            if (!SearchFolders.IsValid())
+            // A null SearchFolders, the case for most factories until InitFolders runs, means the
+            // whole project is searched. The filter syntax is checked only when HasFilters reports
+            // that a filter applies.
+            if (SearchFolders != null && !SearchFolders.IsValid())
                 return false; 
 
             if (HasFilters() && !SearchFilter.IsValid())
