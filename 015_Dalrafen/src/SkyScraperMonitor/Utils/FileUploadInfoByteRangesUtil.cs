@@ -36,11 +36,11 @@ namespace Dalrafen.SkyScraperMonitor.Utils
         /// <returns>number of bytes in this chunk.</returns>
         internal long CurrentIterationByteRange ()
         {
-            // The shrink is permanent, so later SetNextIteration calls multiply by the smaller
-            // remainder value.
+            // The smaller remainder is returned for this iteration only, so later SetNextIteration
+            // calls still multiply by the full range.
             if (_bytesLeftToSend < _byteRange && _bytesLeftToSend > 0)
             {
-                _byteRange = _bytesLeftToSend;
+                return _bytesLeftToSend;
             }
 
             return _byteRange;
