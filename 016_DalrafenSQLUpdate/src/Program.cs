@@ -24,14 +24,17 @@ namespace Dalrafen.SQLUpdate
                     return 0;
                 }
             }
-            // Only the first pair of arguments is read; "-F" and "-D" cannot both be given,
-            // despite the usage text.
+            // Arguments are read in pairs; "-F" and "-D" may both be given, as the usage text
+            // shows.
             if(args.Length >= 2)
             {
-                if(args[0].ToUpper() == "-F")
-                    fileToExecute = args[1];
-                if (args[0].ToUpper() == "-D")
-                    folderVersions = args[1];
+                for (int i = 0; i + 1 < args.Length; i += 2)
+                {
+                    if(args[i].ToUpper() == "-F")
+                        fileToExecute = args[i + 1];
+                    if (args[i].ToUpper() == "-D")
+                        folderVersions = args[i + 1];
+                }
 
                 // A single argument other than help, such as "-F" with no value, falls through
                 // with both values null, so nothing runs and the exit code is 0.
