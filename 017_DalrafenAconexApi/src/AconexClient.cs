@@ -395,7 +395,12 @@ namespace DalrafenAconexApi
                                     }
                                     else if (prop.PropertyType == typeof(DateTime)) {
                                         // Aconex requires dates to be in a specific format: yyyy-MM-ddTHH:mm:ss.fffZ
-                                        writer.WriteString(((DateTime)val).ToString("yyyy-MM-ddTHH:mm:ss.fffZ"));
+                                        // A date and time is sent in UTC; a date-only field (DataType date) keeps its day.
+                                        var date = (DateTime)val;
+                                        if (elem == null || elem.DataType != "date") {
+                                            date = date.ToUniversalTime();
+                                        }
+                                        writer.WriteString(date.ToString("yyyy-MM-ddTHH:mm:ss.fffZ", System.Globalization.CultureInfo.InvariantCulture));
                                     }
                                     else {
                                         // If the schema field has values then we need to convert the text value to its relevant ID.
