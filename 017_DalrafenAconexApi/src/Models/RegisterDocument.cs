@@ -136,9 +136,9 @@ public class RegisterDocument {
         DateTime.TryParse(DateApprovedString, out dateApprovedDateTime);
         return dateApprovedDateTime;
     } set {
-        // ToString also uses the current culture and writes the time of day, so the text sent back
-        // can differ in format from the text that was received.
-        DateApprovedString = value.ToString();
+        // The date and time are written in UTC in the format Aconex takes (yyyy-MM-ddTHH:mm:ss.fffZ),
+        // whatever the machine's culture.
+        DateApprovedString = value.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ss.fffZ", System.Globalization.CultureInfo.InvariantCulture);
     }}
 
     public bool AsBuiltRequired {
@@ -316,7 +316,7 @@ public class RegisterDocument {
         DateTime.TryParse(Date1String, out date1DateTime);
         return date1DateTime;
     } set {
-        Date1String = value.ToString();
+        Date1String = value.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
     }}
 
     [System.Xml.Serialization.XmlElementAttribute(ElementName = "Date2")]
@@ -328,7 +328,7 @@ public class RegisterDocument {
         DateTime.TryParse(Date2String, out date2DateTime);
         return date2DateTime;
     } set {
-        Date2String = value.ToString();
+        Date2String = value.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
     }}
 
     /// <summary>
@@ -344,7 +344,7 @@ public class RegisterDocument {
         DateTime.TryParse(DateCreatedString, out dateCreatedDateTime);
         return dateCreatedDateTime;
     } set {
-        DateCreatedString = value.ToString();
+        DateCreatedString = value.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ss.fffZ", System.Globalization.CultureInfo.InvariantCulture);
     }}
 
     [System.Xml.Serialization.XmlElementAttribute(ElementName = "DateForReview")]
@@ -356,7 +356,7 @@ public class RegisterDocument {
         DateTime.TryParse(DateForReviewString, out dateForReviewDateTime);
         return dateForReviewDateTime;
     } set {
-        DateForReviewString = value.ToString();
+        DateForReviewString = value.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ss.fffZ", System.Globalization.CultureInfo.InvariantCulture);
     }}
 
     /// <summary>
@@ -372,7 +372,7 @@ public class RegisterDocument {
         DateTime.TryParse(DateModifiedString, out dateModifiedDateTime);
         return dateModifiedDateTime;
     } set {
-        DateModifiedString = value.ToString();
+        DateModifiedString = value.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ss.fffZ", System.Globalization.CultureInfo.InvariantCulture);
     }}
 
     [System.Xml.Serialization.XmlElementAttribute(ElementName = "DateReviewed")]
@@ -384,7 +384,7 @@ public class RegisterDocument {
         DateTime.TryParse(DateReviewedString, out dateReviewedDateTime);
         return dateReviewedDateTime;
     } set {
-        DateReviewedString = value.ToString();
+        DateReviewedString = value.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ss.fffZ", System.Globalization.CultureInfo.InvariantCulture);
     }}
 
     public string Discipline {
@@ -442,7 +442,8 @@ public class RegisterDocument {
     }
 
     /// <summary>
-    /// Like the other dates here, MilestoneDate round-trips through culture-dependent text.
+    /// Like the other dates here, MilestoneDate is read as culture-dependent text and written in the
+    /// invariant form.
     /// </summary>
     [System.Xml.Serialization.XmlElementAttribute(ElementName = "MilestoneDate")]
     public string MilestoneDateString { get; set; }
@@ -453,7 +454,7 @@ public class RegisterDocument {
         DateTime.TryParse(MilestoneDateString, out milestoneDateDateTime);
         return milestoneDateDateTime;
     } set {
-        MilestoneDateString = value.ToString();
+        MilestoneDateString = value.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ss.fffZ", System.Globalization.CultureInfo.InvariantCulture);
     }}
 
     public string PackageNumber {
@@ -491,7 +492,7 @@ public class RegisterDocument {
         DateTime.TryParse(RevisionDateString, out revisionDateDateTime);
         return revisionDateDateTime;
     } set {
-        RevisionDateString = value.ToString();
+        RevisionDateString = value.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ss.fffZ", System.Globalization.CultureInfo.InvariantCulture);
     }}
 
     public string PrintSize {
@@ -578,7 +579,7 @@ public class RegisterDocument {
         DateTime.TryParse(PlannedSubmissionDateString, out plannedSubmissionDateDateTime);
         return plannedSubmissionDateDateTime;
     } set {
-        PlannedSubmissionDateString = value.ToString();
+        PlannedSubmissionDateString = value.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
     }}
 
     public string Scale {
@@ -638,7 +639,7 @@ public class RegisterDocument {
         DateTime.TryParse(ToClientDateString, out toClientDateDateTime);
         return toClientDateDateTime;
     } set {
-        ToClientDateString = value.ToString();
+        ToClientDateString = value.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ss.fffZ", System.Globalization.CultureInfo.InvariantCulture);
     }}
 
     public string Vdrcode {
