@@ -78,9 +78,12 @@ namespace Telsavia.Tasks
         internal void InitAlerts()
         {
 			_log.Debug("Initializing Alerts");
-			if (_alertController != null)
+			lock (_alertSynchObject)
 			{
-				_alertController = null;
+				if (_alertController != null)
+				{
+					_alertController = null;
+				}
 			}
 
 			using (var dc = new TaskDataClassesDataContext(_connectionString))
