@@ -146,8 +146,8 @@ namespace Telsavia.Tasks
                         // the whole summary.
                         XElement tsEnv = XElement.Parse(ts.Environment);
                         // Supported product versions are added only for task servers whose type
-                        // name contains REVIT. This call would throw if Name were null.
-                        if(ts.Name.ToUpper().Contains("REVIT"))
+                        // name contains REVIT. A null Name is treated as empty.
+                        if((ts.Name ?? "").ToUpper().Contains("REVIT"))
                         {
                             // <VersionsSupported>2016;2017;;</VersionsSupported>
                             XElement versions = tsEnv.Descendants().FirstOrDefault(n => n.Name.LocalName.ToLower() == "versionssupported");
