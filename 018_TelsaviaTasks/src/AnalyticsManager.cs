@@ -120,7 +120,7 @@ namespace Telsavia.Tasks
                     {
                         // Malformed environment XML throws here and stops the whole summary.
                         var env = XElement.Parse(tp.Environment);
-                        if (tp.Name.ToUpper().Contains("REVIT"))
+                        if ((tp.Name ?? "").ToUpper().Contains("REVIT"))
                         {
                             // Element names are matched by local name, ignoring case and
                             // namespace. The first match at any depth wins.
