@@ -236,7 +236,7 @@ namespace Telsavia.Tasks
                             allCopies.Add(rp);
 
                             // Only the copy with the latest DateCreated survives.
-                            foreach (var older in allCopies.OrderByDescending(r => r.DateCreated).Skip(1).ToList())
+                            foreach (var older in allCopies.OrderByDescending(r => r.DateCreated).ThenByDescending(r => r.Id).Skip(1).ToList())
                             {
                                 odc.RemoteProjects.DeleteOnSubmit(older);
                             }
