@@ -458,8 +458,8 @@ namespace Telsavia.Tasks
         {
             List<string> result = new List<string>();
             // FileShare.ReadWrite lets the file be opened while another process holds it open for
-            // writing. Asking for ReadWrite access needs write permission on the file.
-            using (FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
+            // writing. Asking for Read access needs only read permission on the file.
+            using (FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 using (StreamReader sr = new StreamReader(fs)) //specify FileAccess
                 {
