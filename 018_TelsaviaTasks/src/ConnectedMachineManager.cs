@@ -473,7 +473,7 @@ namespace Telsavia.Tasks
             var list = new List<string>();
             // FileShare.ReadWrite lets the file be opened while the VPN process still holds it
             // open for writing.
-            using (var fs = new FileStream(filename, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
+            using (var fs = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 using (var sr = new StreamReader(fs))
                 {
