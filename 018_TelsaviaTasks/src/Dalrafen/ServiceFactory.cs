@@ -99,7 +99,7 @@ namespace Dalrafen
 									   bool useSSL)
 		{
 			string tempServer = server;
-			if (server.Contains(":"))
+			if (server.Contains(":") && server.IndexOf(':') != server.LastIndexOf(':'))
 			{
 				tempServer = "[" + server + "]";
 			}
