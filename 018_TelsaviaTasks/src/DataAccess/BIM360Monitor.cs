@@ -270,7 +270,7 @@ namespace Telsavia.Tasks.DataAccess
                                     RevitVersion = projData.RevitVersion,
                                     VersionNumber = model.Version,
                                     RelativePath = rename,
-                                    LastModifiedDateTime = model.LastUpdated.Value,
+                                    LastModifiedDateTime = model.LastUpdated ?? projFile.LastModifiedDateTime,
                                     ExternalId = model.ModelId,
                                     Size = model.Size,
                                     ViewableUrn = viewableUrn
