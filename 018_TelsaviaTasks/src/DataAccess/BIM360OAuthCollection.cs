@@ -103,7 +103,12 @@ namespace Telsavia.Tasks.DataAccess
                 }
                 catch (System.Exception ex)
                 {
+                    if (ex is DebugTestingException)
+                    {
+                        throw;
+                    }
                     log.Warn("GetAllOAuths(): Unable to get all BIM360 tokens from database!", ex);
+                    return null;
                 }
             }
 
