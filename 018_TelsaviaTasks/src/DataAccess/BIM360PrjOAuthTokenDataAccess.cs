@@ -75,7 +75,10 @@ namespace Telsavia.Tasks.DataAccess
 
                 //Delete any projects that are still stale 
                 
-                DeleteInvalidTokens(oAuthIdToProjects);
+                if (!DeleteInvalidTokens(oAuthIdToProjects))
+                {
+                    return false;
+                }
 
             }
             catch (Exception ex)
