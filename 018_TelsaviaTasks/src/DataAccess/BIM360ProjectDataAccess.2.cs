@@ -219,7 +219,7 @@ namespace Telsavia.Tasks.DataAccess
 		
 		/// <summary>
 		/// Deletes every model whose project is not in the in-use list. If that list is empty,
-		/// including after a lookup error, every model is deleted.
+		/// including after a lookup error, nothing is deleted.
 		/// </summary>
 		internal bool CleanupModelsUnused()
 		{
@@ -233,12 +233,17 @@ namespace Telsavia.Tasks.DataAccess
 				{
 					usedIds = skyscraperProjectsInUse.Select(p => p.Id).ToList();
 				}
+				else
+				{
+					_log.Warn("CleanupModelsUnused: No in-use BIM360 projects found, model cleanup skipped");
+					return true;
+				}
 
 				using (var context = new TaskDataClassesDataContext(_connStr))
 				{
-					// Contains over usedIds becomes one SQL parameter per id, so the
-					// 2100-parameter limit applies to this query.
-					IList<SkyscraperProjectModel> modelsToDelete = context.SkyscraperProjectModels.Where(sp => usedIds.Contains(sp.SkyscraperProjectId) == false).ToList();
+					// The models are filtered in memory, so the 2100-parameter limit on
+					// Contains does not apply to usedIds.
+					IList<SkyscraperProjectModel> modelsToDelete = context.SkyscraperProjectModels.ToList().Where(sp => usedIds.Contains(sp.SkyscraperProjectId) == false).ToList();
 
 					int cleanupCount = 0;
 					//now we know what models should be deleted, but we don't have to delete all the related models because it doesn't point to anything except the project (which isn't getting deleted)
