@@ -259,9 +259,19 @@ namespace Telsavia.Tasks.DataAccess
 
                 using (TaskDataClassesDataContext context = new TaskDataClassesDataContext(_connStr))
                 {   // load up the datacontext
-                    // When GetAllUsed returns nothing, usedIds is empty and every model row
-                    // matches. All the deletions then go out in the single save below.
-                    IList<SkyscraperProjectModel> skyscraperProjectModels = context.SkyscraperProjectModels
+                    // If GetAllUsed returned nothing, the in-use ids are read again here, so that a
+                    // failed lookup throws instead of leaving usedIds empty.
+                    if (usedIds.Count == 0)
+                        usedIds = context.SkyscraperProjects
+                            .Where(sp => context.Projects.Any(p => p.ExternalProjectId == sp.SkyscraperId &&
+                                (p.RevitServerVersion.ToLower() == "skyscraper" ||
+                                 p.RevitServerVersion.ToLower() == "bim360docs")))
+                            .Select(sp => sp.Id).ToList();
+                    // When no record is in use, usedIds is empty and every model row
+                    // matches. All the deletions then go out in the single save below. The
+                    // models are filtered in memory, so the 2100-parameter limit on Contains
+                    // does not apply to usedIds.
+                    IList<SkyscraperProjectModel> skyscraperProjectModels = context.SkyscraperProjectModels.ToList()
                         .Where(sp => usedIds.Contains(sp.SkyscraperProjectId) == false).ToList();
 
                     int removeCounter = 0;
