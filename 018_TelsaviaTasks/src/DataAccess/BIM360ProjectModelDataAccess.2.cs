@@ -165,7 +165,7 @@ namespace Telsavia.Tasks.DataAccess
                         ? modelVersion
                         : skyscraperProjectModel.Version;
                     skyscraperProjectModel.Created = modelCreated;
-                    skyscraperProjectModel.LastUpdated = modelLastUpdated > skyscraperProjectModel.LastUpdated
+                    skyscraperProjectModel.LastUpdated = !skyscraperProjectModel.LastUpdated.HasValue || modelLastUpdated > skyscraperProjectModel.LastUpdated
                         ? modelLastUpdated
                         : skyscraperProjectModel.LastUpdated;
                     skyscraperProjectModel.Guid = guid;
@@ -281,7 +281,7 @@ namespace Telsavia.Tasks.DataAccess
                         skyscraperProjectModel.Version = modelVersion > skyscraperProjectModel.Version
                             ? modelVersion
                             : skyscraperProjectModel.Version;
-                        skyscraperProjectModel.LastUpdated = modelLastUpdated > skyscraperProjectModel.LastUpdated
+                        skyscraperProjectModel.LastUpdated = !skyscraperProjectModel.LastUpdated.HasValue || modelLastUpdated > skyscraperProjectModel.LastUpdated
                             ? modelLastUpdated
                             : skyscraperProjectModel.LastUpdated;
 
@@ -317,7 +317,7 @@ namespace Telsavia.Tasks.DataAccess
                 using (var context = new TaskDataClassesDataContext(_connStr))
                 {
                     SkyscraperProjectModel model =
-                        context.SkyscraperProjectModels.Where(spm => spm.ModelId == skyscraperProjectModel.ModelId)
+                        context.SkyscraperProjectModels.Where(spm => spm.ModelId == skyscraperProjectModel.ModelId && spm.SkyscraperProjectId == skyscraperProjectModel.SkyscraperProjectId)
                             .FirstOrDefault();
 
                     if (model != null)
