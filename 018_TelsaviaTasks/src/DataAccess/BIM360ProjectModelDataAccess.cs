@@ -209,7 +209,7 @@ namespace Telsavia.Tasks.DataAccess
           // incoming 3 keeps 5.
           model.Version = modelVersion > model.Version ? modelVersion : model.Version;
           model.Created = modelCreated;
-          model.LastUpdated = modelLastUpdated > model.LastUpdated ? modelLastUpdated : model.LastUpdated;
+          model.LastUpdated = !model.LastUpdated.HasValue || modelLastUpdated > model.LastUpdated ? modelLastUpdated : model.LastUpdated;
           model.Guid = guid;
           model.ProjectGuid = projGuid;
           model.FullPath = fullPath;
@@ -344,7 +344,7 @@ namespace Telsavia.Tasks.DataAccess
           }
           _log.Debug("Updating modification date and version on synced document: " + model.Name);
             model.Version = modelVersion > model.Version ? modelVersion : model.Version;
-            model.LastUpdated = modelLastUpdated > model.LastUpdated ? modelLastUpdated : model.LastUpdated;
+            model.LastUpdated = !model.LastUpdated.HasValue || modelLastUpdated > model.LastUpdated ? modelLastUpdated : model.LastUpdated;
 
             // save changes to the data store
             try
@@ -381,7 +381,7 @@ namespace Telsavia.Tasks.DataAccess
         using (TaskDataClassesDataContext dc = new TaskDataClassesDataContext(_connStr))
         {
           //grab model from monitor
-          SkyscraperProjectModel model = dc.SkyscraperProjectModels.Where(spm => spm.ModelId == skyscraperProjectModel.ModelId).FirstOrDefault();
+          SkyscraperProjectModel model = dc.SkyscraperProjectModels.Where(spm => spm.ModelId == skyscraperProjectModel.ModelId && spm.SkyscraperProjectId == skyscraperProjectModel.SkyscraperProjectId).FirstOrDefault();
 
           // delete the model and save the changes
           if (model != null)
