@@ -311,7 +311,7 @@ namespace Telsavia.Tasks.DataAccess
                         return null;
                     }
 
-                    if ((DateTime.UtcNow - _refreshTokenFailure.FailedOnDate).Hours > HoursToWaitToRetry)
+                    if ((DateTime.UtcNow - _refreshTokenFailure.FailedOnDate).TotalHours > HoursToWaitToRetry)
                     {
                         _log.Info("Reset Expired token failure status." + PrintableInfo);
                         _refreshTokenFailure = null;
