@@ -543,7 +543,10 @@ namespace Telsavia.Tasks.DataAccess
 
                     if (tokenDataAccess != null)
                     {
-                        saveSSAKeys(tokenResponse);
+                        if (!saveSSAKeys(tokenResponse))
+                        {
+                            throw new Exception($"Error saving rotated SSA keys for token {_tokenId} to the database.");
+                        }
                     }
 
                     return tokenResponse;
