@@ -77,7 +77,7 @@ namespace Telsavia.Tasks.DataAccess
                                 activeProjects.Remove(pp);
                         }
 
-                        return taskSchedules;
+                        return taskSchedules.Where(x => activeProjects.Contains(x.ProjectId)).ToList();
 
                     }
                     else
