@@ -22,7 +22,7 @@ namespace Telsavia.Tasks.DataAccess
             {
                 try
                 {
-                    context.TaskTimeSummaries.Take(1);
+                    context.TaskTimeSummaries.Take(1).ToList();
                 } catch(Exception e)
                 {
                     log.Error("Error accessing task time summary database table", e);
