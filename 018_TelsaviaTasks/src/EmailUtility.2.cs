@@ -78,7 +78,8 @@ namespace Telsavia.Tasks
                     }
                     else
                     {
-                        emailList.Add(user.Email);
+                        // a null entry has no address to add
+                        continue;
                     }
                 }
             }
@@ -97,7 +98,7 @@ namespace Telsavia.Tasks
             }
             else
             {
-                log.Info($"No users to retrieve group email after filtering in {String.Join(",", toUsers.Select(u => u.Email))}");
+                log.Info($"No users to retrieve group email after filtering in {String.Join(",", toUsers.Select(u => u?.Email))}");
                 return false;
             }
         }
@@ -238,14 +239,14 @@ namespace Telsavia.Tasks
                 emailRequest.Recipients.Add(new VelbedorEmailRecipient { EmailAddress = recipient });
             }
 
-            // Success is reported when the returned message is empty. Only an exception caught
-            // inside SendVelbedorEmail produces a message.
+            // Success is reported when the returned message is empty. An unhealthy service, a
+            // non-OK response or an exception caught inside SendVelbedorEmail produces a message.
             return string.IsNullOrEmpty(SendVelbedorEmail(velbedorEmailModel, emailRequest));
         }
 
         /// <summary>
-        /// Returns an empty string unless an exception is caught, in which case it returns a fixed
-        /// text.
+        /// Returns an empty string unless the service is unhealthy, the response is not OK or an
+        /// exception is caught, in which case it returns a fixed text.
         /// </summary>
         private static string SendVelbedorEmail(VelbedorEmailModel model, VelbedorEmailRequest emailRequest)
         {
@@ -255,6 +256,7 @@ namespace Telsavia.Tasks
                 if (!IsVelbedorEmailHealthy(model))
                 {
                     log.Error("Velbedor Email Service - The service is unhealthy.");
+                    errorMessage = "The service is unhealthy.";
                     return errorMessage;
                 }
 
@@ -265,6 +267,7 @@ namespace Telsavia.Tasks
                 if (response.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     log.Error($"Velbedor Email Service - Send Email. Failed with status code: {response.StatusCode}");
+                    errorMessage = "The service did not accept the email.";
                 }
             }
             catch (Exception ex)
