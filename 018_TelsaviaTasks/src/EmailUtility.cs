@@ -64,7 +64,7 @@ namespace Telsavia.Tasks
                     }
                     else
                     {
-                        emails.Add(revitUser.Email);
+                        log.Warn("Skipping empty user entry in group email list");
                     }
                 } //for each user
             } //restrict email list
@@ -82,7 +82,7 @@ namespace Telsavia.Tasks
             } //if count is greater than 0, then send
             else
             {
-                log.Info("No users to retrieve group email after filtering in " + String.Join(",", toUsers.Select(u => u.Email)));
+                log.Info("No users to retrieve group email after filtering in " + String.Join(",", toUsers.Select(u => u?.Email)));
             }
             // Also false when nobody is left, so callers cannot tell "nothing to send" from a
             // failed send.
@@ -243,7 +243,7 @@ namespace Telsavia.Tasks
                 if (!IsVelbedorEmailHealthy(model))
                 {
                     log.Error("Velbedor Email Service - The service is unhealthy.");
-                    return ret;
+                    return "The service is unhealthy.";
                 }
 
                 log.Debug("Sending " + emailRequest.Subject + " email to " + model.Recipients);
@@ -257,6 +257,7 @@ namespace Telsavia.Tasks
                 if (response.StatusCode != HttpStatusCode.OK)
                 {
                     log.Error(string.Format("Velbedor Email Service - Send Email. Failed with status code: {0}", response.StatusCode));
+                    ret = string.Format("The service returned status code {0}.", response.StatusCode);
                 }
             }
             catch (Exception ex)
