@@ -128,6 +128,9 @@ namespace Telsavia.Tasks.ExternalAdminConsole
                             {
                                 // The start's matching weekday anchors the 14- or 21-day cycle.
                                 var updateDateSuggested = DateTimeHelper.GetNextWeekday(dateSuggested, curDayOfWeek.Value).Date + new TimeSpan(hour, min, 0);
+                                // A start still ahead is itself the first run, even beyond the
+                                // three weeks checked below.
+                                if (updateDateSuggested >= nowDate) { retval.Add(updateDateSuggested); }
                                 // Three consecutive weeks from now span one whole 3-week cycle.
                                 // Example: the anchor is a Monday and now is the Wednesday nine
                                 // days later. The candidates are 5, 12 and 19 days ahead, which is
@@ -146,11 +149,11 @@ namespace Telsavia.Tasks.ExternalAdminConsole
 
                                     if (scheduleType.Equals("2weeks", StringComparison.OrdinalIgnoreCase))
                                     {
-                                        if (((loopDate.Date - updateDateSuggested.Date).TotalDays % 14) == 0) { retval.Add(loopDate); }
+                                        if (loopDate.Date >= updateDateSuggested.Date && ((loopDate.Date - updateDateSuggested.Date).TotalDays % 14) == 0) { retval.Add(loopDate); }
                                     }
                                     else if (scheduleType.Equals("3weeks", StringComparison.OrdinalIgnoreCase))
                                     {
-                                        if (((loopDate.Date - updateDateSuggested.Date).TotalDays % 21) == 0) { retval.Add(loopDate); }
+                                        if (loopDate.Date >= updateDateSuggested.Date && ((loopDate.Date - updateDateSuggested.Date).TotalDays % 21) == 0) { retval.Add(loopDate); }
                                     }
                                 }
                             }
