@@ -36,10 +36,11 @@ namespace Telsavia.Tasks
             request.Credentials = _creds;
             using (StreamReader sr = new StreamReader(request.GetResponse().GetResponseStream()))
             {
-                while (sr.Peek() > 0)
+                string entry;
+                while ((entry = sr.ReadLine()) != null)
                 {
                     //raw dump, which might contain the folders too
-                    rawlist.Add(sr.ReadLine());
+                    rawlist.Add(entry);
                 }
             }
             var flist = new List<string>();
@@ -50,13 +51,13 @@ namespace Telsavia.Tasks
 
             using (StreamReader sr = new StreamReader(requestDir.GetResponse().GetResponseStream()))
             {
-                while (sr.Peek() > 0)
+                string line;
+                while ((line = sr.ReadLine()) != null)
                 {
-                    var line = sr.ReadLine();
                     if (line.StartsWith("d") || line.Contains("<DIR>"))
                     {
                         //this is a directory... remove it from the rawlist
-                        var folderName = rawlist.FirstOrDefault(f => line.EndsWith(f));
+                        var folderName = rawlist.Where(f => line.EndsWith(" " + f)).OrderByDescending(f => f.Length).FirstOrDefault();
                         if (!String.IsNullOrEmpty(folderName))
                         {
                             rawlist.Remove(folderName);
