@@ -58,24 +58,31 @@ namespace Telsavia.Tasks {
                   // local or mapped-drive paths are skipped.
                   externalModels = db.ExternalRevitModels.Where(x => x.Path.StartsWith(@"\\")).ToList();
                } else if (projects.Count > 2000) {
-                  // getAllIds empties the passed list as it pages through it, so the caller's list
+                  // The passed list is emptied as it is paged through, so the caller's list
                   // is left empty after this call.
-                  externalModels = getAllIds(projects).Where(e => e.Path.StartsWith(@"\\")).ToList();
+                  List<ExternalRevitModel> chunked = new List<ExternalRevitModel>();
+                  while (projects.Count > 0) {
+                     List<int> chunk = projects.GetRange(0, Math.Min(2000, projects.Count));
+                     chunked.AddRange(db.ExternalRevitModels.Where(e => chunk.Contains(e.ProjectId) && e.Path.StartsWith(@"\\")).ToList());
+                     projects.RemoveRange(0, chunk.Count);
+                  }
+                  externalModels = chunked;
                } else {
                   externalModels = db.ExternalRevitModels.Where(e => projects.Contains(e.ProjectId) && e.Path.StartsWith(@"\\")).ToList();
                }
                if (externalModels.Count == 0) return;
                _log.Info($"There are { externalModels.Count } relevant external models to review.");
 
-               // Shared across the loop: once any model changes, every later model that enters the
-               // change branch also gets its VersionNumber bumped, even if it had no change of its
-               // own.
+               // Shared across the loop: set once any model changes, so the single SubmitChanges
+               // runs at the end. Each model's own change is tracked separately for its
+               // VersionNumber bump.
                bool needToSubmit = false;
                int j = 0;
                foreach (ExternalRevitModel erm in externalModels) {
                   try {
                      _log.Debug($"Checking {++j}/{externalModels.Count} external model {erm.Path}");
                      FileInfo fi = new System.IO.FileInfo(erm.Path);
+                     bool modelChanged = false;
                      // A missing file is logged and skipped; its row keeps its old values.
                      if (fi.Exists == false) {
                         _log.Warn($"The specified External File: {erm.Id} / {erm.Path} does not exist?");
@@ -91,12 +98,12 @@ namespace Telsavia.Tasks {
                            // that helper reports through the log callback.
                            erm.LastModified = Dalrafen.IProjectMonitor.FileDetails.checkDateTimeRange(fi.LastWriteTimeUtc,
                               (string msg) => { _log.Info(msg); });
-                           needToSubmit = true;
+                           needToSubmit = modelChanged = true;
                         }
 
                         if (fi.Length != erm.ModelSize) {
                            erm.ModelSize = fi.Length;
-                           needToSubmit = true;
+                           needToSubmit = modelChanged = true;
                         }
 
                         //load model to get Ids
@@ -107,7 +114,7 @@ namespace Telsavia.Tasks {
                         if (bfi != null) {
                            if (string.IsNullOrEmpty(erm.RevitVersion) || erm.RevitVersion != bfi.RevitVersion) {
                               _log.Info($"Found RevitVersion for External Model: {erm.Id} / {erm.Path}: {bfi.RevitVersion}");
-                              needToSubmit = true;
+                              needToSubmit = modelChanged = true;
                               erm.RevitVersion = bfi.RevitVersion;
                               // LastModifiedBy is only refreshed together with a version change,
                               // not on every rescan.
@@ -117,7 +124,7 @@ namespace Telsavia.Tasks {
                            _log.Info($"Unable to get basic model info for external model: {erm.Path}");
                         }
 
-                        if (needToSubmit) {
+                        if (modelChanged) {
                            // A null VersionNumber starts at 1; otherwise it goes up by one.
                            if (erm.VersionNumber == null) erm.VersionNumber = 1;
                            else erm.VersionNumber += 1;
