@@ -42,8 +42,11 @@ namespace Telsavia.Tasks {
             revitList.Add(file);
          }
 
-         // Only reassigns the local parameter; the caller's list is left unchanged.
-         files = revitList;
+         // Replace the caller's list contents with the filtered entries.
+         files.Clear();
+         foreach (string file in revitList) {
+            files.Add(file);
+         }
       }
 
       public bool TestFileAgainstFilters(string file) {
