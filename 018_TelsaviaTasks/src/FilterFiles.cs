@@ -58,7 +58,11 @@ namespace Telsavia.Tasks
                     newlist.Add(file);
                 }
             }
-            files = newlist;
+            files.Clear();
+            foreach (var file in newlist)
+            {
+                files.Add(file);
+            }
         }
         /*tests just the file path (digit) and the file extension. Not for the project file filters (a 'pass filter test' on the project?).*/
         public bool TestFileAgainstFilters(string file)
