@@ -55,9 +55,9 @@ namespace Telsavia.Tasks
 				{
 					return new List<string>();
 				}
-				// Entries are split on ';' or ',' and not trimmed, so "A, B" yields " B" and
+				// Entries are split on ';' or ',' and trimmed, so "A, B" yields "B", and
 				// "A;;B" keeps an empty entry.
-				return Server.Split(new char[] { ';', ',' }).ToList();
+				return Server.Split(new char[] { ';', ',' }).Select(s => s.Trim()).ToList();
             }
 		}
 
