@@ -148,7 +148,7 @@ namespace Telsavia.Tasks.HostApi
                             var match = cldMatchPattern.Match(um.FullPath);
                             if (match.Success)
                             {
-                                fn = match.Groups[5].Value;
+                                fn = match.Groups[5].Value.ToUpper();
                             }
                         }
                         List<RevitServerModel> models;
