@@ -47,8 +47,8 @@ namespace Telsavia.Tasks {
 			}
 			geoipInfo.City = response.City.Name;
 			// The library's doubles are narrowed to float here.
-			geoipInfo.Latitude = (float)response.Location.Latitude.Value;
-			geoipInfo.Longitude = (float)response.Location.Longitude.Value;
+			geoipInfo.Latitude = (float)response.Location.Latitude.GetValueOrDefault();
+			geoipInfo.Longitude = (float)response.Location.Longitude.GetValueOrDefault();
 			geoipInfo.Continent = response.Continent.Name;
 			geoipInfo.ASNumber = response.Traits.AutonomousSystemNumber.ToString();
 			geoipInfo.ISPName = response.Traits.Isp;
