@@ -114,8 +114,10 @@ namespace Telsavia.Tasks
 
                             // One newer model is enough, and a single task covers the whole
                             // project.
+                            DateTime projectLastRun = FileDetails.checkDateTimeRange(
+                                schedule.LastRunTime.Value.ToUniversalTime(), msg => log.Info(msg));
                             if (context.RevitServerModels
-                                .Where(m => m.Path.ToUpper().StartsWith(target) && m.LastModified > schedule.LastRunTime.Value.ToUniversalTime())
+                                .Where(m => m.Path.ToUpper().StartsWith(target) && m.LastModified > projectLastRun)
                                 .FirstOrDefault() != null)
                             {
                                 string revitVersion = null;
@@ -193,7 +195,7 @@ namespace Telsavia.Tasks
                                         var targets = schedule.Target.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
                                         foreach (var targetPath in targets)
                                         {
-                                            if (model.MatchesPath(schedule.Target))
+                                            if (model.MatchesPath(targetPath))
                                             {
                                                 var fileTasks = _taskManager.CreateTask(schedule,
                                                     CreateTaskSpecs.GetTaskSpecs(Task.TaskScopeEnum.File, model.Path)
