@@ -19,7 +19,10 @@ namespace LocalServerMonitor.Measurements
         {
             _name = name;
             _server = server;
-            _scale = scale;
+            if (scale != 0)
+            {
+                _scale = scale;
+            }
             _interval = interval;
         }
 
