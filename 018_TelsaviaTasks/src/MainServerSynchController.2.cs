@@ -41,9 +41,9 @@ namespace Telsavia.Tasks
 
         /// <summary>
         /// Setting names are matched case-insensitively. This server syncs with another only when
-        /// "Main Server Location" is set, is neither LOCALHOST nor this machine's name, and "Server
-        /// Public Name" is set and differs from it. Otherwise it syncs with itself under its public
-        /// name.
+        /// "Main Server Location" is set, is neither LOCALHOST nor this machine's name, and differs
+        /// from "Server Public Name" where that is set. Otherwise it syncs with itself under its
+        /// public name.
         /// </summary>
         private void initialize()
         {
@@ -62,7 +62,7 @@ namespace Telsavia.Tasks
                     {
                        // The main server name was trimmed but the public name is not, so
                        // surrounding spaces in the public name make them differ.
-                       if (thisServerName != null && thisServerName.Value != null && thisServerName.Value.ToUpper() != mainServerName)
+                       if (thisServerName == null || thisServerName.Value == null || thisServerName.Value.ToUpper() != mainServerName)
                         {
                             _log.Info("NOTE: The main server for projects is: " + mainServerName + " - we will synchronize.");
                             IsMainServer = false;
@@ -73,9 +73,10 @@ namespace Telsavia.Tasks
                 if (_mainServer == null)
                 {
                     //Sync projects with the central server if the 'Main Server Location' is blank
-                    _log.Info("This server is the main server for projects. Will syncrhonize with itself (" + thisServerName.Value + ")");
+                    string selfName = (thisServerName != null && !string.IsNullOrEmpty(thisServerName.Value)) ? thisServerName.Value : System.Environment.MachineName;
+                    _log.Info("This server is the main server for projects. Will syncrhonize with itself (" + selfName + ")");
                     this.IsMainServer = true;
-                    _mainServer = thisServerName.Value;
+                    _mainServer = selfName;
                     // "TRUE" and "YES" are accepted in any case. The third test, true.ToString(),
                     // is "True" and so the same as "TRUE". When the main server is another
                     // machine, this flag is left at its static value, and the probe decides it.
