@@ -59,7 +59,7 @@ namespace Telsavia.Tasks
                 {
                     String thisServer = mainServerSetting.Value.ToUpper().Trim();
                     if (thisServer != "LOCALHOST" && thisServer != Environment.MachineName.ToUpper()
-                        && serverPublicNameSetting != null && serverPublicNameSetting.Value != null &&  serverPublicNameSetting.Value.ToUpper() != thisServer)
+                        && (serverPublicNameSetting == null || serverPublicNameSetting.Value == null ||  serverPublicNameSetting.Value.ToUpper() != thisServer))
                     {
                         _log.Info("NOTE: The main server for projects is: "
                                           + thisServer + " - we will synchronize.");
@@ -72,10 +72,12 @@ namespace Telsavia.Tasks
                 if (_mainServer == null)
                 {
                     //This instance assumes it is the main server.
-                    _log.Info("This server is the main server for projects. Will synchronize with itself (" + serverPublicNameSetting.Value + ")");
+                    String publicName = (serverPublicNameSetting != null && !String.IsNullOrEmpty(serverPublicNameSetting.Value)) ? serverPublicNameSetting.Value : Environment.MachineName;
+                    _log.Info("This server is the main server for projects. Will synchronize with itself (" + publicName + ")");
                     IsMainServer = true;
-                    _mainServer = serverPublicNameSetting.Value;
-                    _mainServerIsSSL = useSSL.Value.ToUpper() == "TRUE" || useSSL.Value.ToUpper() == "YES" || useSSL.Value.ToUpper() == Boolean.TrueString.ToUpper();
+                    _mainServer = publicName;
+                    if (useSSL != null && useSSL.Value != null)
+                        _mainServerIsSSL = useSSL.Value.ToUpper() == "TRUE" || useSSL.Value.ToUpper() == "YES" || useSSL.Value.ToUpper() == Boolean.TrueString.ToUpper();
                 }
 
                 // This name goes into every RemoteProject and into the request path. It is the
