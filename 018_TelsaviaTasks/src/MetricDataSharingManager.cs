@@ -95,8 +95,8 @@ namespace Telsavia.Tasks
 
         /// <summary>
         /// With no key, the result is 24 hours ago. If the value is missing, the default string is
-        /// parsed back, losing sub-second precision. An unparsable value leaves TryParse's output
-        /// at DateTime.MinValue.
+        /// parsed back, losing sub-second precision. An unparsable value also gives 24 hours
+        /// ago.
         /// </summary>
         private static DateTime GetLastPublishDate()
         {
@@ -105,8 +105,11 @@ namespace Telsavia.Tasks
             if (thisKey != null)
             {
 
-                DateTime.TryParse(thisKey.GetValue("lastDateOfMetricDataShare", defaultDate.ToString()) as string, out defaultDate);
-                return defaultDate;
+                DateTime storedDate;
+                if (DateTime.TryParse(thisKey.GetValue("lastDateOfMetricDataShare", defaultDate.ToString()) as string, out storedDate))
+                {
+                    return storedDate;
+                }
             }
             
             return defaultDate;
