@@ -380,10 +380,9 @@ namespace Telsavia.Tasks
                     return changeValue > this.Amount;
 
                 case ChangeDirectionEnum.Down:
-                    // Down compares against Amount with its sign as stored, so it fires for any
-                    // change below Amount. With Amount 10, a rise of 5 also fires. A true drop of
-                    // 10 needs Amount set to -10.
-                    return changeValue < this.Amount;
+                    // Down compares against the negated size of Amount, so it fires only for a
+                    // drop larger than Amount. Amount 10 and Amount -10 both mean a drop of 10.
+                    return changeValue < -System.Math.Abs(this.Amount);
 
                 case ChangeDirectionEnum.Both:
                     // Example: with Amount 10, both +12 and -12 fire, while a change of exactly 10
