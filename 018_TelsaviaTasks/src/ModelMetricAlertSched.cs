@@ -316,8 +316,8 @@ namespace Telsavia.Tasks
 					return change > Amount;
 
 				case ChangeDirectionEnum.Down:
-					// Amount is used as is, so an Amount of -10 fires on drops of more than 10.
-					return change < Amount;
+					// The sign of Amount is ignored, so an Amount of 10 or -10 fires on drops of more than 10.
+					return change < -Math.Abs(Amount);
 
 				case ChangeDirectionEnum.Both:
 					return Math.Abs(change) > Amount;
