@@ -287,9 +287,9 @@ namespace Telsavia.Tasks
                         {
                             int count = 0;
                             toNotifyCountMap.TryGetValue(users[i].Email.ToLower(), out count);
-                            toNotifyCountMap[users[i].Email] = count + 1;
+                            toNotifyCountMap[users[i].Email.ToLower()] = count + 1;
 
-                            if(count >= notifications.Count)
+                            if(count + 1 >= notifications.Count)
                             {
                                 users.RemoveAt(i);
                             }
