@@ -87,7 +87,7 @@ namespace Telsavia.Tasks.OleStorage
 
                 // Stream names are matched case-insensitively. More than one match makes
                 // SingleOrDefault throw, which is logged as a read error.
-                var sis = _storage.GetStreams().SingleOrDefault(s => s.Name.ToUpper() == "BASICFILEINFO");
+                var sis = _storage.GetStreams().SingleOrDefault(s => s.Name.ToUpperInvariant() == "BASICFILEINFO");
                 if (sis != null)
                 {
                     _unicodeData = readUnicodeFromStream(sis);
