@@ -66,8 +66,8 @@ namespace Telsavia.Tasks
                 {
                     conn.Open();
 
-                    // Each table is read independently. A failure on one table yields -1 for that
-                    // table only, through getMaxId.
+                    // Each table is read independently. A failed query on any table is passed on
+                    // by getMaxId and invalidates every watermark below.
                     ProjectAssignmentIds.ProjectRevitUser = this.getMaxId(conn, "ProjectRevitUser");
                     ProjectAssignmentIds.ProjectCoordUser = this.getMaxId(conn, "ProjectAdministrator");
                     ProjectAssignmentIds.ProjectTaskCoord = this.getMaxId(conn, "ProjectTaskCoordinator");
@@ -211,8 +211,8 @@ namespace Telsavia.Tasks
         }
 
         /// <summary>
-        /// Returns -1 when the table is empty or the query fails, so every row with an Id of 0 or
-        /// more counts as new on the next poll.
+        /// Returns -1 when the table is empty, so every row with an Id of 0 or more counts as new
+        /// on the next poll. A failed query is logged and passed on to the caller.
         /// </summary>
         private int getMaxId(SqlConnection conn, string table)
         {
@@ -239,7 +239,7 @@ namespace Telsavia.Tasks
             catch(Exception e)
             {
                 _log.Warn("Error getting max Id of " + table, e);
-                return defaultId;
+                throw;
             }
         }
 
