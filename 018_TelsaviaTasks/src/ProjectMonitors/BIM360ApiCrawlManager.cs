@@ -193,10 +193,15 @@ namespace Telsavia.Tasks.ProjectMonitors
                         {
                             _log.Info(allProjs.Count.ToString() + " Dalrafen projects point to a BIM360 project, scanning from the root.");
                         }
-                        // A null ssProj from FirstOrDefault, meaning the project is not in
-                        // projectsInUse, leads to a dereference inside scanOneProject. The error
-                        // propagates to the outer catch and ends the whole crawl.
-                        scanOneProject(p, projectsInUse.FirstOrDefault(x => x.Id == p.ExternalProjectId), tokenFailedCache, true, allProjs.Count > 1);
+                        // A project that is not in projectsInUse has no ssProj from FirstOrDefault.
+                        // It is skipped, so the remaining projects are still scanned.
+                        var ssProj = projectsInUse.FirstOrDefault(x => x.Id == p.ExternalProjectId);
+                        if (ssProj == null)
+                        {
+                            _log.Info("Skipping project " + p.Name + " because its BIM360 project is not in use or not found.");
+                            continue;
+                        }
+                        scanOneProject(p, ssProj, tokenFailedCache, true, allProjs.Count > 1);
                     }
                 }
                 else
@@ -531,11 +536,10 @@ namespace Telsavia.Tasks.ProjectMonitors
 
         private HashSet<SkyScraperApiProject> getProjectsNeedingScanBecauseExpiredTime(IList<SkyscraperProject> skyscraperProjectsInUse)
         {
-            // The cast throws when LastQueried is null. That exception escapes to
-            // getProjectsInUse, so null dates must be handled by the invalid-times check, which
-            // has its own try. With _bim360FullRescan at 24, a project last queried 25 hours ago
-            // (UTC) is selected.
-            IList<SkyscraperProject> filteredSkyscraperProjectsTime = skyscraperProjectsInUse.Where(x => ((DateTime.UtcNow - (DateTime)x.LastQueried) > TimeSpan.FromHours(_bim360FullRescan))).ToList();
+            // Projects with a null LastQueried are left out here; null dates are handled by the
+            // invalid-times check, which has its own try. With _bim360FullRescan at 24, a project
+            // last queried 25 hours ago (UTC) is selected.
+            IList<SkyscraperProject> filteredSkyscraperProjectsTime = skyscraperProjectsInUse.Where(x => x.LastQueried.HasValue && ((DateTime.UtcNow - x.LastQueried.Value) > TimeSpan.FromHours(_bim360FullRescan))).ToList();
             if (filteredSkyscraperProjectsTime.Count > 0)
             {
                 _log.Info("Adding " + string.Join(",", filteredSkyscraperProjectsTime.Select(x => x.Name)) + " expired time projects to scan.");
