@@ -81,7 +81,10 @@ namespace Telsavia.Tasks.ProjectMonitors
                         if (int.TryParse(fverStr, out fCurVer))
                         {
                             if (fCurVer > curVer)
+                            {
                                 newFile = f;
+                                curVer = fCurVer;
+                            }
                         }
                     }
                 }
