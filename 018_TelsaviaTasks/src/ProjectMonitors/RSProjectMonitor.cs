@@ -341,7 +341,7 @@ namespace Telsavia.Tasks.ProjectMonitors {
 
          String[] rsFolders = getRevitFileDirectories(version);
          if (rsFolders == null) {
-            return new List<RevitFile>();
+            return null;
          }
 
          String rsVersion = RevitServerInfo.GetVersionString(version);
@@ -919,6 +919,10 @@ namespace Telsavia.Tasks.ProjectMonitors {
       private void checkForLargeSupportFiles(RevitServerInfo.RSVersionEnum version) {
          using (TaskDataClassesDataContext context = new TaskDataClassesDataContext(_connectionString)) {
             IList<RevitFile> modelFoldersToScan = getModelFoldersToCrawl(version, context);
+            if (modelFoldersToScan == null) {
+               return;
+            }
+            String rsVersion = RevitServerInfo.GetVersionString(version);
 
             // We don't really need this for each project, but it is a minor cost to investigate it each each time...
             Int64 maxSupportFileSizeInBytes = _settings.GetInt("Support File Trigger Size", 100) * 1000000L;
@@ -927,6 +931,7 @@ namespace Telsavia.Tasks.ProjectMonitors {
             foreach (var p in modelsByProject) {
                string projName = p.Key.ToUpper();
                Project rsProject = context.Projects.SingleOrDefault(x => x.Name.ToUpper() == projName
+                                                                            && x.RevitServerVersion == rsVersion
                                                                             && x.Active == true);
                List<RevitFile> suspectFiles = new List<RevitFile>();
                foreach (RevitFile file in p.ToList()) {
@@ -957,7 +962,9 @@ namespace Telsavia.Tasks.ProjectMonitors {
                if (suspectFiles.Count > 0) {
                   _log.Info("Project: " + projName + " has " + suspectFiles.Count +
                             " model(s) which have large support file size. Sending warnings to coordinators.");
-                  _notifications.SendLargeSupportNotifications(rsProject, suspectFiles, maxSupportFileSizeInBytes);
+                  if (_notifications != null) {
+                     _notifications.SendLargeSupportNotifications(rsProject, suspectFiles, maxSupportFileSizeInBytes);
+                  }
                }
             }
          }
