@@ -153,9 +153,9 @@ namespace Telsavia.Tasks.ProjectMonitors
 
         public bool Initialize(IList<SettingValues> settings)
         {
-            // Throws NullReferenceException when there is no USERNAME setting, because
-            // FirstOrDefault returns null.
-            _userName = settings.FirstOrDefault(s => s.Setting.ToUpper() == "USERNAME").Value;
+            // When there is no USERNAME setting, FirstOrDefault returns null and the user name
+            // stays null.
+            _userName = settings.FirstOrDefault(s => s.Setting.ToUpper() == "USERNAME")?.Value;
             return true;
         }
 
@@ -234,8 +234,8 @@ namespace Telsavia.Tasks.ProjectMonitors
                 request.AddHeader("User-Machine-Name", System.Environment.MachineName);
                 request.AddHeader("Operation-GUID", System.Guid.NewGuid().ToString());
                 // A value of 1000000 becomes 60,000,000,000 ms here. That exceeds int range, so
-                // the result wraps around.
-                request.Timeout = _defaultTimeout * 60000;
+                // the result is capped at int.MaxValue.
+                request.Timeout = (int)Math.Min((long)_defaultTimeout * 60000, int.MaxValue);
 
                 if (_addNoCache) request.AddQueryParameter("nocache", System.DateTime.Now.Ticks.ToString());
                 if (_page >= 0)
@@ -367,7 +367,7 @@ namespace Telsavia.Tasks.ProjectMonitors
                 if (jresponse != null)
                 {
                     // Sub-folders are visited before this folder's models. A sub-folder's failure
-                    // is ignored and does not set error here.
+                    // sets error here.
                     foreach (JObject jsubfolder in (JArray)jresponse["Folders"])
                     {
                         // A missing HasContent is treated as true, so the folder is still
@@ -375,7 +375,8 @@ namespace Telsavia.Tasks.ProjectMonitors
                         if (!lookupJSONValueBool(jsubfolder, "HasContent", false))
                             continue;
 
-                        getAllDocumentsInProject(_url, modelsMatched, mainFolder, folder + '|' + lookupJSONValue(jsubfolder, "Name"), projData, changes);
+                        if (!getAllDocumentsInProject(_url, modelsMatched, mainFolder, folder + '|' + lookupJSONValue(jsubfolder, "Name"), projData, changes))
+                            error = true;
                     }
 
                     JArray models = (JArray)jresponse["Models"];
@@ -409,12 +410,18 @@ namespace Telsavia.Tasks.ProjectMonitors
                         // GUID, a null date and size 0.
                         getModelDetails(relativePath, ref modelGuid, ref lastModifiedDate, ref lastModifiedBy, ref modelPath, ref modelSize);
 
+                        if (string.IsNullOrEmpty(modelGuid))
+                        {
+                            _log.Warn("Unable to get model GUID for: " + file_name);
+                            error = true;
+                            continue;
+                        }
+
                         IList<ModelHistory> modelChangeHistory = new List<ModelHistory>();
                         getModelLastVersion(relativePath, ref version, projData.LastScan, modelChangeHistory);
 
-                        // Files are matched by model GUID. A model whose details failed has an
-                        // empty GUID, so it can match a stored file that also has an empty
-                        // ExternalId.
+                        // Files are matched by model GUID. A model without a GUID was skipped
+                        // above.
                         FileDetails file = projData.Files.FirstOrDefault(m => m.ExternalId == modelGuid);
 
                         if (file == null)
@@ -562,9 +569,10 @@ namespace Telsavia.Tasks.ProjectMonitors
                     if (jresponseModel != null)
                     {
                         lastModifiedUser = lookupJSONValue(jresponseModel, "LastModifiedBy", false);
-                        // Convert.ToDateTime on an empty string throws. The catch below then
-                        // leaves the remaining values at their defaults.
-                        lastModifiedDate = Convert.ToDateTime(lookupJSONValue(jresponseModel, "DateModified", false));
+                        // A missing or unparsable date leaves lastModifiedDate null.
+                        DateTime parsedDate;
+                        if (DateTime.TryParse(lookupJSONValue(jresponseModel, "DateModified", false), out parsedDate))
+                            lastModifiedDate = parsedDate;
                         modelId = lookupJSONValue(jresponseModel, "ModelGUID", false);
                         modelPath = lookupJSONValue(jresponseModel, "Path");
                         string modSizeStr = lookupJSONValue(jresponseModel, "ModelSize", false);
@@ -573,8 +581,9 @@ namespace Telsavia.Tasks.ProjectMonitors
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                _log.Warn("Unable to get model details for: " + relativePath, e);
             }
 
         }
