@@ -114,7 +114,7 @@ namespace Telsavia.Tasks.ProjectMonitors
         {
             // Setting names are matched case-insensitively through ToUpper. An empty value makes
             // sendRequest send Environment.UserName in the User-Name header instead.
-            _userName = settings.FirstOrDefault(s => s.Setting.ToUpper() == "USERNAME").Value;
+            _userName = settings.FirstOrDefault(s => s.Setting.ToUpper() == "USERNAME")?.Value;
 
             return true;
         }
@@ -212,7 +212,7 @@ namespace Telsavia.Tasks.ProjectMonitors
                 // Operation-GUID.
                 request.AddHeader("Operation-GUID", Guid.NewGuid().ToString());
 
-                request.Timeout = _defaultTimeout * 60000;     // wait longer
+                request.Timeout = (int)Math.Min((long)_defaultTimeout * 60000, int.MaxValue);     // wait longer
 
                 if (_addNoCache)
                     request.AddQueryParameter("nocache", DateTime.Now.Ticks.ToString());
@@ -342,7 +342,8 @@ namespace Telsavia.Tasks.ProjectMonitors
         /// <summary>
         /// Walks a folder recursively. Subfolders are visited before the models of the current
         /// folder. Known models that are seen go into modelsMatched, and new or changed ones go
-        /// into changes. Only a failure to list this folder itself makes it return false.
+        /// into changes. A failure to list this folder or any of its subfolders makes it return
+        /// false.
         /// </summary>
         private bool getAllDocumentsInProject(string _url, List<int> modelsMatched, string mainFolder, 
                                             string folder, ProjectData projData, ProjectChanges changes)
@@ -375,7 +376,8 @@ namespace Telsavia.Tasks.ProjectMonitors
 
                         // Child paths are appended with '|'. The root part keeps its '/' until the
                         // request at the top of the call converts it.
-                        getAllDocumentsInProject(_url, modelsMatched, mainFolder, folder + "|" + folderName, projData, changes);
+                        if (!getAllDocumentsInProject(_url, modelsMatched, mainFolder, folder + "|" + folderName, projData, changes))
+                            hasError = true;
                     }
 
 
@@ -413,6 +415,15 @@ namespace Telsavia.Tasks.ProjectMonitors
                         // modelPath is replaced by the server's Path when modelInfo succeeds. On
                         // failure the defaults above are kept.
                         getModelDetails(modFilePath, ref modelGuid, ref lastModifiedDate, ref lastModifiedUser, ref modelPath, ref modelSize);
+
+                        if (string.IsNullOrEmpty(modelGuid))
+                        {
+                            _log.Warn("Unable to get model details for " + modelName + ", skipping it in this scan.");
+                            FileDetails known = projData.Files.FirstOrDefault(m => m.RelativePath != null && m.RelativePath.ToUpper() == relativePath.ToUpper());
+                            if (known != null)
+                                modelsMatched.Add(known.Id);
+                            continue;
+                        }
 
                         IList<ModelHistory> hist = new List<ModelHistory>();
                         getModelLastVersion(modFilePath, ref modelVerison, projData.LastScan, hist);
@@ -564,9 +575,10 @@ namespace Telsavia.Tasks.ProjectMonitors
         }
 
         /// <summary>
-        /// All errors are swallowed. The values are assigned in order, so a failure partway through
-        /// keeps the values already set and leaves the rest as the caller passed them. A ModelSize
-        /// that does not parse sets modelSize to 0.
+        /// Errors are logged, not thrown. The values are assigned in order, so a failure partway
+        /// through keeps the values already set and leaves the rest as the caller passed them. A
+        /// missing or unparsable date leaves lastModifiedDate null. A ModelSize that does not parse
+        /// sets modelSize to 0.
         /// </summary>
         private void getModelDetails(string relativePath, ref string modelId, ref DateTime? lastModifiedDate, ref string lastModifiedUser, ref string modelPath, ref int modelSize)
         {
@@ -585,7 +597,9 @@ namespace Telsavia.Tasks.ProjectMonitors
                     if (o != null)
                     {
                         lastModifiedUser = lookupJSONValue(o, "LastModifiedBy", false);
-                        lastModifiedDate = Convert.ToDateTime(lookupJSONValue(o, "DateModified", false));
+                        DateTime parsedDate;
+                        if (DateTime.TryParse(lookupJSONValue(o, "DateModified", false), out parsedDate))
+                            lastModifiedDate = parsedDate;
                         modelId = lookupJSONValue(o, "ModelGUID", false);
                         modelPath = lookupJSONValue(o, "Path");
 
@@ -596,8 +610,9 @@ namespace Telsavia.Tasks.ProjectMonitors
                     }
                 }
             }
-            catch
+            catch (Exception e)
             {
+                _log.Warn("Unable to get model details for: " + relativePath, e);
             }
         }
 
