@@ -68,7 +68,7 @@ namespace Telsavia.Tasks
             
             _connectionString = connStr;
 
-            _log.Info("Connecting to Database: " + _connectionString);
+            _log.Info("Connecting to Database.");
 
             if (!RevitServerInfo.IsAnyRevitServerInstalled())
             {
@@ -426,13 +426,27 @@ namespace Telsavia.Tasks
 
                 _log.Info(String.Format("BIM360 is initialized for monitoring. {0} in startup.", scanType));
 
-                _bim360ApiMonitor.SkyScraperApiCrawl(scanType);
+                try
+                {
+                    _bim360ApiMonitor.SkyScraperApiCrawl(scanType);
+                }
+                catch (Exception ex)
+                {
+                    _log.Error("Exception during startup BIM360 crawl", ex);
+                }
 
                 _log.Info("BIM360 is initialized for monitoring. Check and init webhooks in startup.");
 
                 // Webhooks are checked at startup as well as on their 70-minute timer, so they are
                 // in place before the first timer tick.
-                _bim360ApiMonitor.CheckAndAddDataAndSyncWebHooks();
+                try
+                {
+                    _bim360ApiMonitor.CheckAndAddDataAndSyncWebHooks();
+                }
+                catch (Exception ex)
+                {
+                    _log.Error("Exception checking BIM360 webhooks in startup", ex);
+                }
             }
 
             // Do the initial project assignment load.  May not do project assignments because the user API needs an oAuth token
@@ -569,7 +583,7 @@ namespace Telsavia.Tasks
                 _log.Info("Sending Anonymized Analytics Data...");
 
                 // These are daily summaries of the API request counter.
-                AnalyticsManager.Summarize(_bim360ApiMonitor.RequestCounter);
+                AnalyticsManager.Summarize(_bim360ApiMonitor?.RequestCounter);
 
                 _log.Info("Sending Analytics: Completed");
 
@@ -593,7 +607,7 @@ namespace Telsavia.Tasks
             {
                 // The request counter is reset after every tick, including when analytics is
                 // switched off, so each summary covers about one day.
-                _bim360ApiMonitor.RequestCounter.Reset();
+                _bim360ApiMonitor?.RequestCounter.Reset();
             }
         }
 
@@ -961,7 +975,7 @@ namespace Telsavia.Tasks
                 // runs, so the two crawls do not overlap. It is started again afterwards.
                 if (bim360Projects.Count > 0)
                 {
-                    _bim360ApiTimer.Stop();
+                    _bim360ApiTimer?.Stop();
 
                     // Make sure the api monitor is initialized    
                     if (initializeBIM360Sync())
@@ -978,7 +992,7 @@ namespace Telsavia.Tasks
                         }
                     }
 
-                    _bim360ApiTimer.Start();
+                    _bim360ApiTimer?.Start();
                 }
 
                 // Each requested process is moved from in progress to completed or error. A
