@@ -195,7 +195,7 @@ namespace Telsavia.Tasks
             _log.Info("*******************************************************************");
 
             _connectionString = connStr;
-            _log.Info("Connecting to Database: " + _connectionString);
+            _log.Info("Connecting to Database");
             if (!RevitServerInfo.IsAnyRevitServerInstalled())
             {
                 _log.Info("No Revit Server versions found on this machine: " + Environment.MachineName);
@@ -406,7 +406,7 @@ namespace Telsavia.Tasks
                     return;
                 }
                 _log.Info("Sending Anonymized Analytics Data...");
-                AnalyticsManager.Summarize(_bim360ApiMonitor.RequestCounter);
+                AnalyticsManager.Summarize(_bim360ApiMonitor?.RequestCounter);
                 _log.Info("Sending Analytics: Completed");
                 _analyticsErrorCount = 0;
             }
@@ -422,7 +422,7 @@ namespace Telsavia.Tasks
             }
             finally
             {
-                _bim360ApiMonitor.RequestCounter.Reset();
+                _bim360ApiMonitor?.RequestCounter.Reset();
             }
         }
         
@@ -544,9 +544,23 @@ namespace Telsavia.Tasks
                     }
 
                     _log.Info($"BIM360 is initialized for monitoring. {bIM360ScanType} in startup actions.");
-                    _bim360ApiMonitor.SkyScraperApiCrawl(bIM360ScanType);
+                    try
+                    {
+                        _bim360ApiMonitor.SkyScraperApiCrawl(bIM360ScanType);
+                    }
+                    catch (Exception ex)
+                    {
+                        _log.Error("Exception during startup BIM360 crawl", ex);
+                    }
                     _log.Info("BIM360 is initialized for monitoring. Check and init webhooks in startup.");
-                    _bim360ApiMonitor.CheckAndAddDataAndSyncWebHooks();
+                    try
+                    {
+                        _bim360ApiMonitor.CheckAndAddDataAndSyncWebHooks();
+                    }
+                    catch (Exception ex)
+                    {
+                        _log.Error("Exception checking BIM360 webhooks in startup", ex);
+                    }
                 }
             }
             
