@@ -75,7 +75,7 @@ namespace Telsavia.Tasks
 
 
             _connectionString = connStr;
-            log.Info("Connecting to Database: " + _connectionString);
+            log.Info("Connecting to Database");
 
             _settings = new Settings(_connectionString, false);
 
@@ -300,10 +300,10 @@ namespace Telsavia.Tasks
                 double oneDayMs = TimeSpan.FromHours(24).TotalMilliseconds;
                 // Interval is a double, so a 1 ms tolerance avoids resetting a timer that already
                 // runs every 24 hours.
-                if (Math.Abs(_fileProjectsTimer.Interval - oneDayMs) > 1) // change only if interval is off by 1+ ms to avoid unnecessary job changes
+                if (Math.Abs(_fileProjectSanityTimer.Interval - oneDayMs) > 1) // change only if interval is off by 1+ ms to avoid unnecessary job changes
                 {
                     log.Info("Resetting sanitycheck timer to new interval: " + oneDayMs);
-                    ScheduleTimeUtils.SetInterval(_fileProjectsTimer, "File Projects Timer", oneDayMs);
+                    ScheduleTimeUtils.SetInterval(_fileProjectSanityTimer, "File Project Sanity Timer", oneDayMs);
                 }
 
                 // File system checks
