@@ -66,13 +66,14 @@ namespace Telsavia.Tasks {
 		}
 
 		/// <summary>
-		/// Keeps everything before "Password=" and drops the rest, so keys after the password are
-		/// also left out of the log. A string that begins with "Password=" gives k == 0 and is
-		/// returned unchanged.
+		/// Keeps everything before "Password=" (or "Pwd=") and drops the rest, so keys after the
+		/// password are also left out of the log. The key is matched in any letter case, including
+		/// at the start of the string.
 		/// </summary>
 		string removePassword(string connectionString) {
-			int k = connectionString.IndexOf("Password=");
-			if (k > 0) {
+			int k = connectionString.IndexOf("Password=", StringComparison.OrdinalIgnoreCase);
+			if (k < 0) k = connectionString.IndexOf("Pwd=", StringComparison.OrdinalIgnoreCase);
+			if (k >= 0) {
 				return connectionString.Substring(0, k) + "Password=********;";
 			}
 			return connectionString;
@@ -283,10 +284,10 @@ public void Start()
 
 				// Only resets when the interval is more than 1 ms away from 24 hours, so after the
 				// first night this does nothing.
-				if (Math.Abs(_fileProjectsTimer.Interval - minInterval) > 1)
+				if (Math.Abs(_fileProjectSanityTimer.Interval - minInterval) > 1)
 				{
 					log.Info("Resetting sanitycheck timer to new interval: " + minInterval);
-					ScheduleTimeUtils.SetInterval(_fileProjectsTimer, "File Projects Timer", minInterval);
+					ScheduleTimeUtils.SetInterval(_fileProjectSanityTimer, "Sanity Timer", minInterval);
 				}
 
 				if (_projManager != null)
