@@ -42,7 +42,7 @@ namespace Telsavia.Tasks {
 		// program Folder of the Installation from the registry key and then 
 		// using that folder verify that the DataService config file exists...
 		public static bool IsRevitServerInstalled( RSVersionEnum version ) {
-			// Both the program folder and the ModelService DataStorageService.config must exist.
+			// Both the program folder and the data service DataStorageService.config must exist.
 			// The folder check also covers the case where only the default path came back from
 			// GetInstallLocation.
 			string installLoc = GetInstallLocation( version );
@@ -92,7 +92,7 @@ namespace Telsavia.Tasks {
 			return versionInfo.ProductVersion;
 		}
 
-		// value of the DefaultStoragePath attribute of the ModelService configuration.
+		// value of the DefaultStoragePath attribute of the data service configuration.
 		public static string GetRevitServerProjectsLocation( RSVersionEnum version ) {
 			return getProjectsFolder( version );
 		}
@@ -465,7 +465,7 @@ namespace Telsavia.Tasks {
 			string rsProgramLoc = GetInstallLocation( version );
 			switch ( version ) {
 			case RSVersionEnum.RS2012:
-				return Path.Combine( rsProgramLoc, @"Services\ModelService\Config\DataStorageService.config" );
+				return Path.Combine( rsProgramLoc, @"Services\DataService\Config\DataStorageService.config" );
 			case RSVersionEnum.RS2013:
 			case RSVersionEnum.RS2014:
 			case RSVersionEnum.RS2015:
