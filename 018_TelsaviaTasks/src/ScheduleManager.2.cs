@@ -412,20 +412,32 @@ namespace Telsavia.Tasks
         private void _taskMonitorTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             _taskMonitorTimer.Stop();
-            if (_taskMonitoring != null)
+            try
             {
-                _log.Info("Checking tasks that are stalled in monitor");
-                _taskMonitoring.Monitor();
+                if (_taskMonitoring != null)
+                {
+                    _log.Info("Checking tasks that are stalled in monitor");
+                    _taskMonitoring.Monitor();
+                }
             }
-            _taskMonitorTimer.Start();
+            finally
+            {
+                _taskMonitorTimer.Start();
+            }
         }
 
         private void _cleanupOnceADay_Elapsed(object sender, ElapsedEventArgs e)
         {
             _cleanupOnceADay.Stop();
-            _cleanup.CleanupUnusedModels(_server);
-            _cleanup.AutoDeactivateInactiveProjects();
-            _cleanupOnceADay.Start();
+            try
+            {
+                _cleanup.CleanupUnusedModels(_server);
+                _cleanup.AutoDeactivateInactiveProjects();
+            }
+            finally
+            {
+                _cleanupOnceADay.Start();
+            }
         }
 
         private void _rebuildReportIndexSPTimer_Elapsed(object sender, ElapsedEventArgs e)
@@ -468,8 +480,14 @@ namespace Telsavia.Tasks
         private void _cleanupOnceAWeek_Elapsed(object sender, ElapsedEventArgs e)
         {
             _cleanupOnceAWeek.Stop();
-            _cleanup.CleanupDatabaseFinishedTaskInformation();
-            _cleanupOnceAWeek.Start();
+            try
+            {
+                _cleanup.CleanupDatabaseFinishedTaskInformation();
+            }
+            finally
+            {
+                _cleanupOnceAWeek.Start();
+            }
         }
 
         private void _autoTagCreateTimer_Elapsed(object sender, ElapsedEventArgs e)
@@ -526,13 +544,18 @@ namespace Telsavia.Tasks
                 ScheduleTimeUtils.SetInterval(_metricSummarySPTimer, "Metrics Timer", newInterval);
             }
 
-            var metricSummary = new HostApi.ModelMetricSummary(new HostApiSettings(_settings));
-            if (!metricSummary.BuildSummary())
+            try
             {
-                _log.Error("Exception during refresh of Metrics Summaries Request. Check webservices log for more information.");
+                var metricSummary = new HostApi.ModelMetricSummary(new HostApiSettings(_settings));
+                if (!metricSummary.BuildSummary())
+                {
+                    _log.Error("Exception during refresh of Metrics Summaries Request. Check webservices log for more information.");
+                }
             }
-
-            _metricSummarySPTimer.Start();
+            finally
+            {
+                _metricSummarySPTimer.Start();
+            }
         }
 
         private void updateTaskTimeSummary()
@@ -912,10 +935,11 @@ namespace Telsavia.Tasks
             string password = null;
             foreach (var kvp in parts)
             {
-                string[] kvPair = kvp.Split('=');
-                // Only pairs with exactly one '=' whose key is PASSWORD, in any case, are found.
+                string[] kvPair = kvp.Split(new[] { '=' }, 2);
+                // Pairs whose key is PASSWORD or PWD, in any case, are found; the value is
+                // everything after the first '='.
                 // Every occurrence of that value in the string is masked, wherever it appears.
-                if (kvPair.Length == 2 && kvPair[0].ToUpper() == "PASSWORD")
+                if (kvPair.Length == 2 && (kvPair[0].Trim().ToUpper() == "PASSWORD" || kvPair[0].Trim().ToUpper() == "PWD"))
                 {
                     password = kvPair[1];
                 }
