@@ -442,20 +442,32 @@ namespace Telsavia.Tasks
         private void _taskMonitorTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             _taskMonitorTimer.Stop();
-            if (_taskMonitoring != null)
+            try
             {
-                _log.Info("Checking tasks that are stalled in monitor");
-                _taskMonitoring.Monitor();          // would be inefficient to try to figure out how much time is being taken by each model and wouldn't it be better to just evaluate the monitor set?
+                if (_taskMonitoring != null)
+                {
+                    _log.Info("Checking tasks that are stalled in monitor");
+                    _taskMonitoring.Monitor();          // would be inefficient to try to figure out how much time is being taken by each model and wouldn't it be better to just evaluate the monitor set?
+                }
             }
-            _taskMonitorTimer.Start();
+            finally
+            {
+                _taskMonitorTimer.Start();
+            }
         }
 
         private void _cleanupOnceADay_Elapsed(object sender, ElapsedEventArgs e)
         {
             _cleanupOnceADay.Stop();
-            _cleanup.CleanupUnusedModels(_server);
-            _cleanup.AutoDeactivateInactiveProjects();   
-            _cleanupOnceADay.Start();
+            try
+            {
+                _cleanup.CleanupUnusedModels(_server);
+                _cleanup.AutoDeactivateInactiveProjects();   
+            }
+            finally
+            {
+                _cleanupOnceADay.Start();
+            }
         }
         private void _rebuildReportIndexSPTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
@@ -501,9 +513,15 @@ namespace Telsavia.Tasks
         private void _cleanupOnceAWeek_Elapsed(object sender, ElapsedEventArgs e)
         {
             _cleanupOnceAWeek.Stop();
-            _cleanup.CleanupDatabaseFinishedTaskInformation();
-            CleanDalrafenChunkFolder();
-            _cleanupOnceAWeek.Start();
+            try
+            {
+                _cleanup.CleanupDatabaseFinishedTaskInformation();
+                CleanDalrafenChunkFolder();
+            }
+            finally
+            {
+                _cleanupOnceAWeek.Start();
+            }
         }
 
         private void _autoTagCreateTimer_Elapsed(object sender, ElapsedEventArgs e)
@@ -964,15 +982,15 @@ namespace Telsavia.Tasks
         /// <returns></returns>
         private string cleanConnection(string connStr)
         {
-            // The "PASSWORD" key is matched in any case. If it appears more than once, the last
-            // value is masked. Without it, the string is logged unchanged. The mask replaces every
-            // occurrence of the password text in the string.
+            // The "PASSWORD" or "PWD" key is matched in any case. If it appears more than once,
+            // the last value is masked. Without it, the string is logged unchanged. The mask
+            // replaces every occurrence of the password text in the string.
             var items = connStr.Split(new char[] { ';' });
             string pwd = null;
             foreach (var item in items)
             {
-                var parts = item.Split(new char[] { '=' });
-                if (parts.Length == 2 && parts[0].ToUpper() == "PASSWORD")
+                var parts = item.Split(new char[] { '=' }, 2);
+                if (parts.Length == 2 && (parts[0].Trim().ToUpper() == "PASSWORD" || parts[0].Trim().ToUpper() == "PWD"))
                 {
                     pwd = parts[1];
                 }
