@@ -213,5 +213,39 @@ namespace AdministratorConsole.Tests
             Assert.Equal("Partials/CoordinatorDrilldown", drillDown.ViewName);
             Assert.Equal(2, ((List<Task>)drillDown.Model).Count);
         }
+
+        // Over a range longer than a month, tasks of the same day of the month and hour in two
+        // months fall in an hour of their own each.
+        [Fact]
+        public void CoordinatorChartOverMonthsKeepsTheSameHourOfTwoMonthsApart()
+        {
+            string connectionString = _server.NewDatabase();
+            var coordinator = NewUserWithRole(connectionString, "cyd", "Project Coordinator");
+            var london = new Office { Name = "London" };
+            var project = NewProject("Bridge");
+            var first = DateTime.Today.AddMonths(-2);
+            first = new DateTime(first.Year, first.Month, 5, 10, 15, 0);
+            var second = first.AddMonths(1);
+            Func<DateTime, Task> task = created => new Task { RevitUserId = coordinator.Id, TypeName = "Export", Scope = "File", Target = "Deck.rvt", Status = "Failed", DateCreated = created, Priority = 1, Name = "Export", LaunchedByType = "User", ProjectId = project.Id };
+            Submit(connectionString, context =>
+            {
+                context.Offices.InsertOnSubmit(london);
+                context.Projects.InsertOnSubmit(project);
+            });
+            Submit(connectionString, context =>
+            {
+                context.Tasks.InsertOnSubmit(task(first));
+                context.Tasks.InsertOnSubmit(task(second));
+                context.Projects.Single(p => p.Id == project.Id).OfficeId = london.Id;
+            });
+            new OfficeRepository(connectionString).AssignUserToOffice(london.Id, coordinator.Id);
+
+            var chart = (PartialViewResult)SignedIn<TaskController>(coordinator).CoordinatorChartRebinding(first.AddDays(-1).ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture), second.AddDays(1).ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture));
+
+            var model = (TaskCoordinatorViewModel)chart.Model;
+            Assert.Equal(2, model.Tasks.Count);
+            Assert.All(model.Tasks, t => Assert.Equal(1, t.Count));
+            Assert.Equal(2, model.Tasks.Select(t => t.HourCreated).Distinct().Count());
+        }
     }
 }
