@@ -199,6 +199,30 @@ namespace AdministratorConsole.Core.Tests
             Assert.Contains("[ERROR]", DataSheetHTMLHelper.RetrieveDatasheetTemplateHtml(missing));
         }
 
+        // Datasheets: a room value is shown as text in the page, and two expressions on one line
+        // are each worked out on their own.
+        [Fact]
+        public void RoomDatasheetShowsValuesAsTextAndWorksOutEachExpression()
+        {
+            const string database = "SchoolProject";
+            CoreDatabase.Execute(DatabaseConnectionStrings.MasterConnectionString, "CREATE DATABASE " + database);
+            var projectConnectionString = DatabaseConnectionStrings.ProjectConnectionString.Replace("[DatabaseName]", database);
+            CoreDatabase.Execute(projectConnectionString, "CREATE TABLE Rooms (UniqueId NVARCHAR(50) NOT NULL PRIMARY KEY, Name NVARCHAR(100), Number NVARCHAR(20), Area FLOAT)");
+            CoreDatabase.Execute(projectConnectionString, "INSERT INTO Rooms (UniqueId, Name, Number, Area) VALUES ('r-1', 'Store & Plant', 'G.02', 12)");
+            var project = new Project { ExternalId = Guid.NewGuid().ToString(), Name = "School", ProjectDatabase = database };
+
+            var templates = _db.NewFolder();
+            Directory.CreateDirectory(Path.Combine(templates, project.ExternalId));
+            File.WriteAllText(Path.Combine(templates, project.ExternalId, "room.htm"),
+                "<h1>[room:Name]</h1><p>Evaluate{1+1} of Evaluate{2*3}</p>");
+            SetSetting("Datasheet Template Location", templates);
+
+            var datasheet = DataSheetFactory.GetDataSheet("room", "room", project, "r-1", Db, projectConnectionString);
+            var html = DataSheetHTMLHelper.RetrieveDatasheetTemplateHtml(datasheet);
+
+            Assert.Equal("<h1>Store &amp; Plant</h1><p>2 of 6</p>", html);
+        }
+
         // Licensing: the licence manager stand-in refuses every product, even with a licence
         // server named, so nothing passes the check and no authorisation code is given.
         [Fact]
