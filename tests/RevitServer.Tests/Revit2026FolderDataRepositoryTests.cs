@@ -318,5 +318,15 @@ namespace RevitServer.Tests
 
             Assert.Equal(new[] { "Lock Projects/Tower/Tower.rvt", "Unlock Projects/Tower/Tower.rvt|True" }, _server.Calls);
         }
+
+        [Fact]
+        public void ALockOrUnlockTheServerRefusesGivesItsFault()
+        {
+            var repository = LocalRepository();
+            _server.FaultMessage = "The model is in use.";
+
+            Assert.Equal("The model is in use.", repository.LockItem("Projects#Tower#Tower.rvt"));
+            Assert.Equal("The model is in use.", repository.UnlockItem("Projects#Tower#Tower.rvt"));
+        }
     }
 }
