@@ -133,5 +133,17 @@ namespace SpacePlanning.Web.Tests
             Assert.Equal("Sinks per room", parameters.Single(p => p.Name == "Sinks").Description);
             Assert.False(File.Exists(uploadInfo.Spreadsheet.FilePath));
         }
+
+        // Next in the import's second step, once the session no longer holds an upload, leads
+        // back to the import page.
+        [Fact]
+        public void ParameterImportNextWithoutAnUploadReturnsToTheImportPage()
+        {
+            _site.Session.Remove("ParameterUploadInfo");
+
+            var result = (RedirectToRouteResult)_site.Controller("ExternalId=" + _site.Project.ExternalId + "&step2next=Next").Step2UploadParameterSpreadsheetValidation();
+
+            Assert.Equal("ImportParameters", result.RouteValues["action"]);
+        }
     }
 }
