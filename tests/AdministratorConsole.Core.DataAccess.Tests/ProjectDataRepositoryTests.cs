@@ -88,6 +88,43 @@ namespace AdministratorConsole.Core.DataAccess.Tests
             }
         }
 
+        // Applying a model's tags again leaves them as they are; a new classification replaces the
+        // old one and leaves the other tags alone.
+        [Fact]
+        public void ApplyingModelTagsKeepsOneClassification()
+        {
+            string connectionString = _server.NewDatabase();
+            var project = NewProject("Tower");
+            var classification = new ModelTagCategory { Name = "Classification" };
+            var status = new ModelTagCategory { Name = "Status" };
+            ModelTag active = new ModelTag { ModelTagCategory = status, InternalName = "ACTIVE", Value = "Active" };
+            ModelTag concept = new ModelTag { ModelTagCategory = classification, InternalName = "CONCEPT", Value = "Concept" };
+            ModelTag design = new ModelTag { ModelTagCategory = classification, InternalName = "DESIGN", Value = "Design" };
+            Submit(connectionString, context =>
+            {
+                context.Projects.InsertOnSubmit(project);
+                context.ModelTags.InsertOnSubmit(active);
+                context.ModelTags.InsertOnSubmit(concept);
+                context.ModelTags.InsertOnSubmit(design);
+                ((IRevitDataContext)context).SubmitChanges();
+                context.ModelModelTags.InsertOnSubmit(new ModelModelTag { ProjectId = project.Id, ModelId = 1, ModelPath = "Tower.rvt", ModelTagId = concept.Id });
+                context.ModelModelTags.InsertOnSubmit(new ModelModelTag { ProjectId = project.Id, ModelId = 1, ModelPath = "Tower.rvt", ModelTagId = active.Id });
+            });
+            Func<string[]> modelTags = () =>
+            {
+                using (var context = new RevitDataContext(connectionString))
+                {
+                    return context.ModelModelTags.Where(t => t.ModelPath == "Tower.rvt").Select(t => t.ModelTag.Value).ToList().OrderBy(v => v).ToArray();
+                }
+            };
+
+            new ModelTagDataRepository(connectionString).Apply(project.Id, 1, "Tower.rvt", new[] { "Concept", "Active" });
+            Assert.Equal(new[] { "Active", "Concept" }, modelTags());
+
+            new ModelTagDataRepository(connectionString).Apply(project.Id, 1, "Tower.rvt", new[] { "design" });
+            Assert.Equal(new[] { "Active", "Design" }, modelTags());
+        }
+
         // A Revit server model's path leads to its project, whatever the case; a model's last
         // export time comes from the project's own database.
         [Fact]

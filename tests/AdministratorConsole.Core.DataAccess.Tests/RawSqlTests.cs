@@ -42,6 +42,34 @@ namespace AdministratorConsole.Core.DataAccess.Tests
             Assert.Equal(0, new FirmMetricGuidanceSummaryDataRepository(connectionString).Count());
         }
 
+        // Performance metrics go in by batched raw INSERTs; a metric of a model that has no model
+        // id, project or path is stored with NULLs and does not cost the batch.
+        [Fact]
+        public void PerformanceMetricsWithoutModelOrProjectAreBulkInserted()
+        {
+            string connectionString = _server.NewDatabase();
+            var project = NewProject("P");
+            Submit(connectionString, context =>
+            {
+                context.Projects.InsertOnSubmit(project);
+            });
+            Func<int?, int?, string, RevitPerformance> metric = (modelId, projectId, modelPath) => new RevitPerformance
+            {
+                SourceApplication = "Revit", RevitUsername = "ada", SourceIP = "10.0.0.1", ModelId = modelId, ModelSize = 2048, Duration = 1.5, RevitVersion = "2024",
+                Operation = "Open", FromMachine = "WS1", Accelerator = "", Created = new DateTime(2024, 5, 1, 9, 0, 0), ModelPath = modelPath, ProjectId = projectId, Metric = 3
+            };
+
+            var repository = new RevitPerformanceDataRepository(connectionString);
+            Assert.True(repository.InsertMultiple(new[] { metric(7, project.Id, "A.rvt"), metric(null, project.Id, "A.rvt"), metric(null, null, null) }));
+
+            Assert.Equal(2, new RevitPerformanceDataRepository(connectionString).GetModelMetricCount(project.Id, "A.rvt"));
+            using (var context = new RevitDataContext(connectionString))
+            {
+                Assert.Equal(3, context.RevitPerformances.Count());
+                Assert.Equal(1, context.RevitPerformances.Count(rp => rp.ProjectId == null && rp.ModelId == null));
+            }
+        }
+
         // DatabaseHelper reads rows, a single row or none, writes with parameters (null as NULL),
         // and tells whether a table exists.
         [Fact]

@@ -94,6 +94,61 @@ namespace AdministratorConsole.Core.DataAccess.Tests
             }
         }
 
+        // The latest plug-in of a task type is the one of the highest version, counted part by
+        // part: 10.0 comes after 9.2.
+        [Fact]
+        public void LatestPluginIsTheOneOfTheHighestVersion()
+        {
+            string connectionString = _server.NewDatabase();
+            var processor = new TaskProcessor { Server = "TASKHOST1", Name = "Dalrafen", MaxNumberOfProcesses = 1, MaxMemoryConsumption = 1024, DateLastCheckedIn = DateTime.Now };
+            Submit(connectionString, context =>
+            {
+                foreach (var version in new[] { "9.2", "10.0", "2.1" })
+                {
+                    context.TaskPlugins.InsertOnSubmit(new TaskPlugin { TaskProcessor = processor, TaskType = "AuditTask.Audit", Version = version, Platforms = "Revit" });
+                }
+            });
+
+            using (var repository = new TaskPluginDataRepository(connectionString))
+            {
+                Assert.Equal("10.0", repository.GetTaskPlugin("AuditTask.Audit").Version);
+                Assert.Equal("10.0", repository.GetAllTaskTypes(new List<string> { "AuditTask.Audit" }).Single().Version);
+            }
+        }
+
+        // A project coordinator's reports hold the definitions and tasks of every active project
+        // that is not secure, besides those of the projects they are assigned to.
+        [Fact]
+        public void CoordinatorReportsCoverOpenAndAssignedProjects()
+        {
+            string connectionString = _server.NewDatabase();
+            Project open = NewProject("Open"), assigned = NewProject("Assigned", secure: true), other = NewProject("Other", secure: true);
+            RevitUser coordinator = NewUser("coord");
+            TaskSchedule openSchedule = NewSchedule(open, "OpenExport"), assignedSchedule = NewSchedule(assigned, "AssignedExport");
+            Submit(connectionString, context =>
+            {
+                context.RevitUserRoles.InsertOnSubmit(new RevitUserRole { RevitUser = coordinator, UserRole = new UserRole { Type = "Project Coordinator" } });
+                context.ProjectRevitUsers.InsertOnSubmit(new ProjectRevitUser { Project = assigned, RevitUser = coordinator });
+                context.TaskSchedules.InsertOnSubmit(openSchedule);
+                context.TaskSchedules.InsertOnSubmit(assignedSchedule);
+                context.TaskSchedules.InsertOnSubmit(NewSchedule(other, "OtherExport"));
+                ((IRevitDataContext)context).SubmitChanges();
+                foreach (var schedule in new[] { openSchedule, assignedSchedule })
+                {
+                    var task = NewTask(coordinator, "Export", 1);
+                    task.DefinitionId = schedule.Id;
+                    task.Name = schedule.Name;
+                    context.Tasks.InsertOnSubmit(task);
+                }
+            });
+
+            using (var repository = new TaskScheduleDataRepository(connectionString))
+            {
+                Assert.Equal(new[] { "AssignedExport", "OpenExport" }, repository.GetAllTaskSchedulesForReporting(coordinator.Id).Select(s => s.Name).ToList().OrderBy(n => n));
+                Assert.Equal(new[] { "AssignedExport", "OpenExport" }, repository.GetAllTasksForReporting(coordinator.Id).Select(t => t.Name).ToList().OrderBy(n => n));
+            }
+        }
+
         // The raw-SQL clean-up deletes schedules with their summaries and parameters, but keeps a
         // schedule another one runs as a step; parameter values are replaced in place.
         [Fact]
