@@ -885,7 +885,7 @@ namespace Telsavia.Tasks {
       using (var mc = new TaskDataClassesDataContext(dbconnectionString)) {
         // Only the plugin with the highest Version for the type decides the filter, matched
         // trimmed and case-insensitive. With no plugin, every target is kept.
-        TaskPlugin task = mc.TaskPlugins.Where(tskPlugin => tskPlugin.TaskType.Trim().ToLower() == taskType.Trim().ToLower()).OrderByDescending(tsk => tsk.Version).FirstOrDefault();
+        TaskPlugin task = mc.TaskPlugins.Where(tskPlugin => tskPlugin.TaskType.Trim().ToLower() == taskType.Trim().ToLower()).ToList().OrderByDescending(tsk => Version.TryParse(tsk.Version, out var v) ? v : new Version(0, 0)).FirstOrDefault();
 
         if (task != null) {
           log.Debug("Found plugin for task type: " + taskType);
