@@ -29,7 +29,8 @@ namespace Telsavia.Tasks.DataAccess
           // first look up ServerTaskPluginVersion
           TaskPlugin taskPluginVersion = dc.TaskPlugins
             .Where(tskPlugin => tskPlugin.TaskType.Trim().ToLower() == taskType.Trim().ToLower())
-            .OrderByDescending(tsk => tsk.Version)
+            .ToList()
+            .OrderByDescending(tsk => Version.TryParse(tsk.Version, out var v) ? v : new Version(0, 0))
             .FirstOrDefault();
 
           // The plugin with the highest Version for the task type sets the allowed extensions,
@@ -116,7 +117,8 @@ namespace Telsavia.Tasks.DataAccess
           // first look up ServerTaskPluginVersion
           TaskPlugin taskPluginVersion = dc.TaskPlugins
             .Where(tskPlugin => tskPlugin.TaskType.Trim().ToLower() == taskType.Trim().ToLower())
-            .OrderByDescending(tsk => tsk.Version)
+            .ToList()
+            .OrderByDescending(tsk => Version.TryParse(tsk.Version, out var v) ? v : new Version(0, 0))
             .FirstOrDefault();
 
           if (taskPluginVersion != null)
