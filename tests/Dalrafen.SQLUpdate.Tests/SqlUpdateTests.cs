@@ -128,6 +128,22 @@ namespace Dalrafen.SQLUpdate.Tests
         }
 
         [Fact]
+        public void FileAndFolder_RunsTheScriptThenTheVersions()
+        {
+            var folder = NewFolder();
+            var file = Path.Combine(folder, "first.sql");
+            File.WriteAllText(file, "CREATE TABLE [dbo].[BothOptions] ([Id] INT NOT NULL, [Name] NVARCHAR(50) NULL)");
+            Directory.CreateDirectory(Path.Combine(folder, "30.0"));
+            File.WriteAllText(Path.Combine(folder, "30.0", "UpdateScript.sql"), "INSERT INTO [dbo].[BothOptions] ([Id], [Name]) VALUES (1, N'folder')");
+
+            var r = _f.SqlUpdate("-F", file, "-D", folder);
+            Assert.Equal(0, r.ExitCode);
+            Assert.Contains("There were 1 update(s) applied.", r.Output);
+            Assert.Equal("folder", _f.Scalar("SELECT [Name] FROM [dbo].[BothOptions] WHERE [Id] = 1"));
+            Assert.Equal(1, _f.Scalar("SELECT COUNT(*) FROM [dbo].[Installshield] WHERE [ISSchema] = N'30.0'"));
+        }
+
+        [Fact]
         public void Folder_AppliesVersionsInOrderOnceAndRecordsThem()
         {
             var folder = NewFolder();
