@@ -35,14 +35,14 @@ namespace TaskActions.BIM360
         }
 
         /// <summary>
-        /// Shrinks the range to the remaining bytes only on the short final chunk, and only once
-        /// SetNextIteration has set a positive remainder.
+        /// Gives the remaining bytes on the short final chunk, once SetNextIteration has set a
+        /// positive remainder. The full range is kept for later SetNextIteration calls.
         /// </summary>
         internal long CurrentIterationByteRange()
         {
             if (_bytesLeftToSend < _byteRange && _bytesLeftToSend > 0)
             {
-                _byteRange = (int)_bytesLeftToSend;
+                return _bytesLeftToSend;
             }
             return _byteRange;
         }
