@@ -10,7 +10,7 @@ using System.Threading;
 using Dalrafen.OAuth;
 using Xunit;
 
-// The library keeps static state (its folder helper, the scan switch), so the tests run one at a time.
+// The library keeps static state (its scan switch), so the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Dalrafen.SkyScraperApiProxy.Tests
@@ -118,9 +118,9 @@ namespace Dalrafen.SkyScraperApiProxy.Tests
         private readonly Token _token;
         public ITokenResult RefreshResult { get; set; }
 
-        public TokenSource(DateTime expires)
+        public TokenSource(DateTime expires, string accessToken = "test-access-token")
         {
-            _token = new Token { AccessToken = "test-access-token", RefreshToken = "refresh", ExpireDate = expires };
+            _token = new Token { AccessToken = accessToken, RefreshToken = "refresh", ExpireDate = expires };
         }
 
         public bool GenerateTokenThroughWeb => false;

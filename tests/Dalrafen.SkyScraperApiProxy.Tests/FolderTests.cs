@@ -72,5 +72,18 @@ namespace Dalrafen.SkyScraperApiProxy.Tests
             Assert.True(requests > 0);
             Assert.Equal(requests, Service.Requests.Count);
         }
+
+        [Fact]
+        public void GetFolderUtil_QueriesWithTheTokenOfItsOwnApi()
+        {
+            Service.Reset(r => tree(r, "b.f4"));
+            Service.NewApi().GetFolderUtil();
+            var other = Service.NewApi(new TokenSource(System.DateTime.UtcNow.AddHours(1), "other-access-token"));
+
+            var topFolders = other.GetFolderUtil().GetTopFolders(project("b.f4"));
+
+            Assert.Equal("Project Files", topFolders.Single().Name);
+            Assert.All(Service.Requests, r => Assert.Equal("Bearer other-access-token", r.Authorization));
+        }
     }
 }

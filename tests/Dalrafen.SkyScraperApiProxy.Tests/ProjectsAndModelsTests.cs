@@ -115,6 +115,34 @@ namespace Dalrafen.SkyScraperApiProxy.Tests
         }
 
         [Fact]
+        public void GetModelsInProject_ContentScanReportsAFolderThatKeepsRefusingAndGoesOn()
+        {
+            int refusals = 0;
+            Service.Reset(r =>
+            {
+                if (r.Path == "/data/v1/projects/b.p1/folders/urn:adsk.wipprod:fs.folder:co.pf/contents")
+                    return FakeAutodeskService.Reply.Json(ContentsTop);
+                // The folder is refused 20 times, then answered, so a scan that keeps asking ends too.
+                if (r.Path == "/data/v1/projects/b.p1/folders/urn:adsk.wipprod:fs.folder:co.st/contents")
+                    return ++refusals <= 20
+                        ? new FakeAutodeskService.Reply { Status = 403, Body = @"{""errors"":[{""title"":""Forbidden""}]}" }
+                        : FakeAutodeskService.Reply.Json(ContentsStructure);
+                return null;
+            });
+            var project = new SkyScraperApiProject("b.p1", "b.hub1", "Acme", "US", "Tower", "urn:adsk.wipprod:fs.folder:co.root",
+                "projects:autodesk.bim360:Project", "ACC", "");
+            var search = SearchParameters.getFilterByFileTypeContent("rvt",
+                new SearchParameters.SearchFolderDetails { Id = "urn:adsk.wipprod:fs.folder:co.pf", Name = "Project Files" });
+            var models = new List<SkyScraperApiModel>();
+
+            bool errors = Service.NewApi().GetModelsInProject(models, project, search);
+
+            Assert.True(errors);
+            Assert.Equal(1, refusals);
+            Assert.Equal(new[] { "Tower.rvt" }, models.Select(m => m.Name));
+        }
+
+        [Fact]
         public void GetModelsInProjectWithPath_SearchesFromTheFolderOfThePathAndReadsEachModelsPath()
         {
             const string p = "b.s1";
