@@ -233,7 +233,7 @@ namespace Telsavia.Tasks.DataAccess
                                     RevitVersion = projData.RevitVersion,
                                     VersionNumber = model.Version,
                                     RelativePath = relativePath,
-                                    LastModifiedDateTime = model.LastUpdated.Value,
+                                    LastModifiedDateTime = model.LastUpdated ?? skyscraperFile.LastModifiedDateTime,
                                     ExternalId = model.ModelId,
                                     Size = model.Size,
                                     ViewableUrn = urn
