@@ -49,15 +49,16 @@ namespace Telsavia.Tasks
         public string NotifyUsers { get; set; }
         public double NotifyAfterNoReport { get; set; }
         /// <summary>
-        /// Entries are separated by ";" or ",", e.g. "SRV1;SRV2/CPU0" gives ["SRV1", "SRV2/CPU0"].
-        /// Empty entries are kept, so a trailing ";" adds "". A null Server gives an empty list.
+        /// Entries are separated by ";" or "," and trimmed, e.g. "SRV1; SRV2/CPU0" gives ["SRV1",
+        /// "SRV2/CPU0"]. Empty entries are kept, so a trailing ";" adds "". A null Server gives an
+        /// empty list.
         /// </summary>
         public List<string> SplitServers
         {
             get
             {
                 if (this.Server == null) return new List<string>();
-                return this.Server.Split(new char[] { ';', ',' }).ToList<string>();
+                return this.Server.Split(new char[] { ';', ',' }).Select(s => s.Trim()).ToList<string>();
             }
         }
 
