@@ -53,13 +53,14 @@ namespace TaskActions
 			listRequest.Method = WebRequestMethods.Ftp.ListDirectory;
 			listRequest.Credentials = _creds;
 
-			// NLST returns bare names, one per line; Peek returning zero or less ends the loop at
+			// NLST returns bare names, one per line; ReadLine returning null ends the loop at
 			// end of stream.
 			using (var listResponse = new System.IO.StreamReader(listRequest.GetResponse().GetResponseStream()))
 			{
-				while (listResponse.Peek() > 0)
+				string entry;
+				while ((entry = listResponse.ReadLine()) != null)
 				{
-					files.Add(listResponse.ReadLine());
+					files.Add(entry);
 				}
 			}
 
@@ -71,17 +72,17 @@ namespace TaskActions
 
 			using (var response = new System.IO.StreamReader(request.GetResponse().GetResponseStream()))
 			{
-				while (response.Peek() > 0)
+				string line;
+				while ((line = response.ReadLine()) != null)
 				{
-					var line = response.ReadLine();
 					// A line counts as a directory when it starts with "d", as in a UNIX listing,
 					// or contains "<DIR>", as in a Windows one.
 					if (line.StartsWith("d") || line.Contains("<DIR>")) // directory from UNIX or Windows
 					{
-						// The name is matched by suffix against the NLST list. First throws when
-						// nothing matches, and a name that is a suffix of another, such as "a" and
-						// "data", can match the wrong entry.
-						var fnd = files.First(f => line.EndsWith(f));
+						// The name is matched as the line's last field against the NLST list, the
+						// longest match first, so "a" does not match a line ending in "data".
+						// First throws when nothing matches.
+						var fnd = files.Where(f => line.EndsWith(" " + f)).OrderByDescending(f => f.Length).First();
 						files.Remove(fnd);
 						directories.Add(fnd);
 					}
