@@ -36,7 +36,7 @@ namespace DalrafenClient
         private static string buildUrl(EndpointTypeEnum endpoint, string server, bool secure)
         {
             string srv = server;
-            if (server.Contains(":"))
+            if (server.Contains(":") && server.IndexOf(':') != server.LastIndexOf(':'))
             {
                 //Assume IPv6
                 srv = "[" + server + "]";
