@@ -64,8 +64,8 @@ namespace DalrafenADSynch {
 
         private static string buildUrl(EndpointTypeEnum endpoint, string server, bool secure) {
             var hostAddress = server;
-            // Any colon triggers bracketing, so a value in host:port form is bracketed as a whole.
-            if ( server.Contains(":") ) {
+            // More than one colon triggers bracketing, so a value in host:port form is left as it is.
+            if ( server.Contains(":") && server.IndexOf(':') != server.LastIndexOf(':') ) {
                 // this is an IPV6 address, and should be formed like so: http://[fe80::217:a4ff:fe67:663b%4]/myservice.asmx
                 hostAddress = "[" + server + "]"; // need to break this up -- we could get the interface, but we don't know how, so we'll just break here -- since this URL is only used to create the proxies -- it should be enough.
             }
