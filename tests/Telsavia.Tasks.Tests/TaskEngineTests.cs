@@ -132,6 +132,38 @@ namespace Telsavia.Tasks.Tests
             }
         }
 
+        // Three copies of one project listed for another server, all made at the same moment: the
+        // nightly duplicate cleanup keeps one of them (the newest row) and removes the others.
+        [Fact]
+        public void DuplicateRemoteProjectsKeepOneCopy()
+        {
+            var name = "Remote tower " + Guid.NewGuid().ToString("N");
+            var created = DateTime.Now.AddDays(-3);
+            using (var context = new TaskDataClassesDataContext(_db.ConnectionString))
+            {
+                for (int i = 0; i < 3; i++)
+                    context.RemoteProjects.InsertOnSubmit(new RemoteProject { Name = name, ExternalId = Guid.NewGuid().ToString(), CentralServerName = "OTHERHOST", DateCreated = created, Active = true });
+                context.SubmitChanges();
+            }
+
+            new Cleanup(_db.ConnectionString, new Settings(_db.ConnectionString), null).CleanupDuplicateRemotes();
+
+            using (var context = new TaskDataClassesDataContext(_db.ConnectionString))
+                Assert.Single(context.RemoteProjects.Where(r => r.Name == name).ToList());
+        }
+
+        // Two- and three-weekly schedules on Mondays whose start lies five weeks ahead: the first
+        // run is the start itself, not an earlier Monday of the cycle.
+        [Fact]
+        public void MultiWeekScheduleFirstRunsOnItsStart()
+        {
+            var now = new DateTime(2025, 1, 1, 10, 0, 0);   // a Wednesday
+            var start = new DateTime(2025, 2, 3);           // the Monday five weeks later
+
+            Assert.Equal(start.AddHours(9), ExternalAdminConsole.TaskSchedulingHelper.GetNextRunTime("2weeks", "Monday", start.ToString(), 9, 0, now));
+            Assert.Equal(start.AddHours(9), ExternalAdminConsole.TaskSchedulingHelper.GetNextRunTime("3weeks", "Monday", start.ToString(), 9, 0, now));
+        }
+
         // The service finds its project monitors as MEF exports in its own folder: the three in this
         // library and the ProjectWise plug-in.
         [Fact]
