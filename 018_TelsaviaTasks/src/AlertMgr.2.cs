@@ -79,9 +79,12 @@ namespace Telsavia.Tasks
         internal void InitAlerts()
         {
             _log.Info("Initializing Alerts");
-            if (_alertController != null)
-            { 
-                _alertController = null;
+            lock (_alertSynchObject)
+            {
+                if (_alertController != null)
+                { 
+                    _alertController = null;
+                }
             }
             using (TaskDataClassesDataContext dc = new TaskDataClassesDataContext(_connectionString))
             {
