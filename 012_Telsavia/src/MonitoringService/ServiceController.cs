@@ -435,10 +435,11 @@ namespace Telsavia.MonitoringService
 
         private string removePassword(string connectionString)
         {
-            // Everything from "Password=" onward is replaced, so any settings after the password
-            // are also left out of the log. The match ignores case, but a "Pwd=" key is not
-            // masked.
+            // Everything from "Password=" (or "Pwd=") onward is replaced, so any settings after
+            // the password are also left out of the log. The match ignores case.
             var iPwd = connectionString.IndexOf("Password=", StringComparison.OrdinalIgnoreCase);
+            if (iPwd < 0)
+                iPwd = connectionString.IndexOf("Pwd=", StringComparison.OrdinalIgnoreCase);
             if (iPwd >= 0)
                 return connectionString.Substring(0, iPwd) + "Password=********;";
 
