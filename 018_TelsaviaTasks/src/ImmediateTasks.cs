@@ -120,7 +120,8 @@ namespace Telsavia.Tasks
                             var target = ("Projects\\" + schedule.Target).ToUpper(); //don't like the special windows version 'db' paths - have to store them that way (move to revit server done?)
                             //this path selection might be a problem from a performance perspective - need to test against large data sets (RS specific?)
 
-                            var rsModelFound = dataContext.RevitServerModels.Where(m => m.Path.ToUpper().StartsWith(target) && m.LastModified > schedule.LastRunTime.Value.ToUniversalTime()).FirstOrDefault();
+                            var projectLastRun = Dalrafen.IProjectMonitor.FileDetails.checkDateTimeRange(schedule.LastRunTime.Value.ToUniversalTime(), msg => log.Info(msg));
+                            var rsModelFound = dataContext.RevitServerModels.Where(m => m.Path.ToUpper().StartsWith(target) && m.LastModified > projectLastRun).FirstOrDefault();
 
                             if (rsModelFound != null)
                             {
@@ -188,7 +189,7 @@ namespace Telsavia.Tasks
                                 {
                                     foreach (var pathSpec in schedule.Target.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
                                     {
-                                        if (rsModel.MatchesPath(schedule.Target))
+                                        if (rsModel.MatchesPath(pathSpec))
                                         {
                                             var modelTasks = _taskManager.CreateTask(schedule, CreateTaskSpecs.GetTaskSpecs(Task.TaskScopeEnum.File, rsModel.Path).SetTargetId(rsModel.ExternalId).SetDbId(rsModel.Id).SetTaskCreatorType(CreateTaskSpecs.TaskCreatorType.Immediate).SetRevitVersion(rsModel.RevitVersion));
                                             if (modelTasks == null || modelTasks.Count < 1)
