@@ -54,8 +54,7 @@ namespace Telsavia.Tasks
             catch(Exception ex)
             {
                 _log.Error("Error initializing Project Assignments. No event will process.", ex);
-                // Reached only when opening the connection or a later step throws. A failing
-                // single table is caught inside getMaxId and yields -1 instead.
+                // Reached when opening the connection or the query on any one table throws.
                 ProjectAssignmentIds.Invalidate();
             }
         }
@@ -246,9 +245,9 @@ namespace Telsavia.Tasks
         }
 
         /// <summary>
-        /// Returns -1 for an empty table (MAX gives DBNull) or on any error, so every existing row
-        /// counts as new on the next pass. The table name is pasted into the SQL, so only fixed
-        /// names may be passed.
+        /// Returns -1 for an empty table (MAX gives DBNull), so every existing row counts as new
+        /// on the next pass. A failed query is logged and passed on to Init. The table name is
+        /// pasted into the SQL, so only fixed names may be passed.
         /// </summary>
         private int getMaxId(SqlConnection conn, string table)
         {
@@ -270,7 +269,7 @@ namespace Telsavia.Tasks
             catch (Exception ex)
             {
                 _log.Warn("Error getting max Id of " + table, ex);
-                return retVal;
+                throw;
             }
         }
 
