@@ -101,5 +101,32 @@ namespace Telsavia.Tasks.Tests
                 Assert.Equal(2, model.VersionNumber);
             }
         }
+
+        // An immediate schedule whose target lists two of the project's models, '|'-separated:
+        // the immediate pass after the crawl gives each of the two its task, and the third model
+        // none.
+        [Fact]
+        public void ImmediateScheduleOnSeveralModelsLaunchesATaskForEach()
+        {
+            int projectId = addFileProject("Tower.rvt", "Site.rvt", "Annex.rvt");
+            startMonitors();
+            using (var context = new TaskDataClassesDataContext(_db.ConnectionString))
+            {
+                context.TaskSchedules.InsertOnSubmit(new TaskSchedule
+                {
+                    Name = "Export on save", Enabled = true, TaskType = "ExportData", Scope = "File", Target = "Tower.rvt|Site.rvt", ProjectId = projectId,
+                    ScheduleOption = TaskSchedule.ScheduleOptionEnum.Immediate.ToString(), LastRunTime = DateTime.Now.AddHours(-2), Priority = 5, LastModified = DateTime.Now
+                });
+                context.SubmitChanges();
+            }
+
+            new ImmediateTasks(_db.ConnectionString, new Settings(_db.ConnectionString)).GenerateImmediateTasks();
+
+            using (var context = new TaskDataClassesDataContext(_db.ConnectionString))
+            {
+                var targets = context.Tasks.Where(t => t.ProjectId == projectId).Select(t => t.Target).ToList().OrderBy(t => t, StringComparer.Ordinal);
+                Assert.Equal(new[] { "Site.rvt", "Tower.rvt" }, targets);
+            }
+        }
     }
 }
