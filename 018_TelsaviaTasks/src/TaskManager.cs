@@ -239,7 +239,7 @@ namespace Telsavia.Tasks {
         db.SubmitChanges();
         tasksList.Add(task);
 
-        if (parent.TaskType.ToLower() == "tasksequence") {
+        if (parent != null && parent.TaskType.ToLower() == "tasksequence") {
           var childSchedules = GetTaskSequenceChildren(parent.Id);
           foreach (var child in childSchedules) {
             // Each child goes through CreateTask with its own data context. A child that is itself
@@ -355,7 +355,7 @@ namespace Telsavia.Tasks {
             // before creating one, and the file case returns an empty list at the first model it
             // meets. Server scope does not check the flag.
             if (s.OnlyOnChange) {
-              log.Info("Only On Change: Skipping Scheduled Task: " + s.Name + " / Project: " + project.Name);
+              log.Info("Only On Change: Skipping Scheduled Task: " + s.Name + " / Project: " + project?.Name);
               return tasks;
             }
 
@@ -363,12 +363,12 @@ namespace Telsavia.Tasks {
             // and leave it null when that is empty. Every other type except "file" holds the
             // version in RevitServerVersion itself and copies it onto the project object. "file"
             // projects pass a null version.
-            if (project.RevitServerVersion.ToLower() == "projectwise" || project.RevitServerVersion.ToLower() == "skyscraper" || project.RevitServerVersion.ToLower() == "bim360docs" || project.RevitServerVersion.ToLower() == "remote") {
+            if (project != null && (project.RevitServerVersion.ToLower() == "projectwise" || project.RevitServerVersion.ToLower() == "skyscraper" || project.RevitServerVersion.ToLower() == "bim360docs" || project.RevitServerVersion.ToLower() == "remote")) {
               if (!String.IsNullOrEmpty(project.ExternalProjectRevitVersion)) {
                 revitVersion = project.ExternalProjectRevitVersion;
               }
             }
-            else if (project.RevitServerVersion.ToLower() != "file") {
+            else if (project != null && project.RevitServerVersion.ToLower() != "file") {
               revitVersion = project.ExternalProjectRevitVersion = project.RevitServerVersion;
             }
             var tasklist = this.CreateTask(s, CreateTaskSpecs.GetTaskSpecs(scope, target)
@@ -738,7 +738,7 @@ namespace Telsavia.Tasks {
           var schedule = _scheduleDA.LookupScheduleFromTask(t);
           if (schedule != null) {
             name = schedule.Name;
-            ai.ProjectId = schedule.Id;
+            ai.ProjectId = schedule.ProjectId;
           }
           ai.Type = t.TypeName;
           ai.UserId = t.RevitUserId;
