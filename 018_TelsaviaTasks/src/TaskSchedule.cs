@@ -1181,7 +1181,7 @@ namespace Telsavia.Tasks
                     return false;
                 }
             }
-            else if (this.IsTwoWeeks() || (this.IsThreeWeeks() && calculatedNextDateTime.HasValue))
+            else if ((this.IsTwoWeeks() || this.IsThreeWeeks()) && calculatedNextDateTime.HasValue)
             {
                 // The run is due only within two minutes either side of the calculated time. For a
                 // calculated 09:00, a check at 09:02 is due (2 is not greater than 2), and a check
@@ -1195,8 +1195,8 @@ namespace Telsavia.Tasks
             else
             {
                 // Any TimedScheduleType other than weekly, monthly, 2weeks or 3weeks ends here and
-                // is never due. A three-week schedule whose calculatedNextDateTime is null also
-                // ends here, because the branch above requires a value for it.
+                // is never due. A two- or three-week schedule whose calculatedNextDateTime is null
+                // also ends here, because the branch above requires a value for it.
                 logError("Unknown schedule option: " + this.TimedScheduleType);
                 return false;
             }
