@@ -495,8 +495,8 @@ namespace DalrafenDataEditor
                 {
                     var match = makeMatch(cdt.OriginalTable.TableName, uniqueId, dataIDs[uniqueId]);
                     allMatches.Add(match);
-                    // Additional rows must have distinct UniqueIds, or Add throws here.
-                    matchLookup.Add(uniqueId, match);
+                    // An id already matched through an earlier row's hash keeps one lookup entry.
+                    matchLookup[uniqueId] = match;
                 }
                 else
                 {
@@ -533,8 +533,8 @@ namespace DalrafenDataEditor
                             {
                                 var match = makeMatch(cdt.OriginalTable.TableName, uniqueId, typeRows[0]);
                                 allMatches.Add(match);
-                                // Add throws if this id was already matched by an earlier row.
-                                matchLookup.Add(uniqueId, match);
+                                // An id already matched by an earlier row keeps one lookup entry.
+                                matchLookup[uniqueId] = match;
                             }
                             else
                             {
