@@ -200,8 +200,8 @@ namespace DalrafenDataEditor
             }
             else
             {
-                // A null value is sent as an empty string, not as DBNull.
-                p.Value = "";
+                // A null value is sent as DBNull.
+                p.Value = DBNull.Value;
                 p.DbType = DbType.String;
             }
 
@@ -239,9 +239,9 @@ namespace DalrafenDataEditor
 
             var key = dt.Columns[softkey];
             updatestr.Append(" WHERE [" + softkey + "]=@key");
-            // The key parameter also takes the row's current value, so a locally edited hash
-            // changes which rows are matched.
-            cmd.Parameters.Add(new SqlParameter("@key", getDBType(key.DataType), key.MaxLength, key.ColumnName));
+            // The key parameter takes the row's original value, so a locally edited hash
+            // still matches the stored row.
+            cmd.Parameters.Add(new SqlParameter("@key", getDBType(key.DataType), key.MaxLength, key.ColumnName) { SourceVersion = DataRowVersion.Original });
             cmd.CommandText = updatestr.ToString();
 
             return cmd;
