@@ -55,6 +55,11 @@ namespace DalrafenDataEditor
 
             if (form.ShowDialog() != DialogResult.Cancel)
             {
+                var connectionBrisanix = form.Connection.Replace("SelvaTia", form.SelectedProject.ProjectDatabase);
+                var connectionAdditional =
+                    form.Connection.Replace("SelvaTia", form.SelectedProject.ProjectDatabase+"Additional");
+                _controller = new Controller(this, form.SelectedProject.Name, form.SelectedProject.ProjectDatabase, form.Connection,
+                    connectionBrisanix, connectionAdditional);
                 log("Retrieving Tables...");
                 buildListofTables();
                 log("Tables Retrieved. Ready.");
@@ -84,6 +89,8 @@ namespace DalrafenDataEditor
             try
             {
                 Cursor = Cursors.WaitCursor;
+
+                checkUnsaved();
 
                 // Cleared before loading, so a failed load leaves no earlier table for the
                 // updatability check, save or export to use.
@@ -138,10 +145,15 @@ namespace DalrafenDataEditor
 
 
                 gridControl1.BeginUpdate();
-                updateColumns(_data);
-                updateSyncStatus();
-
-                gridControl1.EndUpdate();
+                try
+                {
+                    updateColumns(_data);
+                    updateSyncStatus();
+                }
+                finally
+                {
+                    gridControl1.EndUpdate();
+                }
 
                 // Accepting the offer calls getData again, which offers again if entries are still
                 // missing.
