@@ -760,8 +760,8 @@ namespace AdministratorConsole.Core.Models.DB
         {
             // Single-quoted ids are tried before double-quoted ones, and only the first match is
             // used. Returns empty text when neither form is found.
-            Regex idRegex = new Regex("id='(.*)'");
-            Regex idRegexAlt = new Regex("id=\"(.*)\"");
+            Regex idRegex = new Regex("id='(.*?)'");
+            Regex idRegexAlt = new Regex("id=\"(.*?)\"");
 
             foreach (Match idMatch in idRegex.Matches(groupElement))
             {
