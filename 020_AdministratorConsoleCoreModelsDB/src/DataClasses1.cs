@@ -460,7 +460,7 @@ namespace AdministratorConsole.Core.Models.DB
 						catch (System.Exception ex)
 						{
 							_Log.Error("GetTaskPluginPlatformParameters(" + this.Id.ToString() + "): An exception occured loading a task plugin's platform XML.", ex);
-							return null;
+							return _parsedPlatformParameters;
 						}
 						// Element names are case-sensitive. Attributes that are missing are read
 						// as empty strings.
@@ -509,7 +509,7 @@ namespace AdministratorConsole.Core.Models.DB
 						catch (System.Exception ex)
 						{
 							_Log.Error("GetTaskParameters(" + this.Id.ToString() + "): An exception occured loading a task plugin's XML.", ex);
-							return null;
+							return _parsedPluginParameters;
 						}
 						// XPath names are case-sensitive, so the root and child elements must be
 						// spelled exactly like this. A document with another root yields an empty
