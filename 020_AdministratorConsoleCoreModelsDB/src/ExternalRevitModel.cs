@@ -59,8 +59,8 @@ namespace AdministratorConsole.Core.Models.DB
         {
             var wildcard = input.Contains("*");
             input = input.Replace("\\","/").TrimStart('/');
-            // Normalized copy whose local name hides the property, so this.Path further down is
-            // the stored value unchanged.
+            // Normalized copy whose local name hides the property; both wildcard patterns below
+            // are matched against it.
             var Path = this.Path.Replace("\\","/").TrimStart('/');
             if (!wildcard)
             {
@@ -72,14 +72,14 @@ namespace AdministratorConsole.Core.Models.DB
             try
             {
                 var regexPattern = System.Text.RegularExpressions.Regex.Escape(input);
-                regexPattern = regexPattern.Replace("\\*", ".+");
-                var regex = new System.Text.RegularExpressions.Regex(regexPattern,System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                regexPattern = regexPattern.Replace("\\*", ".*");
+                var regex = new System.Text.RegularExpressions.Regex("^" + regexPattern + "$",System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                 if (regex.IsMatch(Path)) return true;
                 // Second try with the prefix added to the pattern. "Projects/" has no
                 // metacharacters, so it can be prepended after escaping.
                 regexPattern = PROJECTPREFIX + "/" + regexPattern;
-                var regex2 = new System.Text.RegularExpressions.Regex(regexPattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                return regex2.IsMatch(this.Path);
+                var regex2 = new System.Text.RegularExpressions.Regex("^" + regexPattern + "$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                return regex2.IsMatch(Path);
             }
             catch
             {
