@@ -32,7 +32,7 @@ namespace AdministratorConsole.Core.Models.DB
 
             foreach (var criteria in Criteria)
             {
-                string pattern = Regex.Escape(criteria.Value.Replace("*", "qqqqqq")).Replace("qqqqqq", ".*");
+                string pattern = "^" + Regex.Escape(criteria.Value.Replace("*", "qqqqqq")).Replace("qqqqqq", ".*") + "$";
                 if (criteria.Name.Equals("projectname", StringComparison.OrdinalIgnoreCase))
                 {
                     if (project != null)
