@@ -135,7 +135,7 @@ namespace AdministratorConsole.Core.Models.DB
         public String Name { get { return name; } set { name = value; } }
         public long FreeSpace { get { return freeSpace; } set { freeSpace = value; } }
         public long TotalSpace { get { return totalSpace; } set { totalSpace = value; } }
-        public String FreeSpaceInGigs { get { return (freeSpace / 1073741824) < 1 ? "> 1 GB" : (freeSpace / 1073741824).ToString() + " GB"; } }
-        public String TotalSpaceInGigs { get { return (totalSpace / 1073741824) < 1 ? "> 1 GB" : (totalSpace / 1073741824).ToString() + " GB"; } }
+        public String FreeSpaceInGigs { get { return (freeSpace / 1073741824) < 1 ? "< 1 GB" : (freeSpace / 1073741824).ToString() + " GB"; } }
+        public String TotalSpaceInGigs { get { return (totalSpace / 1073741824) < 1 ? "< 1 GB" : (totalSpace / 1073741824).ToString() + " GB"; } }
     }
 }
