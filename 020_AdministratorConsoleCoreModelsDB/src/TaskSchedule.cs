@@ -249,7 +249,7 @@ namespace AdministratorConsole.Core.Models.DB
                     arrScopes[i] = "'" + arrScopes[i].Trim().ToLower() + "'";
                 }
 
-                conditions.Add(@"[" + string.Join(",", arrScopes) + "].indexOf($(this).val().toLowerCase()) == -1");
+                conditions.Add(@"[" + string.Join(",", arrScopes) + "].indexOf($('#Scope').val().toLowerCase()) == -1");
             }
 
             if (!string.IsNullOrEmpty(ProjectType))
