@@ -203,8 +203,8 @@ namespace AdministratorConsole.Core.Models.DB
                         {
                             if (_estimatedTask.EndDate > 0)
                             {
-                                TimeSpan elapsedTime = TimeSpan.FromMinutes(_estimatedTask.EndDate);
-                                return new DateTime(_selectedDate.Year, _selectedDate.Month, _selectedDate.Day, elapsedTime.Hours, elapsedTime.Minutes, 0);
+                                DateTime timelineStart = new DateTime(_selectedDate.Year, _selectedDate.Month, _selectedDate.Day, 0, 0, 0);
+                                return timelineStart.AddMinutes(_estimatedTask.EndDate);
                             }
                             else if (StartDate.HasValue)
                             {
