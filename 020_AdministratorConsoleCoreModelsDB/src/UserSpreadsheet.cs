@@ -145,9 +145,10 @@ namespace AdministratorConsole.Core.Models.DB
 
                         if (!emailColumnFound || !firstnameColumnFound || !lastnameColumnFound)
                         {
-                            // If a sheet lacks a required column, this returns right away without
-                            // closing the connection. Users read from earlier sheets stay in
+                            // If a sheet lacks a required column, this closes the connection and
+                            // returns right away. Users read from earlier sheets stay in
                             // RevitUsers.
+                            spreadsheetConnection.Close();
                             return SpreadUploadResult.MissingSpreadsheetColumns;
                         }
 
