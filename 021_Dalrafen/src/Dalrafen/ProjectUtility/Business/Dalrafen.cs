@@ -94,6 +94,10 @@ namespace Dalrafen.ProjectUtility.Business
             {
                 DbServer = _server;
             }
+            else
+            {
+                DbServer = server;
+            }
             bool result = false;
             result = testConnection(DbServer);
             if (!result)
@@ -1161,13 +1165,20 @@ namespace Dalrafen.ProjectUtility.Business
             var result = true;
             foreach (var file in files)
             {
-                // Only files found under the folder are checked against extModels, compared
-                // case-insensitively. External models outside the folder do not affect the result.
-                // An empty folder returns true.
+                // Files found under the folder are checked against extModels, compared
+                // case-insensitively.
                 if (!extModels.Any(e => e.Path.ToUpper() == file.FullName.ToUpper()))
                 {
                     log("  -> ExtModels does not have file: " + file.FullName);
                     // The loop keeps going, so every missing file gets logged.
+                    result = false;
+                }
+            }
+            foreach (var e in extModels)
+            {
+                if (!files.Any(fl => fl.FullName.ToUpper() == e.Path.ToUpper()))
+                {
+                    log("  -> Folder does not have external model: " + e.Path);
                     result = false;
                 }
             }
