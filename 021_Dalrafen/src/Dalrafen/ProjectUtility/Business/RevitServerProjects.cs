@@ -88,9 +88,10 @@ namespace Dalrafen.ProjectUtility.Business
 
       public void ValidateNewFolder(string folder)
       {
-         // Rejects a folder that starts, ignoring case, with the working folder of an existing
-         // File project.
-         if (_dalrafen.GetAllProjects().Where(p => p.Status == DalrafenProject.StatusEnum.Existing && p.ProjectType == DalrafenProject.ProjectTypeEnum.File).Any(p => folder.ToUpper().StartsWith(p.WorkingFolder.ToUpper())))
+         // Rejects a folder that lies, ignoring case, under the folder of an existing project of
+         // this type, as GetFolders keyed them (RSN://host/...).
+         var hostFolder = (@"RSN://" + _hostName + "/" + folder.TrimStart('/')).ToUpper();
+         if (_existingDict.Keys.Any(k => hostFolder.StartsWith(k)))
             throw new ApplicationException("There is already a project defined which covers this folder: " + folder);
       }
 
