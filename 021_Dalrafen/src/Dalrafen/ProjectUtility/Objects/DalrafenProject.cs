@@ -122,6 +122,10 @@ namespace Dalrafen.ProjectUtility.Objects {
                 case ProjectTypeEnum.RS2019:
                 case ProjectTypeEnum.RS2020:
                 case ProjectTypeEnum.RS2021:
+                case ProjectTypeEnum.RS2022:
+                case ProjectTypeEnum.RS2023:
+                case ProjectTypeEnum.RS2024:
+                case ProjectTypeEnum.RS2025:
                 case ProjectTypeEnum.RemoteRevitServer:
                     return true;
                 default:
