@@ -107,7 +107,7 @@ namespace DalrafenReporting.Controllers
         }
 
         /// <summary>
-        /// The single-item endpoint accepts only keys whose ResourceName is "ProjectTable",
+        /// The single-item endpoint accepts keys whose ResourceName is "ProjectDatabase" or "ProjectTable",
         /// compared without regard to case.
         /// </summary>
         [EnableQuery]
@@ -123,7 +123,7 @@ namespace DalrafenReporting.Controllers
                 {
                     _Log.Debug("Retrieved ExternalAccessKey");
                     // Determine which report the access key is for
-                    if (userInfo.ResourceName.Equals("ProjectTable", StringComparison.OrdinalIgnoreCase))
+                    if (userInfo.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase) || userInfo.ResourceName.Equals("ProjectTable", StringComparison.OrdinalIgnoreCase))
                     {
                         ExternalKey externalAccessKey = new ExternalKey(userInfo);
                         Project project = externalAccessKey.Project;
