@@ -124,7 +124,7 @@ namespace DalrafenReporting.Controllers
                 {
                     _Log.Debug("Retrieved ExternalAccessKey");
 
-                    if (apiKey.ResourceName.Equals("ProjectTable", StringComparison.OrdinalIgnoreCase))
+                    if (apiKey.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase))
                     {
                         ExternalKey externalKey = new ExternalKey(apiKey);
                         Project project = externalKey.Project;
