@@ -168,7 +168,7 @@ namespace DalrafenReporting.Models
 					if (_queryParams != null)
 					{
 						_Log.Debug("Query params parsed: " + _externalAccessKey.QueryParams);
-						_report = _queryParams["Report"].ToString();
+						_report = _queryParams["Report"]?.ToString();
 					}
 					else
 					{
