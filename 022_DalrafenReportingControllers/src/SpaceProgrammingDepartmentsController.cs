@@ -133,10 +133,9 @@ namespace DalrafenReporting.Controllers
 
             _Log.Debug($@"Retrieved ExternalAccessKey");
 
-            // This overload accepts only "ProjectTable" keys, compared case-insensitively, while
-            // the collection Get accepts only "ProjectDatabase", so one key cannot serve both
-            // routes.
-            if (!extKeyObj.ResourceName.Equals("ProjectTable", StringComparison.OrdinalIgnoreCase))
+            // This overload, like the collection Get, accepts only "ProjectDatabase" keys,
+            // compared case-insensitively, so one key serves both routes.
+            if (!extKeyObj.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase))
             {
                 _Log.Info($@"The selected report type is not valid: " + extKeyObj.ResourceName);
                 return SingleResult.Create(new List<SpaceProgDepartment>().AsQueryable());
