@@ -169,13 +169,13 @@ namespace DalrafenReporting.Controllers
 
                                 // TOP 1 keeps the result to a single row, as SingleResult needs,
                                 // even if an ExternalId matched several catalog rows. This query
-                                // does not limit by project and returns fewer columns than the
+                                // limits by the room type's project but returns fewer columns than the
                                 // collection query, so the modeled flags are left unset.
-                                string query = "SELECT TOP 1 REQ.[ExternalId],RT.[ExternalId] as [RoomTypeId],REQ.FFECode,REQ.Quantity as RequiredQuantity, CAT.Category, CAT.Subcategory, CAT.ItemCode, CAT.Name FROM [SpaceProgramRoomTypeFFERequirement] REQ INNER JOIN SpaceProgramRoomType RT ON RT.Id = REQ.RoomTypeId LEFT JOIN SpaceProgramFFECatalogItem CAT ON CAT.FFECode = REQ.FFECode WHERE REQ.[ExternalId] = @p1 AND CAT.FFECatalogId = @p2";
+                                string query = "SELECT TOP 1 REQ.[ExternalId],RT.[ExternalId] as [RoomTypeId],REQ.FFECode,REQ.Quantity as RequiredQuantity, CAT.Category, CAT.Subcategory, CAT.ItemCode, CAT.Name FROM [SpaceProgramRoomTypeFFERequirement] REQ INNER JOIN SpaceProgramRoomType RT ON RT.Id = REQ.RoomTypeId LEFT JOIN SpaceProgramFFECatalogItem CAT ON CAT.FFECode = REQ.FFECode WHERE REQ.[ExternalId] = @p1 AND CAT.FFECatalogId = @p2 AND RT.ProjectId = @p3";
                                 var helper = new SqlDataReaderHelper();
                                 // Here @p1 is the key from the URI, not the project id as in the
                                 // collection query.
-                                var dbResult = helper.GetList<SpaceProgFFERequirement>(DatabaseHelper.ExecuteGetQuery(DatabaseConnectionStrings.DatabaseConnectionString, query, true, new Dictionary<string, object>() { { "p1", key }, { "p2", ffeCatalogId } }));
+                                var dbResult = helper.GetList<SpaceProgFFERequirement>(DatabaseHelper.ExecuteGetQuery(DatabaseConnectionStrings.DatabaseConnectionString, query, true, new Dictionary<string, object>() { { "p1", key }, { "p2", ffeCatalogId }, { "p3", project.Id } }));
 
                                 return SingleResult.Create(dbResult.AsQueryable());
 
