@@ -195,9 +195,9 @@ namespace DalrafenReporting.Controllers
                 {
                     _Log.Debug("Retrieved ExternalAccessKey");
 
-                    // The single-item endpoint checks for "ProjectTable" instead, so a key
-                    // accepted by the list endpoint is refused here and gets an empty result.
-                    if (key2.ResourceName.Equals("ProjectTable", StringComparison.OrdinalIgnoreCase))
+                    // The single-item endpoint checks for "ProjectDatabase" like the list
+                    // endpoint; any other resource gets an empty result.
+                    if (key2.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase))
                     {
                         ExternalKey externalKey = new ExternalKey(key2);
                         Project project = externalKey.Project;
