@@ -291,6 +291,7 @@ namespace DalrafenADSynch {
         /// </summary>
         public void Dispose() {
             // After this, any method that uses the connection throws NullReferenceException.
+            if ( _dirEntry != null ) { _dirEntry.Dispose(); }
             _dirEntry = null;
         }
         #endregion Methods
