@@ -156,14 +156,14 @@ namespace DalrafenADSynch {
                 if(SetGroupMembership) {
                     // Incoming groups are checked against those already present, so each group
                     // name is kept once.
-                    foreach(var ag in item.AssignedGroups) {
+                    foreach(var ag in item.AssignedGroups ?? Enumerable.Empty<string>()) {
                         if ( !AssignedGroups.Contains(ag) ) {
                             AssignedGroups.Add(ag);
                         }
                     }
                 } else {
                     SetGroupMembership = true;
-                    foreach ( var ag in item.AssignedGroups ) {
+                    foreach ( var ag in item.AssignedGroups ?? Enumerable.Empty<string>() ) {
                         AssignedGroups.Add(ag);
                     }
                 }
