@@ -18,7 +18,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.DataAccess.Queries
 						SELECT 
 								[as].LevelId
 								, [as].RequirementId
-								, (SUM([as].ActualArea) * COUNT([as].RequirementId)) AS ActualArea 
+								, SUM([as].ActualArea) AS ActualArea 
 								FROM SpaceProgramActualSpace [as]
 						GROUP BY [as].LevelId, [as].RequirementId
 				) [as] ON r.Id = [as].RequirementId
@@ -60,7 +60,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.DataAccess.Queries
 				SELECT [as].LevelId, SUM([as].TotalArea) AS TotalArea
 					FROM 
 					(
-						SELECT [as].LevelId, (SUM([as].ActualArea) * COUNT(*)) AS TotalArea
+						SELECT [as].LevelId, SUM([as].ActualArea) AS TotalArea
 						FROM SpaceProgramActualSpace [as]
 						GROUP BY [as].LevelId, [as].RequirementId
 					) [as]
@@ -94,7 +94,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.DataAccess.Queries
 						SELECT 
 								[as].LevelId
 								, [as].RequirementId
-								, (SUM([as].ActualArea) * COUNT([as].RequirementId)) AS ActualArea 
+								, SUM([as].ActualArea) AS ActualArea 
 								FROM SpaceProgramActualSpace [as]
 						GROUP BY [as].LevelId, [as].RequirementId
 				) [as] ON r.Id = [as].RequirementId
@@ -146,7 +146,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.DataAccess.Queries
 				SELECT [as].LevelId, SUM([as].TotalArea) AS TotalArea
 					FROM 
 					(
-						SELECT [as].LevelId, (SUM([as].ActualArea) * COUNT(*)) AS TotalArea
+						SELECT [as].LevelId, SUM([as].ActualArea) AS TotalArea
 						FROM SpaceProgramActualSpace [as]
 						GROUP BY [as].LevelId, [as].RequirementId
 					) [as]
@@ -176,7 +176,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.DataAccess.Queries
 						SELECT 
 								[as].LevelId
 								, [as].RequirementId
-								, (SUM([as].ActualArea) * COUNT([as].RequirementId)) AS ActualArea 
+								, SUM([as].ActualArea) AS ActualArea 
 								FROM SpaceProgramActualSpace [as]
 						GROUP BY [as].LevelId, [as].RequirementId
 				) [as] ON r.Id = [as].RequirementId
@@ -229,7 +229,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.DataAccess.Queries
 				SELECT [as].LevelId, SUM([as].TotalArea) AS TotalArea
 					FROM 
 					(
-						SELECT [as].LevelId, (SUM([as].ActualArea) * COUNT(*)) AS TotalArea
+						SELECT [as].LevelId, SUM([as].ActualArea) AS TotalArea
 						FROM SpaceProgramActualSpace [as]
 						GROUP BY [as].LevelId, [as].RequirementId
 					) [as]
