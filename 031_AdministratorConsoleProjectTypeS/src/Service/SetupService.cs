@@ -29,6 +29,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Service
                 if (!result.Successful)
                 {
                     _Log.Error(result.Error);
+                    throw new System.InvalidOperationException("Space planning database initialization failed.", result.Error);
                 }
             }
         }
