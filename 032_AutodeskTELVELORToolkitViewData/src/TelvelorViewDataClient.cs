@@ -300,8 +300,8 @@ namespace Autodesk.TELVELOR.Toolkit.ViewData
             const int limit = 25; //25 chunks at a time.
 
             IList<string> eTags = new List<string>();
-            // Encoded once here. completeUpload puts this form in its path, and getSignedUploadUrl
-            // encodes it a second time.
+            // Encoded once here. completeUpload and getSignedUploadUrl both put this form in their
+            // paths.
             string objectKey = HttpUtility.UrlEncode(fi.Key);
 
             if (fi.NeedsChunking)
@@ -540,13 +540,13 @@ namespace Autodesk.TELVELOR.Toolkit.ViewData
             // including the SystemException thrown for a non-200 status.
             try
             {
-                string apiString = @"oss/v2/buckets/" + bucketKey + "/objects/" + HttpUtility.UrlEncode(objectKey) + "/signeds3upload?minutesExpiration=" + SignedUploadMinutesExpiration;
+                string apiString = @"oss/v2/buckets/" + bucketKey + "/objects/" + objectKey + "/signeds3upload?minutesExpiration=" + SignedUploadMinutesExpiration;
 
                 if(chunksCount > 0)
                 {
                     apiString = string.Format("oss/v2/buckets/{0}/objects/{1}/signeds3upload?parts={2}&firstPart={3}&minutesExpiration={4}",
                         bucketKey,
-                        HttpUtility.UrlEncode(objectKey),
+                        objectKey,
                         chunksCount,
                         firstPart,
                         SignedUploadMinutesExpiration);
