@@ -10,10 +10,9 @@ namespace IntegrationEventProcessor
     {
         private string _tenantId;
         /// <summary>
-        /// Static, so every instance shares one processor, and it is created for whichever tenant
-        /// came first while it stays open.
+        /// Each instance owns its own processor, created for its own tenant.
         /// </summary>
-        private static ServiceBusProcessor _serviceBusProcessor;
+        private ServiceBusProcessor _serviceBusProcessor;
 
         public bool IsProccessing => _serviceBusProcessor.IsProcessing;
         public bool IsClosed => _serviceBusProcessor.IsClosed;
@@ -27,8 +26,7 @@ namespace IntegrationEventProcessor
                 _serviceBusProcessor = client.CreateProcessor("trigger", tenantId);
             }
 
-            // Each new instance adds its handlers to the shared processor, so one message can
-            // reach the handlers of several instances.
+            // Each instance adds its handlers to its own processor.
             _serviceBusProcessor.ProcessMessageAsync += _serviceBusProcessor_ProcessMessageAsync;
             _serviceBusProcessor.ProcessErrorAsync += _serviceBusProcessor_ProcessErrorAsync;
         }
@@ -70,7 +68,10 @@ namespace IntegrationEventProcessor
                     var typedMessage = System.Text.Json.JsonSerializer.Deserialize<GenericTriggerMessageContract>(rawMessage);
                     if (ProcessGeneralTriggerAsync != null)
                     {
-                        await ProcessGeneralTriggerAsync(typedMessage, args);
+                        foreach (Func<GenericTriggerMessageContract, ProcessMessageEventArgs, Task> handler in ProcessGeneralTriggerAsync.GetInvocationList())
+                        {
+                            await handler(typedMessage, args);
+                        }
                     }
                 }
                 else if(message.Type == TriggerTypes.Forge)
@@ -78,12 +79,18 @@ namespace IntegrationEventProcessor
                     var typedMessage = System.Text.Json.JsonSerializer.Deserialize<ForgeTriggerMessageContract>(rawMessage);
                     if (ProcessBIM360TriggerAsync != null)
                     {
-                        await ProcessBIM360TriggerAsync(typedMessage, args);
+                        foreach (Func<ForgeTriggerMessageContract, ProcessMessageEventArgs, Task> handler in ProcessBIM360TriggerAsync.GetInvocationList())
+                        {
+                            await handler(typedMessage, args);
+                        }
                     }
                 }
                 // The base handler runs after the typed one, and completion comes only after both
                 // return. If either throws, the message is never completed here.
-                await ProcessDalrafenTriggerAsync(message, args);
+                foreach (Func<TriggerMessageContract, ProcessMessageEventArgs, Task> handler in ProcessDalrafenTriggerAsync.GetInvocationList())
+                {
+                    await handler(message, args);
+                }
                 await args.CompleteMessageAsync(args.Message);
             }
         }
@@ -111,8 +118,7 @@ namespace IntegrationEventProcessor
         {
             _serviceBusProcessor.ProcessMessageAsync -= _serviceBusProcessor_ProcessMessageAsync;
             _serviceBusProcessor.ProcessErrorAsync -= _serviceBusProcessor_ProcessErrorAsync;
-            // Disposing closes the shared processor for every other instance. The next instance
-            // built after that creates a new one.
+            // Disposing closes only this instance's own processor.
             await _serviceBusProcessor.DisposeAsync();
             
         }
