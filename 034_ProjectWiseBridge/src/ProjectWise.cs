@@ -574,7 +574,7 @@ namespace ProjectWiseBridge
                 {
                     // The session clear runs on this thread while the logout task may still be
                     // running.
-                    ProjectWiseAPI.ClearSession2(_dsLoginHash, (m, b) => { log(m, false); }); //timeout is built in
+                    ProjectWiseAPI.ClearSession2(_dsLoginHash, (m, b) => { if (log != null) log(m, false); }); //timeout is built in
                 }
                 // On timeout the task is not cancelled; it may still finish and change success
                 // later.
@@ -897,13 +897,13 @@ namespace ProjectWiseBridge
                 int isSelected = 0;
                 if (prjId != -1)
                 {
-                    // SelectProject returns the selection count, and that count is then passed as
-                    // the property index.
+                    // SelectProject returns the selection count; the properties are read from row
+                    // 0 of that selection.
                     isSelected = ProjectWiseAPI.aaApi_SelectProject(prjId);
                     project = new ProjectWiseProject(this, prjId);
                     ProjectWiseAPI.aaApi_GetProjectNamePath2(prjId, false, '\\', projectPath, 1024);
-                    project.Type = (AADMS_PROJECT_TYPE)ProjectWiseAPI.aaApi_GetProjectNumericProperty((int)AADMSPROJ.TYPE, isSelected);
-                    project.Name = ProjectWiseAPI.aaApi_GetProjectStringProperty((int)AADMSPROJ.NAME, isSelected);
+                    project.Type = (AADMS_PROJECT_TYPE)ProjectWiseAPI.aaApi_GetProjectNumericProperty((int)AADMSPROJ.TYPE, 0);
+                    project.Name = ProjectWiseAPI.aaApi_GetProjectStringProperty((int)AADMSPROJ.NAME, 0);
                     project.FullPath = projectPath.ToString();
                 }
             }
@@ -930,8 +930,8 @@ namespace ProjectWiseBridge
                         isSelected = ProjectWiseAPI.aaApi_SelectProject(prjId);
                         project = new ProjectWiseProject(this, prjId);
                         ProjectWiseAPI.aaApi_GetProjectNamePath2(prjId, false, '\\', projectPath, 1024);
-                        project.Type = (AADMS_PROJECT_TYPE)ProjectWiseAPI.aaApi_GetProjectNumericProperty((int)AADMSPROJ.TYPE, isSelected);
-                        project.Name = ProjectWiseAPI.aaApi_GetProjectStringProperty((int)AADMSPROJ.NAME, isSelected);
+                        project.Type = (AADMS_PROJECT_TYPE)ProjectWiseAPI.aaApi_GetProjectNumericProperty((int)AADMSPROJ.TYPE, 0);
+                        project.Name = ProjectWiseAPI.aaApi_GetProjectStringProperty((int)AADMSPROJ.NAME, 0);
                         project.FullPath = projectPath.ToString();
                     }
                     else
@@ -1003,8 +1003,8 @@ namespace ProjectWiseBridge
                     isSelected = ProjectWiseAPI.aaApi_SelectProject(prjId);
                     project = new ProjectWiseProject(this, prjId);
                     ProjectWiseAPI.aaApi_GetProjectNamePath2(prjId, false, '\\', projectPath, 1024);
-                    project.Type = (AADMS_PROJECT_TYPE)ProjectWiseAPI.aaApi_GetProjectNumericProperty((int)AADMSPROJ.TYPE, isSelected);
-                    project.Name = ProjectWiseAPI.aaApi_GetProjectStringProperty((int)AADMSPROJ.NAME, isSelected);
+                    project.Type = (AADMS_PROJECT_TYPE)ProjectWiseAPI.aaApi_GetProjectNumericProperty((int)AADMSPROJ.TYPE, 0);
+                    project.Name = ProjectWiseAPI.aaApi_GetProjectStringProperty((int)AADMSPROJ.NAME, 0);
                     project.FullPath = projectPath.ToString();
                 }
                 else
@@ -1090,8 +1090,8 @@ namespace ProjectWiseBridge
                 isSelected = ProjectWiseAPI.aaApi_SelectProject(prjId);
                 project = new ProjectWiseProject(this, prjId);
                 ProjectWiseAPI.aaApi_GetProjectNamePath2(prjId, false, '\\', projectPath, 1024);
-                project.Type = (AADMS_PROJECT_TYPE)ProjectWiseAPI.aaApi_GetProjectNumericProperty((int)AADMSPROJ.TYPE, isSelected);
-                project.Name = ProjectWiseAPI.aaApi_GetProjectStringProperty((int)AADMSPROJ.NAME, isSelected);
+                project.Type = (AADMS_PROJECT_TYPE)ProjectWiseAPI.aaApi_GetProjectNumericProperty((int)AADMSPROJ.TYPE, 0);
+                project.Name = ProjectWiseAPI.aaApi_GetProjectStringProperty((int)AADMSPROJ.NAME, 0);
                 project.FullPath = projectPath.ToString();
             }
             else
@@ -1143,7 +1143,7 @@ namespace ProjectWiseBridge
 
         public ProjectWiseDocument FindDocument(ProjectWiseProject folder, string fileName, LogFunction log)
         {
-            return FindDocument2(folder, fileName, (m) => { log(m); });
+            return FindDocument2(folder, fileName, (m) => { if (log != null) log(m); });
         }
         /// <summary>
         /// Method for finding a document within a folder.
@@ -1269,8 +1269,8 @@ namespace ProjectWiseBridge
         /// <returns></returns>
         public String FetchDocument(ProjectWiseDocument doc, String localPath, bool createXML)
         {
-            // Only the expected local path used by the failure check; the returned path comes from
-            // the API buffer.
+            // The expected local path used by the failure check; after a successful fetch the
+            // returned path comes from the API buffer.
             String path = System.IO.Path.Combine(localPath, doc.FileName);
 
             // Records whether "dms" existed before, so only a folder the fetch created is removed
@@ -1303,8 +1303,9 @@ namespace ProjectWiseBridge
                                                     doc.DocumentID, path));
                 }
             }
-            // From here on the path reported by the API is used.
-            path = filepath.ToString();
+            // After a successful fetch, the path reported by the API is used.
+            if (fileCopied)
+                path = filepath.ToString();
             if (createXML)
             {
                 String xmlName = Path.GetFileNameWithoutExtension(doc.FilePath) + ".xml";
@@ -1431,13 +1432,13 @@ namespace ProjectWiseBridge
         public int ChangeDocumentVersion(ProjectWiseDocument doc,string version)
         {
             int lNewVersionNumber=-1;
-            // Uses the document id as both source and target; the version argument is not passed
+            // Uses the document id as both source and target; the version argument is passed
             // on.
             if (!ProjectWiseAPI.aaApi_ChangeDocumentVersion(0,
                                              doc.ProjectID,
                                              doc.DocumentID,
                                              doc.DocumentID,
-                                             null,
+                                             version,
                                              "",
                                              ref lNewVersionNumber))
             {
