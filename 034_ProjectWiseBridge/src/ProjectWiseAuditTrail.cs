@@ -437,14 +437,20 @@ namespace ProjectWiseBridge
 
         /// <summary>
         /// Runs Get on a separate thread and blocks until it finishes. AuditHistory is never
-        /// cleared, so repeated calls append to the same list.
+        /// cleared, so repeated calls append to the same list. An exception in Get is raised here.
         /// </summary>
         public System.Collections.Generic.List<ProjectWiseAuditRecord> GetAuditHistory()
         {
-            var oBackgroundWorker = new System.Threading.Thread(new System.Threading.ThreadStart(Get));
+            Exception exGet = null;
+            var oBackgroundWorker = new System.Threading.Thread(() => { try { Get(); } catch (Exception ex) { exGet = ex; } });
 
             oBackgroundWorker.Start();
             oBackgroundWorker.Join();
+
+            if (exGet != null)
+            {
+                throw exGet;
+            }
 
             return(AuditHistory);
         }
@@ -568,6 +574,7 @@ namespace ProjectWiseBridge
     public class ProjectWiseDocumentFullAuditTrail : ProjectWiseFullAuditTrail
     {
         private System.Collections.Generic.SortedList<Guid, ProjectWiseDocument> _listDocuments = null;
+        private Exception _exGet = null;
 
         public System.Collections.Generic.SortedList<Guid, ProjectWiseDocument> Documents
         {
@@ -592,8 +599,14 @@ namespace ProjectWiseBridge
         {
             var oBackgroundWorker = new System.Threading.Thread(new System.Threading.ThreadStart(Get));
 
+            _exGet = null;
             oBackgroundWorker.Start();
             oBackgroundWorker.Join();
+
+            if (_exGet != null)
+            {
+                throw _exGet;
+            }
 
             return (AuditHistory);
         }
@@ -687,8 +700,8 @@ namespace ProjectWiseBridge
         }
 
         /// <summary>
-        /// Thread body for the parameterless GetAuditHistory. An exception here is raised on the
-        /// worker thread, not in the caller.
+        /// Thread body for the parameterless GetAuditHistory. An exception here is kept and
+        /// raised in the caller after the worker thread ends.
         /// </summary>
         private void Get()
         {
@@ -765,7 +778,7 @@ namespace ProjectWiseBridge
             }
             catch (Exception ex)
             {
-                throw ex;
+                _exGet = ex;
             }
         }
     }
