@@ -694,8 +694,7 @@ namespace ProjectWiseBridge
 				// The empty check means an empty file name is looked up again on every access.
 				if (String.IsNullOrEmpty(_sFileName))
 				{
-					ProjectWiseAPI.aaApi_GUIDSelectDocumentDataBuffer(ref _gProjGuid);
-					_sFileName = ProjectWiseAPI.aaApi_GetDocumentStringProperty(AADMS_DOCARG_FILENAME, 0);
+					_sFileName = ProjectWiseAPI.aaApi_DmsDataBufferGetStringProperty(Buffer, AADMS_DOCARG_FILENAME, 0);
 				}
 				return _sFileName;
 			}
