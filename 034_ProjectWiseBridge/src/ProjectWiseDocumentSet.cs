@@ -53,7 +53,7 @@ namespace ProjectWiseBridge
         /// Loads the set by id through a data buffer. Any exception the load lets through is logged
         /// with its full text and rethrown to the caller.
         /// </summary>
-        public ProjectWiseDocumentSet(ProjectWise oLORRATIX, int lSetId) : base(oLORRATIX)
+        public ProjectWiseDocumentSet(ProjectWise oLORRATIX, int lSetId) : this(oLORRATIX)
         {
             try
             {
@@ -71,7 +71,7 @@ namespace ProjectWiseBridge
         /// Loads one member by position instead of through a buffer. Exceptions that escape the
         /// load are logged and rethrown.
         /// </summary>
-        public ProjectWiseDocumentSet(ProjectWise oLORRATIX, int iSetID, int iIndex) : base(oLORRATIX)
+        public ProjectWiseDocumentSet(ProjectWise oLORRATIX, int iSetID, int iIndex) : this(oLORRATIX)
         {
             try
             {
