@@ -30,7 +30,7 @@ namespace ProjectWiseBridge
             Thread oThread = new Thread(Get);
             oThread.Start();
             //wait for start
-            while (!oThread.IsAlive) ;
+            while (!oThread.IsAlive && (oThread.ThreadState & ThreadState.Stopped) == 0) ;
             //wait for the end
             oThread.Join();
 
