@@ -255,8 +255,10 @@ namespace ProjectWiseBridge
       Mask = AADMSPROJF.NONE;
 
       // Manditory properties
-      Buffer = oProject.Buffer;
+      Buffer = (oProject.Buffer != IntPtr.Zero) ? ProjectWiseAPI.aaApi_DmsDataBufferCopy(IntPtr.Zero, oProject.Buffer, -1) : IntPtr.Zero;
       Mask = oProject.Mask;
+      ProjectID = oProject.ProjectID;
+      ProjectGuid = oProject.ProjectGuid;
 
       Type = oProject.Type;
       Name = oProject.Name;
@@ -285,21 +287,22 @@ namespace ProjectWiseBridge
       // create a child set using this same technique
       if (bDeep)
       {
-        // Each child copy is made and filled but not stored anywhere, so this object's Children
-        // list is left unchanged by a deep copy.
+        // Each child copy is made, filled and stored in a new Children list for this object.
+        _listChildren = new List<ProjectWiseProject>();
         foreach (ProjectWiseProject oChildProj in oProject.Children)
         {
           ProjectWiseProject oProj;
           oProj = new ProjectWiseProject(LORRATIX);
           oProj.Copy(oChildProj, bDeep);
+          _listChildren.Add(oProj);
         }
       }
     }
 
     /// <summary>
-    /// Frees the data buffer this object holds. Buffers passed in through Buffer, Copy or
+    /// Frees the data buffer this object holds. Buffers passed in through Buffer or
     /// LoadFromProjectWise are also freed here, so two objects sharing one buffer would both free
-    /// it.
+    /// it; Copy takes its own copy of the buffer.
     /// </summary>
     ~ProjectWiseProject()
     {
@@ -919,12 +922,10 @@ namespace ProjectWiseBridge
     {
       get
       {
-        // Only the first call returns the server's child count; it also sets the list to an empty
-        // one, so later calls, and Children afterwards, see a non-null list and never load it.
-        // Every other case returns -1.
+        // While the list is not loaded, returns the server's child count; the list is left
+        // unloaded so Children still loads it. Every other case returns -1.
         if (_listChildren == null)
         {
-          _listChildren = new List<ProjectWiseProject>();
           if (ProjectID != ProjectWise.UndefinedNumeric)
           {
             return ProjectWiseAPI.aaApi_SelectChildProjects(ProjectID);
@@ -949,15 +950,20 @@ namespace ProjectWiseBridge
             if (lProjectsFound == -1)
             {
               // On failure the list is set back to null so a later read tries again, and this read
-              // returns null.
+              // returns an empty list.
               _listChildren = null;
-              return null;
+              return new List<ProjectWiseProject>();
             }
             else
             {
+              int[] lChildIds = new int[lProjectsFound];
               for (int i = 0; i < lProjectsFound; i++)
               {
-                _listChildren.Add(new ProjectWiseProject(LORRATIX, this, ProjectWiseAPI.aaApi_GetProjectId(i)));
+                lChildIds[i] = ProjectWiseAPI.aaApi_GetProjectId(i);
+              }
+              for (int i = 0; i < lProjectsFound; i++)
+              {
+                _listChildren.Add(new ProjectWiseProject(LORRATIX, this, lChildIds[i]));
               }
             }
           }
@@ -1334,6 +1340,11 @@ namespace ProjectWiseBridge
         }
         // Each trailing path element must equal this ancestor's Name or its Desc, ignoring case;
         // the first element that matches neither makes the result false.
+        if (parentProject == null)
+        {
+          bRet = false;
+          break;
+        }
         if (!string.Equals(parentProject.Name, s, StringComparison.OrdinalIgnoreCase) && !string.Equals(parentProject.Desc, s, StringComparison.OrdinalIgnoreCase))
         {
           bRet = false;
