@@ -22,6 +22,7 @@ namespace ProjectWiseBridge
 				Marshal.StructureToPtr((object)aABINDREQ, ptr2, fDeleteOld: false);
 				int lpMaxColEntries = 0;
 				num = ProjectWiseAPI.aaApi_SqlSelect(sSQL, ref aABINDREQ, ref lpMaxColEntries);
+				Marshal.FreeHGlobal(ptr2);
 				// -1 means the select failed; GetResults then returns null instead of an empty
 				// table.
 				if (num == -1)
