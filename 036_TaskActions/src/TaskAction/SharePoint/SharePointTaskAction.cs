@@ -40,7 +40,6 @@ namespace TaskAction.SharePoint
         private string _password;
         private string _domain;
         private string _url;
-        private string[] _urlPieces;
         private string _checkIn;
         string _documentsRootFolder;
         bool _fileExists = false;
@@ -918,12 +917,10 @@ namespace TaskAction.SharePoint
 
                                                             // Normalize the library name, since xmls will still have their absolute URI
                                                             //
-                                                            var urlParts = nameValue.Split(new[] { '/', '\\' }, StringSplitOptions.RemoveEmptyEntries);
-                                                            if (urlParts[0] == _urlPieces[_urlPieces.Length - 1])
+                                                            var sitePath = Uri.UnescapeDataString(new Uri(_url).AbsolutePath).TrimEnd('/');
+                                                            if (sitePath.Length > 0 && nameValue.StartsWith(sitePath + "/", StringComparison.OrdinalIgnoreCase))
                                                             {
-                                                                nameValue = nameValue.TrimStart(new[] { '/', '\\' });
-                                                                var sharepointUrl = nameValue.Substring(nameValue.IndexOf("/"));
-                                                                nameValue = string.Join("/", new string[] { sharepointUrl });
+                                                                nameValue = nameValue.Substring(sitePath.Length);
                                                             }
                                                         }
                                                         if (properties.Name.LocalName.ToLower() == "id")
@@ -1223,9 +1220,6 @@ namespace TaskAction.SharePoint
             _url = _url.Replace($"\\", $"/");
             _documentsRootFolder = _documentsRootFolder.Replace($"\\", $"/");
             _documentsRootFolder = _documentsRootFolder.TrimStart(new char[] { '/' }).TrimEnd(new char[] { '/' });
-            // _urlPieces is split here, after the slashes are normalised, only so that
-            // getItemIdForFile can compare against the last URL segment.
-            _urlPieces = _url.Split(new char[] { '\\', '/' }, StringSplitOptions.RemoveEmptyEntries); ;
         }
 
         #endregion Helpers
