@@ -97,8 +97,8 @@ namespace TaskActionAPI
         {
             Uri uri = new Uri(url);
 
-            RestClient restClient = new RestClient(uri.Scheme + "://" + uri.Host);
-            RestRequest restRequest = new RestRequest(uri.AbsolutePath, Method.GET);
+            RestClient restClient = new RestClient(uri.GetLeftPart(UriPartial.Authority));
+            RestRequest restRequest = new RestRequest(uri.PathAndQuery, Method.GET);
             restRequest.ReadWriteTimeout = RequestTimeout;
             restRequest.Timeout = RequestTimeout;
             foreach (var key in headers.Keys)
@@ -113,8 +113,8 @@ namespace TaskActionAPI
         {
             Uri uri = new Uri(url);
             
-            RestClient restClient = new RestClient(uri.Scheme + "://" + uri.Host);
-            RestRequest restRequest = new RestRequest(uri.AbsolutePath, Method.GET);
+            RestClient restClient = new RestClient(uri.GetLeftPart(UriPartial.Authority));
+            RestRequest restRequest = new RestRequest(uri.PathAndQuery, Method.GET);
             restRequest.ReadWriteTimeout = RequestTimeout;
             restRequest.Timeout = RequestTimeout;
             foreach (var key in headers.Keys)
