@@ -227,10 +227,10 @@ namespace TaskActions.BIM360
         public JObject GetProject(JObject hub, string projectId)
         {
             JObject project = GetProject(hub["id"].ToString(), projectId);
-            if (project == null && project["allHubs"] != null)
+            if (project == null && hub["allHubs"] != null)
             {
                 _logging.Add("Unable to find the project in: " + hub["id"], true);
-                foreach (JObject hubJson in (JArray)project["allHubs"])
+                foreach (JObject hubJson in (JArray)hub["allHubs"])
                 {
                     if (hubJson["name"].ToString().Equals(hub["name"].ToString(), StringComparison.OrdinalIgnoreCase))
                     {
@@ -1267,7 +1267,7 @@ namespace TaskActions.BIM360
                 _logging.Add(sResponse, true);
             }
 
-            return true;
+            return false;
         }
 
         /// <summary>
