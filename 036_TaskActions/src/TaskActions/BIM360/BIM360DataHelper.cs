@@ -108,10 +108,10 @@ namespace TaskActions.BIM360
                 {
                     new
                     {
-                        // The id here is the number 1, not the string "1" used in the reference
-                        // above, so it serializes without quotes.
+                        // The id here is the string "1", matching the reference above, so it
+                        // serializes with quotes.
                         type = "folders",
-                        id = 1,
+                        id = "1",
                         attributes = new
                         {
                             name = folderName,
