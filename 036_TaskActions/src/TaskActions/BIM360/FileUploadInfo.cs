@@ -60,7 +60,7 @@ namespace TaskActions.BIM360
             //Final loop if we have gone past number of bytes left
             if (_bytesLeftToSend < _byteRange)
             {
-                _endBytes = (int)_totalLength;
+                _endBytes = _totalLength;
             }
             else
             {
