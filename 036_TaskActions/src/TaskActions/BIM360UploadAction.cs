@@ -335,6 +335,8 @@ namespace TaskActions
             _logging.Add($"{attributeMappingDetails.Count} metadata attribute files located", false);
 
             _logging.Add($"Uploading files to {baseFolder["type"].ToString()} Hub {_hubId}, Project {_projectId}.", true);
+            string dynamicPathTemplate = _dynamicPath;
+            JObject rootFolder = baseFolder;
             foreach (var fileLocation in task.OutputFiles.OrderBy(f => f.ToLower()))
             {
                 try
@@ -343,7 +345,7 @@ namespace TaskActions
 
                     if (_metadataUsedForFiles)
                     {
-                        _dynamicPath = MetadataHelper.parseFolderWithMetadata(fileLocation, allMetadata, _dynamicPath, task);
+                        _dynamicPath = MetadataHelper.parseFolderWithMetadata(fileLocation, allMetadata, dynamicPathTemplate, task);
 
                         if (_dynamicPath.ToLower().Contains("[metadata"))
                         {
@@ -351,7 +353,7 @@ namespace TaskActions
                             _logging.Add($"WARNING: Did not upload : {fileLocation}", true);
                             continue;
                         }
-                        baseFolder = CreateRelativePath(hub, project, baseFolder);
+                        baseFolder = CreateRelativePath(hub, project, rootFolder);
                         AddRelativeFolder(string.Empty, baseFolder, allFiles);
                     }
 
