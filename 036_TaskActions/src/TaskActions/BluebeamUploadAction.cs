@@ -295,6 +295,7 @@ namespace TaskActions
 
             _logging.Add("Delivering file(s) to =><a href=\"https://app.bluebeam.com/sessions/" + _sessionId + "/editor\" target=\"_blank\"  rel=\"noopener noreferrer\">Bluebeam Session</a>", true);
 
+            var uploadFailed = false;
             foreach (var outputFilePath in outputFiles)
             {
                 var fileName = Path.GetFileName(outputFilePath);
@@ -346,6 +347,7 @@ namespace TaskActions
                 if (getUploadUrlResponse == null)
                 {
                     this._logging.Add("Did not get a valid upload url for the file", true);
+                    uploadFailed = true;
                     continue;
                 }
 
@@ -355,6 +357,7 @@ namespace TaskActions
                 if (awsUploadResponse == null)
                 {
                     this._logging.Add("Was unable to successfully upload the file", true);
+                    uploadFailed = true;
                     continue;
                 }
 
@@ -362,12 +365,18 @@ namespace TaskActions
                 if (confirmUploadResponse == null)
                 {
                     this._logging.Add("There was an issue uploading the file to Bluebeam", true);
+                    uploadFailed = true;
                     continue;
                 }
             }
 
-            // True is returned even if every file failed inside the loop. Failures appear only in
-            // the log.
+            // False is returned if any file failed inside the loop; the details are in the log.
+            if (uploadFailed)
+            {
+                message = _logging.ToString();
+                return false;
+            }
+
             message = $"{this.GetName()}: Completed.";
             return true;
         }
