@@ -265,6 +265,7 @@ namespace TaskActions
                             {
                                 //it already exists, try to get the file ID and uploading a new version
                                 string fileId = string.Empty;
+                                bool versionUploaded = false;
 
                                 try
                                 {
@@ -289,6 +290,7 @@ namespace TaskActions
                                                 parameters, fileName, filePath, out responseContent))
                                             {
                                                 //upload file operation success
+                                                versionUploaded = true;
                                                 break;
                                             }
 
@@ -307,6 +309,11 @@ namespace TaskActions
                                 if (string.IsNullOrEmpty(fileId))
                                 {
                                     throw new Exception("Unable to find existing file ID for upload of " + targetFilePath);
+                                }
+
+                                if (!versionUploaded)
+                                {
+                                    throw new Exception($"Unable to upload new version of '{targetFilePath}': {responseContent}");
                                 }
                             }
                         }
@@ -462,7 +469,7 @@ namespace TaskActions
                 string _folderid = string.Empty;
                 try
                 {
-                    if (createSuccess)
+                    if (createSuccess && joResponse["id"] != null)
                     {
                         // On 201 the new folder's id is at the top level. On 409 it is the first
                         // conflicting entry.
