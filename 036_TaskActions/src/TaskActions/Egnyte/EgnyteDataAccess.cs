@@ -308,12 +308,15 @@ namespace TaskActions.Egnyte
                         // the same bytes with the same chunk number.
                         HttpHelper.RetryOnException(_logging,3, TimeSpan.FromSeconds(4), () =>
                         {
+                            var firstChunkHeaders = new Dictionary<string, string>()
+                            {
+                                {"X-Egnyte-Chunk-Num", chunkNumber.ToString()},
+                                {"Authorization", "Bearer " + _oauthToken.AuthToken}
+                            };
+                            if (lastChunk)
+                                firstChunkHeaders.Add("X-Egnyte-Last-Chunk", "true");
                             uploadSuccessful = RestHelper.PostWebRequest(GetEgnyteAPIClient(),
-                                "/pubapi/v1/fs-content-chunked" + targetFolderPath, new Dictionary<string, string>()
-                                {
-                                    {"X-Egnyte-Chunk-Num", chunkNumber.ToString()},
-                                    {"Authorization", "Bearer " + _oauthToken.AuthToken}
-                                }, out uploadId,
+                                "/pubapi/v1/fs-content-chunked" + targetFolderPath, firstChunkHeaders, out uploadId,
                                 new List<Parameter>()
                                 {
                                     new Parameter("requestBody", fileData, ParameterType.RequestBody, true)
@@ -331,9 +334,8 @@ namespace TaskActions.Egnyte
                         string uploadRepsonse = String.Empty;
                         if (lastChunk)
                         {
-                            // Only this request carries "X-Egnyte-Last-Chunk". The service needs
-                            // it to finish the file, and it is sent only for chunk numbers above
-                            // 1.
+                            // This request carries "X-Egnyte-Last-Chunk". The service needs it to
+                            // finish the file; a single-chunk upload sends it with chunk 1.
                             HttpHelper.RetryOnException(_logging,3, TimeSpan.FromSeconds(4), () =>
                             {
                                 uploadSuccessful = RestHelper.PostWebRequest(GetEgnyteAPIClient(),
