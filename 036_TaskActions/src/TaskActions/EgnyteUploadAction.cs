@@ -153,6 +153,7 @@ namespace TaskActions
 					{
 						_logging.Add("Delivering file(s) to =><a href=\"https://tenant.egnyte.example/navigate/folder/" + 
 							_folderId + "\" target=\"_blank\"  rel=\"noopener noreferrer\">Egnyte</a>",true);
+						bool allUploaded = true;
 						foreach (var file in t.OutputFiles)
 						{
 							var info = new FileInfo(file);
@@ -173,8 +174,9 @@ namespace TaskActions
 							catch (Exception e)
 							{
 								// An error on one file is logged and the loop goes on. Execute
-								// still returns true when some files fail.
+								// returns false when any file fails.
 								log.AppendLine("Error Uploading file: " + info.FullName + ": " + e.Message);
+								allUploaded = false;
 							}
 
 							// Waits half a second between files, which spaces out the requests to
@@ -182,7 +184,7 @@ namespace TaskActions
 							System.Threading.Tasks.Task.Delay(TimeSpan.FromSeconds(0.5)).Wait();
 						}
 						message = log.ToString();
-						return true;
+						return allUploaded;
 					}
 					log.AppendLine("Unable to locate folder: " + _folderId);
 				}
