@@ -311,7 +311,10 @@ namespace TaskActions
                         //Upload the file: if it's greater than 4mb, use chunking
                         if (fileInformation.Length > MAX_CHUNK)
                         {
-                            UploadChunked(_logBuilder, fileInformation);
+                            if (!UploadChunked(_logBuilder, fileInformation))
+                            {
+                                throw new SystemException("Unable to complete the upload");
+                            }
                         }
                         else
                         {
@@ -910,11 +913,11 @@ namespace TaskActions
 
                                 if (!string.IsNullOrEmpty(chunkResponseData))
                                 {
-                                    // The reader position is reset from the end value in the
-                                    // server's Range header, so the next read starts where the
-                                    // server says it stands. Without the header the position does
-                                    // not change.
-                                    startPosition = int.Parse(chunkResponseData.Split('-').Last());
+                                    // The reader position is reset to the byte after the end value
+                                    // in the server's Range header, so the next read starts where
+                                    // the server says it stands. Without the header the position
+                                    // does not change.
+                                    startPosition = long.Parse(chunkResponseData.Split('-').Last()) + 1;
                                 }
 
                                 totalBytesLeft = uploadFileInformation.Length - startPosition;
