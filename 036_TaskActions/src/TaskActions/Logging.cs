@@ -70,9 +70,9 @@ namespace TaskActions
             _logBuilder.AppendLine(log);
             if (_taskPrefix != null)
             {
-                // Includes the task id whenever a prefix is set, which relies on a task being
-                // present in that case.
-                _Log.Info(string.Format("{0}:{1}: {2}", _taskPrefix, _task.Id, log));
+                // Includes the task id whenever a prefix is set, left empty when there is no
+                // task.
+                _Log.Info(string.Format("{0}:{1}: {2}", _taskPrefix, _task != null ? (object)_task.Id : string.Empty, log));
             }
             else
             {
