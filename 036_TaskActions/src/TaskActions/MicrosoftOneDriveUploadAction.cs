@@ -666,7 +666,7 @@ namespace TaskActions
             // The upload session names the target as folderId:/fileName: under the drive; the
             // "replace" conflict behaviour in the body overwrites an existing file of the same
             // name.
-            if (RestHelper.PostWebRequest(_graphAPIClient, "/v1.0//drives/" + _folderDetails["driveId"] + "/items/" + _folderDetails["folderId"] + ":/" + uploadFileInformation.Name + ":/createUploadSession", new Dictionary<string, string>()
+            if (RestHelper.PostWebRequest(_graphAPIClient, "/v1.0//drives/" + _folderDetails["driveId"] + "/items/" + _folderDetails["folderId"] + ":/" + HttpUtility.UrlEncode(uploadFileInformation.Name).Replace("+", "%20") + ":/createUploadSession", new Dictionary<string, string>()
             {
                 {"Authorization", "bearer " + _oauthToken.AuthToken},
                 {"Content-Type", "application/json"},
