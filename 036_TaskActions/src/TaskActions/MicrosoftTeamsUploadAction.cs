@@ -348,7 +348,7 @@ namespace TaskActions
             if (RestHelper.PostWebRequest(_graphAPIClient,
                     "/v1.0/" +
                     "/drives/" + _folderDetails["driveId"] + "/items/" + _folderDetails["folderId"] + ":/" +
-                    uploadFileInformation.Name + ":/createUploadSession",
+                    HttpUtility.UrlEncode(uploadFileInformation.Name).Replace("+", "%20") + ":/createUploadSession",
                     new Dictionary<string, string>()
                     {
                         {"Authorization", "bearer " + _oauthToken.AuthToken},
