@@ -278,10 +278,13 @@ namespace TaskActions
                 int retries = 3;
 
 
-                // success returns to true only when every locked file succeeds on retry. If any
-                // other file also failed, its error is masked, and successCount and errorCount are
-                // not updated by retries.
-                if (ProcessMoveCopies(retryThese, filesAndMetadata, t, moveOrCopy, retries) == 0 )
+                // success returns to true only when every locked file succeeds on retry and no
+                // other file failed. successCount and errorCount are updated by retries.
+                int lockedCount = retryThese.Count;
+                int recovered = lockedCount - ProcessMoveCopies(retryThese, filesAndMetadata, t, moveOrCopy, retries);
+                successCount += recovered;
+                errorCount -= recovered;
+                if (errorCount == 0)
                 {
                     success = true;
                 }
