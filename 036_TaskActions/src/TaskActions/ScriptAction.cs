@@ -258,7 +258,7 @@ namespace TaskActions
                 foreach (var trustedPath in action.SecurityTrustedPaths)
                     _logging.Add(trustedPath);
 
-                string containingPath = Path.GetDirectoryName(_scriptFile).TrimEnd('\\') + "\\";
+                string containingPath = Path.GetDirectoryName(Path.GetFullPath(_scriptFile)).TrimEnd('\\') + "\\";
                 if (action.SecurityTrustedPaths.Any(tp =>
                         containingPath.StartsWith(tp.TrimEnd('\\') + "\\", StringComparison.OrdinalIgnoreCase)))
                 {
