@@ -20,9 +20,14 @@ namespace DalrafenADSynch {
             // client per server and protocol.
             var key = server + secure.ToString();
             if ( _SecurityCache.ContainsKey(key) ) {
-                // The same client is returned on every call, so closing or faulting it affects
-                // every later caller.
-                return _SecurityCache[key];
+                // The same client is returned on every call while it is usable; a closed or
+                // faulted client is dropped and replaced.
+                var cached = _SecurityCache[key];
+                if ( cached.State != CommunicationState.Faulted && cached.State != CommunicationState.Closed && cached.State != CommunicationState.Closing ) {
+                    return cached;
+                }
+                cached.Abort();
+                _SecurityCache.Remove(key);
             }
 
             var endpointURL = buildUrl(EndpointTypeEnum.DalrafenSecurity, server, secure);
@@ -36,7 +41,12 @@ namespace DalrafenADSynch {
             if ( _AdminCache == null ) { _AdminCache = new Dictionary<string, AdminServiceSoapClient>(); }
             var key = server + secure.ToString();
             if ( _AdminCache.ContainsKey(key) ) {
-                return _AdminCache[key];
+                var cached = _AdminCache[key];
+                if ( cached.State != CommunicationState.Faulted && cached.State != CommunicationState.Closed && cached.State != CommunicationState.Closing ) {
+                    return cached;
+                }
+                cached.Abort();
+                _AdminCache.Remove(key);
             }
 
             var endpointURL = buildUrl(EndpointTypeEnum.DalrafenAdmin, server, secure);
@@ -50,7 +60,12 @@ namespace DalrafenADSynch {
             if ( _GroupCache == null ) { _GroupCache = new Dictionary<string, GroupsSoapClient>(); }
             var key = server + secure.ToString();
             if ( _GroupCache.ContainsKey(key) ) {
-                return _GroupCache[key];
+                var cached = _GroupCache[key];
+                if ( cached.State != CommunicationState.Faulted && cached.State != CommunicationState.Closed && cached.State != CommunicationState.Closing ) {
+                    return cached;
+                }
+                cached.Abort();
+                _GroupCache.Remove(key);
             }
 
             var endpointURL = buildUrl(EndpointTypeEnum.DalrafenGroup, server, secure);
