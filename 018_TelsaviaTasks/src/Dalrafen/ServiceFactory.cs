@@ -37,7 +37,13 @@ namespace Dalrafen
 			}
 			if (_SecurityCache.ContainsKey(server))
 			{
-				return _SecurityCache[server];
+				var cached = _SecurityCache[server];
+				if (cached.State != CommunicationState.Faulted && cached.State != CommunicationState.Closed && cached.State != CommunicationState.Closing)
+				{
+					return cached;
+				}
+				cached.Abort();
+				_SecurityCache.Remove(server);
 			}
 
 			EndpointAddress endpointAddress = new EndpointAddress(buildUrl(EndpointTypeEnum.DalrafenSecurity, server, useSSL));
@@ -56,7 +62,13 @@ namespace Dalrafen
 			}
 			if (_TaskCache.ContainsKey(server))
 			{
-				return _TaskCache[server];
+				var cached = _TaskCache[server];
+				if (cached.State != CommunicationState.Faulted && cached.State != CommunicationState.Closed && cached.State != CommunicationState.Closing)
+				{
+					return cached;
+				}
+				cached.Abort();
+				_TaskCache.Remove(server);
 			}
 			EndpointAddress endpointAddress = new EndpointAddress(buildUrl(EndpointTypeEnum.DalrafenTasks, server, useSSL));
 			
@@ -75,7 +87,13 @@ namespace Dalrafen
 			}
 			if (_HealthServicesCache.ContainsKey(server))
 			{
-				return _HealthServicesCache[server];
+				var cached = _HealthServicesCache[server];
+				if (cached.State != CommunicationState.Faulted && cached.State != CommunicationState.Closed && cached.State != CommunicationState.Closing)
+				{
+					return cached;
+				}
+				cached.Abort();
+				_HealthServicesCache.Remove(server);
 			}
 			EndpointAddress endpointAddress = new EndpointAddress(buildUrl(EndpointTypeEnum.DalrafenHealth, server, useSSL));
 
