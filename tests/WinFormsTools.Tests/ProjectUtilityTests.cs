@@ -120,5 +120,22 @@ namespace WinFormsTools.Tests
             Assert.Equal("School", root.Children.Single(c => c.Name == "School").Project.Name);
             Assert.Throws<ApplicationException>(() => folders.ValidateNewFolder(Path.Combine(_root, "School", "Phase2")));
         }
+
+        // Revit Server 2024 projects, one kept at the server's Projects/<name> and one with its
+        // folder set: a new project inside either is refused, another folder is taken. The
+        // server (nothing listens) lists no folders.
+        [Fact]
+        public void RevitServerProjects_ANewFolderInsideAProjectOfTheSameVersionIsRefused()
+        {
+            addProject("Tower", "2024", null);
+            addProject("School", "2024", "RSN://127.0.0.1:1/Projects/Schools/School");
+
+            var folders = new RevitServerProjects(new ProjectUtility::Dalrafen.ProjectUtility.Business.Dalrafen(_sql.Server), DalrafenProject.ProjectTypeEnum.RS2024);
+            folders.GetFolders("RSN://127.0.0.1:1/Projects");
+
+            Assert.Throws<ApplicationException>(() => folders.ValidateNewFolder("Projects/Tower/Phase2"));
+            Assert.Throws<ApplicationException>(() => folders.ValidateNewFolder("Projects/Schools/School/Gym"));
+            folders.ValidateNewFolder("Projects/Library");
+        }
     }
 }
