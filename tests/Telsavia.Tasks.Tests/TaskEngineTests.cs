@@ -32,20 +32,7 @@ namespace Telsavia.Tasks.Tests
         public void DueScheduleBecomesATask()
         {
             var project = addProject("Scheduled " + Guid.NewGuid().ToString("N"));
-            var due = DateTime.Now.AddMinutes(-2);
-            using (var context = new TaskDataClassesDataContext(_db.ConnectionString))
-            {
-                context.TaskSchedules.InsertOnSubmit(new TaskSchedule
-                {
-                    Name = "Nightly export", Enabled = true, TaskType = "ExportData", Scope = "Project", Target = "", ProjectId = project.Id,
-                    ScheduleOption = TaskSchedule.ScheduleOptionEnum.Timed.ToString(), ScheduleTime = due.TimeOfDay, NextRunTime = due,
-                    Priority = 5, LastModified = DateTime.Now, TimedScheduleType = "Weekly"
-                });
-                context.SubmitChanges();
-            }
-
-            var manager = new ScheduleManager("TASKHOST", _db.ConnectionString);
-            typeof(ScheduleManager).GetMethod("checkScheduledTasks", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(manager, null);
+            runDueSchedule(project.Id, "Nightly export", "Weekly", null);
 
             using (var context = new TaskDataClassesDataContext(_db.ConnectionString))
             {
@@ -53,6 +40,38 @@ namespace Telsavia.Tasks.Tests
                 Assert.Equal("ExportData", task.TypeName);
                 Assert.Equal(Task.TaskStatusEnum.New.ToString(), task.Status);
             }
+        }
+
+        // A due two-weekly schedule with no days chosen has no next run time: the scheduler's pass
+        // logs it and makes no task for it, and goes on.
+        [Fact]
+        public void TwoWeekScheduleWithoutDaysMakesNoTask()
+        {
+            var project = addProject("Fortnightly " + Guid.NewGuid().ToString("N"));
+            runDueSchedule(project.Id, "Fortnightly export", "2weeks", "");
+
+            using (var context = new TaskDataClassesDataContext(_db.ConnectionString))
+                Assert.Empty(context.Tasks.Where(t => t.ProjectId == project.Id).ToList());
+        }
+
+        // Stores a timed project schedule that fell due two minutes ago and runs one pass of the
+        // scheduler over it.
+        private void runDueSchedule(int projectId, string name, string timedScheduleType, string daysOfWeek)
+        {
+            var due = DateTime.Now.AddMinutes(-2);
+            using (var context = new TaskDataClassesDataContext(_db.ConnectionString))
+            {
+                context.TaskSchedules.InsertOnSubmit(new TaskSchedule
+                {
+                    Name = name, Enabled = true, TaskType = "ExportData", Scope = "Project", Target = "", ProjectId = projectId,
+                    ScheduleOption = TaskSchedule.ScheduleOptionEnum.Timed.ToString(), ScheduleTime = due.TimeOfDay, NextRunTime = due,
+                    Priority = 5, LastModified = DateTime.Now, TimedScheduleType = timedScheduleType, DaysOfWeek = daysOfWeek
+                });
+                context.SubmitChanges();
+            }
+
+            var manager = new ScheduleManager("TASKHOST", _db.ConnectionString);
+            typeof(ScheduleManager).GetMethod("checkScheduledTasks", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(manager, null);
         }
 
         // The task monitor errors out a task that has been in progress past the timeout with no
