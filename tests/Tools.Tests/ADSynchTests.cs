@@ -150,5 +150,22 @@ namespace Tools.Tests
             Assert.Single(warnings);
             Assert.Equal(new List<WebUserRole> { WebUserRole.Administrator }, webUser.GlobalRoles);
         }
+
+        // A rule that turns group membership on without listing groups (no AssignedGroups in the
+        // config) merges into a user's rules with groups and into one without.
+        [Fact]
+        public void ARuleWithGroupMembershipButNoGroupsMerges()
+        {
+            var user = new DirectoryUser { UserId = "asmith" };
+            var design = new SynchConfigItemUser(new SynchConfigItem { Name = "Design", SetGroupMembership = true, AssignedGroups = new List<string> { "Design" } }, user);
+            var staff = new SynchConfigItemUser(new SynchConfigItem { Name = "Staff" }, user);
+
+            design.Merge(new SynchConfigItem { Name = "Leads", SetGroupMembership = true });
+            staff.Merge(new SynchConfigItem { Name = "Leads", SetGroupMembership = true });
+
+            Assert.Equal(new[] { "Design" }, design.AssignedGroups);
+            Assert.True(staff.SetGroupMembership);
+            Assert.Empty(staff.AssignedGroups);
+        }
     }
 }
