@@ -183,6 +183,22 @@ namespace Telsavia.Tasks.Tests
             Assert.Equal(start.AddHours(9), ExternalAdminConsole.TaskSchedulingHelper.GetNextRunTime("3weeks", "Monday", start.ToString(), 9, 0, now));
         }
 
+        // The trigger processors of two tenants on one Service Bus client, as the trigger manager
+        // asks for them: each has its own, and closing one leaves the other open. Nothing is
+        // received (the namespace can't be had here).
+        [Fact]
+        public async System.Threading.Tasks.Task TriggerProcessorsOfTwoTenantsAreSeparate()
+        {
+            var client = new IntegrationEventProcessor.IntegrationEventServiceClient("Endpoint=sb://triggers.example.servicebus.windows.net/;SharedAccessKeyName=listen;SharedAccessKey=a2V5");
+            var first = client.CreateProcessor("tenant-a");
+            var second = client.CreateProcessor("tenant-b");
+
+            await first.DisposeAsync();
+
+            Assert.True(first.IsClosed);
+            Assert.False(second.IsClosed);
+        }
+
         // The service finds its project monitors as MEF exports in its own folder: the three in this
         // library and the ProjectWise plug-in.
         [Fact]
