@@ -178,9 +178,9 @@ namespace Telsavia.Tasks
 			try
 			{
 				string pattern = System.Text.RegularExpressions.Regex.Escape(input);
-				pattern = pattern.Replace(@"\*", ".+");
+				pattern = pattern.Replace(@"\*", ".*");
 
-				var regx = new System.Text.RegularExpressions.Regex(pattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+				var regx = new System.Text.RegularExpressions.Regex("^" + pattern + "$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
 				// first, match without prefix - only search
 				var match = regx.IsMatch(path);
@@ -191,8 +191,8 @@ namespace Telsavia.Tasks
 
 				// match with Projects prefix
 				pattern = "Projects/" + pattern;
-				regx = new System.Text.RegularExpressions.Regex(pattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-				return (regx.IsMatch(Path));
+				regx = new System.Text.RegularExpressions.Regex("^" + pattern + "$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+				return (regx.IsMatch(path));
 			}
 			catch
 			{
@@ -913,8 +913,8 @@ namespace Telsavia.Tasks
 
 		/// <summary>
 		/// Matches paths by the same rules as RevitServerModel.MatchesPath: normalised slashes, an
-		/// optional "Projects/" prefix, a case-insensitive compare, and '*' meaning one or more
-		/// characters anywhere in the path.
+		/// optional "Projects/" prefix, a case-insensitive compare, and '*' meaning any characters
+		/// within a pattern that must match the whole path.
 		/// </summary>
 		public Boolean MatchesPath(string input)
 		{
@@ -935,9 +935,9 @@ namespace Telsavia.Tasks
 			try
 			{
 				string pattern = System.Text.RegularExpressions.Regex.Escape(input);
-				pattern = pattern.Replace(@"\*", ".+");
+				pattern = pattern.Replace(@"\*", ".*");
 
-				var regx = new System.Text.RegularExpressions.Regex(pattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+				var regx = new System.Text.RegularExpressions.Regex("^" + pattern + "$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
 				// first, match without prefix - only search
 				var match = regx.IsMatch(path);
@@ -948,8 +948,8 @@ namespace Telsavia.Tasks
 
 				// match with Projects prefix
 				pattern = "Projects/" + pattern;
-				regx = new System.Text.RegularExpressions.Regex(pattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-				return (regx.IsMatch(Path));
+				regx = new System.Text.RegularExpressions.Regex("^" + pattern + "$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+				return (regx.IsMatch(path));
 			}
 			catch
 			{
