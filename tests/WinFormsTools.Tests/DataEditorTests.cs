@@ -104,6 +104,21 @@ namespace WinFormsTools.Tests
             Assert.Equal("by hash", notes["1:c"]);
         }
 
+        // Family hashes are not unique: a second row with the hash of an earlier one, and a row
+        // matched directly by the id a hash already resolved to, load with the rest.
+        [Fact]
+        public void RowsSharingAModelRowThroughTheirHash_LoadAndMatch()
+        {
+            exec(_projDb + "Additional", "INSERT INTO DoorsAdditional (UniqueId, FamilyTypeHash, Notes) VALUES ('1:c', NULL, 'direct'), ('older', 77, 'also by hash')");
+            var c = controller();
+
+            var data = c.GetData(c.GetTables().Single(t => t.Name == "DoorsAdditional"));
+
+            Assert.Equal(5, data.Table.Rows.Count);
+            Assert.Equal("D3:3", data.MatchDictionary["1:c"].MatchInfo);
+            Assert.Equal(new[] { "1:b", "1:d" }, data.AllDataMatches.Where(m => m.MatchType == DataMatch.MatchTypeEnum.NoData).Select(m => m.UniqueId));
+        }
+
         [Fact]
         public void ResolveModels_CountsRowsPerModelAndMovesTheirReferences()
         {
