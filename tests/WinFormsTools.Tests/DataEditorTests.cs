@@ -119,6 +119,26 @@ namespace WinFormsTools.Tests
             Assert.Equal(new[] { "1:b", "1:d" }, data.AllDataMatches.Where(m => m.MatchType == DataMatch.MatchTypeEnum.NoData).Select(m => m.UniqueId));
         }
 
+        // A table without a primary key is saved through its FamilyTypeHash: a row whose hash
+        // was edited is written to its stored row, not to the row holding the new hash.
+        [Fact]
+        public void SoftKeyTable_SavesAnEditedRowWhereItWasStored()
+        {
+            exec(_projDb + "Additional",
+                "CREATE TABLE DoorTypesAdditional (UniqueId NVARCHAR(100), FamilyTypeHash INT, Notes NVARCHAR(MAX))",
+                "INSERT INTO DoorTypesAdditional (UniqueId, FamilyTypeHash, Notes) VALUES ('t:1', 5, 'five'), ('t:2', 6, 'six')");
+            var c = controller();
+            var data = c.GetData(c.GetTables().Single(t => t.Name == "DoorTypesAdditional"));
+
+            var row = data.Table.Select("UniqueId='t:1'")[0];
+            row["FamilyTypeHash"] = 6;
+            row["Notes"] = "edited";
+            Assert.Equal(1, c.Update(data));
+
+            var saved = DatabaseHelper.ExecuteGetQuery(_sql.ConnectionString(_projDb + "Additional"), "SELECT UniqueId, Notes FROM DoorTypesAdditional", false);
+            Assert.Equal(new[] { "t:1=edited", "t:2=six" }, saved.Rows.Cast<System.Data.DataRow>().Select(r => r["UniqueId"] + "=" + r["Notes"]).OrderBy(x => x));
+        }
+
         [Fact]
         public void ResolveModels_CountsRowsPerModelAndMovesTheirReferences()
         {
