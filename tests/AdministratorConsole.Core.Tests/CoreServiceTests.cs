@@ -223,6 +223,30 @@ namespace AdministratorConsole.Core.Tests
             Assert.Equal("<h1>Store &amp; Plant</h1><p>2 of 6</p>", html);
         }
 
+        // Security rules: a criterion without '*' must match the whole machine name, so TS10 is
+        // not given TS1's credentials but those of the catch-all rule after it.
+        [Fact]
+        public void SecurityManifestMatchesTheWholeName()
+        {
+            using (var context = new RevitDataContext(Db))
+            {
+                foreach (var r in new[] { Tuple.Create(1, "TS1", "svc-ts1"), Tuple.Create(2, "*", "svc-all") })
+                {
+                    var rule = new SecurityRule { Name = r.Item3, Priority = r.Item1, Username = r.Item3, Password = "pw" };
+                    context.SecurityRules.InsertOnSubmit(rule);
+                    context.SubmitChanges();
+                    context.SecurityRuleCriterias.InsertOnSubmit(new SecurityRuleCriteria { SecurityRuleId = rule.Id, Name = "machinename", Value = r.Item2 });
+                    context.SubmitChanges();
+                }
+            }
+
+            using (var manifests = new SecurityManifestService(Db))
+            {
+                Assert.Equal("svc-ts1", manifests.GetSecurityManifest("Task", "TS1").Username);
+                Assert.Equal("svc-all", manifests.GetSecurityManifest("Task", "TS10").Username);
+            }
+        }
+
         // Licensing: the licence manager stand-in refuses every product, even with a licence
         // server named, so nothing passes the check and no authorisation code is given.
         [Fact]
