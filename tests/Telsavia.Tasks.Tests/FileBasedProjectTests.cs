@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -108,13 +109,28 @@ namespace Telsavia.Tasks.Tests
         [Fact]
         public void ImmediateScheduleOnSeveralModelsLaunchesATaskForEach()
         {
-            int projectId = addFileProject("Tower.rvt", "Site.rvt", "Annex.rvt");
+            Assert.Equal(new[] { "Site.rvt", "Tower.rvt" }, launchImmediate("Tower.rvt|Site.rvt", "Tower.rvt", "Site.rvt", "Annex.rvt"));
+        }
+
+        // A wildcard target must match the whole model path: "Tower*" launches Tower.rvt and
+        // Tower2.rvt, not OldTower.rvt.
+        [Fact]
+        public void ImmediateScheduleWithAWildcardLaunchesOnlyTheModelsItNames()
+        {
+            Assert.Equal(new[] { "Tower.rvt", "Tower2.rvt" }, launchImmediate("Tower*", "Tower.rvt", "Tower2.rvt", "OldTower.rvt"));
+        }
+
+        // Stores an immediate file schedule on the target in a file-based project of the given
+        // models, runs the immediate pass after the crawl and gives the targets of the tasks made.
+        private IEnumerable<string> launchImmediate(string target, params string[] models)
+        {
+            int projectId = addFileProject(models);
             startMonitors();
             using (var context = new TaskDataClassesDataContext(_db.ConnectionString))
             {
                 context.TaskSchedules.InsertOnSubmit(new TaskSchedule
                 {
-                    Name = "Export on save", Enabled = true, TaskType = "ExportData", Scope = "File", Target = "Tower.rvt|Site.rvt", ProjectId = projectId,
+                    Name = "Export on save", Enabled = true, TaskType = "ExportData", Scope = "File", Target = target, ProjectId = projectId,
                     ScheduleOption = TaskSchedule.ScheduleOptionEnum.Immediate.ToString(), LastRunTime = DateTime.Now.AddHours(-2), Priority = 5, LastModified = DateTime.Now
                 });
                 context.SubmitChanges();
@@ -123,10 +139,7 @@ namespace Telsavia.Tasks.Tests
             new ImmediateTasks(_db.ConnectionString, new Settings(_db.ConnectionString)).GenerateImmediateTasks();
 
             using (var context = new TaskDataClassesDataContext(_db.ConnectionString))
-            {
-                var targets = context.Tasks.Where(t => t.ProjectId == projectId).Select(t => t.Target).ToList().OrderBy(t => t, StringComparer.Ordinal);
-                Assert.Equal(new[] { "Site.rvt", "Tower.rvt" }, targets);
-            }
+                return context.Tasks.Where(t => t.ProjectId == projectId).Select(t => t.Target).ToList().OrderBy(t => t, StringComparer.Ordinal).ToList();
         }
     }
 }
