@@ -44,8 +44,8 @@ namespace DalrafenReporting.Controllers
                 if (externalKey != null)
                 {
                     _Log.Debug("Retrieved ExternalAccessKey");
-                    // The list action accepts only "ProjectDatabase" keys and the single-record
-                    // action only "ProjectTable" keys, both compared case-insensitively.
+                    // The list and single-record actions accept only "ProjectDatabase" keys,
+                    // compared case-insensitively.
                     if(externalKey.ResourceName.Equals("ProjectDatabase", System.StringComparison.OrdinalIgnoreCase))
                         {
                         ExternalKey reportKey = new ExternalKey(externalKey);
@@ -116,7 +116,7 @@ namespace DalrafenReporting.Controllers
                 if (externalKey != null)
                 {
                     _Log.Debug("Retrieved ExternalAccessKey");
-                    if (externalKey.ResourceName.Equals("ProjectTable", System.StringComparison.OrdinalIgnoreCase))
+                    if (externalKey.ResourceName.Equals("ProjectDatabase", System.StringComparison.OrdinalIgnoreCase))
                         {
                         ExternalKey reportKey = new ExternalKey(externalKey);
                         Project proj = reportKey.Project;
