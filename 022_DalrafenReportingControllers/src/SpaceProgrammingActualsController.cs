@@ -51,9 +51,8 @@ namespace DalrafenReporting.Controllers
                 {
                     _Log.Debug($"Retrieved ExternalAccessKey");
 
-                    // The collection accepts only keys whose resource name is "ProjectDatabase",
-                    // compared without regard to case; the single-record Get accepts only
-                    // "ProjectTable", so one key never works for both.
+                    // The collection and the single-record Get accept only keys whose resource
+                    // name is "ProjectDatabase", compared without regard to case.
                     if (dbAccesskey.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase))
                     {
                         //build an ExternalKey Model with the original access key and the external access key
@@ -130,7 +129,7 @@ namespace DalrafenReporting.Controllers
                 if (dbAccesskey != null)
                 {
                     _Log.Debug($"Retrieved ExternalAccessKey");
-                    if (dbAccesskey.ResourceName.Equals("ProjectTable", StringComparison.OrdinalIgnoreCase))
+                    if (dbAccesskey.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase))
                     {
                         ExternalKey externalKey = new ExternalKey(dbAccesskey);
                         Project project = externalKey.Project;
