@@ -59,9 +59,8 @@ namespace DalrafenReporting.Controllers
                 {
                     _Log.Debug("Retrieved ExternalAccessKey");
 
-                    // The collection Get only accepts keys scoped to "ProjectDatabase", while the
-                    // single-item Get below only accepts "ProjectTable". So one key never serves
-                    // both actions.
+                    // The collection Get and the single-item Get below only accept keys scoped
+                    // to "ProjectDatabase", so one key serves both actions.
                     if (externalAccessKey.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase))
                     {
                         var externalKey = new ExternalKey(externalAccessKey);
@@ -132,7 +131,7 @@ namespace DalrafenReporting.Controllers
                 {
                     _Log.Debug("Retrieved ExternalAccessKey");
 
-                    if (externalAccessKey.ResourceName.Equals("ProjectTable", StringComparison.OrdinalIgnoreCase))
+                    if (externalAccessKey.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase))
                     {
                         var externalKey = new ExternalKey(externalAccessKey);
 
