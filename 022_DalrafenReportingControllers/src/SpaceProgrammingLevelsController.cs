@@ -51,8 +51,7 @@ namespace DalrafenReporting.Controllers
                 {
                     _Log.Debug("Retrieved ExternalAccessKey");
 
-                    // Listing needs a key whose resource is "ProjectDatabase"; fetching by id
-                    // needs "ProjectTable".
+                    // Listing and fetching by id need a key whose resource is "ProjectDatabase".
                     if (externalAccessKey.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase))
                     {
                         var externalKey = new ExternalKey(externalAccessKey);
@@ -119,9 +118,7 @@ namespace DalrafenReporting.Controllers
                 {
                     _Log.Debug("Retrieved ExternalAccessKey");
 
-                    // Keys scoped to "ProjectDatabase" are rejected here and get an empty single
-                    // result.
-                    if (externalAccessKey.ResourceName.Equals("ProjectTable", StringComparison.OrdinalIgnoreCase))
+                    if (externalAccessKey.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase))
                     {
                         var externalKey = new ExternalKey(externalAccessKey);
 
