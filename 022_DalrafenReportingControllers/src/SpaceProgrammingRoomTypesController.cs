@@ -58,9 +58,8 @@ namespace DalrafenReporting.Controllers
                 if (externalKey != null)
                 {
                     _Log.Debug("Retrieved ExternalAccessKey");
-                    // The list action only accepts keys whose resource is "ProjectDatabase",
-                    // compared case-insensitively. The single-record action further down only
-                    // accepts "ProjectTable", so one key cannot serve both routes.
+                    // The list action and the single-record action further down only accept
+                    // keys whose resource is "ProjectDatabase", compared case-insensitively.
                     if(externalKey.ResourceName.Equals("ProjectDatabase", System.StringComparison.OrdinalIgnoreCase))
                         {
                         // The project is resolved through the key wrapper rather than by id. A
@@ -181,7 +180,7 @@ namespace DalrafenReporting.Controllers
                 if (externalKey != null)
                 {
                     _Log.Debug("Retrieved ExternalAccessKey");
-                    if (externalKey.ResourceName.Equals("ProjectTable", System.StringComparison.OrdinalIgnoreCase))
+                    if (externalKey.ResourceName.Equals("ProjectDatabase", System.StringComparison.OrdinalIgnoreCase))
                         {
                         ExternalKey reportKey = new ExternalKey(externalKey);
                         Project proj = reportKey.Project;
