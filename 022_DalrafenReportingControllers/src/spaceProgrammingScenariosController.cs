@@ -135,10 +135,9 @@ namespace DalrafenReporting.Controllers
                 if (retVal != null)
                 {
                     _Log.Debug("Retrieved ExternalAccessKey");
-                    // The single-record action accepts only keys whose resource is "ProjectTable"
-                    // (case-insensitive). A "ProjectDatabase" key that works for the collection
-                    // action gets an empty result here.
-                    if (retVal.ResourceName.Equals("ProjectTable", StringComparison.OrdinalIgnoreCase))
+                    // The single-record action, like the collection action, accepts only keys
+                    // whose resource is "ProjectDatabase" (case-insensitive).
+                    if (retVal.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase))
                     {
                         var extKey = new ExternalKey(retVal);
                         Project p = extKey.Project as Project;
@@ -312,9 +311,9 @@ namespace DalrafenReporting.Controllers
                 if (retVal != null)
                 {
                     _Log.Debug("Retrieved ExternalAccessKey");
-                    // As with scenarios, only "ProjectTable" keys reach the single-record query,
-                    // while the collection action requires "ProjectDatabase".
-                    if (retVal.ResourceName.Equals("ProjectTable", StringComparison.OrdinalIgnoreCase))
+                    // As with scenarios, only "ProjectDatabase" keys reach the single-record
+                    // query, as for the collection action.
+                    if (retVal.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase))
                     {
                         var extKey = new ExternalKey(retVal);
                         Project p = extKey.Project as Project;
@@ -476,9 +475,9 @@ namespace DalrafenReporting.Controllers
                 if (retVal != null)
                 {
                     _Log.Debug("Retrieved ExternalAccessKey");
-                    // Only "ProjectTable" keys are accepted for a single room, matching the other
-                    // single-record actions.
-                    if (retVal.ResourceName.Equals("ProjectTable", StringComparison.OrdinalIgnoreCase))
+                    // Only "ProjectDatabase" keys are accepted for a single room, matching the
+                    // other actions.
+                    if (retVal.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase))
                     {
                         var extKey = new ExternalKey(retVal);
                         Project p = extKey.Project as Project;
