@@ -49,8 +49,8 @@ namespace DalrafenReporting.Controllers
                 {
                     _Log.Debug($"Retrieved ExternalAccessKey");
 
-                    // Only keys for the "ProjectDatabase" resource are accepted here, matched
-                    // without regard to case; the by-key Get expects "ProjectTable" instead.
+                    // Only keys for the "ProjectDatabase" resource are accepted here and in the
+                    // by-key Get, matched without regard to case.
                     if (dbAccesskey.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase))
                     {
                         //build an ExternalKey Model with the original access key and the external access key
@@ -136,7 +136,7 @@ namespace DalrafenReporting.Controllers
                 if (dbAccesskey != null)
                 {
                     _Log.Debug($"Retrieved ExternalAccessKey");
-                    if (dbAccesskey.ResourceName.Equals("ProjectTable", StringComparison.OrdinalIgnoreCase))
+                    if (dbAccesskey.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase))
                     {
                         ExternalKey externalKey = new ExternalKey(dbAccesskey);
                         Project project = externalKey.Project;
