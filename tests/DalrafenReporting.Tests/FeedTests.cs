@@ -3,6 +3,7 @@ using System.Linq;
 using AdministratorConsole.Core.Globals;
 using AdministratorConsole.Core.Models.DB;
 using AdministratorConsole.Core.Services;
+using AdministratorConsole.Core.Tests;
 using System.Net;
 using System.Net.Http;
 using Newtonsoft.Json.Linq;
@@ -67,6 +68,24 @@ namespace DalrafenReporting.Tests
             Assert.Equal(1.2, (double)door["Width"]);
 
             Assert.Equal(HttpStatusCode.NotFound, _site.Get(ReportingSite.ProjectKey + "/project/Doors('d-9')").StatusCode);
+        }
+
+        // B1: the sets with controllers of their own read one row by its key with the project's
+        // key, the key their lists take.
+        [Fact]
+        public void OwnControllersReadOneRowByItsKeyWithTheProjectKey()
+        {
+            CoreDatabase.Execute(_site.Database.ProjectConnectionString,
+                "CREATE TABLE Areas (UniqueId nvarchar(100) NOT NULL PRIMARY KEY, ModelRefId int, Id bigint, Name nvarchar(100));" +
+                "INSERT INTO Areas VALUES ('ar-1', 1, 401, 'Lobby');" +
+                "CREATE TABLE AreaSchemes (UniqueId nvarchar(100) NOT NULL PRIMARY KEY, ModelRefId int, Id bigint, Name nvarchar(100));" +
+                "INSERT INTO AreaSchemes VALUES ('as-1', 1, 402, 'Gross Building');" +
+                "CREATE TABLE Sheets (UniqueId nvarchar(100) NOT NULL PRIMARY KEY, ModelRefId int, Id bigint, SheetNumber nvarchar(20));" +
+                "INSERT INTO Sheets VALUES ('sh-1', 1, 403, 'A101');");
+
+            Assert.Equal("Lobby", (string)Read(ReportingSite.ProjectKey + "/project/Areas('ar-1')")["Name"]);
+            Assert.Equal("Gross Building", (string)Read(ReportingSite.ProjectKey + "/project/AreaSchemes('as-1')")["Name"]);
+            Assert.Equal("A101", (string)Read(ReportingSite.ProjectKey + "/project/Sheets('sh-1')")["SheetNumber"]);
         }
 
         // B1: PipeMaterialTypes, a set of the project model, has its controller.
