@@ -51,6 +51,14 @@ namespace DalrafenReporting.Tests
             Assert.Equal("rt-1", requirement.RoomTypeId);
             Assert.Equal("D-100", requirement.ItemCode);
             Assert.Equal(2, requirement.RequiredQuantity);
+
+            // By its id, with the key's project's requirements only: another project's, of the
+            // same catalog, is not served.
+            CoreDatabase.Execute(DatabaseConnectionStrings.DatabaseConnectionString,
+                "INSERT INTO SpaceProgramRoomType (ExternalId, Name, ProjectId, Area) VALUES ('rt-2', 'Office', " + _site.OtherProjectId + ", 12);" +
+                "INSERT INTO SpaceProgramRoomTypeFFERequirement (ExternalId, RoomTypeId, FFECode, Quantity, IsModeled) SELECT 'req-2', Id, 'DSK', 5, 1 FROM SpaceProgramRoomType WHERE ExternalId = 'rt-2'");
+            Assert.Equal("rt-1", new SpaceProgrammingFFERequirementController().Get("req-1", ReportingSite.ProjectKey).Queryable.Single().RoomTypeId);
+            Assert.Empty(new SpaceProgrammingFFERequirementController().Get("req-2", ReportingSite.ProjectKey).Queryable);
         }
     }
 }
