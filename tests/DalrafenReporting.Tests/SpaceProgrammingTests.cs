@@ -60,5 +60,18 @@ namespace DalrafenReporting.Tests
             Assert.Equal("rt-1", new SpaceProgrammingFFERequirementController().Get("req-1", ReportingSite.ProjectKey).Queryable.Single().RoomTypeId);
             Assert.Empty(new SpaceProgrammingFFERequirementController().Get("req-2", ReportingSite.ProjectKey).Queryable);
         }
+
+        // A department and a requirement are read by their ids with the key their lists take.
+        [Fact]
+        public void DepartmentsAndRequirementsAreReadByTheirIdsWithTheProjectKey()
+        {
+            CoreDatabase.Execute(DatabaseConnectionStrings.DatabaseConnectionString,
+                "INSERT INTO SpaceProgramDepartment (ExternalId, ProjectId, Name, DepartmentCode) VALUES ('dep-1', " + _site.ProjectId + ", 'Radiology', 'RAD')");
+            CoreDatabase.Execute(_site.Database.ProjectConnectionString,
+                "INSERT INTO SpaceProgramRequirement (ExternalId, RoomTypeId, NoRooms, Area, CreatedDate) VALUES ('preq-1', 0, 3, 25, '2026-01-05')");
+
+            Assert.Equal("Radiology", new SpaceProgrammingDepartmentsController().Get("dep-1", ReportingSite.ProjectKey).Queryable.Single().Name);
+            Assert.Equal(3, new SpaceProgrammingRequirementsController().Get("preq-1", ReportingSite.ProjectKey).Queryable.Single().NoRooms);
+        }
     }
 }
