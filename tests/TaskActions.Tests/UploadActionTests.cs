@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using TaskActionAPI;
 using Xunit;
 
@@ -92,6 +95,58 @@ namespace TaskActions.Tests
             string message = Run(name, null, false);
             Assert.Contains(expected, message);
             Assert.DoesNotContain("host", message);
+        }
+
+        // A site under a managed path: the uploaded file's list item is found by its FileRef, which
+        // starts with the site's path, and gets the mapped properties.
+        [Fact]
+        public void SharePointUploadSetsTheMappedPropertiesOnASiteUnderAManagedPath()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var listener = new HttpListener();
+            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+            listener.Start();
+            var updates = new List<string>();
+            const string d = "xmlns:d=\"http://schemas.microsoft.com/ado/2007/08/dataservices\"";
+            new Thread(() =>
+            {
+                while (true)
+                {
+                    HttpListenerContext c;
+                    try { c = listener.GetContext(); } catch (Exception) { return; }
+                    string path = Uri.UnescapeDataString(c.Request.Url.AbsolutePath), body = new StreamReader(c.Request.InputStream).ReadToEnd(), reply = null;
+                    if (path.EndsWith("/_api/contextinfo")) reply = $"<d:GetContextWebInformation {d}><d:FormDigestValue>digest</d:FormDigestValue></d:GetContextWebInformation>";
+                    else if (path.EndsWith("/ListItemEntityTypeFullName")) reply = $"<d:ListItemEntityTypeFullName {d}>SP.Data.DrawingsItem</d:ListItemEntityTypeFullName>";
+                    else if (path.EndsWith("GetFolderByServerRelativeUrl('Drawings')")) reply = "{\"Exists\":true}";
+                    else if (path.Contains("/Files/add(")) reply = "";
+                    else if (path.EndsWith("/checkOutType")) reply = "{\"value\":2}";
+                    else if (path.EndsWith("/Items")) reply = $"<feed xmlns=\"http://www.w3.org/2005/Atom\" {d}><entry><content><properties><d:FileRef>/sites/tower/Drawings/A101.pdf</d:FileRef><d:Id>3</d:Id></properties></content></entry></feed>";
+                    else if (path.Contains("getItemByStringId")) { lock (updates) updates.Add(path + " " + body); reply = ""; }
+                    c.Response.StatusCode = reply == null ? 404 : 200;
+                    using (var writer = new StreamWriter(c.Response.OutputStream)) writer.Write(reply ?? "");
+                }
+            }) { IsBackground = true }.Start();
+            try
+            {
+                var config = Config(null);
+                config.Parameters["serverUrl"] = $"http://127.0.0.1:{port}/sites/tower";
+                config.Parameters["documentRootFolder"] = "Drawings";
+                config.MetadataMappings["Sharepoint"] = "<MappingSetup><ProjectMappings><ProjectMapping Name=\"Tower\"><Attribute From=\"SheetName\" To=\"Title\" /></ProjectMapping></ProjectMappings></MappingSetup>";
+                string folder = Plugins.TempFolder(), file = Path.Combine(folder, "A101.pdf");
+                File.WriteAllText(file, "sheet");
+                File.WriteAllText(file + ".xml", "<Sheet><Parameter Name=\"SheetName\" Value=\"Ground Floor\" /></Sheet>");
+                var task = new Task { Id = 7, Name = "Export", ProjectName = "Tower", ProjectId = "p-1", OutputFiles = new List<string> { file, file + ".xml" } };
+
+                Assert.True(TaskActionService.GetActionByName("SharePoint Upload").Execute(config, task, out string message), message);
+                Assert.Equal(new[] { "/sites/tower/_api/web/lists/GetByTitle('Drawings')/getItemByStringId('3') { '__metadata': { 'type':'SP.Data.DrawingsItem'} , 'Title':'Ground Floor'}" }, updates);
+            }
+            finally
+            {
+                listener.Close();
+            }
         }
     }
 }
