@@ -81,10 +81,13 @@ namespace TaskActions
 					{
 						// The name is matched as the line's last field against the NLST list, the
 						// longest match first, so "a" does not match a line ending in "data".
-						// First throws when nothing matches.
-						var fnd = files.Where(f => line.EndsWith(" " + f)).OrderByDescending(f => f.Length).First();
-						files.Remove(fnd);
-						directories.Add(fnd);
+						// A line that matches nothing is skipped.
+						var fnd = files.Where(f => line.EndsWith(" " + f)).OrderByDescending(f => f.Length).FirstOrDefault();
+						if (fnd != null)
+						{
+							files.Remove(fnd);
+							directories.Add(fnd);
+						}
 					}
 				}
 			} // END using Response
