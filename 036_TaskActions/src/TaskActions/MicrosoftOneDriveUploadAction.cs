@@ -112,6 +112,7 @@ namespace TaskActions
 
             if (result)
             {
+                bool allUploaded = true;
                 foreach (String sourceFile in t.OutputFiles)
                 {
                     FileInfo uploadFileInfo = new FileInfo(sourceFile);
@@ -120,20 +121,21 @@ namespace TaskActions
                     {
                         // Using '>' means a file of exactly MAX_CHUNK bytes takes the simple path.
                         if (uploadFileInfo.Length > MAX_CHUNK)
-                            UploadChunked(log, uploadFileInfo);
+                            allUploaded &= UploadChunked(log, uploadFileInfo);
                         else
-                            UploadSimple(log, uploadFileInfo);
+                            allUploaded &= UploadSimple(log, uploadFileInfo);
                     }
                     catch (Exception ex)
                     {
                         log.AppendLine("Error Uploading file: " + uploadFileInfo.FullName + ": " + ex.Message);
+                        allUploaded = false;
                     }
                 }
 
                 message = log.ToString();
-                // Once Initialize has passed, true is returned even if some files failed. Those
-                // failures appear only in the message.
-                return true;
+                // Once Initialize has passed, false is returned if any file failed. The failures
+                // are in the message.
+                return allUploaded;
             }
             else
             {
