@@ -96,8 +96,8 @@ namespace TaskActions
 
 
         /// <summary>
-        /// Returns true once initialization succeeds, even when some or all files fail. Per-file
-        /// failures are only written to the message, and a failure on one file does not stop the
+        /// Returns true once initialization succeeds and every file is uploaded. Per-file
+        /// failures are written to the message, and a failure on one file does not stop the
         /// loop over the rest.
         /// </summary>
         public bool Execute(TaskActionConfig action, Task t, out string message)
@@ -105,6 +105,7 @@ namespace TaskActions
             StringBuilder log = new StringBuilder();
             if (Initialize(log, action) == true)
             {
+                bool allUploaded = true;
                 //Loop over all the files
                 foreach (string eachOutputFile in t.OutputFiles)
                 {
@@ -115,20 +116,21 @@ namespace TaskActions
                         //Determine if it should be uploaded in chunks or all at once
                         if (uploadFileInformation.Length > MAX_CHUNK)
                         {
-                            UploadChunked(log, uploadFileInformation);
+                            allUploaded &= UploadChunked(log, uploadFileInformation);
                         }
                         else
                         {
-                            UploadSimple(log, uploadFileInformation);
+                            allUploaded &= UploadSimple(log, uploadFileInformation);
                         }
                     }
                     catch (Exception e)
                     {
                         log.AppendLine("Error Uploading file: " + uploadFileInformation.FullName + ": " + e.Message);
+                        allUploaded = false;
                     }
                 }
                 message = log.ToString();
-                return true;
+                return allUploaded;
             }
             message = log.ToString();
             return false;
