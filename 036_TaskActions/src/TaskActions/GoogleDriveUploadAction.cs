@@ -298,9 +298,8 @@ namespace TaskActions
                 }
 
                 int cnt = 0, successCnt = 0;
-                // Each file is uploaded on its own. A failure is logged and the loop moves on, so
-                // Execute still returns true when some or all files fail, and the counts in the
-                // summary line are the only record of it.
+                // Each file is uploaded on its own. A failure is logged and the loop moves on;
+                // Execute returns false when any file fails, and the summary line gives the counts.
                 foreach (string fileName in t.OutputFiles)
                 {
                     //Get the Information on the file to upload
@@ -335,14 +334,13 @@ namespace TaskActions
 
                 log(string.Format("Completed Google Drive Upload: {0}/{1} successfully uploaded", successCnt, t.OutputFiles.Count), true);
                 message = _logBuilder.ToString();
+                return successCnt == cnt;
             }
             else
             {
                 message = _logBuilder.ToString();
                 return false;
             }
-
-            return true;
         }
 
         /// <summary>
