@@ -5,8 +5,7 @@ using TaskActionAPI;
 namespace TaskActions
 {
     /// <summary>
-    /// Sends each message to the task log, a buffer returned by ToString, and log4net. Use the Task
-    /// constructor when a prefix is set, as the log4net line reads the task's Id.
+    /// Sends each message to the task log, a buffer returned by ToString, and log4net.
     /// </summary>
     public class Logging
     {
@@ -64,9 +63,8 @@ namespace TaskActions
 
             if (_taskPrefix != null)
             {
-                // With a prefix and no task, _task.Id throws here after the line is already
-                // buffered.
-                _Log.Info($"{_taskPrefix}:{_task.Id}: {log}");
+                // With a prefix and no task, the id is left empty.
+                _Log.Info($"{_taskPrefix}:{_task?.Id}: {log}");
             }
             else
             {
