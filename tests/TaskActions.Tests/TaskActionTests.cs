@@ -112,6 +112,17 @@ namespace TaskActions.Tests
         }
 
         [Fact]
+        public void FtpConfigurationTestTellsFoldersFromFilesWhoseNamesEndTheSame()
+        {
+            Directory.CreateDirectory(Path.Combine(_ftp.Root, "Listing", "SiteNotes"));
+            File.WriteAllText(Path.Combine(_ftp.Root, "Listing", "Notes"), "notes");
+
+            Assert.True(TaskActionService.GetActionByName("Post to FTP").TestConfiguration(FtpConfig("/Listing"), out string message), message);
+            string nl = Environment.NewLine;
+            Assert.Contains("Sub-Folder(s): " + nl + "  SiteNotes" + nl + nl + "File(s): " + nl + "  Notes" + nl, message);
+        }
+
+        [Fact]
         public void FtpConfigurationTestRefusesAMissingFolderAndAMissingServer()
         {
             var action = TaskActionService.GetActionByName("Post to FTP");
