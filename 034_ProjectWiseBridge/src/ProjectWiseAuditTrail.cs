@@ -414,6 +414,24 @@ namespace ProjectWiseBridge
 
             return (sa);
         }
+
+        /// <summary>
+        /// Runs get on a separate thread and blocks until it finishes. An exception in get is
+        /// raised here, in the caller, after the thread ends.
+        /// </summary>
+        protected void RunOnWorkerThread(Action get)
+        {
+            Exception exGet = null;
+            var oBackgroundWorker = new System.Threading.Thread(() => { try { get(); } catch (Exception ex) { exGet = ex; } });
+
+            oBackgroundWorker.Start();
+            oBackgroundWorker.Join();
+
+            if (exGet != null)
+            {
+                throw exGet;
+            }
+        }
     }
 
     /// <summary>
@@ -441,16 +459,7 @@ namespace ProjectWiseBridge
         /// </summary>
         public System.Collections.Generic.List<ProjectWiseAuditRecord> GetAuditHistory()
         {
-            Exception exGet = null;
-            var oBackgroundWorker = new System.Threading.Thread(() => { try { Get(); } catch (Exception ex) { exGet = ex; } });
-
-            oBackgroundWorker.Start();
-            oBackgroundWorker.Join();
-
-            if (exGet != null)
-            {
-                throw exGet;
-            }
+            RunOnWorkerThread(Get);
 
             return(AuditHistory);
         }
@@ -574,7 +583,6 @@ namespace ProjectWiseBridge
     public class ProjectWiseDocumentFullAuditTrail : ProjectWiseFullAuditTrail
     {
         private System.Collections.Generic.SortedList<Guid, ProjectWiseDocument> _listDocuments = null;
-        private Exception _exGet = null;
 
         public System.Collections.Generic.SortedList<Guid, ProjectWiseDocument> Documents
         {
@@ -597,16 +605,7 @@ namespace ProjectWiseBridge
 
         public System.Collections.Generic.List<ProjectWiseAuditRecord> GetAuditHistory()
         {
-            var oBackgroundWorker = new System.Threading.Thread(new System.Threading.ThreadStart(Get));
-
-            _exGet = null;
-            oBackgroundWorker.Start();
-            oBackgroundWorker.Join();
-
-            if (_exGet != null)
-            {
-                throw _exGet;
-            }
+            RunOnWorkerThread(Get);
 
             return (AuditHistory);
         }
@@ -700,8 +699,8 @@ namespace ProjectWiseBridge
         }
 
         /// <summary>
-        /// Thread body for the parameterless GetAuditHistory. An exception here is kept and
-        /// raised in the caller after the worker thread ends.
+        /// Thread body for the parameterless GetAuditHistory. An exception here is raised in the
+        /// caller after the worker thread ends.
         /// </summary>
         private void Get()
         {
@@ -778,7 +777,7 @@ namespace ProjectWiseBridge
             }
             catch (Exception ex)
             {
-                _exGet = ex;
+                throw ex;
             }
         }
     }

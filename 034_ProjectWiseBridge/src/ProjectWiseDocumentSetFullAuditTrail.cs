@@ -27,17 +27,8 @@ namespace ProjectWiseBridge
         {
             // Get runs on its own thread, but this method blocks until it finishes, so the call is
             // still synchronous for the caller.
-            // An exception in Get is kept and raised here, after the thread ends.
-            Exception exGet = null;
-            Thread oThread = new Thread(() => { try { Get(); } catch (Exception ex) { exGet = ex; } });
-            oThread.Start();
-            //wait for start
-            while (!oThread.IsAlive && (oThread.ThreadState & ThreadState.Stopped) == 0) ;
-            //wait for the end
-            oThread.Join();
-
-            if (exGet != null)
-                throw exGet;
+            // An exception in Get is raised here, after the thread ends.
+            RunOnWorkerThread(Get);
 
             return AuditHistory;
         }
