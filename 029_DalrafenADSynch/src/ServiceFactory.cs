@@ -19,15 +19,10 @@ namespace DalrafenADSynch {
             // Example: server "srv" with secure true gives the key "srvTrue", so there is one
             // client per server and protocol.
             var key = server + secure.ToString();
-            if ( _SecurityCache.ContainsKey(key) ) {
+            if ( hasUsableClient(_SecurityCache, key) ) {
                 // The same client is returned on every call while it is usable; a closed or
                 // faulted client is dropped and replaced.
-                var cached = _SecurityCache[key];
-                if ( cached.State != CommunicationState.Faulted && cached.State != CommunicationState.Closed && cached.State != CommunicationState.Closing ) {
-                    return cached;
-                }
-                cached.Abort();
-                _SecurityCache.Remove(key);
+                return _SecurityCache[key];
             }
 
             var endpointURL = buildUrl(EndpointTypeEnum.DalrafenSecurity, server, secure);
@@ -40,13 +35,8 @@ namespace DalrafenADSynch {
         internal static AdminServiceSoapClient GetAdmin(string server, bool secure) {
             if ( _AdminCache == null ) { _AdminCache = new Dictionary<string, AdminServiceSoapClient>(); }
             var key = server + secure.ToString();
-            if ( _AdminCache.ContainsKey(key) ) {
-                var cached = _AdminCache[key];
-                if ( cached.State != CommunicationState.Faulted && cached.State != CommunicationState.Closed && cached.State != CommunicationState.Closing ) {
-                    return cached;
-                }
-                cached.Abort();
-                _AdminCache.Remove(key);
+            if ( hasUsableClient(_AdminCache, key) ) {
+                return _AdminCache[key];
             }
 
             var endpointURL = buildUrl(EndpointTypeEnum.DalrafenAdmin, server, secure);
@@ -59,13 +49,8 @@ namespace DalrafenADSynch {
         internal static GroupsSoapClient GetGroups(string server, bool secure) {
             if ( _GroupCache == null ) { _GroupCache = new Dictionary<string, GroupsSoapClient>(); }
             var key = server + secure.ToString();
-            if ( _GroupCache.ContainsKey(key) ) {
-                var cached = _GroupCache[key];
-                if ( cached.State != CommunicationState.Faulted && cached.State != CommunicationState.Closed && cached.State != CommunicationState.Closing ) {
-                    return cached;
-                }
-                cached.Abort();
-                _GroupCache.Remove(key);
+            if ( hasUsableClient(_GroupCache, key) ) {
+                return _GroupCache[key];
             }
 
             var endpointURL = buildUrl(EndpointTypeEnum.DalrafenGroup, server, secure);
@@ -76,6 +61,20 @@ namespace DalrafenADSynch {
             return client;
         }
 
+        /// <summary>
+        /// Whether the cache holds a usable client for the key. A faulted, closed or closing client
+        /// is aborted and dropped, so that a new one is made.
+        /// </summary>
+        private static bool hasUsableClient<T>(Dictionary<string, T> cache, string key) where T : ICommunicationObject {
+            if ( !cache.ContainsKey(key) ) { return false; }
+            var cached = cache[key];
+            if ( cached.State != CommunicationState.Faulted && cached.State != CommunicationState.Closed && cached.State != CommunicationState.Closing ) {
+                return true;
+            }
+            cached.Abort();
+            cache.Remove(key);
+            return false;
+        }
 
         private static string buildUrl(EndpointTypeEnum endpoint, string server, bool secure) {
             var hostAddress = server;

@@ -35,15 +35,9 @@ namespace Dalrafen
 			{
 				_SecurityCache = new Dictionary<string, SecuritySoapClient>();
 			}
-			if (_SecurityCache.ContainsKey(server))
+			if (hasUsableClient(_SecurityCache, server))
 			{
-				var cached = _SecurityCache[server];
-				if (cached.State != CommunicationState.Faulted && cached.State != CommunicationState.Closed && cached.State != CommunicationState.Closing)
-				{
-					return cached;
-				}
-				cached.Abort();
-				_SecurityCache.Remove(server);
+				return _SecurityCache[server];
 			}
 
 			EndpointAddress endpointAddress = new EndpointAddress(buildUrl(EndpointTypeEnum.DalrafenSecurity, server, useSSL));
@@ -60,15 +54,9 @@ namespace Dalrafen
 			{
 				_TaskCache = new Dictionary<string, TaskServiceSoapClient>();
 			}
-			if (_TaskCache.ContainsKey(server))
+			if (hasUsableClient(_TaskCache, server))
 			{
-				var cached = _TaskCache[server];
-				if (cached.State != CommunicationState.Faulted && cached.State != CommunicationState.Closed && cached.State != CommunicationState.Closing)
-				{
-					return cached;
-				}
-				cached.Abort();
-				_TaskCache.Remove(server);
+				return _TaskCache[server];
 			}
 			EndpointAddress endpointAddress = new EndpointAddress(buildUrl(EndpointTypeEnum.DalrafenTasks, server, useSSL));
 			
@@ -85,15 +73,9 @@ namespace Dalrafen
 			{
 				_HealthServicesCache = new Dictionary<string, HealthServicesSoapClient>();
 			}
-			if (_HealthServicesCache.ContainsKey(server))
+			if (hasUsableClient(_HealthServicesCache, server))
 			{
-				var cached = _HealthServicesCache[server];
-				if (cached.State != CommunicationState.Faulted && cached.State != CommunicationState.Closed && cached.State != CommunicationState.Closing)
-				{
-					return cached;
-				}
-				cached.Abort();
-				_HealthServicesCache.Remove(server);
+				return _HealthServicesCache[server];
 			}
 			EndpointAddress endpointAddress = new EndpointAddress(buildUrl(EndpointTypeEnum.DalrafenHealth, server, useSSL));
 
@@ -110,6 +92,26 @@ namespace Dalrafen
 				DateTime dateTime = DateTime.Now;
 				dateTime = dateTime.ToUniversalTime();
 				return EncryptionHelper.HashToReadable(token + dateTime.ToString("ddMMyyyyhh"), "TOKEN_KEY_PLACEHOLDER");
+		}
+
+		/// <summary>
+		/// Whether the cache holds a usable client for the server. A faulted, closed or closing
+		/// client is aborted and dropped, so that a new one is made.
+		/// </summary>
+		private static bool hasUsableClient<T>(Dictionary<string, T> cache, string server) where T : ICommunicationObject
+		{
+			if (!cache.ContainsKey(server))
+			{
+				return false;
+			}
+			var cached = cache[server];
+			if (cached.State != CommunicationState.Faulted && cached.State != CommunicationState.Closed && cached.State != CommunicationState.Closing)
+			{
+				return true;
+			}
+			cached.Abort();
+			cache.Remove(server);
+			return false;
 		}
 
 		private static string buildUrl(EndpointTypeEnum endpoint,
