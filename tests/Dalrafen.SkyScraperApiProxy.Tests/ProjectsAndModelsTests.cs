@@ -80,6 +80,16 @@ namespace Dalrafen.SkyScraperApiProxy.Tests
                ""extension"":{""type"":""versions:autodesk.bim360:File""}}}
           ]}";
 
+        // Scans the Tower project's "Project Files" folder for Revit models.
+        private bool scanProjectFiles(List<SkyScraperApiModel> models)
+        {
+            var project = new SkyScraperApiProject("b.p1", "b.hub1", "Acme", "US", "Tower", "urn:adsk.wipprod:fs.folder:co.root",
+                "projects:autodesk.bim360:Project", "ACC", "");
+            var search = SearchParameters.getFilterByFileTypeContent("rvt",
+                new SearchParameters.SearchFolderDetails { Id = "urn:adsk.wipprod:fs.folder:co.pf", Name = "Project Files" });
+            return Service.NewApi().GetModelsInProject(models, project, search);
+        }
+
         [Fact]
         public void GetModelsInProject_ContentScanWalksSubfoldersAndKeepsTheFilteredModels()
         {
@@ -91,13 +101,9 @@ namespace Dalrafen.SkyScraperApiProxy.Tests
                     return FakeAutodeskService.Reply.Json(ContentsStructure);
                 return null;
             });
-            var project = new SkyScraperApiProject("b.p1", "b.hub1", "Acme", "US", "Tower", "urn:adsk.wipprod:fs.folder:co.root",
-                "projects:autodesk.bim360:Project", "ACC", "");
-            var search = SearchParameters.getFilterByFileTypeContent("rvt",
-                new SearchParameters.SearchFolderDetails { Id = "urn:adsk.wipprod:fs.folder:co.pf", Name = "Project Files" });
             var models = new List<SkyScraperApiModel>();
 
-            bool errors = Service.NewApi().GetModelsInProject(models, project, search);
+            bool errors = scanProjectFiles(models);
 
             Assert.False(errors);
             Assert.Equal(new[] { "Tower.rvt", "Frame.rvt" }, models.Select(m => m.Name));
@@ -129,13 +135,9 @@ namespace Dalrafen.SkyScraperApiProxy.Tests
                         : FakeAutodeskService.Reply.Json(ContentsStructure);
                 return null;
             });
-            var project = new SkyScraperApiProject("b.p1", "b.hub1", "Acme", "US", "Tower", "urn:adsk.wipprod:fs.folder:co.root",
-                "projects:autodesk.bim360:Project", "ACC", "");
-            var search = SearchParameters.getFilterByFileTypeContent("rvt",
-                new SearchParameters.SearchFolderDetails { Id = "urn:adsk.wipprod:fs.folder:co.pf", Name = "Project Files" });
             var models = new List<SkyScraperApiModel>();
 
-            bool errors = Service.NewApi().GetModelsInProject(models, project, search);
+            bool errors = scanProjectFiles(models);
 
             Assert.True(errors);
             Assert.Equal(1, refusals);
