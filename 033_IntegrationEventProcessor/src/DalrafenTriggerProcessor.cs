@@ -68,10 +68,7 @@ namespace IntegrationEventProcessor
                     var typedMessage = System.Text.Json.JsonSerializer.Deserialize<GenericTriggerMessageContract>(rawMessage);
                     if (ProcessGeneralTriggerAsync != null)
                     {
-                        foreach (Func<GenericTriggerMessageContract, ProcessMessageEventArgs, Task> handler in ProcessGeneralTriggerAsync.GetInvocationList())
-                        {
-                            await handler(typedMessage, args);
-                        }
+                        await invokeEach(ProcessGeneralTriggerAsync, typedMessage, args);
                     }
                 }
                 else if(message.Type == TriggerTypes.Forge)
@@ -79,19 +76,23 @@ namespace IntegrationEventProcessor
                     var typedMessage = System.Text.Json.JsonSerializer.Deserialize<ForgeTriggerMessageContract>(rawMessage);
                     if (ProcessBIM360TriggerAsync != null)
                     {
-                        foreach (Func<ForgeTriggerMessageContract, ProcessMessageEventArgs, Task> handler in ProcessBIM360TriggerAsync.GetInvocationList())
-                        {
-                            await handler(typedMessage, args);
-                        }
+                        await invokeEach(ProcessBIM360TriggerAsync, typedMessage, args);
                     }
                 }
                 // The base handler runs after the typed one, and completion comes only after both
                 // return. If either throws, the message is never completed here.
-                foreach (Func<TriggerMessageContract, ProcessMessageEventArgs, Task> handler in ProcessDalrafenTriggerAsync.GetInvocationList())
-                {
-                    await handler(message, args);
-                }
+                await invokeEach(ProcessDalrafenTriggerAsync, message, args);
                 await args.CompleteMessageAsync(args.Message);
+            }
+        }
+
+        // Awaits each handler of the event in turn, so that all of them have finished before the
+        // message is completed.
+        private static async Task invokeEach<T>(Func<T, ProcessMessageEventArgs, Task> handlers, T message, ProcessMessageEventArgs args)
+        {
+            foreach (Func<T, ProcessMessageEventArgs, Task> handler in handlers.GetInvocationList())
+            {
+                await handler(message, args);
             }
         }
 
