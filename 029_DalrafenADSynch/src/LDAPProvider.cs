@@ -133,18 +133,18 @@ namespace DalrafenADSynch {
             // results.
             var requestedAttributes = new string[] { _userIdAttribute, _firstNameAttribute, _lastNameAttribute, _emailAttribute };
 
-            using ( SearchResultCollection c = LDAPQuery.Query(_dirEntry, query, requestedAttributes) ) {
+            using ( SearchResultCollection searchResults = LDAPQuery.Query(_dirEntry, query, requestedAttributes) ) {
                 // An empty or missing result set returns null, not an empty list, so callers must
                 // check for null.
-                if ( c == null || c.Count == 0 ) { return null; }
+                if ( searchResults == null || searchResults.Count == 0 ) { return null; }
 
-                _Log.Info("There were " + c.Count + " results for query: " + query);
+                _Log.Info("There were " + searchResults.Count + " results for query: " + query);
                 // Throws when no result carries all four attributes, which ends the whole call
                 // instead of skipping people one by one.
-                validateAttributes(c);
+                validateAttributes(searchResults);
 
                 var users = new List<DirectoryUser>();
-                foreach ( SearchResult sr in c ) {
+                foreach ( SearchResult sr in searchResults ) {
                     // A failure on one result, such as a missing first or last name throwing on
                     // [0], is logged and that person is skipped. The loop carries on with the
                     // rest.
@@ -206,12 +206,12 @@ namespace DalrafenADSynch {
             // the filter. anr resolves the name ambiguously across name attributes.
             var query = string.Format("(&(objectCategory=Person)(anr={0}))", LDAPQuery.EscapeLdapSearchFilter(name));
 
-            using ( SearchResultCollection r = LDAPQuery.Query(_dirEntry, query, attribs) ) {
-                if ( r == null || r.Count == 0 ) { return null; }
+            using ( SearchResultCollection searchResults = LDAPQuery.Query(_dirEntry, query, attribs) ) {
+                if ( searchResults == null || searchResults.Count == 0 ) { return null; }
 
                 var results = new Dictionary<string, string>();
 
-                foreach ( SearchResult sr in r ) {
+                foreach ( SearchResult sr in searchResults ) {
                     var enu = sr.Properties.GetEnumerator();
                     while ( enu.MoveNext() ) {
                         var de = (DictionaryEntry)enu.Current;
@@ -230,20 +230,20 @@ namespace DalrafenADSynch {
         /// Looks up all AD Groups in the directory available to this user connection (could return more resulst with higher privileges but required Admin CS API permission)
         /// </summary>
         public Dictionary<string, string> LookupGroups() {
-            var org = new string[] { "cn" };
-            using ( SearchResultCollection sscRR = LDAPQuery.Query(_dirEntry, "(&(objectClass=group)(cn=*))", org) ) {
-                if ( sscRR != null ) {
+            var attribs = new string[] { "cn" };
+            using ( SearchResultCollection groupResults = LDAPQuery.Query(_dirEntry, "(&(objectClass=group)(cn=*))", attribs) ) {
+                if ( groupResults != null ) {
                     Dictionary<string, string> dictGroups = new Dictionary<string, string>();
 
-                    foreach ( SearchResult srR in sscRR ) {
+                    foreach ( SearchResult sr in groupResults ) {
                         // Groups are keyed by cn, which can repeat across the directory. The first
                         // path wins and later ones are only logged.
-                        var cn = srR.Properties["cn"][0].ToString();
+                        var cn = sr.Properties["cn"][0].ToString();
 
                         if ( !dictGroups.ContainsKey(cn) ) {
-                            dictGroups.Add(cn, srR.Path);
+                            dictGroups.Add(cn, sr.Path);
                         } else {
-                            _Log.Info("NOTE: duplicate group name: " + cn + ", Current: " + srR.Path + "  / Previous: " + dictGroups[cn]);
+                            _Log.Info("NOTE: duplicate group name: " + cn + ", Current: " + sr.Path + "  / Previous: " + dictGroups[cn]);
                         }
                     }
 
