@@ -92,7 +92,7 @@ namespace DalrafenADSynch {
         /// Gets/Sets the name of the Attribute that contains the user's last name on the source system
         /// </summary>
         /// <remarks>NOTE: This must be an accurate attribute name, and there are no safety checks to ensure it's returned, etc.</remarks>
-        public string LastNAmeAttribute {
+        public string LastNameAttribute {
             get { return _lastNameAttribute; }
             set { _lastNameAttribute = value; }
         }
