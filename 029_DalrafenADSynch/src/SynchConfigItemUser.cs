@@ -132,11 +132,11 @@ namespace DalrafenADSynch {
 
             if ( item.SetProjectSpecificRoles ) { SetProjectSpecificRoles = true; }
             if ( item.SetProjectSpecificRoles ) {
-                var bgling = getAccessRules(item);
-                if ( bgling != null ) {
+                var itemAccessRules = getAccessRules(item);
+                if ( itemAccessRules != null ) {
                     if ( AccessRules == null ) { AccessRules = new Dictionary<string, AccessTypeEnum>(); }
 
-                    foreach ( var kvp in bgling ) {
+                    foreach ( var kvp in itemAccessRules ) {
                         if ( AccessRules.ContainsKey(kvp.Key) ) {
                             // The higher enum value wins per project. For example, ViewOnly (1)
                             // against Coordinator (3) keeps Coordinator.
