@@ -109,7 +109,7 @@ namespace DalrafenADSynch {
         private static NetTcpBinding getNetTcpStreamedBinding() {
             // Streamed transfer with security off. All timeouts are three hours except receive,
             // which is 60 seconds.
-            NetTcpBinding binding = new NetTcpBinding() {
+            return new NetTcpBinding() {
                 CloseTimeout = TimeSpan.FromHours(3),
                 MaxBufferPoolSize = int.MaxValue,
                 MaxBufferSize = int.MaxValue,
@@ -134,13 +134,12 @@ namespace DalrafenADSynch {
                 SendTimeout = TimeSpan.FromHours(3),
                 TransferMode = TransferMode.Streamed,
             };
-            return binding;
         }
         /// <summary>
         /// Gets buffered interface (NetTcpBinding) -- required for large file manipulation
         /// </summary>
         private static NetTcpBinding getNetTcpBufferedBinding() {
-            NetTcpBinding binding = new NetTcpBinding() {
+            return new NetTcpBinding() {
                 CloseTimeout = TimeSpan.FromHours(3),
                 MaxBufferPoolSize = int.MaxValue,
                 MaxBufferSize = int.MaxValue,
@@ -165,7 +164,6 @@ namespace DalrafenADSynch {
                 SendTimeout = TimeSpan.FromHours(3),
                 TransferMode = TransferMode.Buffered,
             };
-            return binding;
         }
 
         /// <summary>
