@@ -166,9 +166,7 @@ namespace Dalrafen.SQLUpdate
             var attrib = node.Attributes["connectionString"];
             // Throws NullReferenceException if the entry exists but has no connectionString
             // attribute.
-            var val = attrib.Value;
-
-            _connectionString = val;
+            _connectionString = attrib.Value;
             Logger.WriteLine("Database Connection String found.");
         }
 
@@ -179,8 +177,7 @@ namespace Dalrafen.SQLUpdate
                 RegistryKey localKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\InetStp");
                 // A missing InetStp key or PathWWWRoot value surfaces here as a
                 // NullReferenceException, which is logged and rethrown.
-                string results = localKey.GetValue("PathWWWRoot").ToString();
-                return results;
+                return localKey.GetValue("PathWWWRoot").ToString();
             }
             catch(Exception exc)
             {
@@ -241,7 +238,6 @@ namespace Dalrafen.SQLUpdate
             if (parameters != null)
                 cmd.Parameters.AddRange(parameters);
 
-            var ret = new DataTable();
             bool success = false;
 
             try

@@ -51,8 +51,7 @@ namespace Dalrafen.SQLUpdate
         private static string getFilename()
         {
             // Ticks in the name give each run its own file in the temp folder.
-            var temp = Path.Combine(Path.GetTempPath(), "DalrafenSQLUpdate." + DateTime.Now.Ticks + ".log");
-            return temp;
+            return Path.Combine(Path.GetTempPath(), "DalrafenSQLUpdate." + DateTime.Now.Ticks + ".log");
         }
     }
 }
