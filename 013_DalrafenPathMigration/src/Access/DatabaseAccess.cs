@@ -21,7 +21,7 @@ namespace Dalrafen.PathMigration.Access
 			{
 				try
 				{
-					var project = context.CollatedProject.Where(project => project.Id == 1).Select(project => new { project.Id }).FirstOrDefault();
+					context.CollatedProject.Where(project => project.Id == 1).Select(project => new { project.Id }).FirstOrDefault();
 					return true;
 				}
 				catch

@@ -46,8 +46,7 @@ namespace Dalrafen.PathMigration.Helpers
 			{
 				// Throws when IIS is not installed, since OpenSubKey returns null; the failure is
 				// logged and rethrown.
-				var root = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\InetStp").GetValue("PathWWWRoot").ToString();
-				return root;
+				return Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\InetStp").GetValue("PathWWWRoot").ToString();
 			}
 			catch(Exception e)
 			{

@@ -48,8 +48,7 @@ namespace Dalrafen.PathMigration.Helpers
 			// here.
 			if ((int)response.StatusCode >= 400 && (int)response.StatusCode <= 499)
 			{
-				var statusCode = response.StatusCode;
-				throw new BadRequestException((int)statusCode, response.Content?.ToString());
+				throw new BadRequestException((int)response.StatusCode, response.Content?.ToString());
 			}
 
 			if (response.Error != null)
