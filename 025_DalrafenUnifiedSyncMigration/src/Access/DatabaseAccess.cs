@@ -21,7 +21,7 @@ namespace Dalrafen.UnifiedSyncMigration.Access
                 {
                     // It does not matter whether a row with Id 1 exists; only the round trip to
                     // the database is tested.
-                    var tst = context.TaskSchedules.Where(project => project.Id == 1).Select(project => new { project.Id }).ToList(); 
+                    context.TaskSchedules.Where(project => project.Id == 1).Select(project => new { project.Id }).ToList(); 
                     return true;
                 }
                 catch 
