@@ -21,7 +21,7 @@ namespace Dalrafen.UnifiedSyncMigration.Access
                 {
                     // It does not matter whether a row with Id 1 exists; only the round trip to
                     // the database is tested.
-                    context.TaskSchedules.Where(project => project.Id == 1).Select(project => new { project.Id }).ToList(); 
+                    context.TaskSchedules.Where(task => task.Id == 1).Select(task => new { task.Id }).ToList(); 
                     return true;
                 }
                 catch 
@@ -107,8 +107,8 @@ namespace Dalrafen.UnifiedSyncMigration.Access
         {
             using (SelvaTiaContext context = new SelvaTiaContext(conn))
             {
-                var item = context.TaskSchedules.Where(item => item.Id == taskid).ToList();
-                context.TaskSchedules.RemoveRange(item);
+                var tasks = context.TaskSchedules.Where(item => item.Id == taskid).ToList();
+                context.TaskSchedules.RemoveRange(tasks);
                 context.SaveChanges();
             }
         }
@@ -146,8 +146,8 @@ namespace Dalrafen.UnifiedSyncMigration.Access
         {
             using (SelvaTiaContext context = new SelvaTiaContext(conn))
             {
-                var item = context.TaskScheduleTimeSummary.Where(item => item.TaskScheduleId == taskid).ToList();
-                context.TaskScheduleTimeSummary.RemoveRange(item);
+                var summaries = context.TaskScheduleTimeSummary.Where(item => item.TaskScheduleId == taskid).ToList();
+                context.TaskScheduleTimeSummary.RemoveRange(summaries);
                 context.SaveChanges();
             }
         }
