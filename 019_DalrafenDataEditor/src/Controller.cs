@@ -277,10 +277,9 @@ namespace DalrafenDataEditor
         /// <returns>An array of string objects where each line is the concatenated result of the query.</returns>
         public string[] LookupData(string query, bool includeEmptyFirst)
         {
-            var cmd = query;
             // The %DATABASE% placeholder is replaced case-sensitively with the project database
             // name.
-            cmd = query.Replace("%DATABASE%", this._projDbName);
+            var cmd = query.Replace("%DATABASE%", this._projDbName);
 
             var ret = DatabaseHelper.ExecuteGetQueryAndReturnStrings(_connStrProject, cmd, true);
             if (includeEmptyFirst)

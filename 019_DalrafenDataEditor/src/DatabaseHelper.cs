@@ -83,8 +83,6 @@ namespace DalrafenDataEditor
                     }
                 }
 
-                DataTable dt = new DataTable();
-
                 try
                 {
                     if (cmd.Connection.State != ConnectionState.Open)
