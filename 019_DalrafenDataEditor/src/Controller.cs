@@ -120,27 +120,27 @@ namespace DalrafenDataEditor
             // get the tables corresponding to the additional data tables
             foreach (var item in addTables)
             {
-                var agd = new DalrafenTable() { Name = item, Type = DalrafenTable.TableTypeEnum.Other, Project = project };
-                tableList.Add(agd);
+                var table = new DalrafenTable() { Name = item, Type = DalrafenTable.TableTypeEnum.Other, Project = project };
+                tableList.Add(table);
                 // Example: DoorsAdditional becomes Doors, and DoorTypesAdditional becomes
                 // DoorTypes. The prefix is cut at the first ADDITIONAL found.
-                if (agd.Name.ToUpper().EndsWith("ADDITIONAL"))
+                if (table.Name.ToUpper().EndsWith("ADDITIONAL"))
                 {
-                    var relName = agd.Name.Substring(0, agd.Name.ToUpper().IndexOf("ADDITIONAL"));
+                    var relName = table.Name.Substring(0, table.Name.ToUpper().IndexOf("ADDITIONAL"));
                     // The prefix must equal a project table name exactly, including case.
                     // Otherwise the table stays Other with no RelatedName.
                     if (projectTables.Contains(relName))
                     {
-                        agd.RelatedName = relName;
-                        if (agd.RelatedName == "Rooms")
-                            agd.Type = DalrafenTable.TableTypeEnum.Room;
+                        table.RelatedName = relName;
+                        if (table.RelatedName == "Rooms")
+                            table.Type = DalrafenTable.TableTypeEnum.Room;
                         else
                         {
                             // TYPE is looked for in the additional table name, not the related
                             // name.
-                            if (agd.Name.ToUpper().Contains("TYPE"))
-                                agd.Type = DalrafenTable.TableTypeEnum.GenericType;
-                            else agd.Type = DalrafenTable.TableTypeEnum.GenericInstance;
+                            if (table.Name.ToUpper().Contains("TYPE"))
+                                table.Type = DalrafenTable.TableTypeEnum.GenericType;
+                            else table.Type = DalrafenTable.TableTypeEnum.GenericInstance;
                         }
                     }
                 }

@@ -254,29 +254,29 @@ namespace DalrafenDataEditor
         /// majority of the types are covered.</remarks>
         private static SqlDbType getDBType(Type theType)
         {
-            SqlParameter p1;
+            SqlParameter parameter;
             TypeConverter tc;
-            p1 = new SqlParameter();
-            tc = TypeDescriptor.GetConverter(p1.DbType);
+            parameter = new SqlParameter();
+            tc = TypeDescriptor.GetConverter(parameter.DbType);
             // The type name is parsed as a DbType member, so Int32 gives Int and Guid gives
             // UniqueIdentifier. Names with no member, such as Byte[], fail and keep the default
             // NVarChar.
             if (tc.CanConvertFrom(theType))
             {
-                p1.DbType = (DbType)tc.ConvertFrom(theType.Name);
+                parameter.DbType = (DbType)tc.ConvertFrom(theType.Name);
             }
             else
             {
                 try
                 {
-                    p1.DbType = (DbType)tc.ConvertFrom(theType.Name);
+                    parameter.DbType = (DbType)tc.ConvertFrom(theType.Name);
                 }
                 catch (Exception)
                 {
-                    //Do Nothing will return p1 which is nvarchar
+                    //Do Nothing will return parameter which is nvarchar
                 }
             }
-            return p1.SqlDbType;
+            return parameter.SqlDbType;
         }
 
         #endregion
