@@ -275,7 +275,7 @@ namespace Dalrafen.TaskUtility
             try
             {
                 _context.DatabaseExists();
-                var project = _context.Projects.FirstOrDefault();
+                _context.Projects.FirstOrDefault();
             } 
             catch (Exception ex)
             {
