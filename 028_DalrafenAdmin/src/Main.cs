@@ -196,9 +196,9 @@ namespace DalrafenAdmin
                 // exits 0.
                 Console.WriteLine("Found " + lst.Count + " Task Server(s):");
                 Console.WriteLine("{0,-4} {1,-16} {2, -25} {3, -16} {4}","Id","Server","ProcType","Version","IsPaused");
-                foreach (var c in lst)
+                foreach (var ts in lst)
                 {
-                    Console.WriteLine("{0,-4} {1,-16} {2, -25} {3, -16} {4}", c.Id, c.ServerName, c.ProcessorType, c.Version, c.Paused);
+                    Console.WriteLine("{0,-4} {1,-16} {2, -25} {3, -16} {4}", ts.Id, ts.ServerName, ts.ProcessorType, ts.Version, ts.Paused);
                 }
                 // Waits for a key press before exiting, so an unattended run blocks here. Pause
                 // and resume don't wait.
