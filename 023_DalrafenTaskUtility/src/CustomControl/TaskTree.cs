@@ -109,9 +109,9 @@ namespace Dalrafen.TaskUtility.CustomControl
                             var key = prj.Office == null ? "(None)" : prj.Office.Name;
                             if (!officeNodes.ContainsKey(key))
                             {
-                                var temp = _root.Nodes.Add(key);
-                                temp.Tag = prj.Office;
-                                officeNodes.Add(key, temp);
+                                var officeNode = _root.Nodes.Add(key);
+                                officeNode.Tag = prj.Office;
+                                officeNodes.Add(key, officeNode);
                             }
                             var prjNode = officeNodes[key].Nodes.Add(prj.Name);
                             prjNode.Tag = prj;
