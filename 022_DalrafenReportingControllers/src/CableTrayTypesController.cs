@@ -2,11 +2,13 @@ using AdministratorConsole.Core.Models.DB.Reporting;
 using System.Web;
 using System.Web.Http;
 using log4net;
+using DalrafenReporting.Filters;
 
 namespace DalrafenReporting.Controllers
 {
     /// <summary>
     /// Feed of CableTrayTypes. The empty body leaves everything to BaseController.
+    /// Read-only reporting API for accessing cable tray types inside a Revit model
     /// </summary>
     public class CableTrayTypesController : BaseController<CableTrayTypes>
     {

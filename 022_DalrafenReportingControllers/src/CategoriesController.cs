@@ -7,6 +7,7 @@ namespace DalrafenReporting.Controllers
 {
     /// <summary>
     /// Feed of Categories. The empty body leaves everything to BaseController.
+    /// Read-only reporting API for accessing categories inside a Revit model
     /// </summary>
     public class CategoriesController : BaseController<Categories>
     {

@@ -10,6 +10,7 @@ namespace DalrafenReporting.Controllers
 {
     /// <summary>
     /// Feed of DesignOptionSets. The empty body leaves everything to BaseController.
+    /// Read-only reporting API for accessing design option sets inside a Revit model
     /// </summary>
     public class DesignOptionSetsController : BaseController<DesignOptionSets>
     {

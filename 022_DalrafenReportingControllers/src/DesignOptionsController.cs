@@ -10,6 +10,7 @@ namespace DalrafenReporting.Controllers
 {
     /// <summary>
     /// Feed of DesignOptions. All behaviour is inherited from BaseController.
+    /// Read-only reporting API for accessing design options inside a Revit model
     /// </summary>
     public class DesignOptionsController : BaseController<DesignOptions>
     {

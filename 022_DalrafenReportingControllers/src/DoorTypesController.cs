@@ -5,11 +5,13 @@ using AdministratorConsole.Core.Models.DB.Reporting;
 using System.Web;
 using System.Web.Http;
 using log4net;
+using DalrafenReporting.Filters;
 
 namespace DalrafenReporting.Controllers
 {
     /// <summary>
     /// Feed of DoorTypes. The empty body leaves everything to BaseController.
+    /// Read-only reporting API for accessing door types inside a Revit model
     /// </summary>
     public class DoorTypesController : BaseController<DoorTypes>
     {

@@ -10,6 +10,7 @@ namespace DalrafenReporting.Controllers
 {
     /// <summary>
     /// Feed of Doors. All behaviour is inherited from BaseController.
+    /// Read-only reporting API for accessing doors inside a Revit model
     /// </summary>
     public class DoorsController : BaseController<Doors>
     {

@@ -8,6 +8,7 @@ namespace DalrafenReporting.Controllers
 {
     /// <summary>
     /// Feed of ElectricalEquipment. All behaviour is inherited from BaseController.
+    /// Read-only reporting API for accessing electrical equipment inside a Revit model
     /// </summary>
     public class ElectricalEquipmentController : BaseController<ElectricalEquipment>
     {

@@ -8,6 +8,7 @@ namespace DalrafenReporting.Controllers
 {
     /// <summary>
     /// Feed of Family. The empty body leaves everything to BaseController.
+    /// Read-only reporting API for accessing families inside a Revit model
     /// </summary>
     public class FamilyController : BaseController<Family>
     {

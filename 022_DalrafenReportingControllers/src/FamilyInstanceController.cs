@@ -8,6 +8,7 @@ namespace DalrafenReporting.Controllers
 {
     /// <summary>
     /// Feed of FamilyInstance. All behaviour is inherited from BaseController.
+    /// Read-only reporting API for accessing family instances inside a Revit model
     /// </summary>
     public class FamilyInstanceController : BaseController<FamilyInstance>
     {

@@ -13,6 +13,7 @@ namespace DalrafenReporting.Controllers
     /// <summary>
     /// Feed of GlobalParameters. The empty body means every part of its behaviour comes from
     /// BaseController.
+    /// Read-only reporting API for accessing global parameters inside a Revit model
     /// </summary>
     public class GlobalParametersController : BaseController<GlobalParameters>
     {

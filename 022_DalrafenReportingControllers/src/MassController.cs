@@ -8,6 +8,7 @@ namespace DalrafenReporting.Controllers
 {
     /// <summary>
     /// Feed of Mass. The empty body leaves everything to BaseController.
+    /// Read-only reporting API for accessing mass inside a Revit model
     /// </summary>
     public class MassController : BaseController<Mass>
     {

@@ -10,6 +10,7 @@ namespace DalrafenReporting.Controllers
 {
     /// <summary>
     /// Feed of MechanicalEquipment. The empty body leaves everything to BaseController.
+    /// Read-only reporting API for accessing mechanical equipment inside a Revit model
     /// </summary>
     public class MechanicalEquipmentController : BaseController<MechanicalEquipment>
     {

@@ -10,6 +10,7 @@ namespace DalrafenReporting.Controllers
 {
     /// <summary>
     /// Feed of MechanicalEquipmentTypes. All of its behaviour is inherited from BaseController.
+    /// Read-only reporting API for accessing mechanical equipment types inside a Revit model
     /// </summary>
     public class MechanicalEquipmentTypesController : BaseController<MechanicalEquipmentTypes>
     {

@@ -2,11 +2,13 @@ using AdministratorConsole.Core.Models.DB.Reporting;
 using System.Web;
 using System.Web.Http;
 using log4net;
+using DalrafenReporting.Filters;
 
 namespace DalrafenReporting.Controllers
 {
     /// <summary>
     /// Feed of Pipes. All behaviour is inherited from BaseController.
+    /// Read-only reporting API for accessing pipes inside a Revit model
     /// </summary>
     public class PipesController : BaseController<Pipes>
     {

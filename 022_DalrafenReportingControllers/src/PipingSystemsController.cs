@@ -5,11 +5,13 @@ using AdministratorConsole.Core.Models.DB.Reporting;
 using System.Web;
 using System.Web.Http;
 using log4net;
+using DalrafenReporting.Filters;
 
 namespace DalrafenReporting.Controllers
 {
     /// <summary>
     /// Feed of PipingSystems. All behaviour is inherited from BaseController.
+    /// Read-only reporting API for accessing pipe systems inside a Revit model
     /// </summary>
     public class PipingSystemsController : BaseController<PipingSystems>
     {

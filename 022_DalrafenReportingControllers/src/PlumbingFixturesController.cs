@@ -2,11 +2,13 @@ using AdministratorConsole.Core.Models.DB.Reporting;
 using System.Web;
 using System.Web.Http;
 using log4net;
+using DalrafenReporting.Filters;
 
 namespace DalrafenReporting.Controllers
 {
     /// <summary>
     /// Feed of PlumbingFixtures. The empty body leaves everything to BaseController.
+    /// Read-only reporting API for accessing plumbing fixtures inside a Revit model
     /// </summary>
     public class PlumbingFixturesController : BaseController<PlumbingFixtures>
     {

@@ -7,6 +7,7 @@ namespace DalrafenReporting.Controllers
 {
     /// <summary>
     /// Feed of ProjectInformation. The empty body leaves everything to BaseController.
+    /// Read-only reporting API for accessing project information inside a Revit model
     /// </summary>
     public class ProjectInformationController : BaseController<ProjectInformation>
     {
