@@ -26,15 +26,15 @@ namespace CentralServerWebServices
             if (!LicensingHelper.LicenseAvailable)
             {
                 _Log.Info("A valid Dalrafen license is unavailable");
-                SoapException soapEx1 = new SoapException("A valid Dalrafen license is unavailable", new XmlQualifiedName("InvalidLicense"));
-                throw soapEx1;
+                SoapException soapEx = new SoapException("A valid Dalrafen license is unavailable", new XmlQualifiedName("InvalidLicense"));
+                throw soapEx;
             }
 
             if (!SecurityHelper.SecurityTokenValid(DalrafenServiceHeader.UserName, DalrafenServiceHeader.MachineName, DalrafenServiceHeader.Token))
             {
                 _Log.Info("Invalid security token received");
-                SoapException soapEx1 = new SoapException("Invalid security token", new XmlQualifiedName("InvalidToken"));
-                throw soapEx1;
+                SoapException soapEx = new SoapException("Invalid security token", new XmlQualifiedName("InvalidToken"));
+                throw soapEx;
             }
 
             try
@@ -87,8 +87,8 @@ namespace CentralServerWebServices
                 else 
                 {
                     _Log.Info("Unable to load Revit user: " );
-                    SoapException soapEx1 = new SoapException("Unable to load Revit user: " + DalrafenServiceHeader.UserName, new XmlQualifiedName("InvalidUser"));
-                    throw soapEx1;
+                    SoapException soapEx = new SoapException("Unable to load Revit user: " + DalrafenServiceHeader.UserName, new XmlQualifiedName("InvalidUser"));
+                    throw soapEx;
                 }
             }
             catch (Exception ex)
@@ -112,15 +112,15 @@ namespace CentralServerWebServices
             if (!LicensingHelper.LicenseAvailable)
             {
                 _Log.Info("A valid Dalrafen license is unavailable");
-                SoapException soapEx1 = new SoapException("A valid Dalrafen license is unavailable", new XmlQualifiedName("InvalidLicense"));
-                throw soapEx1;
+                SoapException soapEx = new SoapException("A valid Dalrafen license is unavailable", new XmlQualifiedName("InvalidLicense"));
+                throw soapEx;
             }
 
             if (!SecurityHelper.SecurityTokenValid(DalrafenServiceHeader.UserName, DalrafenServiceHeader.MachineName, DalrafenServiceHeader.Token))
             {
                 _Log.Info("Invalid security token received");
-                SoapException soapEx1 = new SoapException("Invalid security token", new XmlQualifiedName("InvalidToken"));
-                throw soapEx1;
+                SoapException soapEx = new SoapException("Invalid security token", new XmlQualifiedName("InvalidToken"));
+                throw soapEx;
             }
 
             try
@@ -159,8 +159,8 @@ namespace CentralServerWebServices
                 else
                 {
                     _Log.Info("Unable to load Revit user");
-                    SoapException soapEx1 = new SoapException("Unable to load Revit user", new XmlQualifiedName("InvalidUser"));
-                    throw soapEx1;
+                    SoapException soapEx = new SoapException("Unable to load Revit user", new XmlQualifiedName("InvalidUser"));
+                    throw soapEx;
                 }
             }
             catch (Exception ex)
@@ -232,15 +232,15 @@ namespace CentralServerWebServices
             if (!LicensingHelper.LicenseAvailable)
             {
                 _Log.Info("A valid Dalrafen license is unavailable");
-                SoapException soapEx1 = new SoapException("A valid Dalrafen license is unavailable", new XmlQualifiedName("InvalidLicense"));
-                throw soapEx1;
+                SoapException soapEx = new SoapException("A valid Dalrafen license is unavailable", new XmlQualifiedName("InvalidLicense"));
+                throw soapEx;
             }
 
             if (!SecurityHelper.SecurityTokenValid(DalrafenServiceHeader.UserName, DalrafenServiceHeader.MachineName, DalrafenServiceHeader.Token))
             {
                 _Log.Info("Invalid security token received");
-                SoapException soapEx1 = new SoapException("Invalid security token", new XmlQualifiedName("InvalidToken"));
-                throw soapEx1;
+                SoapException soapEx = new SoapException("Invalid security token", new XmlQualifiedName("InvalidToken"));
+                throw soapEx;
             }
 
             try
@@ -294,8 +294,8 @@ namespace CentralServerWebServices
                 else
                 {
                     _Log.Info("Unable to load Revit user");
-                    SoapException soapEx1 = new SoapException("Unable to load Revit user", new XmlQualifiedName("InvalidUser"));
-                    throw soapEx1;
+                    SoapException soapEx = new SoapException("Unable to load Revit user", new XmlQualifiedName("InvalidUser"));
+                    throw soapEx;
                 }
             }
             catch (Exception ex)
@@ -319,15 +319,15 @@ namespace CentralServerWebServices
             if (!LicensingHelper.LicenseAvailable)
             {
                 _Log.Info("A valid Dalrafen license is unavailable");
-                SoapException soapEx1 = new SoapException("A valid Dalrafen license is unavailable", new XmlQualifiedName("InvalidLicense"));
-                throw soapEx1;
+                SoapException soapEx = new SoapException("A valid Dalrafen license is unavailable", new XmlQualifiedName("InvalidLicense"));
+                throw soapEx;
             }
 
             if (!SecurityHelper.SecurityTokenValid(DalrafenServiceHeader.UserName, DalrafenServiceHeader.MachineName, DalrafenServiceHeader.Token))
             {
                 _Log.Info("Invalid security token received");
-                SoapException soapEx1 = new SoapException("Invalid security token", new XmlQualifiedName("InvalidToken"));
-                throw soapEx1;
+                SoapException soapEx = new SoapException("Invalid security token", new XmlQualifiedName("InvalidToken"));
+                throw soapEx;
             }
 
             try

@@ -85,17 +85,17 @@ namespace CentralServerWebServices.Helpers
 
       _Log.Info("====> Creating new project: " + addProjectDetails.Name);
 
-      RevitUser user1 = null;
+      RevitUser creatingUser = null;
       // "API" never goes through the user lookup and is given the placeholder id -1, which is
       // passed on as the creating user's id.
       if (user == "API")
       {
         //this is a user account created by Dynamo.  
-        user1 = new RevitUser { Id = -1, Firstname = "API", Lastname = "User" };
+        creatingUser = new RevitUser { Id = -1, Firstname = "API", Lastname = "User" };
       }
       else
       {
-        user1 = userService.GetUserByUserName(user);
+        creatingUser = userService.GetUserByUserName(user);
       }
 
       var projectSettings = new Dictionary<string, string>();
@@ -250,9 +250,9 @@ namespace CentralServerWebServices.Helpers
 
           break;
       }
-      // user1 must not be null here. A user name that the lookup does not find fails at this
+      // creatingUser must not be null here. A user name that the lookup does not find fails at this
       // point, after the settings have been built.
-      string externalId = projectService.InsertNewProject(user1.Id, addProjectDetails.Name, addProjectDetails.Number, addProjectDetails.Office, addProjectDetails.Address,
+      string externalId = projectService.InsertNewProject(creatingUser.Id, addProjectDetails.Name, addProjectDetails.Number, addProjectDetails.Office, addProjectDetails.Address,
           addProjectDetails.IsSecure,
           addProjectDetails.ProjectType, projectSettings, Settings.Default.PasswordAppend, false, Settings.Default.DatabaseNameTemplate, addProjectDetails.RemoteMonitored, addProjectDetails.RemoteMachine);
 
