@@ -48,14 +48,14 @@ namespace DalrafenReporting.Controllers
 
             if (!string.IsNullOrEmpty(accessKey))
             {
-                var userInfo = _externalAccessKeyService.GetExternalAccessKey(accessKey);
-                if (userInfo != null)
+                var accessKeyObj = _externalAccessKeyService.GetExternalAccessKey(accessKey);
+                if (accessKeyObj != null)
                 {
                     _Log.Debug("Retrieved ExternalAccessKey");
                     // Determine which report the access key is for
-                    if (userInfo.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase))
+                    if (accessKeyObj.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase))
                     {
-                        ExternalKey externalAccessKey = new ExternalKey(userInfo);
+                        ExternalKey externalAccessKey = new ExternalKey(accessKeyObj);
                         Project project = externalAccessKey.Project;
                         if (project != null)
                         {
@@ -89,7 +89,7 @@ namespace DalrafenReporting.Controllers
                     }
                     else
                     {
-                        _Log.Info("The selected report type is not valid: " + userInfo.ResourceName);
+                        _Log.Info("The selected report type is not valid: " + accessKeyObj.ResourceName);
                         return new List<AreaScheme>().AsQueryable();
                     }
                 }
@@ -118,14 +118,14 @@ namespace DalrafenReporting.Controllers
 
             if (!string.IsNullOrEmpty(accessKey))
             {
-                var userInfo = _externalAccessKeyService.GetExternalAccessKey(accessKey);
-                if (userInfo != null)
+                var accessKeyObj = _externalAccessKeyService.GetExternalAccessKey(accessKey);
+                if (accessKeyObj != null)
                 {
                     _Log.Debug("Retrieved ExternalAccessKey");
                     // Determine which report the access key is for
-                    if (userInfo.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase) || userInfo.ResourceName.Equals("ProjectTable", StringComparison.OrdinalIgnoreCase))
+                    if (accessKeyObj.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase) || accessKeyObj.ResourceName.Equals("ProjectTable", StringComparison.OrdinalIgnoreCase))
                     {
-                        ExternalKey externalAccessKey = new ExternalKey(userInfo);
+                        ExternalKey externalAccessKey = new ExternalKey(accessKeyObj);
                         Project project = externalAccessKey.Project;
                         if (project != null)
                         {
@@ -155,7 +155,7 @@ namespace DalrafenReporting.Controllers
                     }
                     else
                     {
-                        _Log.Info("The selected report type is not valid: " + userInfo.ResourceName);
+                        _Log.Info("The selected report type is not valid: " + accessKeyObj.ResourceName);
                         return SingleResult.Create(new List<AreaScheme>().AsQueryable());
                     }
                 }

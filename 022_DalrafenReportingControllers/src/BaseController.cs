@@ -48,9 +48,9 @@ namespace DalrafenReporting.Controllers
                 return result.AsQueryable();
             }
 
-            var userInfo = _externalAccessKeyService.GetExternalAccessKey(accessKey);
+            var accessKeyObj = _externalAccessKeyService.GetExternalAccessKey(accessKey);
             // The key's project is resolved here. A key with no project gives an empty result.
-            ExternalKey externalAccessKey = new ExternalKey(userInfo);
+            ExternalKey externalAccessKey = new ExternalKey(accessKeyObj);
             Project project = externalAccessKey.Project;
             if (project == null)
             {
@@ -89,8 +89,8 @@ namespace DalrafenReporting.Controllers
                 return SingleResult.Create(new List<T>().AsQueryable());
             }
 
-            var userInfo = _externalAccessKeyService.GetExternalAccessKey(accessKey);
-            ExternalKey externalAccessKey = new ExternalKey(userInfo);
+            var accessKeyObj = _externalAccessKeyService.GetExternalAccessKey(accessKey);
+            ExternalKey externalAccessKey = new ExternalKey(accessKeyObj);
             Project project = externalAccessKey.Project;
             if (project == null)
             {

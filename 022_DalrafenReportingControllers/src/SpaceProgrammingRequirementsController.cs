@@ -189,17 +189,17 @@ namespace DalrafenReporting.Controllers
 
             if (!string.IsNullOrEmpty(accessKey))
             {
-                ExternalAccessKey key2 = _externalAccessKeyService.GetExternalAccessKey(accessKey);
+                ExternalAccessKey externalAccessKey = _externalAccessKeyService.GetExternalAccessKey(accessKey);
 
-                if (key2 != null)
+                if (externalAccessKey != null)
                 {
                     _Log.Debug("Retrieved ExternalAccessKey");
 
                     // The single-item endpoint checks for "ProjectDatabase" like the list
                     // endpoint; any other resource gets an empty result.
-                    if (key2.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase))
+                    if (externalAccessKey.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase))
                     {
-                        ExternalKey externalKey = new ExternalKey(key2);
+                        ExternalKey externalKey = new ExternalKey(externalAccessKey);
                         Project project = externalKey.Project;
 
                         if (project != null)
@@ -253,7 +253,7 @@ namespace DalrafenReporting.Controllers
                         return SingleResult.Create(new List<SpaceProgRequirement>().AsQueryable());
                     }
 
-                    _Log.Info($"The selected report type is not valid: {key2.ResourceName }");
+                    _Log.Info($"The selected report type is not valid: {externalAccessKey.ResourceName }");
 
                     return SingleResult.Create(new List<SpaceProgRequirement>().AsQueryable());
                 }

@@ -58,18 +58,18 @@ namespace DalrafenReporting.Controllers
             // in the next one, so they must stay in this order.
             if (!string.IsNullOrEmpty(accessKey))
             {
-                var retVal = _externalAccessKeyService.GetExternalAccessKey(accessKey);
-                if (retVal != null)
+                var accessKeyObj = _externalAccessKeyService.GetExternalAccessKey(accessKey);
+                if (accessKeyObj != null)
                 {
                     _Log.Debug("Retrieved ExternalAccessKey");
                     // The collection action accepts only keys whose resource is "ProjectDatabase"
                     // (case-insensitive). Keys for any other resource, including "ProjectTable",
                     // fall through to an empty result.
-                    if (retVal.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase))
+                    if (accessKeyObj.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase))
                     {
                         // The project is read through ExternalKey. A null result, or one that is
                         // not a Project, is treated as "project not found".
-                        var extKey = new ExternalKey(retVal);
+                        var extKey = new ExternalKey(accessKeyObj);
                         Project p = extKey.Project as Project;
 
                         if (p != null)
@@ -100,7 +100,7 @@ namespace DalrafenReporting.Controllers
                     }
                     else
                     {
-                        _Log.Info("The selected resource type is not valid: " + retVal.ResourceName);
+                        _Log.Info("The selected resource type is not valid: " + accessKeyObj.ResourceName);
                         return new List<SpaceProgScenario>().AsQueryable();
                     }
                 }
@@ -131,15 +131,15 @@ namespace DalrafenReporting.Controllers
 
             if (!string.IsNullOrEmpty(accessKey))
             {
-                var retVal = _externalAccessKeyService.GetExternalAccessKey(accessKey);
-                if (retVal != null)
+                var accessKeyObj = _externalAccessKeyService.GetExternalAccessKey(accessKey);
+                if (accessKeyObj != null)
                 {
                     _Log.Debug("Retrieved ExternalAccessKey");
                     // The single-record action, like the collection action, accepts only keys
                     // whose resource is "ProjectDatabase" (case-insensitive).
-                    if (retVal.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase))
+                    if (accessKeyObj.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase))
                     {
-                        var extKey = new ExternalKey(retVal);
+                        var extKey = new ExternalKey(accessKeyObj);
                         Project p = extKey.Project as Project;
                         if (p != null)
                         {
@@ -186,7 +186,7 @@ namespace DalrafenReporting.Controllers
                     }
                     else
                     {
-                        _Log.Info("The selected report type is not valid: " + retVal.ResourceName);
+                        _Log.Info("The selected report type is not valid: " + accessKeyObj.ResourceName);
                         return SingleResult.Create(new List<SpaceProgScenario>().AsQueryable());
                     }
                 }
@@ -241,13 +241,13 @@ namespace DalrafenReporting.Controllers
 
             if (!string.IsNullOrEmpty(accessKey))
             {
-                var retVal = _externalAccessKeyService.GetExternalAccessKey(accessKey);
-                if (retVal != null)
+                var accessKeyObj = _externalAccessKeyService.GetExternalAccessKey(accessKey);
+                if (accessKeyObj != null)
                 {
                     _Log.Debug("Retrieved ExternalAccessKey");
-                    if (retVal.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase))
+                    if (accessKeyObj.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase))
                     {
-                        var extKey = new ExternalKey(retVal);
+                        var extKey = new ExternalKey(accessKeyObj);
                         Project p = extKey.Project as Project;
 
                         if (p != null)
@@ -278,7 +278,7 @@ namespace DalrafenReporting.Controllers
                     }
                     else
                     {
-                        _Log.Info("The selected report type is not valid: " + retVal.ResourceName);
+                        _Log.Info("The selected report type is not valid: " + accessKeyObj.ResourceName);
                         return new List<Space>().AsQueryable();
                     }
                 }
@@ -307,15 +307,15 @@ namespace DalrafenReporting.Controllers
 
             if (!string.IsNullOrEmpty(accessKey))
             {
-                var retVal = _externalAccessKeyService.GetExternalAccessKey(accessKey);
-                if (retVal != null)
+                var accessKeyObj = _externalAccessKeyService.GetExternalAccessKey(accessKey);
+                if (accessKeyObj != null)
                 {
                     _Log.Debug("Retrieved ExternalAccessKey");
                     // As with scenarios, only "ProjectDatabase" keys reach the single-record
                     // query, as for the collection action.
-                    if (retVal.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase))
+                    if (accessKeyObj.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase))
                     {
-                        var extKey = new ExternalKey(retVal);
+                        var extKey = new ExternalKey(accessKeyObj);
                         Project p = extKey.Project as Project;
                         if (p != null)
                         {
@@ -352,7 +352,7 @@ namespace DalrafenReporting.Controllers
                     }
                     else
                     {
-                        _Log.Info("The selected report type is not valid: " + retVal.ResourceName);
+                        _Log.Info("The selected report type is not valid: " + accessKeyObj.ResourceName);
                         return SingleResult.Create(new List<Space>().AsQueryable());
                     }
                 }
@@ -403,13 +403,13 @@ namespace DalrafenReporting.Controllers
 
             if (!string.IsNullOrEmpty(accessKey))
             {
-                var retVal = _externalAccessKeyService.GetExternalAccessKey(accessKey);
-                if (retVal != null)
+                var accessKeyObj = _externalAccessKeyService.GetExternalAccessKey(accessKey);
+                if (accessKeyObj != null)
                 {
                     _Log.Debug("Retrieved ExternalAccessKey");
-                    if (retVal.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase))
+                    if (accessKeyObj.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase))
                     {
-                        var extKey = new ExternalKey(retVal);
+                        var extKey = new ExternalKey(accessKeyObj);
                         Project p = extKey.Project as Project;
 
                         if (p != null)
@@ -442,7 +442,7 @@ namespace DalrafenReporting.Controllers
                     }
                     else
                     {
-                        _Log.Info("The selected report type is not valid: " + retVal.ResourceName);
+                        _Log.Info("The selected report type is not valid: " + accessKeyObj.ResourceName);
                         return new List<Room>().AsQueryable();
                     }
                 }
@@ -471,15 +471,15 @@ namespace DalrafenReporting.Controllers
 
             if (!string.IsNullOrEmpty(accessKey))
             {
-                var retVal = _externalAccessKeyService.GetExternalAccessKey(accessKey);
-                if (retVal != null)
+                var accessKeyObj = _externalAccessKeyService.GetExternalAccessKey(accessKey);
+                if (accessKeyObj != null)
                 {
                     _Log.Debug("Retrieved ExternalAccessKey");
                     // Only "ProjectDatabase" keys are accepted for a single room, matching the
                     // other actions.
-                    if (retVal.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase))
+                    if (accessKeyObj.ResourceName.Equals("ProjectDatabase", StringComparison.OrdinalIgnoreCase))
                     {
-                        var extKey = new ExternalKey(retVal);
+                        var extKey = new ExternalKey(accessKeyObj);
                         Project p = extKey.Project as Project;
                         if (p != null)
                         {
@@ -516,7 +516,7 @@ namespace DalrafenReporting.Controllers
                     }
                     else
                     {
-                        _Log.Info("The selected report type is not valid: " + retVal.ResourceName);
+                        _Log.Info("The selected report type is not valid: " + accessKeyObj.ResourceName);
                         return SingleResult.Create(new List<Room>().AsQueryable());
                     }
                 }
