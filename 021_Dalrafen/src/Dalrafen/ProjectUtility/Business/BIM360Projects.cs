@@ -143,18 +143,18 @@ internal class BIM360Projects : IFolders
       // in a nameless folder keyed "/".
       var list = file.FolderPath.Split( new char[] { '\\', '/' } ).ToList();
       var completePath = "";
-      Folder lastonone = f;
+      Folder parentFolder = f;
       foreach (var part in list)
         {
         completePath = completePath + "/" + part;
         if (!structure.ContainsKey( completePath ))
           {
-          var newFolder = new Folder { Name = part, FullName = completePath, Parent = lastonone };
+          var newFolder = new Folder { Name = part, FullName = completePath, Parent = parentFolder };
           newFolder.Contents = Folder.ContentsEnum.ChildContainsModels;
-          lastonone.Children.Add( newFolder );
+          parentFolder.Children.Add( newFolder );
           structure[ completePath ] = newFolder;
           }
-        lastonone = structure[ completePath ];
+        parentFolder = structure[ completePath ];
         }
 
       // After the inner loop, completePath is the file's deepest folder, so only that folder is
