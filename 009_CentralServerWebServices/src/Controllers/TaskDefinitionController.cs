@@ -55,7 +55,7 @@ namespace CentralServerWebServices.Controllers
                 }
 
 
-                return Request.CreateResponse(HttpStatusCode.OK, (List<WebTaskDefinition>)webTasks);
+                return Request.CreateResponse(HttpStatusCode.OK, webTasks);
             }
             catch (Exception ex)
             {
@@ -82,7 +82,7 @@ namespace CentralServerWebServices.Controllers
 
                 WebTaskDefinition webTaskDef = webTaskDefFromTaskSchedule(taskSchedule, project);
 
-                return Request.CreateResponse(HttpStatusCode.OK, (WebTaskDefinition)webTaskDef);
+                return Request.CreateResponse(HttpStatusCode.OK, webTaskDef);
 
             }
             catch (Exception ex)
