@@ -675,10 +675,8 @@ namespace CentralServerWebServices
 
         private List<AdministratorConsole.Core.Models.DB.RevitServerModelPublished> GetRevitServerModelPublicsByProjectId(int projectId, string databaseConnectionString, string projectConnectionString)
         {
-            List<AdministratorConsole.Core.Models.DB.RevitServerModelPublished> revitModelPublics = new List<AdministratorConsole.Core.Models.DB.RevitServerModelPublished>();
             var revitModelPublicService = new RevitServerModelPublishedService(databaseConnectionString, projectConnectionString);
-            revitModelPublics = revitModelPublicService.GetByProjectId(projectId);
-            return revitModelPublics;
+            return revitModelPublicService.GetByProjectId(projectId);
         }
 
         private bool IsLiveModel(Project project)

@@ -592,8 +592,7 @@ namespace CentralServerWebServices
                     {
                         
                         _Log.Info("GetProjectModelTaskSchedules: Found: " + projectIdentifier + " is from project: " + project.Name);
-                        WebTaskSchedule[] scheds = this.GetProjectTasks(revitUser, project);
-                        return scheds;
+                        return this.GetProjectTasks(revitUser, project);
                     }
                     else
                     {
@@ -608,8 +607,7 @@ namespace CentralServerWebServices
                             if (project != null)
                             {
                                 _Log.Info("GetProjectModelTaskSchedules: Fallback Found: " + projectIdentifier + " is from project: " + project.Name);
-                                WebTaskSchedule[] scheds = this.GetProjectTasks(revitUser, project);
-                                return scheds;
+                                return this.GetProjectTasks(revitUser, project);
                             }
                         }
 

@@ -479,13 +479,12 @@ namespace Dalrafen.ProjectUtility.Business
         {
             // The search text is escaped so regex metacharacters match literally. "$" is doubled
             // so the replacement is not read as a substitution group.
-            string result = Regex.Replace(
+            return Regex.Replace(
                 input,
                 Regex.Escape(search),
                 replacement.Replace("$", "$$"),
                 RegexOptions.IgnoreCase
             );
-            return result;
         }
 
         /// <summary>
