@@ -33,7 +33,7 @@ namespace CentralServerWebServices
         private static readonly ILog _Log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
         private string _smtpServer;
-        private string _stmpPort;
+        private string _smtpPort;
         private string _emailTemplateFolder;
 
         public DalrafenServiceHeader DalrafenServiceHeader;
@@ -297,17 +297,17 @@ namespace CentralServerWebServices
                 return this._smtpServer;
             }
         }
-        public string StmpPort
+        public string SmtpPort
         {
             get
             {
                 //this is to prevent the database from being called on every invoke as it never changes
-                if (this._stmpPort == null)
+                if (this._smtpPort == null)
                 {
-                    this._stmpPort = SystemSettingsHelper.GetSystemSetting(DatabaseConnectionStrings.DatabaseConnectionString, "Smtp Port").TrimEnd('\\') + '\\';
+                    this._smtpPort = SystemSettingsHelper.GetSystemSetting(DatabaseConnectionStrings.DatabaseConnectionString, "Smtp Port").TrimEnd('\\') + '\\';
                 }
 
-                return this._stmpPort;
+                return this._smtpPort;
             }
         }
         public string EmailTemplateFolder
