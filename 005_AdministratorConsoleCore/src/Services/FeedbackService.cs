@@ -17,7 +17,7 @@ namespace AdministratorConsole.Core.Services
         #region Public Static
         public static void SendFeedback(string dalrafenVersion, string feedbackFrom, string type, string SenderName, string feedback)
         {
-            FeedbackService._Log.Info((object)"Sending Diagnostic Info to VelbeDor...");
+            FeedbackService._Log.Info("Sending Diagnostic Info to VelbeDor...");
             try
             {
                 CERService.CustomerErrorReportingSoapClient reportingSoapClient = ClientFactory.CreateCERService();
@@ -42,7 +42,7 @@ namespace AdministratorConsole.Core.Services
             catch (Exception ex)
             {
                 // The log entry includes the full feedback text and sender name, but not the type.
-                FeedbackService._Log.Error((object)("SendFeedback(" + dalrafenVersion + ", " + feedbackFrom + ", " + SenderName + ", " + feedback + "): Error sending feedback"), ex);
+                FeedbackService._Log.Error("SendFeedback(" + dalrafenVersion + ", " + feedbackFrom + ", " + SenderName + ", " + feedback + "): Error sending feedback", ex);
             }
         }
         #endregion

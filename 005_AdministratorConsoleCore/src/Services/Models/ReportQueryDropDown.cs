@@ -16,7 +16,7 @@ namespace AdministratorConsole.Core.Services.Models
             // list keeps any earlier result or stays null.
             if (this.SourceQuery != null && this.SourceQuery.Trim().Length > 0)
             {
-                this.SelectData = DatabaseHelper.ExecuteGetQuery(connectionString, this.SourceQuery, true, (IDictionary<string, object>)null, false);
+                this.SelectData = DatabaseHelper.ExecuteGetQuery(connectionString, this.SourceQuery, true, null, false);
             }
         }
 
