@@ -21,10 +21,8 @@ namespace AdministratorConsole.Core.Services
             try
             {
                 CERService.CustomerErrorReportingSoapClient reportingSoapClient = ClientFactory.CreateCERService();
-                CERService.ArrayOfString arrayOfString1 = new CERService.ArrayOfString();
-                CERService.ArrayOfString arrayOfString2 = new CERService.ArrayOfString();
-                CERService.ArrayOfString errors = arrayOfString1;
-                CERService.ArrayOfString causes = arrayOfString2;
+                CERService.ArrayOfString errors = new CERService.ArrayOfString();
+                CERService.ArrayOfString causes = new CERService.ArrayOfString();
                 errors.AddRange(new string[0]);
                 causes.AddRange(new string[0]);
                 CERService.FeedbackTypeEnum feedbackType = CERService.FeedbackTypeEnum.GeneralComment;
