@@ -110,7 +110,7 @@ namespace AdministratorConsole.Core.DataAccess
 			IList<AssignedProjectPluginSetting> assignedProjectPluginSettings = new List<AssignedProjectPluginSetting>();
 			try
 			{
-				assignedProjectPluginSettings = _dbContext.AssignedProjectPluginSettings.Where(aw => aw.ProjectId == projectId && aw.Type.ToLower() == projectType.ToLower()).ToList();
+				assignedProjectPluginSettings = _dbContext.AssignedProjectPluginSettings.Where(setting => setting.ProjectId == projectId && setting.Type.ToLower() == projectType.ToLower()).ToList();
 			}
 			catch (Exception ex)
 			{
@@ -139,7 +139,7 @@ namespace AdministratorConsole.Core.DataAccess
 			IList<AssignedProjectPluginSetting> assignedProjectPluginSettings = new List<AssignedProjectPluginSetting>();
 			try
 			{
-				assignedProjectPluginSettings = _dbContext.AssignedProjectPluginSettings.Where(aw => aw.ProjectId == projectId).ToList();
+				assignedProjectPluginSettings = _dbContext.AssignedProjectPluginSettings.Where(setting => setting.ProjectId == projectId).ToList();
 			}
 			catch (Exception ex)
 			{

@@ -29,7 +29,7 @@ namespace AdministratorConsole.Core.DataAccess
 			{
 				// Returns null both when the key is absent and when the row is older than since,
 				// so callers cannot tell the two apart.
-				var foundRow = this._dbContext.KeyValueStores.FirstOrDefault(ug => ug.Key == key);
+				var foundRow = this._dbContext.KeyValueStores.FirstOrDefault(kv => kv.Key == key);
 				if (since != null && foundRow != null)
 				{
 					var lastUpdated = foundRow.DateLastUpdated;
@@ -55,7 +55,7 @@ namespace AdministratorConsole.Core.DataAccess
 			{
 				// Update path: an existing key keeps its row and gets a fresh UTC timestamp, so a
 				// later Get with since sees it.
-				var foundRow = this._dbContext.KeyValueStores.FirstOrDefault(ug => ug.Key == key);
+				var foundRow = this._dbContext.KeyValueStores.FirstOrDefault(kv => kv.Key == key);
 				if (foundRow != null)
 				{
 					foundRow.Value = value;

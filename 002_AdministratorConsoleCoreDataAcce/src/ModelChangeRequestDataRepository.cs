@@ -663,7 +663,7 @@ namespace AdministratorConsole.Core.DataAccess
         {
             // Deletions are only queued here. Nothing is removed until Save submits them in one
             // batch, and a project with no requests still returns true.
-            foreach (ModelChangeRequest mcr in this._dbContext.ModelChangeRequests.Where(asa => asa.ProjectId == projectId))
+            foreach (ModelChangeRequest mcr in this._dbContext.ModelChangeRequests.Where(mcr => mcr.ProjectId == projectId))
             {
                 this._dbContext.ModelChangeRequests.DeleteOnSubmit(mcr);
             }

@@ -62,7 +62,7 @@ namespace AdministratorConsole.Core.DataAccess
             {
                 // Every matching event is loaded and deleted one by one, then submitted in a
                 // single call; on failure nothing is deleted and the error is only logged.
-                foreach (var modelEvent in _dbContext.ModelEvents.Where(ot => ot.ProjectId == projectId))
+                foreach (var modelEvent in _dbContext.ModelEvents.Where(me => me.ProjectId == projectId))
                 {
                     _dbContext.ModelEvents.DeleteOnSubmit(modelEvent);
                 }

@@ -74,7 +74,7 @@ namespace AdministratorConsole.Core.DataAccess
             {
                 // SingleOrDefault throws if two rows share the Id; that is logged and treated as
                 // not found.
-                return _dbContext.OfficeFallbacks.SingleOrDefault(ug => ug.Id == officeFallbackId);
+                return _dbContext.OfficeFallbacks.SingleOrDefault(fallback => fallback.Id == officeFallbackId);
             }
             catch (Exception ex)
             {

@@ -59,7 +59,7 @@ namespace AdministratorConsole.Core.DataAccess
             {
                 // SingleOrDefault returns null when no office matches, and throws on duplicate
                 // ids, which the catch turns into a null result as well.
-                return _dbContext.Offices.SingleOrDefault(ug => ug.Id == officeId);
+                return _dbContext.Offices.SingleOrDefault(o => o.Id == officeId);
             }
             catch (Exception exc)
             {
@@ -84,7 +84,7 @@ namespace AdministratorConsole.Core.DataAccess
                 // Both sides are trimmed and lowered, so " Main " and "main" match the same
                 // office. Two names that collide this way make SingleOrDefault throw, and the
                 // result is null.
-                return _dbContext.Offices.SingleOrDefault(ug => ug.Name.Trim().ToLower() == officeName.Trim().ToLower());
+                return _dbContext.Offices.SingleOrDefault(o => o.Name.Trim().ToLower() == officeName.Trim().ToLower());
             }
             catch (Exception exc)
             {
@@ -99,7 +99,7 @@ namespace AdministratorConsole.Core.DataAccess
             {
                 // Returns every office the user is assigned to, or an empty array if none. Null
                 // means only that the query failed.
-                return _dbContext.Offices.Where(ug => ug.OfficeRevitUsers.Any(oru => oru.RevitUserId == userId)).ToArray();
+                return _dbContext.Offices.Where(o => o.OfficeRevitUsers.Any(oru => oru.RevitUserId == userId)).ToArray();
             }
             catch (Exception exc)
             {
@@ -176,7 +176,7 @@ namespace AdministratorConsole.Core.DataAccess
             Office office = null;
             try
             {
-                office = _dbContext.Offices.SingleOrDefault(ug => ug.Id == id);
+                office = _dbContext.Offices.SingleOrDefault(o => o.Id == id);
             }
             catch (Exception exc)
             {

@@ -39,7 +39,7 @@ namespace AdministratorConsole.Core.DataAccess
             {
                 // The index name is matched against TableName exactly, with no trimming or case
                 // folding in the query.
-                return _dbContext.IndexProjectValidationResults.Where(ps => ps.TableName == indexName).ToList();
+                return _dbContext.IndexProjectValidationResults.Where(result => result.TableName == indexName).ToList();
             }
             catch (Exception exc)
             {
@@ -53,7 +53,7 @@ namespace AdministratorConsole.Core.DataAccess
         {
             try
             {
-                return _dbContext.IndexProjectValidationResults.Where(ps => ps.ProjectId == projectId && ps.TableName == indexName).ToList();
+                return _dbContext.IndexProjectValidationResults.Where(result => result.ProjectId == projectId && result.TableName == indexName).ToList();
             }
             catch (Exception exc)
             {

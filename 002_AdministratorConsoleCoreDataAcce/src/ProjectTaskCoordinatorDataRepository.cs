@@ -32,7 +32,7 @@ namespace AdministratorConsole.Core.DataAccess
         {
             try
             {
-                return _dbContext.ProjectTaskCoordinators.SingleOrDefault(rou => rou.ProjectId == projectId && rou.RevitUserId == userId);
+                return _dbContext.ProjectTaskCoordinators.SingleOrDefault(ptc => ptc.ProjectId == projectId && ptc.RevitUserId == userId);
             }
             catch (Exception e)
             {

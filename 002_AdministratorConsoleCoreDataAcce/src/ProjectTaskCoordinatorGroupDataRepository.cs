@@ -34,7 +34,7 @@ namespace AdministratorConsole.Core.DataAccess
         {
             try
             {
-                return (_dbContext.ProjectTaskCoordinatorGroups.SingleOrDefault(roug => roug.ProjectId == projectId && roug.UserGroupId == groupId));
+                return (_dbContext.ProjectTaskCoordinatorGroups.SingleOrDefault(ptcg => ptcg.ProjectId == projectId && ptcg.UserGroupId == groupId));
             }
             catch (Exception e)
             {
@@ -50,7 +50,7 @@ namespace AdministratorConsole.Core.DataAccess
         {
             try
             {
-                return (_dbContext.ProjectTaskCoordinatorGroups.SingleOrDefault(roug => roug.Project.ExternalId == projectId && roug.UserGroup.ExternalId == groupId));
+                return (_dbContext.ProjectTaskCoordinatorGroups.SingleOrDefault(ptcg => ptcg.Project.ExternalId == projectId && ptcg.UserGroup.ExternalId == groupId));
             }
             catch (Exception e)
             {

@@ -90,7 +90,7 @@ namespace AdministratorConsole.Core.DataAccess
             {
                 // Returns the most recently updated processors first. On error it returns an empty
                 // list, so an empty result does not prove that no processors exist.
-                return _dbContext.TaskProcessors.OrderByDescending(taskSchedule => taskSchedule.DateLastUpdated).ToList();
+                return _dbContext.TaskProcessors.OrderByDescending(processor => processor.DateLastUpdated).ToList();
             }
             catch (Exception ex)
             {

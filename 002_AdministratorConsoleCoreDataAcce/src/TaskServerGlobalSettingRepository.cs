@@ -38,8 +38,8 @@ namespace AdministratorConsole.Core.DataAccess
                 // Returns the first match by group and name. A null argument throws in the query,
                 // which is logged and returns null.
                 settings = this._dbContext.TaskServerGlobalSettings
-                .FirstOrDefault(ps => ps.GroupName.Trim().ToLower() == categoryName.Trim().ToLower() &&
-                                    ps.Name.Trim().ToLower() == settingName.Trim().ToLower());
+                .FirstOrDefault(setting => setting.GroupName.Trim().ToLower() == categoryName.Trim().ToLower() &&
+                                    setting.Name.Trim().ToLower() == settingName.Trim().ToLower());
             }
             catch(Exception ex)
             {
@@ -61,7 +61,7 @@ namespace AdministratorConsole.Core.DataAccess
             try
             {
                 settings = this._dbContext.TaskServerGlobalSettings
-                .FirstOrDefault(ps => ps.Name.Trim().ToLower() == settingName.Trim().ToLower());
+                .FirstOrDefault(setting => setting.Name.Trim().ToLower() == settingName.Trim().ToLower());
             }
             catch (Exception ex)
             {
@@ -100,7 +100,7 @@ namespace AdministratorConsole.Core.DataAccess
 
             try
             {
-                settings = this._dbContext.TaskServerGlobalSettings.Where(ps => ps.GroupName.Trim().ToLower() == categoryName.Trim().ToLower()).ToList();
+                settings = this._dbContext.TaskServerGlobalSettings.Where(setting => setting.GroupName.Trim().ToLower() == categoryName.Trim().ToLower()).ToList();
             }
             catch (Exception ex)
             {
@@ -121,7 +121,7 @@ namespace AdministratorConsole.Core.DataAccess
 
             try
             {
-                taskServerGlobalSetting = this._dbContext.TaskServerGlobalSettings.SingleOrDefault(ps => ps.Name.Trim().ToLower() == settingName.Trim().ToLower());
+                taskServerGlobalSetting = this._dbContext.TaskServerGlobalSettings.SingleOrDefault(setting => setting.Name.Trim().ToLower() == settingName.Trim().ToLower());
             }
             catch (Exception ex)
             {
@@ -155,8 +155,8 @@ namespace AdministratorConsole.Core.DataAccess
 
             try
             {
-                taskServerGlobalSetting = this._dbContext.TaskServerGlobalSettings.SingleOrDefault(ps => ps.GroupName.Trim().ToLower() == categoryName.Trim().ToLower() &&
-                                    ps.Name.Trim().ToLower() == settingName.Trim().ToLower());
+                taskServerGlobalSetting = this._dbContext.TaskServerGlobalSettings.SingleOrDefault(setting => setting.GroupName.Trim().ToLower() == categoryName.Trim().ToLower() &&
+                                    setting.Name.Trim().ToLower() == settingName.Trim().ToLower());
             }
             catch (Exception ex)
             {

@@ -100,7 +100,7 @@ namespace AdministratorConsole.Core.DataAccess
             try
             {
                 //Delete all settings
-                foreach (UserSetting s in _dbContext.UserSettings.Where(ptp => ptp.UserId == userId))
+                foreach (UserSetting s in _dbContext.UserSettings.Where(setting => setting.UserId == userId))
                 {
                     _dbContext.UserSettings.DeleteOnSubmit(s);
                 }

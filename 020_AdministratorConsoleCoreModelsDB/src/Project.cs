@@ -289,7 +289,7 @@ namespace AdministratorConsole.Core.Models.DB {
 				// assignment. Either one grants access.
 				if(ug.ProjectAdministratorGroups.Where(pag => pag.ProjectId == Id).Count() > 0)
 					return true;
-				if(ug.ProjectTaskCoordinatorGroups.Where(pag => pag.ProjectId == Id).Count() > 0)
+				if(ug.ProjectTaskCoordinatorGroups.Where(ptcg => ptcg.ProjectId == Id).Count() > 0)
 					return true;
 			}
 
