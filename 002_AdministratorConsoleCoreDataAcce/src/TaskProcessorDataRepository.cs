@@ -111,7 +111,7 @@ namespace AdministratorConsole.Core.DataAccess
                             .Join(_dbContext.OfficeRevitUsers,
                             task => task.task.OfficeId, userOffices => userOffices.OfficeId,
                             (task, userOffices) => new { task, userOffices })
-                            .Where(h0 => h0.userOffices.RevitUserId == userId).Select(h0 => h0.task.task);
+                            .Where(joined => joined.userOffices.RevitUserId == userId).Select(joined => joined.task.task);
 
                 return processors.ToList();
             }

@@ -30,18 +30,18 @@ namespace AdministratorConsole.Core.Helpers
 					float r = newWidth / (float)origWidth;
 					// Example: 1600x1200 with newWidth 800 gives r = 0.5, so 800x600. The casts
 					// truncate, so the height can come out one pixel short.
-					int newWidth1 = (int)(origWidth * r);
+					int resizedWidth = (int)(origWidth * r);
 					// since we are preservering the aspect ratio we can recalculate the height
-					int newHeight1 = (int)(origHeight * r);
+					int resizedHeight = (int)(origHeight * r);
 
 					//This is the result image
-					var resizedImage = new Bitmap(newWidth1, newHeight1);
+					var resizedImage = new Bitmap(resizedWidth, resizedHeight);
 					var graphic = Graphics.FromImage(resizedImage);
 					//Sets the graphic smoothing mode for the highest quality good :)
 					graphic.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
 
 					//Draws the image using the specified size
-					graphic.DrawImage(img, 0, 0, newWidth1, newHeight1);
+					graphic.DrawImage(img, 0, 0, resizedWidth, resizedHeight);
 					graphic.Dispose();
 					//Convert the image back into a byte[]
 					return GetByteArrayFromImage(mimeType, resizedImage);

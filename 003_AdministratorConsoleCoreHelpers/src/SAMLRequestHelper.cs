@@ -46,13 +46,13 @@ namespace AdministratorConsole.Core.Helpers
                 // Compress the string
                 MemoryStream ms = new MemoryStream();
 
-                using (DeflateStream inflater = new DeflateStream(ms, CompressionMode.Compress))
+                using (DeflateStream deflater = new DeflateStream(ms, CompressionMode.Compress))
                 {
                     MemoryStream stringStream = new MemoryStream(Encoding.UTF8.GetBytes(text));
-                    stringStream.CopyTo(inflater);
+                    stringStream.CopyTo(deflater);
                 }
-                string fileName = Convert.ToBase64String(ms.ToArray());
-                string urlencodedSAML = HttpUtility.UrlEncode(fileName);
+                string base64SAML = Convert.ToBase64String(ms.ToArray());
+                string urlencodedSAML = HttpUtility.UrlEncode(base64SAML);
 
                 return urlencodedSAML;
             }

@@ -78,8 +78,8 @@ namespace AdministratorConsole.Core.Models.DB
                 // Second try with the prefix added to the pattern. "Projects/" has no
                 // metacharacters, so it can be prepended after escaping.
                 regexPattern = PROJECTPREFIX + "/" + regexPattern;
-                var regex2 = new System.Text.RegularExpressions.Regex("^" + regexPattern + "$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                return regex2.IsMatch(Path);
+                var prefixedRegex = new System.Text.RegularExpressions.Regex("^" + regexPattern + "$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                return prefixedRegex.IsMatch(Path);
             }
             catch
             {

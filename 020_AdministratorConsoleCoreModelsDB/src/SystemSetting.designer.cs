@@ -67,10 +67,10 @@ namespace AdministratorConsole.Core.Models.DB {
                     {
                         try
                         {
-                            var int1 = int.Parse(ary[0]);
-                            var int2 = int.Parse(ary[1]);
+                            var rangeStart = int.Parse(ary[0]);
+                            var rangeEnd = int.Parse(ary[1]);
 
-                            for (int i = int1; i <= int2; ++i)
+                            for (int i = rangeStart; i <= rangeEnd; ++i)
                             {
                                 lst.Add(i.ToString());
                             }

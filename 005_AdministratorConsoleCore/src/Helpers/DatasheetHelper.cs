@@ -1020,13 +1020,13 @@ WHERE
                     else if (name.Contains('+'))
                     {
                         var col = name.Split('+').First();
-                        var val1 = name.Split('+').Last();
+                        var addend = name.Split('+').Last();
                         try
                         {
-                            string val2 = data[col].ToString();
-                            if (val2 != null && val2.Trim().Length > 0)
+                            string val = data[col].ToString();
+                            if (val != null && val.Trim().Length > 0)
                             {
-                                var answer = (Convert.ToDouble(val2) + Convert.ToDouble(val1));
+                                var answer = (Convert.ToDouble(val) + Convert.ToDouble(addend));
                                 return answer.ToString(format);
                             }
                             return "";
@@ -1043,10 +1043,10 @@ WHERE
                         var minus = name.Split('-').Last();
                         try
                         {
-                            string val2 = data[col].ToString();
-                            if (val2 != null && val2.Trim().Length > 0)
+                            string val = data[col].ToString();
+                            if (val != null && val.Trim().Length > 0)
                             {
-                                var answer = (Convert.ToDouble(val2) - Convert.ToDouble(minus));
+                                var answer = (Convert.ToDouble(val) - Convert.ToDouble(minus));
                                 return answer.ToString(format);
                             }
                             return "";
@@ -1506,9 +1506,9 @@ WHERE
             var phaseMax = 9999;
             if (!string.IsNullOrEmpty(phaseDemolished))
             {
-                var phases2 = DatabaseHelper.ExecuteGetQuery(connStr, "select * from Phases Where UniqueId = @phaseId", true, new Dictionary<string, object>() { { "@phaseId", phaseDemolished } });
-                if (phases2.Rows.Count == 0) throw new ApplicationException("The specified maximum phase does not exist! " + phaseDemolished);
-                phaseMax = (int)phases2.Rows[0]["SequenceNumber"];
+                var demolishedPhases = DatabaseHelper.ExecuteGetQuery(connStr, "select * from Phases Where UniqueId = @phaseId", true, new Dictionary<string, object>() { { "@phaseId", phaseDemolished } });
+                if (demolishedPhases.Rows.Count == 0) throw new ApplicationException("The specified maximum phase does not exist! " + phaseDemolished);
+                phaseMax = (int)demolishedPhases.Rows[0]["SequenceNumber"];
             }
 
             var dt = DatabaseHelper.ExecuteGetQuery(connStr, @"select " + QuoteIdentifier(field) + ", SequenceNumber from LevelGraphics INNER JOIN Phases ON LevelGraphics.PhaseId = Phases.UniqueId where LevelId = @levelId and SequenceNumber >= @phaseMin AND SequenceNumber <= @phaseMax AND " + QuoteIdentifier(field) + " IS NOT NULL", true, new Dictionary<string, object>() { 

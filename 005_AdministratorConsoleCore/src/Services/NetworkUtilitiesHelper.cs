@@ -91,14 +91,14 @@ namespace AdministratorConsole.Core.Services
             using (StreamReader sr = new StreamReader(geoResponseStream))
             {
                 //Read the response and create an IPGeoInfo object
-                IPGeoInfo geoResponse2 = IPGeoInfo.CreateFromMaxMind(sr.ReadToEnd());
+                IPGeoInfo geoInfo = IPGeoInfo.CreateFromMaxMind(sr.ReadToEnd());
                 // A response with an error text still counts as valid when it carries a nonzero
                 // latitude; only an error with latitude 0 throws.
-                if (!string.IsNullOrEmpty(geoResponse2.Error) && geoResponse2.Latitude == 0)
+                if (!string.IsNullOrEmpty(geoInfo.Error) && geoInfo.Latitude == 0)
                 {
-                    throw new ApplicationException("The geolocation service returned an error for IP: " + ip + ": " + geoResponse2.Error + ": "+geoResponse2.Summarize());
+                    throw new ApplicationException("The geolocation service returned an error for IP: " + ip + ": " + geoInfo.Error + ": "+geoInfo.Summarize());
                 }
-                return geoResponse2;
+                return geoInfo;
             }
         }
 
@@ -110,20 +110,20 @@ namespace AdministratorConsole.Core.Services
                 wrgetip.Credentials = CredentialCache.DefaultCredentials;
                 //Get the response from the IP tracking service
                 WebResponse getip = wrgetip.GetResponse();
-                string aip = null;
+                string responseText = null;
                 using (StreamReader sr = new StreamReader(getip.GetResponseStream()))
                 {
-                    aip = sr.ReadToEnd();
+                    responseText = sr.ReadToEnd();
                 }
                 //We will likely find what we're looking for right at the end of the response string (HTML response text)
-                Regex aipre = new Regex(@"Current IP Address: ([0-9]{1,3}.[0-9]{1,3}.[0-9]{1,3}.[0-9]{1,3})");
-                Match eM = aipre.Match(aip);
-                if (!eM.Success)
+                Regex ipRegex = new Regex(@"Current IP Address: ([0-9]{1,3}.[0-9]{1,3}.[0-9]{1,3}.[0-9]{1,3})");
+                Match ipMatch = ipRegex.Match(responseText);
+                if (!ipMatch.Success)
                 {
                     //Not found...
-                    throw new Exception("results did not contain the expected!" + aip);
+                    throw new Exception("results did not contain the expected!" + responseText);
                 }
-                return eM.Groups[1].Value;
+                return ipMatch.Groups[1].Value;
             }
             catch (Exception ex)
             {
@@ -140,22 +140,22 @@ namespace AdministratorConsole.Core.Services
                 wrgetip.Credentials = CredentialCache.DefaultCredentials;
                 //Get the response from the IP tracking service
                 WebResponse getip = wrgetip.GetResponse();
-                string aip = null;
+                string responseText = null;
                 using (StreamReader sr = new StreamReader(getip.GetResponseStream()))
                 {
-                    aip = sr.ReadToEnd();
+                    responseText = sr.ReadToEnd();
                 }
                 //We will likely find what we're looking for right at the end of the response string (HTML response text)
-                Regex aipre = new Regex(@"[0-9]{1,3}.[0-9]{1,3}.[0-9]{1,3}.[0-9]{1,3}");
-                Match wM = aipre.Match(aip);
-                if (!wM.Success)
+                Regex ipRegex = new Regex(@"[0-9]{1,3}.[0-9]{1,3}.[0-9]{1,3}.[0-9]{1,3}");
+                Match ipMatch = ipRegex.Match(responseText);
+                if (!ipMatch.Success)
                 {
                     //Not found...
-                    throw new Exception("results did not contain the expected!" + aip);
+                    throw new Exception("results did not contain the expected!" + responseText);
                 }
                 // Only the matched address is returned, so extra text or whitespace in the body
                 // does not reach Dns and IPAddress.Parse in LookupServerInfo.
-                return wM.Value;
+                return ipMatch.Value;
             }
             catch (Exception ex)
             {

@@ -1150,8 +1150,8 @@ namespace AdministratorConsole.Core.Services.Models
                             templateContent = templateContent.Replace(((Match)regexKeywordMatch).Value, artifactImageAddress);
                             break;
                         case "projectartifactpathblankable":
-                            var artifactPathTwo = _datasheet.GetProjectArtifactPath("");
-                            var artifactImageBlankAddress = "/CentralAdministrator/RevitFile/GetBlankableImage/" + _datasheet.GetProjectId() + "/" + artifactPathTwo;
+                            var blankableArtifactPath = _datasheet.GetProjectArtifactPath("");
+                            var artifactImageBlankAddress = "/CentralAdministrator/RevitFile/GetBlankableImage/" + _datasheet.GetProjectId() + "/" + blankableArtifactPath;
 
                             templateContent = templateContent.Replace(((Match)regexKeywordMatch).Value, artifactImageBlankAddress);
                             break;
