@@ -48,9 +48,7 @@ namespace AdministratorConsole.Core.DataAccess
             {
                 // The name must match exactly as the database collation compares it, and when
                 // names repeat only the first row is returned.
-                var plugin = _dbContext.ProjectPlugins.FirstOrDefault(pp => pp.Name == name);
-
-                return plugin;
+                return _dbContext.ProjectPlugins.FirstOrDefault(pp => pp.Name == name);
             }
             catch (Exception ex)
             {

@@ -60,9 +60,7 @@ namespace AdministratorConsole.Core.DataAccess
             {
                 // SingleOrDefault returns null when no row matches. It throws when more than one
                 // row has this id, and the catch below also turns that into null.
-                var taskError = _dbContext.TaskErrors.SingleOrDefault(error => error.Id == errorNumber);
-
-                return taskError;
+                return _dbContext.TaskErrors.SingleOrDefault(error => error.Id == errorNumber);
             }
             catch (Exception ex)
             {

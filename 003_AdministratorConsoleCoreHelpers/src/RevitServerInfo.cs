@@ -37,8 +37,7 @@ namespace AdministratorConsole.Core.Helpers
 
         public static string GetRevitServerProjectsLocation(RSVersionEnum version)
         {
-            var projectsFolder = getProjectsFolder(version);
-            return projectsFolder;
+            return getProjectsFolder(version);
         }
 
         /// <summary>
@@ -63,8 +62,7 @@ namespace AdministratorConsole.Core.Helpers
 
             // The local service config uses the same element and attribute layout as the data
             // storage config, so the same reader works for it.
-            var cacheLocation = readDataServiceLocation(localServiceConfig, version);
-            return cacheLocation;
+            return readDataServiceLocation(localServiceConfig, version);
         }
 
         public static bool IsThisAHost(RSVersionEnum version)

@@ -52,9 +52,7 @@ namespace AdministratorConsole.Core.Helpers
                     stringStream.CopyTo(deflater);
                 }
                 string base64SAML = Convert.ToBase64String(ms.ToArray());
-                string urlencodedSAML = HttpUtility.UrlEncode(base64SAML);
-
-                return urlencodedSAML;
+                return HttpUtility.UrlEncode(base64SAML);
             }
             catch (Exception ex)
             {

@@ -116,8 +116,7 @@ namespace AdministratorConsole.Core.DataAccess.Classes
             {
                 // Returns null when nothing matches; unlike GetAll, query errors are rethrown
                 // after logging.
-                var existingBim360ProjectType = _dbContext.Bim360ProjectTypes.FirstOrDefault(x => x.ExternalId == externalId);
-                return existingBim360ProjectType;
+                return _dbContext.Bim360ProjectTypes.FirstOrDefault(x => x.ExternalId == externalId);
             }
             catch (Exception ex)
             {
@@ -135,8 +134,7 @@ namespace AdministratorConsole.Core.DataAccess.Classes
         {
             try
             {
-                var existingBim360ProjectType = _dbContext.Bim360ProjectTypes.FirstOrDefault(x => x.Id == id);
-                return existingBim360ProjectType;
+                return _dbContext.Bim360ProjectTypes.FirstOrDefault(x => x.Id == id);
             }
             catch (Exception ex)
             {

@@ -76,8 +76,7 @@ namespace AdministratorConsole.Core.DataAccess.Classes
             try
             {
                 // Query errors are rethrown here, while GetById swallows them and returns null.
-                var existingModelExport = _dbContext.ModelExports.FirstOrDefault(x => x.DalrafenModelId == dalrafenModelId);
-                return existingModelExport;
+                return _dbContext.ModelExports.FirstOrDefault(x => x.DalrafenModelId == dalrafenModelId);
             }
             catch (Exception ex)
             {
@@ -95,8 +94,7 @@ namespace AdministratorConsole.Core.DataAccess.Classes
         {
             try
             {
-                var existingModelExport = _dbContext.ModelExports.FirstOrDefault(x => x.Id == id);
-                return existingModelExport;
+                return _dbContext.ModelExports.FirstOrDefault(x => x.Id == id);
             }
             catch (Exception ex)
             {

@@ -1492,8 +1492,7 @@ WHERE
                 parms.Add(key, ids[i]);
             }
             sql.Append(")");
-            var data = DatabaseHelper.ExecuteGetQuery(projectConn, sql.ToString(), true, parms);
-            return data;
+            return DatabaseHelper.ExecuteGetQuery(projectConn, sql.ToString(), true, parms);
         }
 
         public static string GetLevelGraphic(string connStr, string levelId, string phaseCreated, string phaseDemolished, string field)

@@ -34,8 +34,7 @@ namespace AdministratorConsole.Core.Services
         public List<Bim360ProjectType> GetActives()
         {
             _logger.Info("GetActives() - Retrieving active Bim360ProjectTypes.");
-            var items = _bim360ProjectTypeRepository.GetActives();
-            return items;
+            return _bim360ProjectTypeRepository.GetActives();
         }
 
         /// <summary>

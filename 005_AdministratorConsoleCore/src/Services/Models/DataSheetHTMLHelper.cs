@@ -35,8 +35,7 @@ namespace AdministratorConsole.Core.Services.Models
 			{
 				if (File.Exists(sTemplateFile))
 				{
-					String sTemplateHTML = File.ReadAllText(sTemplateFile);
-					return sTemplateHTML;
+					return File.ReadAllText(sTemplateFile);
 				}
 				else
 				{
