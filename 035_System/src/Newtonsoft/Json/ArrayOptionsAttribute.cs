@@ -4,10 +4,10 @@ namespace Newtonsoft.Json
 {
     /// <summary>
     /// An option for classes and interfaces. AllowNullItems stays false unless the bool constructor
-    /// or the setter sets it, and the id constructor passes the id to ContainerAttribute.
+    /// or the setter sets it, and the id constructor passes the id to JsonContainerAttribute.
     /// </summary>
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface, AllowMultiple = false)]
-    internal sealed class ArrayOptionsAttribute : ContainerAttribute
+    internal sealed class ArrayOptionsAttribute : JsonContainerAttribute
     {
         public ArrayOptionsAttribute() { }
 
