@@ -726,7 +726,7 @@ namespace ProjectWiseBridge
             // The selection count must be exactly 1. Any other count, such as an unknown id, gives
             // an empty string.
             if (1 == ProjectWiseAPI.aaApi_SelectUser(userId))
-                return (string)ProjectWiseAPI.aaApi_GetUserStringProperty((int)AADMSUSER.SYSNAME, 0);
+                return ProjectWiseAPI.aaApi_GetUserStringProperty((int)AADMSUSER.SYSNAME, 0);
             return "";
         }
 

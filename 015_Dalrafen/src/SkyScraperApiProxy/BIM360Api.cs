@@ -161,7 +161,7 @@ namespace Dalrafen.SkyScraperApiProxy
                 if (tokenResult.Success)
                 {
                     this._logExt.InfoHideMultiples("Setting new refreshed Token Instance.");
-                    this.Token = (IToken)tokenResult.Token;
+                    this.Token = tokenResult.Token;
                 }
             }
             // This also catches the case where storage or refresh returned a result without
@@ -1707,7 +1707,7 @@ namespace Dalrafen.SkyScraperApiProxy
                 JObject itemJson = JsonConvert.DeserializeObject<JObject>(content);
                 itemIdToResponse[itemId] = content;
 
-                JArray includedArray = (JArray)itemJson.Value<JArray>("included");
+                JArray includedArray = itemJson.Value<JArray>("included");
                 // Exactly one included entry is expected, because the storage link is read from
                 // that one entry.
                 if (includedArray == null || includedArray.Count != 1)

@@ -1127,7 +1127,7 @@ namespace TaskActions
             {
                 if (rp["relativePath"].ToString().Equals(relativePath, StringComparison.OrdinalIgnoreCase))
                 {
-                    foundFolder = (JObject)rp;
+                    foundFolder = rp;
                     break;
                 }
             }

@@ -70,7 +70,7 @@ namespace TaskActions
         /// </summary>
         public string GetOAuthUser(TaskActionConfig actionConfig)
         {
-            this._oauthToken = (Token) actionConfig.GetToken("Bluebeam", actionConfig.CurrentProjectId);
+            this._oauthToken = actionConfig.GetToken("Bluebeam", actionConfig.CurrentProjectId);
             if (this._oauthToken != null)
                 return _oauthToken.AuthenticatedBy;
             return string.Empty;
@@ -100,7 +100,7 @@ namespace TaskActions
             // A new log per call, so the message returned reflects only this check.
             _logging = new Logging();
 
-            this._oauthToken = (Token)action.GetToken("Bluebeam", action.CurrentProjectId);
+            this._oauthToken = action.GetToken("Bluebeam", action.CurrentProjectId);
             if (this._oauthToken == null)
             {
                 message = "You must authenticate Dalrafen with Bluebeam.";
@@ -152,7 +152,7 @@ namespace TaskActions
             _logging = new Logging();
             try
             {
-                this._oauthToken = (Token)actionConfig.GetToken("Bluebeam", actionConfig.CurrentProjectId);
+                this._oauthToken = actionConfig.GetToken("Bluebeam", actionConfig.CurrentProjectId);
 				if (this._oauthToken == null)
 				{
 					throw new Exception($"A Bluebeam token is not available.");
@@ -239,7 +239,7 @@ namespace TaskActions
 
             // The token is looked up by the task's project here, but the expiry check reloads it
             // by action.CurrentProjectId.
-            this._oauthToken = (Token)action.GetToken("Bluebeam", t.ProjectId);
+            this._oauthToken = action.GetToken("Bluebeam", t.ProjectId);
             if (this._oauthToken == null)
             {
                 message = "You must authenticate Dalrafen with Bluebeam.";
@@ -428,7 +428,7 @@ namespace TaskActions
                 // The token is fetched again, in case the store has refreshed it. If it is still
                 // too close to expiry, the field is set to null, and callers must treat null as
                 // "refresh failed".
-                this._oauthToken = (Token)action.GetToken("Bluebeam", action.CurrentProjectId);
+                this._oauthToken = action.GetToken("Bluebeam", action.CurrentProjectId);
                 if (_oauthToken.Expires <= DateTime.UtcNow.AddMinutes(10))
                 {
                     this._oauthToken = null;

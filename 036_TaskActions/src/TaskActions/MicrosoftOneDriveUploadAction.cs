@@ -724,7 +724,7 @@ namespace TaskActions
 
                                 // A chunk is read in step with the offset, so the stream position
                                 // always equals offSet at the start of each PUT.
-                                imageBinary = br.ReadBytes((int)(chunkSize));
+                                imageBinary = br.ReadBytes(chunkSize);
 
                                 log.AppendLine("  => " + uploadFileInformation.Name + " Chunk #" + chunkNo);
 

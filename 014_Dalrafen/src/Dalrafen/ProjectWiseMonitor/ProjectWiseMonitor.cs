@@ -413,7 +413,7 @@ namespace Dalrafen.ProjectWiseMonitor
                         }
                         if (relativePath != fd.RelativePath && !modelsMatched.ContainsKey(fd.RelativePath))
                         {
-                            modelsMatched.Add(fd.RelativePath, (int)fd.VersionNumber);
+                            modelsMatched.Add(fd.RelativePath, fd.VersionNumber);
                         }
 
                         // A bit set of ModifiedType flags, so one file can report several kinds of
