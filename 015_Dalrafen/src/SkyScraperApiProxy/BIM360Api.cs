@@ -346,8 +346,8 @@ namespace Dalrafen.SkyScraperApiProxy
             {
                 string accessToken = this.getAccessToken();
                 this._logExt.Debug("Starting load of hubs.");
-                RestSharp.IRestResponse l_requestResponse = (RestSharp.IRestResponse)null;
-                if (this._reqRespHelper.SendGETRequest("/project/v1/hubs", accessToken, (Dictionary<string, string>)null, ref l_requestResponse))
+                RestSharp.IRestResponse l_requestResponse = null;
+                if (this._reqRespHelper.SendGETRequest("/project/v1/hubs", accessToken, null, ref l_requestResponse))
                 {
                     // Note:  The data here is NOT the default report structure (hence one extra structure)
                     JObject hubsJSON = JsonConvert.DeserializeObject<JObject>(l_requestResponse.Content);
@@ -384,7 +384,7 @@ namespace Dalrafen.SkyScraperApiProxy
                 {
                     {"filter[id]", id}
                 };
-                RestSharp.IRestResponse l_requestResponse = (RestSharp.IRestResponse)null;
+                RestSharp.IRestResponse l_requestResponse = null;
                 if (this._reqRespHelper.SendGETRequest("/project/v1/hubs", accessToken, parameters, ref l_requestResponse))
                 {
                     // Note:  The data here is NOT the default report structure (hence one extra structure)
@@ -421,7 +421,7 @@ namespace Dalrafen.SkyScraperApiProxy
                 {
                     {"filter[name]", name}
                 };
-                RestSharp.IRestResponse l_requestResponse = (RestSharp.IRestResponse)null;
+                RestSharp.IRestResponse l_requestResponse = null;
                 if (this._reqRespHelper.SendGETRequest("/project/v1/hubs", accessToken, parameters, ref l_requestResponse))
                 {
                     // Note:  The data here is NOT the default report structure (hence one extra structure)
@@ -621,10 +621,10 @@ namespace Dalrafen.SkyScraperApiProxy
                         {
                             _logExt.Info($"Querying Hub {hubName}{hub.Id}");
                         }
-                        RestSharp.IRestResponse l_requestResponse = (RestSharp.IRestResponse)null;
+                        RestSharp.IRestResponse l_requestResponse = null;
                         // The first page uses the projects path. Later pages use the next link
                         // returned by the service.
-                        if (this._reqRespHelper.SendGETRequest(string.IsNullOrEmpty(nextHref) ? "/project/v1/hubs/" + hub.Id + "/projects" : nextHref, accessToken, (Dictionary<string, string>)null, ref l_requestResponse))
+                        if (this._reqRespHelper.SendGETRequest(string.IsNullOrEmpty(nextHref) ? "/project/v1/hubs/" + hub.Id + "/projects" : nextHref, accessToken, null, ref l_requestResponse))
                         {
 
                             JObject projectsJSON = JsonConvert.DeserializeObject<JObject>(l_requestResponse.Content);
@@ -755,10 +755,10 @@ namespace Dalrafen.SkyScraperApiProxy
 
                 foreach (SkyScraperApiHub hub in hubResponses)
                 {
-                    RestSharp.IRestResponse l_requestResponse = (RestSharp.IRestResponse)null;
+                    RestSharp.IRestResponse l_requestResponse = null;
                     if (!string.IsNullOrEmpty(projectId))
                     {
-                        if (this._reqRespHelper.SendGETRequest("/project/v1/hubs/" + hub.Id + "/projects/" + projectId, accessToken, (Dictionary<string, string>)null, ref l_requestResponse))
+                        if (this._reqRespHelper.SendGETRequest("/project/v1/hubs/" + hub.Id + "/projects/" + projectId, accessToken, null, ref l_requestResponse))
                         {
                             // Note:  The data here is NOT the default report structure (hence one extra structure)
                             JObject projectJSON = (JObject)JsonConvert.DeserializeObject<JObject>(l_requestResponse.Content)["data"];
@@ -1156,7 +1156,7 @@ namespace Dalrafen.SkyScraperApiProxy
                         return documents;
                     }
 
-                    if (this._reqRespHelper.SendGETRequest(string.IsNullOrEmpty(nextHref) ? "/data/v1/projects/" + a360Project.Id + "/folders/" + currentFolderId + "/contents" : nextHref, accessToken, (Dictionary<string, string>)null, ref requestResponse))
+                    if (this._reqRespHelper.SendGETRequest(string.IsNullOrEmpty(nextHref) ? "/data/v1/projects/" + a360Project.Id + "/folders/" + currentFolderId + "/contents" : nextHref, accessToken, null, ref requestResponse))
                     {
                         JObject itemsJSON = JsonConvert.DeserializeObject<JObject>(requestResponse.Content);
                         if (itemsJSON == null)
@@ -1572,8 +1572,8 @@ namespace Dalrafen.SkyScraperApiProxy
 
                 string accessToken = this.getAccessToken();
 
-                RestSharp.IRestResponse l_requestResponse = (RestSharp.IRestResponse)null;
-                if (this._reqRespHelper.SendGETRequest("/project/v1/hubs/" + project.HubId + "/projects/" + project.Id, accessToken, (Dictionary<string, string>)null, ref l_requestResponse))
+                RestSharp.IRestResponse l_requestResponse = null;
+                if (this._reqRespHelper.SendGETRequest("/project/v1/hubs/" + project.HubId + "/projects/" + project.Id, accessToken, null, ref l_requestResponse))
                 {
                     // Note:  The data here is NOT the default report structure (hence one extra structure)
                     JObject projectJson = JsonConvert.DeserializeObject<JObject>(l_requestResponse.Content);
@@ -1697,7 +1697,7 @@ namespace Dalrafen.SkyScraperApiProxy
                 if (!itemIdToResponse.TryGetValue(itemId, out content))
                 {
                     IRestResponse requestResponse = null;
-                    if (!this._reqRespHelper.SendGETRequest("/data/v1/projects/" + projectId + "/items/" + itemId, accessToken, (Dictionary<string, string>)null, ref requestResponse))
+                    if (!this._reqRespHelper.SendGETRequest("/data/v1/projects/" + projectId + "/items/" + itemId, accessToken, null, ref requestResponse))
                         _logExt.Warn(ResponseFormatter.FormatResponseShort("Getting Size for BIM360 item " + itemName + " returned error: ", requestResponse));
                     // The response body is used and cached even when the request failed; the parse
                     // checks below then throw for an error body.
@@ -1804,8 +1804,8 @@ namespace Dalrafen.SkyScraperApiProxy
 
                 string accessToken = this.getAccessToken();
 
-                RestSharp.IRestResponse l_requestResponse = (RestSharp.IRestResponse)null;
-                if (this._reqRespHelper.SendGETRequest("/project/v1/hubs/" + hubId + "/projects/" + projectId, accessToken, (Dictionary<string, string>)null, ref l_requestResponse))
+                RestSharp.IRestResponse l_requestResponse = null;
+                if (this._reqRespHelper.SendGETRequest("/project/v1/hubs/" + hubId + "/projects/" + projectId, accessToken, null, ref l_requestResponse))
                 {
                     JObject projectJson = JsonConvert.DeserializeObject<JObject>(l_requestResponse.Content);
                     string issuesId = projectJson.SelectToken("data.relationships.issues.data.id")?.ToString();
@@ -1861,8 +1861,8 @@ namespace Dalrafen.SkyScraperApiProxy
 
                 string accessToken = this.getAccessToken();
 
-                RestSharp.IRestResponse l_requestResponse = (RestSharp.IRestResponse)null;
-                if (this._reqRespHelper.SendGETRequest("/project/v1/hubs/" + hubId + "/projects/" + projectId, accessToken, (Dictionary<string, string>)null, ref l_requestResponse))
+                RestSharp.IRestResponse l_requestResponse = null;
+                if (this._reqRespHelper.SendGETRequest("/project/v1/hubs/" + hubId + "/projects/" + projectId, accessToken, null, ref l_requestResponse))
                 {
                     JObject projectJson = JsonConvert.DeserializeObject<JObject>(l_requestResponse.Content);
                     string projectType = projectJson.SelectToken("data.attributes.extension.data.projectType")?.ToString();
@@ -1899,8 +1899,8 @@ namespace Dalrafen.SkyScraperApiProxy
 
                 string accessToken = this.getAccessToken();
 
-                RestSharp.IRestResponse l_requestResponse = (RestSharp.IRestResponse)null;
-                if (this._reqRespHelper.SendGETRequest("/project/v1/hubs/" + hubId + "/projects/" + projectId, accessToken, (Dictionary<string, string>)null, ref l_requestResponse))
+                RestSharp.IRestResponse l_requestResponse = null;
+                if (this._reqRespHelper.SendGETRequest("/project/v1/hubs/" + hubId + "/projects/" + projectId, accessToken, null, ref l_requestResponse))
                 {
                     JObject projectJson = JsonConvert.DeserializeObject<JObject>(l_requestResponse.Content);
                     string projectScopes = JSONUtils.LookupJSONChildrenAsString(projectJson, "data.attributes.scopes", false);
@@ -1943,8 +1943,8 @@ namespace Dalrafen.SkyScraperApiProxy
 
                 do
                 {
-                    RestSharp.IRestResponse l_requestResponse = (RestSharp.IRestResponse)null;
-                    if (this._reqRespHelper.SendGETRequest((string.IsNullOrEmpty(nextHref) ? "/issues/v1/containers/" + containerId + "/quality-issues" : nextHref), accessToken, (Dictionary<string, string>)null, ref l_requestResponse))
+                    RestSharp.IRestResponse l_requestResponse = null;
+                    if (this._reqRespHelper.SendGETRequest((string.IsNullOrEmpty(nextHref) ? "/issues/v1/containers/" + containerId + "/quality-issues" : nextHref), accessToken, null, ref l_requestResponse))
                     {
                         JObject issuesJSON = JsonConvert.DeserializeObject<JObject>(l_requestResponse.Content);
                         if (issuesJSON == null)
@@ -2010,8 +2010,8 @@ namespace Dalrafen.SkyScraperApiProxy
 
                 do
                 {
-                    RestSharp.IRestResponse l_requestResponse = (RestSharp.IRestResponse)null;
-                    if (this._reqRespHelper.SendGETRequest((string.IsNullOrEmpty(nextHref) ? "/bim360/checklists/v1/containers/" + containerId + "/instances" : nextHref), accessToken, (Dictionary<string, string>)null, ref l_requestResponse))
+                    RestSharp.IRestResponse l_requestResponse = null;
+                    if (this._reqRespHelper.SendGETRequest((string.IsNullOrEmpty(nextHref) ? "/bim360/checklists/v1/containers/" + containerId + "/instances" : nextHref), accessToken, null, ref l_requestResponse))
                     {
                         JObject checklistsJSON = JsonConvert.DeserializeObject<JObject>(l_requestResponse.Content);
                         if (checklistsJSON == null)
@@ -2071,8 +2071,8 @@ namespace Dalrafen.SkyScraperApiProxy
 
                 do
                 {
-                    RestSharp.IRestResponse l_requestResponse = (RestSharp.IRestResponse)null;
-                    if (this._reqRespHelper.SendGETRequest((string.IsNullOrEmpty(nextHref) ? "/bim360/rfis/v2/containers/" + containerId + "/rfis" : nextHref), accessToken, (Dictionary<string, string>)null, ref l_requestResponse))
+                    RestSharp.IRestResponse l_requestResponse = null;
+                    if (this._reqRespHelper.SendGETRequest((string.IsNullOrEmpty(nextHref) ? "/bim360/rfis/v2/containers/" + containerId + "/rfis" : nextHref), accessToken, null, ref l_requestResponse))
                     {
                         JObject rfisJSON = JsonConvert.DeserializeObject<JObject>(l_requestResponse.Content);
                         if (rfisJSON == null)
@@ -2141,8 +2141,8 @@ namespace Dalrafen.SkyScraperApiProxy
 
                 do
                 {
-                    RestSharp.IRestResponse l_requestResponse = (RestSharp.IRestResponse)null;
-                    if (this._reqRespHelper.SendGETRequest((string.IsNullOrEmpty(nextHref) ? "/bim360/assets/v2/projects/" + projectId + "/assets" : nextHref), accessToken, (Dictionary<string, string>)null, ref l_requestResponse))
+                    RestSharp.IRestResponse l_requestResponse = null;
+                    if (this._reqRespHelper.SendGETRequest((string.IsNullOrEmpty(nextHref) ? "/bim360/assets/v2/projects/" + projectId + "/assets" : nextHref), accessToken, null, ref l_requestResponse))
                     {
                         JObject assetsJSON = JsonConvert.DeserializeObject<JObject>(l_requestResponse.Content);
                         if (assetsJSON == null)
@@ -2204,8 +2204,8 @@ namespace Dalrafen.SkyScraperApiProxy
 
                 do
                 {
-                    RestSharp.IRestResponse l_requestResponse = (RestSharp.IRestResponse)null;
-                    if (this._reqRespHelper.SendGETRequest((string.IsNullOrEmpty(nextHref) ? "/construction/forms/v1/projects/" + projectId + "/forms" : nextHref), accessToken, (Dictionary<string, string>)null, ref l_requestResponse))
+                    RestSharp.IRestResponse l_requestResponse = null;
+                    if (this._reqRespHelper.SendGETRequest((string.IsNullOrEmpty(nextHref) ? "/construction/forms/v1/projects/" + projectId + "/forms" : nextHref), accessToken, null, ref l_requestResponse))
                     {
                         JObject formsJSON = JsonConvert.DeserializeObject<JObject>(l_requestResponse.Content);
                         if (formsJSON == null)
@@ -2272,7 +2272,7 @@ namespace Dalrafen.SkyScraperApiProxy
                 _reqRespHelper.SetNoCacheOption(false);
                 _reqRespHelper.AddPaginationLimitQueryToRequests(false);
                 var url = queryUrl;
-                if (this._reqRespHelper.SendGETRequest(url, accessToken, (Dictionary<string, string>)null, ref l_requestResponse))
+                if (this._reqRespHelper.SendGETRequest(url, accessToken, null, ref l_requestResponse))
                 {
                     JObject issuesJSON = JsonConvert.DeserializeObject<JObject>(l_requestResponse.Content);
                     if (issuesJSON == null)
@@ -2347,7 +2347,7 @@ namespace Dalrafen.SkyScraperApiProxy
                 _reqRespHelper.SetNoCacheOption(false);
                 _reqRespHelper.AddPaginationLimitQueryToRequests(false);
                 var url = queryUrl;
-                if (this._reqRespHelper.SendGETRequest(url, accessToken, (Dictionary<string, string>)null, ref l_requestResponse))
+                if (this._reqRespHelper.SendGETRequest(url, accessToken, null, ref l_requestResponse))
                 {
                     JObject issuesJSON = JsonConvert.DeserializeObject<JObject>(l_requestResponse.Content);
                     if (issuesJSON == null)
@@ -2424,7 +2424,7 @@ namespace Dalrafen.SkyScraperApiProxy
                 //limit needs to be 100: last hour - 100 items had some missing on the monitored date as well
                 var queryUrl = $"/issues/v2/containers/{containerId}/issue-types?include=subtypes&limit=100&offset={allIssueTypes.Count}";
                 var url = queryUrl;
-                if (this._reqRespHelper.SendGETRequest(url, accessToken, (Dictionary<string, string>)null, ref l_requestResponse))
+                if (this._reqRespHelper.SendGETRequest(url, accessToken, null, ref l_requestResponse))
                 {
                     JObject issueTypesJSON = JsonConvert.DeserializeObject<JObject>(l_requestResponse.Content);
                     if (issueTypesJSON == null)
@@ -2491,7 +2491,7 @@ namespace Dalrafen.SkyScraperApiProxy
                 //limit needs to be 100: last hour - 100 items had some missing on the monitored date as well
                 var queryUrl = $"/issues/v2/containers/{containerId}/issue-attribute-definitions?limit=100&offset={allIssueAttributes.Count}";
                 var url = queryUrl;
-                if (this._reqRespHelper.SendGETRequest(url, accessToken, (Dictionary<string, string>)null, ref l_requestResponse))
+                if (this._reqRespHelper.SendGETRequest(url, accessToken, null, ref l_requestResponse))
                 {
                     JObject issueAttributesJSON = JsonConvert.DeserializeObject<JObject>(l_requestResponse.Content);
                     if (issueAttributesJSON == null)
@@ -2558,7 +2558,7 @@ namespace Dalrafen.SkyScraperApiProxy
                 //limit needs to be 100: last hour - 100 items had some missing on the monitored date as well
                 var queryUrl = $"/issues/v2/containers/{containerId}/issue-attribute-mappings?limit=100&offset={allIssueAttributeMaps.Count}";
                 var url = queryUrl;
-                if (this._reqRespHelper.SendGETRequest(url, accessToken, (Dictionary<string, string>)null, ref l_requestResponse))
+                if (this._reqRespHelper.SendGETRequest(url, accessToken, null, ref l_requestResponse))
                 {
                     JObject issueAttributeMapsJSON = JsonConvert.DeserializeObject<JObject>(l_requestResponse.Content);
                     if (issueAttributeMapsJSON == null)
@@ -2625,7 +2625,7 @@ namespace Dalrafen.SkyScraperApiProxy
                 //limit needs to be 100: last hour - 100 items had some missing on the monitored date as well
                 var queryUrl = $"/issues/v2/containers/{containerId}/issue-root-cause-categories?limit=100&offset={allIssueRootCauses.Count}";
                 var url = queryUrl;
-                if (this._reqRespHelper.SendGETRequest(url, accessToken, (Dictionary<string, string>)null, ref l_requestResponse))
+                if (this._reqRespHelper.SendGETRequest(url, accessToken, null, ref l_requestResponse))
                 {
                     JObject issueRootCausesJSON = JsonConvert.DeserializeObject<JObject>(l_requestResponse.Content);
                     if (issueRootCausesJSON == null)
@@ -2703,7 +2703,7 @@ namespace Dalrafen.SkyScraperApiProxy
                     //limit needs to be 100: last hour - 100 items had some missing on the monitored date as well
                     var queryUrl = $"/issues/v2/containers/{containerId}/issues/{issueId}/comments?limit=100&offset={issueResultCount}";
                     var url = queryUrl;
-                    if (this._reqRespHelper.SendGETRequest(url, accessToken, (Dictionary<string, string>)null, ref l_requestResponse))
+                    if (this._reqRespHelper.SendGETRequest(url, accessToken, null, ref l_requestResponse))
                     {
                         JObject resultsJSON = JsonConvert.DeserializeObject<JObject>(l_requestResponse.Content);
                         if (resultsJSON == null)
@@ -2794,7 +2794,7 @@ namespace Dalrafen.SkyScraperApiProxy
                     //limit needs to be 100: last hour - 100 items had some missing on the monitored date as well
                     var queryUrl = $"/issues/v2/containers/{containerId}/issues/{issueId}/attachments?limit=100&offset={issueResultCount}";
                     var url = queryUrl;
-                    if (this._reqRespHelper.SendGETRequest(url, accessToken, (Dictionary<string, string>)null, ref l_requestResponse))
+                    if (this._reqRespHelper.SendGETRequest(url, accessToken, null, ref l_requestResponse))
                     {
                         JObject resultsJSON = JsonConvert.DeserializeObject<JObject>(l_requestResponse.Content);
                         if (resultsJSON == null)
