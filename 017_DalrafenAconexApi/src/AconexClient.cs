@@ -146,8 +146,7 @@ namespace DalrafenAconexApi
             content.Headers.Remove("Content-Type");
             content.Headers.TryAddWithoutValidation("Content-Type", "multipart/mixed; boundary=myboundary");
 
-            var response = await _httpClient.SendAsync(request);
-            return response;
+            return await _httpClient.SendAsync(request);
         }
         
 	    public async System.Threading.Tasks.Task<HttpResponseMessage> UploadDocumentWithFilenameOverride(long projectId, string file, string fileNameOverride, RegisterSchema schema, AconexUploadDocumentModel documentMetadata) {
@@ -177,8 +176,7 @@ namespace DalrafenAconexApi
             content.Headers.Remove("Content-Type");
             content.Headers.TryAddWithoutValidation("Content-Type", "multipart/mixed; boundary=myboundary");
 		
-            var response = await _httpClient.SendAsync(request);
-            return response;
+            return await _httpClient.SendAsync(request);
         }
 	    
         public async System.Threading.Tasks.Task<AconexChunkUploadResult> UploadDocumentInChunksWithFilenameOverride(long projectId, string file, string fileNameOverride, RegisterSchema schema, AconexUploadDocumentModel documentMetadata) {
@@ -295,8 +293,7 @@ namespace DalrafenAconexApi
             content.Headers.Remove("Content-Type");
             content.Headers.TryAddWithoutValidation("Content-Type", "multipart/mixed; boundary=myboundary");
 
-            var response = await _httpClient.SendAsync(request);
-            return response;
+            return await _httpClient.SendAsync(request);
         }
 
         public async System.Threading.Tasks.Task<AconexChunkUploadResult> SupersedeDocumentInChunks(long projectId, long documentId, string file, RegisterSchema schema, AconexUploadDocumentModel documentMetadata) {

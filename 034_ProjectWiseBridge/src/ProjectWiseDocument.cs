@@ -1471,8 +1471,7 @@ namespace ProjectWiseBridge
 		{
 			// Reads the field, not DocGuid, so no lazy load happens. Before a load or Create it
 			// yields the all-zero GUID inside the braces.
-			string sURN = "pw://" + LORRATIX.DataSourceName + "/Documents/D{" + _gDocGuid.ToString() + "}";
-			return sURN;
+			return "pw://" + LORRATIX.DataSourceName + "/Documents/D{" + _gDocGuid.ToString() + "}";
 		}
 	}
 }

@@ -2944,8 +2944,6 @@ namespace Dalrafen.SkyScraperApiProxy
             // The id goes into this path unchanged, with its prefix kept.
             string queryUrl = $"/data/v1/projects/{projectId}/items/{modelUrn}/tip";
 
-            Dalrafen.SkyScraperMonitor.Models.ItemTipModel data = null;
-
             RestResponse<Dalrafen.SkyScraperMonitor.Models.ItemTipModel> response = _reqRespHelper.SendGETRequest<Dalrafen.SkyScraperMonitor.Models.ItemTipModel>(queryUrl, accessToken);
 
             if (!response.IsSuccessful)
@@ -2953,8 +2951,7 @@ namespace Dalrafen.SkyScraperApiProxy
                 throw new ApplicationException($"An error occurred retrieving item tip data -- ERROR: {response.Content}");
             }
 
-            data = response.Data;
-            return data;
+            return response.Data;
         }
 
         /// <summary>
@@ -3012,8 +3009,6 @@ namespace Dalrafen.SkyScraperApiProxy
             var projectIdForUrl = projectId.Replace("b.", "");
             string queryUrl = $"/data/v1/projects/{projectId}/commands";
 
-            Dalrafen.SkyScraperMonitor.Models.JobResultModel data = null;
-
             RestResponse<Dalrafen.SkyScraperMonitor.Models.JobResultModel> response = _reqRespHelper.SendPostRequest<Dalrafen.SkyScraperMonitor.Models.JobResultModel>(queryUrl, accessToken, newStorageJSON, "application/vnd.api+json");
 
             if (!response.IsSuccessful)
@@ -3021,8 +3016,7 @@ namespace Dalrafen.SkyScraperApiProxy
                 throw new ApplicationException($"An error occurred retrieving item publish data -- ERROR: {response.Content}");
             }
 
-            data = response.Data;
-            return data;
+            return response.Data;
         }
     }
 }

@@ -537,9 +537,7 @@ namespace TaskAction.SharePoint
             }
             // Still have to hack the type, too
             var type = "{ 'type':'" + entityName + "'} ";
-            var response = "{ '__metadata': " + type + body + "}";
-
-            return response;
+            return "{ '__metadata': " + type + body + "}";
 
         }
 

@@ -64,8 +64,7 @@ namespace TaskActions.BIM360
                     }
                 }
             };
-            string jsonText = JsonConvert.SerializeObject(jsonPolicy);
-            return jsonText;
+            return JsonConvert.SerializeObject(jsonPolicy);
         }
 
         /// <summary>
@@ -135,8 +134,7 @@ namespace TaskActions.BIM360
                     }
                 }
             };
-            string jsonText = JsonConvert.SerializeObject(jsonPolicy);
-            return jsonText;
+            return JsonConvert.SerializeObject(jsonPolicy);
         }
 
         /// <summary>
@@ -196,8 +194,7 @@ namespace TaskActions.BIM360
                 }
             };
 
-            string jsonText = JsonConvert.SerializeObject(jsonPolicy);
-            return jsonText;
+            return JsonConvert.SerializeObject(jsonPolicy);
         }
 
         /// <summary>
@@ -274,8 +271,7 @@ namespace TaskActions.BIM360
                     }
                 }
             };
-            string jsonText = JsonConvert.SerializeObject(jsonPolicy);
-            return jsonText;
+            return JsonConvert.SerializeObject(jsonPolicy);
         }
         
         /// <summary>
@@ -322,8 +318,7 @@ namespace TaskActions.BIM360
                     }
                 }
             };
-            string jsonText = JsonConvert.SerializeObject(jsonPolicy);
-            return jsonText;
+            return JsonConvert.SerializeObject(jsonPolicy);
         }
 
         /// <summary>
