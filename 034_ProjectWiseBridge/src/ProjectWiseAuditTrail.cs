@@ -106,29 +106,29 @@ namespace ProjectWiseBridge
                 int iCount = 1;
                 for (int iTmp = 0; iTmp < iCount; iTmp++)
                 {
-                    tmpObjectType = ProjectWiseAPI.aaApi_DmsDataBufferGetNumericProperty(lpObjects, 2, iTmp);
+                    tmpObjectType = ProjectWiseAPI.aaApi_DmsDataBufferGetNumericProperty(lpObjects, (int)AAAUDT_PROP.OBJ_TYPE, iTmp);
                     tmpstr = ProjectWiseAPI.aaApi_GetAuditTrailObjectTypeName(tmpObjectType);
 
                     // Object type 3 is relabelled as 2, per the comments on these lines.
                     if (3 == tmpObjectType)    // unknown
                     {
-                        tmpObjectType = 2;    // AADMSAT_TYPE_DOCUMENT
+                        tmpObjectType = (int)AADMSAT_TYPE.DOCUMENT;    // AADMSAT_TYPE_DOCUMENT
                     }
 
-                    ProjectWiseAPI.aaApi_DmsDataBufferGetStringProperty(lpObjects, 13, iTmp);
-                    ProjectWiseAPI.aaApi_DmsDataBufferGetStringProperty(lpObjects, 14, iTmp);
+                    ProjectWiseAPI.aaApi_DmsDataBufferGetStringProperty(lpObjects, (int)AAAUDT_PROP.OBJNAME, iTmp);
+                    ProjectWiseAPI.aaApi_DmsDataBufferGetStringProperty(lpObjects, (int)AAAUDT_PROP.OBJDESC, iTmp);
 
-                    tmpstr = ProjectWiseAPI.aaApi_GetAuditTrailActionTypeName(ProjectWiseAPI.aaApi_DmsDataBufferGetNumericProperty(lpObjects, 5, iTmp), ref oAuditCriteria.lObjectType);
+                    tmpstr = ProjectWiseAPI.aaApi_GetAuditTrailActionTypeName(ProjectWiseAPI.aaApi_DmsDataBufferGetNumericProperty(lpObjects, (int)AAAUDT_PROP.ACTION_ID, iTmp), ref oAuditCriteria.lObjectType);
 
-                    tmpstr = ProjectWiseAPI.aaApi_DmsDataBufferGetStringProperty(lpObjects, 6, iTmp);
+                    tmpstr = ProjectWiseAPI.aaApi_DmsDataBufferGetStringProperty(lpObjects, (int)AAAUDT_PROP.DATE, iTmp);
 
-                    tmpstr = ProjectWiseAPI.aaApi_DmsDataBufferGetStringProperty(lpObjects, 16, iTmp);
+                    tmpstr = ProjectWiseAPI.aaApi_DmsDataBufferGetStringProperty(lpObjects, (int)AAAUDT_PROP.USERNAME, iTmp);
 
-                    tmpstr = ProjectWiseAPI.aaApi_DmsDataBufferGetStringProperty(lpObjects, 17, iTmp);
+                    tmpstr = ProjectWiseAPI.aaApi_DmsDataBufferGetStringProperty(lpObjects, (int)AAAUDT_PROP.USERDESC, iTmp);
 
-                    ProjectWiseAPI.aaApi_DmsDataBufferGetStringProperty(lpObjects, 15, iTmp);
+                    ProjectWiseAPI.aaApi_DmsDataBufferGetStringProperty(lpObjects, (int)AAAUDT_PROP.EXTRAINFO, iTmp);
 
-                    tmpstr = ProjectWiseAPI.aaApi_DmsDataBufferGetStringProperty(lpObjects, 11, iTmp);
+                    tmpstr = ProjectWiseAPI.aaApi_DmsDataBufferGetStringProperty(lpObjects, (int)AAAUDT_PROP.COMMENT, iTmp);
                 }
             
                 // Clean up
