@@ -1238,7 +1238,7 @@ namespace Dalrafen.SkyScraperApiProxy
                     {
                         // A 429 response is counted with the shared helper, which can make later
                         // scans pick a different scan type. The page is not retried.
-                        if ((int)requestResponse.StatusCode == 429 && _scanSwitchHelper != null)
+                        if ((int)requestResponse.StatusCode == HTTPClientRequestConsts.HTTPStatusCode429 && _scanSwitchHelper != null)
                         {
                             _scanSwitchHelper.Add429Call();
                         }
@@ -1337,7 +1337,7 @@ namespace Dalrafen.SkyScraperApiProxy
                                     nextHref,
                             accessToken, string.IsNullOrEmpty(nextHref) ? searchParams.GetFilters() : null, ref requestResponse))
                     {
-                        if ((int)requestResponse.StatusCode == 429 && _scanSwitchHelper != null)
+                        if ((int)requestResponse.StatusCode == HTTPClientRequestConsts.HTTPStatusCode429 && _scanSwitchHelper != null)
                         {
                             _logExt.Warn($"SEARCH Scan for {a360Project} models in folder '{searchParams.FullFolderPath}' added a 429 to our rolling count.");
                             _scanSwitchHelper.Add429Call();

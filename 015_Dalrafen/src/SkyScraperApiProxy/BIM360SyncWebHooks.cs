@@ -245,7 +245,7 @@ namespace Dalrafen.SkyScraperApiProxy
 
             var response = restRequestCompatibility.Execute(restClient, request, new List<string> { "RETRY-AFTER" });
 
-            if (response.StatusCode == (HttpStatusCode)429)
+            if (response.StatusCode == (HttpStatusCode)HTTPClientRequestConsts.HTTPStatusCode429)
             {
                 var secondsUntilNextCallAvailable = GetRetryAfter(response);
                 _log.Warn(ResponseFormatter.FormatResponseShort($"Due to high call volume, the request was asked to return in {secondsUntilNextCallAvailable} seconds", response));

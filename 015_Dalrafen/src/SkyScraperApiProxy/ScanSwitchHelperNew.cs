@@ -105,10 +105,10 @@ namespace Dalrafen.SkyScraperApiProxy
         /// </summary>
         private bool needsToggle()
         {
-            if (_numberOf429 > 2)
+            if (_numberOf429 > HTTPClientRequestConsts.maxRetryBeforeSwitchScanMechanism)
             {
                 var delay = DateTime.Now - DateStart429Check;
-                if (delay.TotalMinutes < 4)
+                if (delay.TotalMinutes < HTTPClientRequestConsts.defaultToggleScanMechanismInMinutes)
                 {
                     _logExt?.Info($"Too many 429's ({_numberOf429})! Changing scan state from {_currentScanState._currentMode}");
                     return true;
@@ -127,7 +127,7 @@ namespace Dalrafen.SkyScraperApiProxy
             {
                 var delay = DateTime.Now - _currentScanState.DateSwitched;
 
-                if (delay.TotalMinutes > 4)
+                if (delay.TotalMinutes > HTTPClientRequestConsts.defaultToggleScanMechanismInMinutes)
                 {
                     _logExt?.Info($"Reverting to original search scan state because enough time has passed.");
                     return true;
@@ -142,7 +142,7 @@ namespace Dalrafen.SkyScraperApiProxy
         /// </summary>
         internal void Add429Call()
         {
-            if (_numberOf429 == 0 || (DateTime.Now - DateStart429Check).TotalMinutes >= 4)
+            if (_numberOf429 == 0 || (DateTime.Now - DateStart429Check).TotalMinutes >= HTTPClientRequestConsts.defaultToggleScanMechanismInMinutes)
             {
                 _numberOf429 = 0;
                 DateStart429Check = DateTime.Now;
