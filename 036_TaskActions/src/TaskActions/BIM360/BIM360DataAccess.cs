@@ -1281,7 +1281,7 @@ namespace TaskActions.BIM360
         /// </summary>
         public bool AddFilesToBucketChunked(string bucketKey, FileUploadInfo fileUploadInfo)
         {
-            var apiMaxUrls = 25; //can't add or remove numbers to the above api hard limit do to 413 content size exception via gateway - unless we change that in production - which isn't worth it
+            var apiMaxUrls = BIM360DataHelper.SIGNED_URL_MAX_COUNT; //can't add or remove numbers to the above api hard limit do to 413 content size exception via gateway - unless we change that in production - which isn't worth it
 
             int urlsNeeded = BIM360DataHelper.SIGNED_URL_MAX_COUNT;
             // The chunk count starts at the signed-URL ceiling and drops to the size-based count
