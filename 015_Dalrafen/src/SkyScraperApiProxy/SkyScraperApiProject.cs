@@ -68,25 +68,24 @@ namespace Dalrafen.SkyScraperApiProxy
 
         public bool Equals(SkyScraperApiProject other)
         {
-            var p1 = other;
-            if (p1 == null) return false;
+            if (other == null) return false;
 
-            if (!string.IsNullOrEmpty(p1.HubName))
+            if (!string.IsNullOrEmpty(other.HubName))
             {
-                if (HubName != p1.HubName) return false;
+                if (HubName != other.HubName) return false;
             }
-            if (!string.IsNullOrEmpty(p1.HubType))
+            if (!string.IsNullOrEmpty(other.HubType))
             {
-                if (HubType != p1.HubType) return false;
+                if (HubType != other.HubType) return false;
             }
             // A null ProjectType on this side matches any project type.
-            if (!string.IsNullOrEmpty(p1.ProjectType))
+            if (!string.IsNullOrEmpty(other.ProjectType))
             {
-                if (ProjectType != null && ProjectType != p1.ProjectType) return false;
+                if (ProjectType != null && ProjectType != other.ProjectType) return false;
             }
-            if (!string.IsNullOrEmpty(p1.Id))
+            if (!string.IsNullOrEmpty(other.Id))
             {
-                if (Id != p1.Id) return false;
+                if (Id != other.Id) return false;
             }
 
             return true;
