@@ -386,7 +386,7 @@ namespace ProjectWiseBridge
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
         public static extern IntPtr aaApi_SelectProjectDataBuffer(int bvProjID);
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
-        public static extern int aaApi_SelectProjectsByProp(string sArg1, string findMe2, string findMe3, string sArg4);
+        public static extern int aaApi_SelectProjectsByProp(string sArg1, string name, string description, string sArg4);
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
         public static extern int aaApi_SelectProjectsByType(int rich);
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
@@ -435,7 +435,7 @@ namespace ProjectWiseBridge
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
         public static extern bool aaOApi_GetInstanceAttrId(IntPtr bufInstace, int i, int lArg3, int lArg4, ref int attrID, ref int order, ref int query, ref int lArg8, ref int type);
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
-        public static extern bool aaOApi_GetInstanceAttrValueToType(IntPtr bufInstace, int attrID, int lArg3, StringBuilder propValue, int string5);
+        public static extern bool aaOApi_GetInstanceAttrValueToType(IntPtr bufInstace, int attrID, int lArg3, StringBuilder propValue, int dataType);
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
         public static extern bool aaOApi_GetInstanceNumAttrs(IntPtr bufInstace, int lArg2, int lArg3, ref int propLength);
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
