@@ -31,8 +31,8 @@ namespace ProjectWiseBridge
             // The link selection must come first, because the table and column IDs below are read
             // from link index 0 of it.
             ProjectWiseAPI.aaApi_SelectLinks(ProjectID, DocumentID);
-			TableID = ProjectWiseAPI.aaApi_GetLinkNumericProperty(3/*LINKPROP_TABLEID*/, 0);
-			ColumnID = ProjectWiseAPI.aaApi_GetLinkNumericProperty(4/*LINKPROP_COLUMNID*/, 0);
+			TableID = ProjectWiseAPI.aaApi_GetLinkNumericProperty((int)LINK_PROP.TABLEID, 0);
+			ColumnID = ProjectWiseAPI.aaApi_GetLinkNumericProperty((int)LINK_PROP.COLUMNID, 0);
 
             // This writes straight into _iTableID, so the table ID used from here on is the one
             // this call returns, not the one read from the link.
@@ -136,7 +136,7 @@ namespace ProjectWiseBridge
                 // stored empty by the update below.
                 for (int i = 0; i < numColumns; i++)
                 {
-                    int iColId = ProjectWiseAPI.aaApi_GetLinkDataColumnNumericProperty(/*LINKDATACOLPROP_ID*/2, i);
+                    int iColId = ProjectWiseAPI.aaApi_GetLinkDataColumnNumericProperty((int)LINKDATA_PROP.COLUMNID, i);
                     if (iColId == 0)
                     {
                         iRet = LORRATIX.LastErrorId;

@@ -568,7 +568,7 @@ namespace ProjectWiseBridge
                     if (sa[i, 0] == "Deleted")
                     {
                         ProjectWiseAPI.aaApi_SelectStorage(Convert.ToInt32(sa[i, 7]));
-                        oAudit.AdditionalData = "Storage '" + ProjectWiseAPI.aaApi_GetStorageStringProperty(2/*DmsProp_Name*/, 0) + "', Folder ID '" + sa[i, 8] + "'";
+                        oAudit.AdditionalData = "Storage '" + ProjectWiseAPI.aaApi_GetStorageStringProperty((int)STORAGE_PROP.NAME, 0) + "', Folder ID '" + sa[i, 8] + "'";
                     }
                     AuditHistory.Add(oAudit);
                 }
@@ -685,7 +685,7 @@ namespace ProjectWiseBridge
                     if (sa[i, 0] == "Deleted")
                     {
                         ProjectWiseAPI.aaApi_SelectStorage(Convert.ToInt32(sa[i, 7]));
-                        oAudit.AdditionalData = "Storage '" + ProjectWiseAPI.aaApi_GetStorageStringProperty(2/*DmsProp_Name*/, 0) + "', Folder ID '" + sa[i, 8] + "'";
+                        oAudit.AdditionalData = "Storage '" + ProjectWiseAPI.aaApi_GetStorageStringProperty((int)STORAGE_PROP.NAME, 0) + "', Folder ID '" + sa[i, 8] + "'";
                     }
                     AuditHistory.Add(oAudit);
                 }
@@ -769,7 +769,7 @@ namespace ProjectWiseBridge
                         if (sa[i, 0] == "Deleted")
                         {
                             ProjectWiseAPI.aaApi_SelectStorage(Convert.ToInt32(sa[i, 7]));
-                            oAudit.AdditionalData = "Storage '" + ProjectWiseAPI.aaApi_GetStorageStringProperty(2/*DmsProp_Name*/, 0) + "', Folder ID '" + sa[i, 8] + "'";
+                            oAudit.AdditionalData = "Storage '" + ProjectWiseAPI.aaApi_GetStorageStringProperty((int)STORAGE_PROP.NAME, 0) + "', Folder ID '" + sa[i, 8] + "'";
                         }
                         AuditHistory.Add(oAudit);
                     }

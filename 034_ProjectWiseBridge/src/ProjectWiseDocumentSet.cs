@@ -113,26 +113,26 @@ namespace ProjectWiseBridge
             {
                 Buffer = ProjectWiseAPI.aaApi_SelectSetDataBuffer(lSetId);
 
-                SetId = ProjectWiseAPI.aaApi_DmsDataBufferGetNumericProperty(Buffer, /*Set_NumericID*/1, 0);
-                MemberId = ProjectWiseAPI.aaApi_DmsDataBufferGetNumericProperty(Buffer, /*Set_NumericMemberID*/2, 0);
-                Type = ProjectWiseAPI.aaApi_DmsDataBufferGetNumericProperty(Buffer, /*Set_NumericType*/3, 0);
-                ParentProjectId = ProjectWiseAPI.aaApi_DmsDataBufferGetNumericProperty(Buffer, /*Set_NumericParentProjectID*/4, 0);
-                ParentItemId = ProjectWiseAPI.aaApi_DmsDataBufferGetNumericProperty(Buffer, /*Set_NumericParentItemID*/5, 0);
-                ChildProjectId = ProjectWiseAPI.aaApi_DmsDataBufferGetNumericProperty(Buffer, /*Set_NumericChildProjectID*/6, 0);
-                ChildItemId = ProjectWiseAPI.aaApi_DmsDataBufferGetNumericProperty(Buffer, /*Set_NumericChildItemID*/7, 0);
-                Relation = ProjectWiseAPI.aaApi_DmsDataBufferGetNumericProperty(Buffer, /*Set_NumericRelation*/8, 0);
+                SetId = ProjectWiseAPI.aaApi_DmsDataBufferGetNumericProperty(Buffer, (int)SET_PROP.ID, 0);
+                MemberId = ProjectWiseAPI.aaApi_DmsDataBufferGetNumericProperty(Buffer, (int)SET_PROP.MEMBERID, 0);
+                Type = ProjectWiseAPI.aaApi_DmsDataBufferGetNumericProperty(Buffer, (int)SET_PROP.TYPE, 0);
+                ParentProjectId = ProjectWiseAPI.aaApi_DmsDataBufferGetNumericProperty(Buffer, (int)SET_PROP.PARENT_PROJECTID, 0);
+                ParentItemId = ProjectWiseAPI.aaApi_DmsDataBufferGetNumericProperty(Buffer, (int)SET_PROP.PARENT_ITEMID, 0);
+                ChildProjectId = ProjectWiseAPI.aaApi_DmsDataBufferGetNumericProperty(Buffer, (int)SET_PROP.CHILD_PROJECTID, 0);
+                ChildItemId = ProjectWiseAPI.aaApi_DmsDataBufferGetNumericProperty(Buffer, (int)SET_PROP.CHILD_ITEMID, 0);
+                Relation = ProjectWiseAPI.aaApi_DmsDataBufferGetNumericProperty(Buffer, (int)SET_PROP.RELATION, 0);
 
-                SetProjectId = ProjectWiseAPI.aaApi_DmsDataBufferGetNumericProperty(Buffer, /*Set_NumericSetProjectID*/10, 0);
-                SetItemId = ProjectWiseAPI.aaApi_DmsDataBufferGetNumericProperty(Buffer, /*Set_NumericSetItemID*/11, 0);
+                SetProjectId = ProjectWiseAPI.aaApi_DmsDataBufferGetNumericProperty(Buffer, (int)SET_PROP.SET_PROJECTID, 0);
+                SetItemId = ProjectWiseAPI.aaApi_DmsDataBufferGetNumericProperty(Buffer, (int)SET_PROP.SET_ITEMID, 0);
                 // Transfer is property 9 even though it is read after 10 and 11. The ids decide
                 // which field is read, not the call order.
-                Transfer = ProjectWiseAPI.aaApi_DmsDataBufferGetStringProperty(Buffer, /*Set_StrTransfer*/9, 0);
+                Transfer = ProjectWiseAPI.aaApi_DmsDataBufferGetStringProperty(Buffer, (int)SET_PROP.TRANSFER, 0);
 
-                SetDocGuid = ProjectWiseAPI.aaApi_DmsDataBufferGetGuidProperty(Buffer, /*Set_GuidSetDocGuid*/12, 0);
+                SetDocGuid = ProjectWiseAPI.aaApi_DmsDataBufferGetGuidProperty(Buffer, (int)SET_PROP.SDOCGUID, 0);
 
-                ParentDocGuid = ProjectWiseAPI.aaApi_DmsDataBufferGetGuidProperty(Buffer, /*Set_GuidParentDocGuid*/13, 0);
+                ParentDocGuid = ProjectWiseAPI.aaApi_DmsDataBufferGetGuidProperty(Buffer, (int)SET_PROP.PDOCGUID, 0);
 
-                ChildDocGuid = ProjectWiseAPI.aaApi_DmsDataBufferGetGuidProperty(Buffer, /*Set_GuidChildDocGuid*/14, 0);
+                ChildDocGuid = ProjectWiseAPI.aaApi_DmsDataBufferGetGuidProperty(Buffer, (int)SET_PROP.CDOCGUID, 0);
             }
             catch (Exception e)
             {
@@ -154,21 +154,21 @@ namespace ProjectWiseBridge
             {
                 SetId = iSetID;
 
-                MemberId = ProjectWiseAPI.aaApi_GetSetNumericProperty(/*Set_NumericMemberID*/2, iIndex);
-                Type = ProjectWiseAPI.aaApi_GetSetNumericProperty(/*Set_NumericType*/3, iIndex);
-                ParentProjectId = ProjectWiseAPI.aaApi_GetSetNumericProperty(/*Set_NumericParentProjectID*/4, iIndex);
-                ParentItemId = ProjectWiseAPI.aaApi_GetSetNumericProperty(/*Set_NumericParentItemID*/5, iIndex);
-                ChildProjectId = ProjectWiseAPI.aaApi_GetSetNumericProperty(/*Set_NumericChildProjectID*/6, iIndex);
-                ChildItemId = ProjectWiseAPI.aaApi_GetSetNumericProperty(/*Set_NumericChildItemID*/7, iIndex);
-                Relation = ProjectWiseAPI.aaApi_GetSetNumericProperty(/*Set_NumericRelation*/8, iIndex);
+                MemberId = ProjectWiseAPI.aaApi_GetSetNumericProperty((int)SET_PROP.MEMBERID, iIndex);
+                Type = ProjectWiseAPI.aaApi_GetSetNumericProperty((int)SET_PROP.TYPE, iIndex);
+                ParentProjectId = ProjectWiseAPI.aaApi_GetSetNumericProperty((int)SET_PROP.PARENT_PROJECTID, iIndex);
+                ParentItemId = ProjectWiseAPI.aaApi_GetSetNumericProperty((int)SET_PROP.PARENT_ITEMID, iIndex);
+                ChildProjectId = ProjectWiseAPI.aaApi_GetSetNumericProperty((int)SET_PROP.CHILD_PROJECTID, iIndex);
+                ChildItemId = ProjectWiseAPI.aaApi_GetSetNumericProperty((int)SET_PROP.CHILD_ITEMID, iIndex);
+                Relation = ProjectWiseAPI.aaApi_GetSetNumericProperty((int)SET_PROP.RELATION, iIndex);
 
-                SetProjectId = ProjectWiseAPI.aaApi_GetSetNumericProperty(/*Set_NumericSetProjectID*/10, iIndex);
-                SetItemId = ProjectWiseAPI.aaApi_GetSetNumericProperty(/*Set_NumericSetItemID*/11, iIndex);
-                Transfer = ProjectWiseAPI.aaApi_GetSetStringProperty(/*Set_StrTransfer*/9, iIndex);
+                SetProjectId = ProjectWiseAPI.aaApi_GetSetNumericProperty((int)SET_PROP.SET_PROJECTID, iIndex);
+                SetItemId = ProjectWiseAPI.aaApi_GetSetNumericProperty((int)SET_PROP.SET_ITEMID, iIndex);
+                Transfer = ProjectWiseAPI.aaApi_GetSetStringProperty((int)SET_PROP.TRANSFER, iIndex);
 
-                SetDocGuid = ProjectWiseAPI.aaApi_GetSetGuidProperty(/*Set_GuidSetDocGuid*/12, iIndex);
-                ParentDocGuid = ProjectWiseAPI.aaApi_GetSetGuidProperty(/*Set_GuidParentDocGuid*/13, iIndex);
-                ChildDocGuid = ProjectWiseAPI.aaApi_GetSetGuidProperty(/*Set_GuidChildDocGuid*/14, iIndex);
+                SetDocGuid = ProjectWiseAPI.aaApi_GetSetGuidProperty((int)SET_PROP.SDOCGUID, iIndex);
+                ParentDocGuid = ProjectWiseAPI.aaApi_GetSetGuidProperty((int)SET_PROP.PDOCGUID, iIndex);
+                ChildDocGuid = ProjectWiseAPI.aaApi_GetSetGuidProperty((int)SET_PROP.CDOCGUID, iIndex);
             }
             catch (Exception e)
             {

@@ -35,14 +35,14 @@ namespace ProjectWiseBridge
         {
             ProjectWiseAPI.aaApi_SelectEnv(lEnvID);
             EnvironmentID = lEnvID;
-            Name = ProjectWiseAPI.aaApi_GetEnvStringProperty(/*Env_StrCustomEnvironmentName*/5, 0);
-            Desc = ProjectWiseAPI.aaApi_GetEnvStringProperty(/*Env_StrDescription*/6, 0);
-            TableID = ProjectWiseAPI.aaApi_GetEnvNumericProperty(/*Env_NumericTableID*/2, 0);
+            Name = ProjectWiseAPI.aaApi_GetEnvStringProperty((int)ENV_PROP.NAME, 0);
+            Desc = ProjectWiseAPI.aaApi_GetEnvStringProperty((int)ENV_PROP.DESC, 0);
+            TableID = ProjectWiseAPI.aaApi_GetEnvNumericProperty((int)ENV_PROP.TABLEID, 0);
             AttributeID = ProjectWiseAPI.aaApi_GetEnvNumericProperty(/*Env_NumericAttributeID*/4, 0);
-            ViewID = ProjectWiseAPI.aaApi_GetEnvNumericProperty(/*Env_NumericViewID*/7, 0);
+            ViewID = ProjectWiseAPI.aaApi_GetEnvNumericProperty((int)ENV_PROP.VIEWID, 0);
             // The value is read as a signed number and cast to uint, keeping its bit pattern; for
             // example, -1 becomes 4294967295.
-            Flags = (uint)ProjectWiseAPI.aaApi_GetEnvNumericProperty(/*Env_NumericFlags*/3, 0);
+            Flags = (uint)ProjectWiseAPI.aaApi_GetEnvNumericProperty((int)ENV_PROP.FLAGS, 0);
         }
 
         /// <summary>
