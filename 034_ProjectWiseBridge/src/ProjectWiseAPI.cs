@@ -218,8 +218,8 @@ namespace ProjectWiseBridge
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
         public static extern int aaApi_GetActiveDatasourceType();
         [DllImport(DmsCli, EntryPoint = "aaApi_GetApplicationStringProperty", CharSet = CharSet.Unicode)]
-        private static extern IntPtr _aaApi_GetApplicationStringProperty(int lArg1, int lArg2);
-        public static string aaApi_GetApplicationStringProperty(int lArg1, int lArg2) { return Marshal.PtrToStringUni(_aaApi_GetApplicationStringProperty(lArg1, lArg2)); }
+        private static extern IntPtr _aaApi_GetApplicationStringProperty(int propertyId, int index);
+        public static string aaApi_GetApplicationStringProperty(int propertyId, int index) { return Marshal.PtrToStringUni(_aaApi_GetApplicationStringProperty(propertyId, index)); }
         [DllImport(DmsCli, EntryPoint = "aaApi_GetAuditTrailActionTypeName", CharSet = CharSet.Unicode)]
         private static extern IntPtr _aaApi_GetAuditTrailActionTypeName(int lArg1, ref int lObjectType);
         public static string aaApi_GetAuditTrailActionTypeName(int lArg1, ref int lObjectType) { return Marshal.PtrToStringUni(_aaApi_GetAuditTrailActionTypeName(lArg1, ref lObjectType)); }
@@ -227,10 +227,10 @@ namespace ProjectWiseBridge
         private static extern IntPtr _aaApi_GetAuditTrailObjectTypeName(int tmpObjectType);
         public static string aaApi_GetAuditTrailObjectTypeName(int tmpObjectType) { return Marshal.PtrToStringUni(_aaApi_GetAuditTrailObjectTypeName(tmpObjectType)); }
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
-        public static extern int aaApi_GetColumnNumericProperty(int lArg1, int i);
+        public static extern int aaApi_GetColumnNumericProperty(int propertyId, int i);
         [DllImport(DmsCli, EntryPoint = "aaApi_GetColumnStringProperty", CharSet = CharSet.Unicode)]
-        private static extern IntPtr _aaApi_GetColumnStringProperty(int lArg1, int i);
-        public static string aaApi_GetColumnStringProperty(int lArg1, int i) { return Marshal.PtrToStringUni(_aaApi_GetColumnStringProperty(lArg1, i)); }
+        private static extern IntPtr _aaApi_GetColumnStringProperty(int propertyId, int i);
+        public static string aaApi_GetColumnStringProperty(int propertyId, int i) { return Marshal.PtrToStringUni(_aaApi_GetColumnStringProperty(propertyId, i)); }
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
         public static extern bool aaApi_GetCurrentSession(ref uint session);
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
@@ -239,8 +239,8 @@ namespace ProjectWiseBridge
         private static extern IntPtr _aaApi_GetDatasourceName(int i);
         public static string aaApi_GetDatasourceName(int i) { return Marshal.PtrToStringUni(_aaApi_GetDatasourceName(i)); }
         [DllImport(DmsCli, EntryPoint = "aaApi_GetDepartmentStringProperty", CharSet = CharSet.Unicode)]
-        private static extern IntPtr _aaApi_GetDepartmentStringProperty(int lArg1, int lArg2);
-        public static string aaApi_GetDepartmentStringProperty(int lArg1, int lArg2) { return Marshal.PtrToStringUni(_aaApi_GetDepartmentStringProperty(lArg1, lArg2)); }
+        private static extern IntPtr _aaApi_GetDepartmentStringProperty(int propertyId, int index);
+        public static string aaApi_GetDepartmentStringProperty(int propertyId, int index) { return Marshal.PtrToStringUni(_aaApi_GetDepartmentStringProperty(propertyId, index)); }
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
         public static extern uint aaApi_GetDocumentAccess(int projectID, int documentID, int lArg3);
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
@@ -248,15 +248,15 @@ namespace ProjectWiseBridge
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
         public static extern int aaApi_GetDocumentId(int i);
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
-        public static extern int aaApi_GetDocumentNumericProperty(int lArg1, int i);
+        public static extern int aaApi_GetDocumentNumericProperty(int propertyId, int i);
         [DllImport(DmsCli, EntryPoint = "aaApi_GetDocumentStringProperty", CharSet = CharSet.Unicode)]
-        private static extern IntPtr _aaApi_GetDocumentStringProperty(int docf_docstr_idobject, int i);
-        public static string aaApi_GetDocumentStringProperty(int docf_docstr_idobject, int i) { return Marshal.PtrToStringUni(_aaApi_GetDocumentStringProperty(docf_docstr_idobject, i)); }
+        private static extern IntPtr _aaApi_GetDocumentStringProperty(int propertyId, int i);
+        public static string aaApi_GetDocumentStringProperty(int propertyId, int i) { return Marshal.PtrToStringUni(_aaApi_GetDocumentStringProperty(propertyId, i)); }
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
-        public static extern int aaApi_GetEnvNumericProperty(int lArg1, int lArg2);
+        public static extern int aaApi_GetEnvNumericProperty(int propertyId, int index);
         [DllImport(DmsCli, EntryPoint = "aaApi_GetEnvStringProperty", CharSet = CharSet.Unicode)]
-        private static extern IntPtr _aaApi_GetEnvStringProperty(int lArg1, int lArg2);
-        public static string aaApi_GetEnvStringProperty(int lArg1, int lArg2) { return Marshal.PtrToStringUni(_aaApi_GetEnvStringProperty(lArg1, lArg2)); }
+        private static extern IntPtr _aaApi_GetEnvStringProperty(int propertyId, int index);
+        public static string aaApi_GetEnvStringProperty(int propertyId, int index) { return Marshal.PtrToStringUni(_aaApi_GetEnvStringProperty(propertyId, index)); }
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
         public static extern bool aaApi_GetEnvTableInfoByProject(int folderId, ref int lReplicaID, ref int lEnvLinkId, ref int lAttrLinkId);
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
@@ -264,10 +264,10 @@ namespace ProjectWiseBridge
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
         public static extern int aaApi_GetGroupCount();
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
-        public static extern int aaApi_GetGroupNumericProperty(USER_GROUP_PROP stArg1, int intIndex);
+        public static extern int aaApi_GetGroupNumericProperty(USER_GROUP_PROP propertyId, int intIndex);
         [DllImport(DmsCli, EntryPoint = "aaApi_GetGroupStringProperty", CharSet = CharSet.Unicode)]
-        private static extern IntPtr _aaApi_GetGroupStringProperty(USER_GROUP_PROP stArg1, int intIndex);
-        public static string aaApi_GetGroupStringProperty(USER_GROUP_PROP stArg1, int intIndex) { return Marshal.PtrToStringUni(_aaApi_GetGroupStringProperty(stArg1, intIndex)); }
+        private static extern IntPtr _aaApi_GetGroupStringProperty(USER_GROUP_PROP propertyId, int intIndex);
+        public static string aaApi_GetGroupStringProperty(USER_GROUP_PROP propertyId, int intIndex) { return Marshal.PtrToStringUni(_aaApi_GetGroupStringProperty(propertyId, intIndex)); }
         [DllImport(DmsCli, EntryPoint = "aaApi_GetLastErrorDetail", CharSet = CharSet.Unicode)]
         private static extern IntPtr _aaApi_GetLastErrorDetail();
         public static string aaApi_GetLastErrorDetail() { return Marshal.PtrToStringUni(_aaApi_GetLastErrorDetail()); }
@@ -277,15 +277,15 @@ namespace ProjectWiseBridge
         private static extern IntPtr _aaApi_GetLastErrorMessage();
         public static string aaApi_GetLastErrorMessage() { return Marshal.PtrToStringUni(_aaApi_GetLastErrorMessage()); }
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
-        public static extern int aaApi_GetLinkDataColumnNumericProperty(int lArg1, int i);
+        public static extern int aaApi_GetLinkDataColumnNumericProperty(int propertyId, int i);
         [DllImport(DmsCli, EntryPoint = "aaApi_GetLinkDataColumnValue", CharSet = CharSet.Unicode)]
         private static extern IntPtr _aaApi_GetLinkDataColumnValue(int iRowNumber, int i);
         public static string aaApi_GetLinkDataColumnValue(int iRowNumber, int i) { return Marshal.PtrToStringUni(_aaApi_GetLinkDataColumnValue(iRowNumber, i)); }
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
-        public static extern int aaApi_GetLinkNumericProperty(int lArg1, int i);
+        public static extern int aaApi_GetLinkNumericProperty(int propertyId, int i);
         [DllImport(DmsCli, EntryPoint = "aaApi_GetLinkStringProperty", CharSet = CharSet.Unicode)]
-        private static extern IntPtr _aaApi_GetLinkStringProperty(int lArg1, int i);
-        public static string aaApi_GetLinkStringProperty(int lArg1, int i) { return Marshal.PtrToStringUni(_aaApi_GetLinkStringProperty(lArg1, i)); }
+        private static extern IntPtr _aaApi_GetLinkStringProperty(int propertyId, int i);
+        public static string aaApi_GetLinkStringProperty(int propertyId, int i) { return Marshal.PtrToStringUni(_aaApi_GetLinkStringProperty(propertyId, i)); }
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
         public static extern int aaApi_GetProjectId(int i);
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
@@ -295,40 +295,40 @@ namespace ProjectWiseBridge
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
         public static extern bool aaApi_GetProjectNamePath2(int setProjectId, bool bArg2, char sDelimiter, StringBuilder sPath, int lArg5);
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
-        public static extern int aaApi_GetProjectNumericProperty(int lArg1, int i);
+        public static extern int aaApi_GetProjectNumericProperty(int propertyId, int i);
         [DllImport(DmsCli, EntryPoint = "aaApi_GetProjectStringProperty", CharSet = CharSet.Unicode)]
-        private static extern IntPtr _aaApi_GetProjectStringProperty(int lArg1, int i);
-        public static string aaApi_GetProjectStringProperty(int lArg1, int i) { return Marshal.PtrToStringUni(_aaApi_GetProjectStringProperty(lArg1, i)); }
+        private static extern IntPtr _aaApi_GetProjectStringProperty(int propertyId, int i);
+        public static string aaApi_GetProjectStringProperty(int propertyId, int i) { return Marshal.PtrToStringUni(_aaApi_GetProjectStringProperty(propertyId, i)); }
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
         public static extern int aaApi_GetSetCount(int projectID, int documentID, int lArg3, int lArg4);
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
-        public static extern Guid aaApi_GetSetGuidProperty(int lArg1, int iIndex);
+        public static extern Guid aaApi_GetSetGuidProperty(int propertyId, int iIndex);
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
-        public static extern int aaApi_GetSetNumericProperty(int lArg1, int iIndex);
+        public static extern int aaApi_GetSetNumericProperty(int propertyId, int iIndex);
         [DllImport(DmsCli, EntryPoint = "aaApi_GetSetStringProperty", CharSet = CharSet.Unicode)]
-        private static extern IntPtr _aaApi_GetSetStringProperty(int lArg1, int iIndex);
-        public static string aaApi_GetSetStringProperty(int lArg1, int iIndex) { return Marshal.PtrToStringUni(_aaApi_GetSetStringProperty(lArg1, iIndex)); }
+        private static extern IntPtr _aaApi_GetSetStringProperty(int propertyId, int iIndex);
+        public static string aaApi_GetSetStringProperty(int propertyId, int iIndex) { return Marshal.PtrToStringUni(_aaApi_GetSetStringProperty(propertyId, iIndex)); }
         [DllImport(DmsCli, EntryPoint = "aaApi_GetStateStringProperty", CharSet = CharSet.Unicode)]
-        private static extern IntPtr _aaApi_GetStateStringProperty(int lArg1, int lArg2);
-        public static string aaApi_GetStateStringProperty(int lArg1, int lArg2) { return Marshal.PtrToStringUni(_aaApi_GetStateStringProperty(lArg1, lArg2)); }
+        private static extern IntPtr _aaApi_GetStateStringProperty(int propertyId, int index);
+        public static string aaApi_GetStateStringProperty(int propertyId, int index) { return Marshal.PtrToStringUni(_aaApi_GetStateStringProperty(propertyId, index)); }
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
         public static extern int aaApi_GetStorageId(int lArg1);
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
         public static extern int aaApi_GetStorageIdByProjectNamePath(string fullPath);
         [DllImport(DmsCli, EntryPoint = "aaApi_GetStorageStringProperty", CharSet = CharSet.Unicode)]
-        private static extern IntPtr _aaApi_GetStorageStringProperty(int lArg1, int lArg2);
-        public static string aaApi_GetStorageStringProperty(int lArg1, int lArg2) { return Marshal.PtrToStringUni(_aaApi_GetStorageStringProperty(lArg1, lArg2)); }
+        private static extern IntPtr _aaApi_GetStorageStringProperty(int propertyId, int index);
+        public static string aaApi_GetStorageStringProperty(int propertyId, int index) { return Marshal.PtrToStringUni(_aaApi_GetStorageStringProperty(propertyId, index)); }
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
-        public static extern int aaApi_GetUserListNumericProperty(USER_LIST_PROP stArg1, int intIndex);
+        public static extern int aaApi_GetUserListNumericProperty(USER_LIST_PROP propertyId, int intIndex);
         [DllImport(DmsCli, EntryPoint = "aaApi_GetUserListStringProperty", CharSet = CharSet.Unicode)]
-        private static extern IntPtr _aaApi_GetUserListStringProperty(USER_LIST_PROP stArg1, int intIndex);
-        public static string aaApi_GetUserListStringProperty(USER_LIST_PROP stArg1, int intIndex) { return Marshal.PtrToStringUni(_aaApi_GetUserListStringProperty(stArg1, intIndex)); }
+        private static extern IntPtr _aaApi_GetUserListStringProperty(USER_LIST_PROP propertyId, int intIndex);
+        public static string aaApi_GetUserListStringProperty(USER_LIST_PROP propertyId, int intIndex) { return Marshal.PtrToStringUni(_aaApi_GetUserListStringProperty(propertyId, intIndex)); }
         [DllImport(DmsCli, EntryPoint = "aaApi_GetUserStringProperty", CharSet = CharSet.Unicode)]
-        private static extern IntPtr _aaApi_GetUserStringProperty(int lArg1, int lArg2);
-        public static string aaApi_GetUserStringProperty(int lArg1, int lArg2) { return Marshal.PtrToStringUni(_aaApi_GetUserStringProperty(lArg1, lArg2)); }
+        private static extern IntPtr _aaApi_GetUserStringProperty(int propertyId, int index);
+        public static string aaApi_GetUserStringProperty(int propertyId, int index) { return Marshal.PtrToStringUni(_aaApi_GetUserStringProperty(propertyId, index)); }
         [DllImport(DmsCli, EntryPoint = "aaApi_GetWorkflowStringProperty", CharSet = CharSet.Unicode)]
-        private static extern IntPtr _aaApi_GetWorkflowStringProperty(int lArg1, int lArg2);
-        public static string aaApi_GetWorkflowStringProperty(int lArg1, int lArg2) { return Marshal.PtrToStringUni(_aaApi_GetWorkflowStringProperty(lArg1, lArg2)); }
+        private static extern IntPtr _aaApi_GetWorkflowStringProperty(int propertyId, int index);
+        public static string aaApi_GetWorkflowStringProperty(int propertyId, int index) { return Marshal.PtrToStringUni(_aaApi_GetWorkflowStringProperty(propertyId, index)); }
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
         public static extern int aaApi_GetWorkspaceProfileId(int projectID, int lArg2);
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
@@ -431,7 +431,7 @@ namespace ProjectWiseBridge
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
         public static extern void aaOApi_FreeInstance(IntPtr bufInstace);
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
-        public static extern bool aaOApi_GetAttributeStringProperty(IntPtr bufAttr, int lArg2, StringBuilder propName, int lArg4);
+        public static extern bool aaOApi_GetAttributeStringProperty(IntPtr bufAttr, int propertyId, StringBuilder propName, int bufferSize);
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
         public static extern bool aaOApi_GetInstanceAttrId(IntPtr bufInstace, int i, int lArg3, int lArg4, ref int attrID, ref int order, ref int query, ref int lArg8, ref int type);
         [DllImport(DmsCli, CharSet = CharSet.Unicode)]
