@@ -29,16 +29,14 @@ namespace ProjectWiseBridge
 				{
 					return;
 				}
-				int num2 = num;
 				// One row per selected record and one column per bind column reported by the
 				// select.
-				_saQueryResults = new string[num2, lpMaxColEntries];
-				for (int i = 0; i < num2; i++)
+				_saQueryResults = new string[num, lpMaxColEntries];
+				for (int i = 0; i < num; i++)
 				{
 					for (int j = 0; j < lpMaxColEntries; j++)
 					{
-						string text = ProjectWiseAPI.aaApi_SqlSelectGetData(i, j);
-						_saQueryResults[i, j] = text;
+						_saQueryResults[i, j] = ProjectWiseAPI.aaApi_SqlSelectGetData(i, j);
 					}
 				}
 			}
