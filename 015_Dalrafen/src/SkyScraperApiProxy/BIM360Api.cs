@@ -2271,8 +2271,7 @@ namespace Dalrafen.SkyScraperApiProxy
                 // These helper settings are changed on every page and are not restored afterwards.
                 _reqRespHelper.SetNoCacheOption(false);
                 _reqRespHelper.AddPaginationLimitQueryToRequests(false);
-                var url = queryUrl;
-                if (this._reqRespHelper.SendGETRequest(url, accessToken, null, ref l_requestResponse))
+                if (this._reqRespHelper.SendGETRequest(queryUrl, accessToken, null, ref l_requestResponse))
                 {
                     JObject issuesJSON = JsonConvert.DeserializeObject<JObject>(l_requestResponse.Content);
                     if (issuesJSON == null)
@@ -2346,8 +2345,7 @@ namespace Dalrafen.SkyScraperApiProxy
                 var queryUrl = $"/issues/v2/containers/{containerId}/issues?limit=100&offset={allIssues.Count}";
                 _reqRespHelper.SetNoCacheOption(false);
                 _reqRespHelper.AddPaginationLimitQueryToRequests(false);
-                var url = queryUrl;
-                if (this._reqRespHelper.SendGETRequest(url, accessToken, null, ref l_requestResponse))
+                if (this._reqRespHelper.SendGETRequest(queryUrl, accessToken, null, ref l_requestResponse))
                 {
                     JObject issuesJSON = JsonConvert.DeserializeObject<JObject>(l_requestResponse.Content);
                     if (issuesJSON == null)
@@ -2423,8 +2421,7 @@ namespace Dalrafen.SkyScraperApiProxy
                 IRestResponse l_requestResponse = null;
                 //limit needs to be 100: last hour - 100 items had some missing on the monitored date as well
                 var queryUrl = $"/issues/v2/containers/{containerId}/issue-types?include=subtypes&limit=100&offset={allIssueTypes.Count}";
-                var url = queryUrl;
-                if (this._reqRespHelper.SendGETRequest(url, accessToken, null, ref l_requestResponse))
+                if (this._reqRespHelper.SendGETRequest(queryUrl, accessToken, null, ref l_requestResponse))
                 {
                     JObject issueTypesJSON = JsonConvert.DeserializeObject<JObject>(l_requestResponse.Content);
                     if (issueTypesJSON == null)
@@ -2490,8 +2487,7 @@ namespace Dalrafen.SkyScraperApiProxy
                 IRestResponse l_requestResponse = null;
                 //limit needs to be 100: last hour - 100 items had some missing on the monitored date as well
                 var queryUrl = $"/issues/v2/containers/{containerId}/issue-attribute-definitions?limit=100&offset={allIssueAttributes.Count}";
-                var url = queryUrl;
-                if (this._reqRespHelper.SendGETRequest(url, accessToken, null, ref l_requestResponse))
+                if (this._reqRespHelper.SendGETRequest(queryUrl, accessToken, null, ref l_requestResponse))
                 {
                     JObject issueAttributesJSON = JsonConvert.DeserializeObject<JObject>(l_requestResponse.Content);
                     if (issueAttributesJSON == null)
@@ -2557,8 +2553,7 @@ namespace Dalrafen.SkyScraperApiProxy
                 IRestResponse l_requestResponse = null;
                 //limit needs to be 100: last hour - 100 items had some missing on the monitored date as well
                 var queryUrl = $"/issues/v2/containers/{containerId}/issue-attribute-mappings?limit=100&offset={allIssueAttributeMaps.Count}";
-                var url = queryUrl;
-                if (this._reqRespHelper.SendGETRequest(url, accessToken, null, ref l_requestResponse))
+                if (this._reqRespHelper.SendGETRequest(queryUrl, accessToken, null, ref l_requestResponse))
                 {
                     JObject issueAttributeMapsJSON = JsonConvert.DeserializeObject<JObject>(l_requestResponse.Content);
                     if (issueAttributeMapsJSON == null)
@@ -2624,8 +2619,7 @@ namespace Dalrafen.SkyScraperApiProxy
                 IRestResponse l_requestResponse = null;
                 //limit needs to be 100: last hour - 100 items had some missing on the monitored date as well
                 var queryUrl = $"/issues/v2/containers/{containerId}/issue-root-cause-categories?limit=100&offset={allIssueRootCauses.Count}";
-                var url = queryUrl;
-                if (this._reqRespHelper.SendGETRequest(url, accessToken, null, ref l_requestResponse))
+                if (this._reqRespHelper.SendGETRequest(queryUrl, accessToken, null, ref l_requestResponse))
                 {
                     JObject issueRootCausesJSON = JsonConvert.DeserializeObject<JObject>(l_requestResponse.Content);
                     if (issueRootCausesJSON == null)
@@ -2702,8 +2696,7 @@ namespace Dalrafen.SkyScraperApiProxy
                     IRestResponse l_requestResponse = null;
                     //limit needs to be 100: last hour - 100 items had some missing on the monitored date as well
                     var queryUrl = $"/issues/v2/containers/{containerId}/issues/{issueId}/comments?limit=100&offset={issueResultCount}";
-                    var url = queryUrl;
-                    if (this._reqRespHelper.SendGETRequest(url, accessToken, null, ref l_requestResponse))
+                    if (this._reqRespHelper.SendGETRequest(queryUrl, accessToken, null, ref l_requestResponse))
                     {
                         JObject resultsJSON = JsonConvert.DeserializeObject<JObject>(l_requestResponse.Content);
                         if (resultsJSON == null)
@@ -2793,8 +2786,7 @@ namespace Dalrafen.SkyScraperApiProxy
                     IRestResponse l_requestResponse = null;
                     //limit needs to be 100: last hour - 100 items had some missing on the monitored date as well
                     var queryUrl = $"/issues/v2/containers/{containerId}/issues/{issueId}/attachments?limit=100&offset={issueResultCount}";
-                    var url = queryUrl;
-                    if (this._reqRespHelper.SendGETRequest(url, accessToken, null, ref l_requestResponse))
+                    if (this._reqRespHelper.SendGETRequest(queryUrl, accessToken, null, ref l_requestResponse))
                     {
                         JObject resultsJSON = JsonConvert.DeserializeObject<JObject>(l_requestResponse.Content);
                         if (resultsJSON == null)
