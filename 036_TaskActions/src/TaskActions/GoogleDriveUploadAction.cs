@@ -732,7 +732,6 @@ namespace TaskActions
         {
             // Creates a metadata-only file in the target folder. The content is then written to
             // this id, the same way a new version is added to an existing file.
-            var action = _googleAPIClient;
             var request = "/drive/v3/files?supportsAllDrives=true";
             var headers = new Dictionary<string, string>();
             headers.Add("Authorization", "Bearer " + _oauthToken.AuthToken);
@@ -746,7 +745,7 @@ namespace TaskActions
                 })
             }, ParameterType.RequestBody, true));
 
-            if(!RestHelper.PostWebRequest(action, request, headers, out string response, parameters, null))
+            if(!RestHelper.PostWebRequest(_googleAPIClient, request, headers, out string response, parameters, null))
             {
                 throw new SystemException("Error uploading file: " + uploadFileInformation.FullName + ": " + response);
             }
@@ -780,7 +779,6 @@ namespace TaskActions
                     // bytes or fewer, so the int cast cannot overflow here.
                     byte[] data = reader.ReadBytes((int)uploadFileInformation.Length);
 
-                    var action = _googleAPIClient;
                     // A media upload to an existing id replaces the content and adds a new
                     // version, leaving the name and parent unchanged.
                     string request = $"/upload/drive/v3/files/{driveFileId}?supportsAllDrives=true&uploadType=media";
@@ -795,7 +793,7 @@ namespace TaskActions
                     };
 
                     //Upload the single file
-                    if(!RestHelper.PatchWebRequest(action, request, headers, out string response, parameters, null))
+                    if(!RestHelper.PatchWebRequest(_googleAPIClient, request, headers, out string response, parameters, null))
                     {
                         throw new SystemException("Error uploading file: " + uploadFileInformation.FullName + ": " + response);
                     }
