@@ -587,8 +587,7 @@ namespace Telsavia.Tasks
 
 		public override string ToString()
 		{
-			string output = this.Name + ": " + this.IpAddress + ": " + this.CertificateId;
-			return output;
+			return this.Name + ": " + this.IpAddress + ": " + this.CertificateId;
 		}
 
 		public LocalServer()

@@ -31,8 +31,7 @@ namespace Telsavia.Tasks.DataAccess
             {
                 using (TaskDataClassesDataContext context = new TaskDataClassesDataContext(_connStr))
                 {
-                    var match = context.ProjectOAuthTokens.Where(proj => proj.ProjectId == projId).FirstOrDefault();
-                    return match;
+                    return context.ProjectOAuthTokens.Where(proj => proj.ProjectId == projId).FirstOrDefault();
                 }
             }
             catch (Exception ex)

@@ -37,8 +37,7 @@ namespace Telsavia.Tasks.DataAccess
             {
                 using (TaskDataClassesDataContext context = new TaskDataClassesDataContext(_connStr))
                 {
-                    var results = context.TaskSchedules.Where(s => s.Enabled == true && s.ScheduleOption == TaskSchedule.ScheduleOptionEnum.Timed.ToString()).OrderBy(t => t.Priority).ToList<TaskSchedule>();                    
-                    return results;
+                    return context.TaskSchedules.Where(s => s.Enabled == true && s.ScheduleOption == TaskSchedule.ScheduleOptionEnum.Timed.ToString()).OrderBy(t => t.Priority).ToList<TaskSchedule>();
                 }
             }
             catch (Exception ex)
@@ -62,8 +61,7 @@ namespace Telsavia.Tasks.DataAccess
                 {
                     // SingleOrDefault throws if two schedules share the id, and that case also
                     // ends up as null through the catch.
-                    var result = context.TaskSchedules.SingleOrDefault(s => s.Id == t.DefinitionId);                    
-                    return result;
+                    return context.TaskSchedules.SingleOrDefault(s => s.Id == t.DefinitionId);
                 }
             }
             catch (Exception ex)

@@ -970,8 +970,7 @@ namespace Telsavia.Tasks.ProjectMonitors
                 // The timestamp is set before parsing. If the content fails to parse, those
                 // changes fall behind the new mark and are not requested again.
                 _lastScan = DateTime.UtcNow;
-                List<ModelDates> result = JsonConvert.DeserializeObject<List<ModelDates>>(response.Content);
-                return result;
+                return JsonConvert.DeserializeObject<List<ModelDates>>(response.Content);
             }
             catch (Exception)
             {

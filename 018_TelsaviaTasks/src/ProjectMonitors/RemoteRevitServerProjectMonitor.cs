@@ -552,9 +552,7 @@ namespace Telsavia.Tasks.ProjectMonitors
 
             string folderNoMain = locMain < 0 ? folder : folder.Remove(locMain, mainFolder.Length).Replace('|', '/').Replace('\\', '/').TrimStart('/');
 
-            string uri = Path.Combine(folderNoMain, modPath).Replace('\\', '/');
-
-            return uri;
+            return Path.Combine(folderNoMain, modPath).Replace('\\', '/');
         }
 
         /// <summary>
