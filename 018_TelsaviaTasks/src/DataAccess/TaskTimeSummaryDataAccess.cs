@@ -48,7 +48,7 @@ namespace Telsavia.Tasks.DataAccess
                     var dalrafenProjects = context.Projects.Select(p => p.Id).Take(2000).ToList();
 
 					// Rows with a null ProjectId are never selected here and survive the clean.
-					var taskSummaries = context.TaskTimeSummaries.Where(ts => ts.ProjectId != null && dalrafenProjects.Contains((int)ts.ProjectId)).ToList();
+					var taskSummaries = context.TaskTimeSummaries.Where(ts => ts.ProjectId != null && dalrafenProjects.Contains(ts.ProjectId)).ToList();
 
 					if (taskSummaries == null || taskSummaries.Count == 0)
 					{

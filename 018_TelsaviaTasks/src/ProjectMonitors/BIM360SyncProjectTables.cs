@@ -87,7 +87,7 @@ namespace Telsavia.Tasks.ProjectMonitors
                 {
                     _log.Debug(@"All the required fields are found for " + d.Name);
                     var size = (long)0;
-                    var version = (int)0;
+                    var version = 0;
                     try
                     {
                         // A size or version that will not parse skips only that model. For
