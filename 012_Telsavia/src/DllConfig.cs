@@ -621,7 +621,7 @@ namespace Telsavia
 
                 try
                 {
-                    string value = _userValues.TryGetValue(key, out string value2) ? value2 : defaultValue;
+                    string value = _userValues.TryGetValue(key, out string userValue) ? userValue : defaultValue;
                     return value?.Split(',');
                 }
                 catch
@@ -842,12 +842,12 @@ namespace Telsavia
                 foreach (PropertyInfo propertyInfo in propertyInfos)
                 {
                     XmlAttribute attr = _userXml.CreateAttribute(propertyInfo.Name);
-                    object o1 = propertyInfo.GetValue(o, null);
+                    object propertyValue = propertyInfo.GetValue(o, null);
 					
 					//Collections were not saving. Let's convert our collections to something that we'll autmatically handle with parsing
 					if (propertyInfo.PropertyType.IsArray || propertyInfo.PropertyType.GetGenericArguments().Length > 0)
                     {
-                        var list = o1 as IEnumerable;
+                        var list = propertyValue as IEnumerable;
                         if (list != null)
                         {
                             var strmems = new List<string>();
@@ -858,11 +858,11 @@ namespace Telsavia
                                 strmems.Add(stringmember.ToString());
                             }
 
-                            o1 = String.Join("!!!", strmems);
+                            propertyValue = String.Join("!!!", strmems);
                         }
                     }
 
-                    attr.Value = o1 == null ? null : o1.ToString();
+                    attr.Value = propertyValue == null ? null : propertyValue.ToString();
                     element.Attributes.Append(attr);
                 }
             }
