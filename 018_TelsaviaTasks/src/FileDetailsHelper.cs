@@ -256,10 +256,10 @@ namespace Telsavia.Tasks
             }
 
             //case-insensitive replacement of the working folder
-            var tmp = replaceString(file, workingFolder, "", StringComparison.CurrentCultureIgnoreCase);
-            tmp = tmp.TrimStart('\\');
-            tmp = tmp.Replace('\\', '/');
-            return "/" + tmp;
+            var relativePath = replaceString(file, workingFolder, "", StringComparison.CurrentCultureIgnoreCase);
+            relativePath = relativePath.TrimStart('\\');
+            relativePath = relativePath.Replace('\\', '/');
+            return "/" + relativePath;
         }
 
         /// <summary>

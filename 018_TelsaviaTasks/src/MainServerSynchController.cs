@@ -174,7 +174,7 @@ namespace Telsavia.Tasks
         private RestClient getRESTClient()
         { 
             string baseUrl = "http" + (_mainServerIsSSL ? "s" : "") + "://" + _mainServer;
-            RestClient start = new RestClient(baseUrl);
+            RestClient client = new RestClient(baseUrl);
 
             //test with a GET and proceed from there.
             var testConnection = new RestRequest("/CentralServerWebServices/REST/" + _thisServer + "/RemoteProjects", Method.GET);
@@ -182,7 +182,7 @@ namespace Telsavia.Tasks
             try
             {
                 _log.Debug("Testing main server Connection: " + baseUrl + "/" + testConnection.Resource);
-                var projectIdTest = start.Execute<List<RemoteProject>>(testConnection);
+                var projectIdTest = client.Execute<List<RemoteProject>>(testConnection);
                 // Execute reports transport failures in ErrorException rather than throwing, so
                 // rethrowing here routes them into the HTTPS retry.
                 if (projectIdTest.ErrorException != null)
@@ -201,7 +201,7 @@ namespace Telsavia.Tasks
                     }
                 }
 
-                return start; //If we made it this far, all is OK.                 
+                return client; //If we made it this far, all is OK.                 
             }
             catch (Exception e)
             {
@@ -212,9 +212,9 @@ namespace Telsavia.Tasks
                     
                     _log.Info("Retrying connection to " + _mainServer + " with SSL...");
                     String httpsUrl = "https://" + _mainServer;
-                    RestClient start2 = new RestClient(httpsUrl);
+                    RestClient httpsClient = new RestClient(httpsUrl);
 
-                    IRestResponse<List<RemoteProject>> projectIdTest = start2.Execute<List<RemoteProject>>(testConnection);
+                    IRestResponse<List<RemoteProject>> projectIdTest = httpsClient.Execute<List<RemoteProject>>(testConnection);
                     if (projectIdTest.StatusCode == HttpStatusCode.OK)
                     {
                         _log.Debug("Found " + projectIdTest.Data.Count + " existing remote projects for " + _thisServer);
@@ -226,7 +226,7 @@ namespace Telsavia.Tasks
                     }
 
 
-                    return start2;
+                    return httpsClient;
                 }
                 else
                 {

@@ -94,8 +94,8 @@ namespace Telsavia.Tasks
             {
 				var tempType = ChangeTypeEnum.Number;
 				// TryParse also accepts numeric text, so "1" parses as Percentage.
-				var test = Enum.TryParse<ChangeTypeEnum>(ma.ChangeType, true, out tempType);
-				if (! test)
+				var parsed = Enum.TryParse<ChangeTypeEnum>(ma.ChangeType, true, out tempType);
+				if (! parsed)
                 {
 					
 					// The exact name "FirmStandards" parses above; this also accepts other
@@ -123,8 +123,8 @@ namespace Telsavia.Tasks
 			else
             {
 				var tempType = ChangeDirectionEnum.Up; ;
-				var test = Enum.TryParse<ChangeDirectionEnum>(ma.Direction, true, out tempType);
-				if (!test)
+				var parsed = Enum.TryParse<ChangeDirectionEnum>(ma.Direction, true, out tempType);
+				if (!parsed)
 				{
 					log.Warn("Unable to parse model metric alert change direction to a recognizable value. Change direction is : " + (ma.Direction == null ? "{NULL}" : ma.Direction.ToString()));
 					Direction = ChangeDirectionEnum.Up;
@@ -142,8 +142,8 @@ namespace Telsavia.Tasks
 			else
 			{
 				var tempType = ChangeSinceEnum.Previous; ;
-				var test = Enum.TryParse<ChangeSinceEnum>(ma.Since, true, out tempType);
-				if (!test)
+				var parsed = Enum.TryParse<ChangeSinceEnum>(ma.Since, true, out tempType);
+				if (!parsed)
 				{
 					log.Warn("Unable to parse model metric alert change since to a recognizable value. Change since is : " + (ma.Since == null ? "{NULL}" : ma.Since.ToString()));
 					Since = ChangeSinceEnum.Previous;

@@ -1665,30 +1665,30 @@ namespace Telsavia.Tasks
                 _disableParallelProjectScan, _errorOnInvalidProjectChanges);
 
             // Find the Skyscraper crawler and configure the interval
-            IProjMonitor pssc = _projManager.GetProjectMonitor("skyscraper");
-            if (pssc != null)
+            IProjMonitor skyscraperMonitor = _projManager.GetProjectMonitor("skyscraper");
+            if (skyscraperMonitor != null)
             {
-                pssc.CrawlInterval = _skyScraperCrawlInterval;
+                skyscraperMonitor.CrawlInterval = _skyScraperCrawlInterval;
             }
-            IProjMonitor psbd = _projManager.GetProjectMonitor("bim360docs");
-            if (psbd != null)
+            IProjMonitor bim360DocsMonitor = _projManager.GetProjectMonitor("bim360docs");
+            if (bim360DocsMonitor != null)
             {
-                psbd.CrawlInterval = _skyScraperCrawlInterval;
+                bim360DocsMonitor.CrawlInterval = _skyScraperCrawlInterval;
             }
-            IProjMonitor pspw = _projManager.GetProjectMonitor("projectwise");
-            if (pspw != null)
+            IProjMonitor projectWiseMonitor = _projManager.GetProjectMonitor("projectwise");
+            if (projectWiseMonitor != null)
             {
-                pspw.CrawlInterval = _projectWiseCrawlInterval;
+                projectWiseMonitor.CrawlInterval = _projectWiseCrawlInterval;
             }
-            IProjMonitor psrs = _projManager.GetProjectMonitor("RemoteRevitServer");
-            if (psrs != null)
+            IProjMonitor remoteRevitServerMonitor = _projManager.GetProjectMonitor("RemoteRevitServer");
+            if (remoteRevitServerMonitor != null)
             {
-                psrs.CrawlInterval = _revitServerCrawlInterval;
+                remoteRevitServerMonitor.CrawlInterval = _revitServerCrawlInterval;
             }
-            IProjMonitor psfb = _projManager.GetProjectMonitor("FileBased");
-            if (psfb != null)
+            IProjMonitor fileBasedMonitor = _projManager.GetProjectMonitor("FileBased");
+            if (fileBasedMonitor != null)
             {
-                psfb.CrawlInterval = filecheckinterval;
+                fileBasedMonitor.CrawlInterval = filecheckinterval;
             }
         }
     }

@@ -846,10 +846,10 @@ namespace Telsavia.Tasks
                 // decrypt and then encrypt with the transmit key.
                 SecurityService.SecuritySoapClient sec = Dalrafen.ServiceFactory.GetSecurity(server, useSSL);
                 var pwd = Dalrafen.Tasks.Helpers.EncryptionHelper.Encrypt(Dalrafen.Tasks.Helpers.EncryptionHelper.Decrypt(encryptedPass, KEYSTORE, useHashing:true), KEYTRANSMIT, useHashing:true);
-                string user2 = sec.DalrafenSignIn(user, pwd, Environment.MachineName);
+                string signInResult = sec.DalrafenSignIn(user, pwd, Environment.MachineName);
                 // An empty result from DalrafenSignIn counts as a failed sign-in. That exception is
                 // logged and rethrown like any other.
-                if (String.IsNullOrEmpty(user2))
+                if (String.IsNullOrEmpty(signInResult))
                 {
                     throw new ApplicationException("Invalid User/Password!");
                 }

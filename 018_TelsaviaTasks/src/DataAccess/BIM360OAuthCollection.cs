@@ -70,21 +70,21 @@ namespace Telsavia.Tasks.DataAccess
             List<OAuthTokenDataAccess> resultCollection = new List<OAuthTokenDataAccess>();
 
             // Open a connection to job tracker
-            using (TaskDataClassesDataContext tdcdc = new TaskDataClassesDataContext(connectionString))
+            using (TaskDataClassesDataContext context = new TaskDataClassesDataContext(connectionString))
             {
                 // Pull oauth token collection for BIM360
                 try
                 {
                     // The name is compared ignoring case, and only the first matching identifier
                     // is used.
-                    OauthIdentifier oAuthIdent = tdcdc.OauthIdentifiers.Where(o => string.Compare(o.Name, "BIM360", true) == 0).FirstOrDefault();
+                    OauthIdentifier oAuthIdent = context.OauthIdentifiers.Where(o => string.Compare(o.Name, "BIM360", true) == 0).FirstOrDefault();
                     if (oAuthIdent == null)
                     {
                         // Returning from inside the using block still disposes the context.
                         return null;
                     }
 
-                    foreach (var incomingItem in tdcdc.OauthTokens.Where(i => i.OauthIdentifierId == oAuthIdent.Id).ToList())
+                    foreach (var incomingItem in context.OauthTokens.Where(i => i.OauthIdentifierId == oAuthIdent.Id).ToList())
                     {
                         resultCollection.Add(new OAuthTokenDataAccess(connectionString, settings, oAuthHttpAddress, incomingItem.Id, incomingItem.IsPrimary, incomingItem.AuthenticatedBy, incomingItem.Alias, onStartup));
                     }

@@ -35,7 +35,7 @@ namespace Telsavia.Tasks.DataAccess
                 var isChanged = false;
                 var spDataAccess = new BIM360ProjectDataAccess(_connStr);
                 IList<SkyscraperProject> allSkyProjects = spDataAccess.GetAll();
-                using (TaskDataClassesDataContext tdcdc = new TaskDataClassesDataContext(_connStr))
+                using (TaskDataClassesDataContext context = new TaskDataClassesDataContext(_connStr))
                 {
                     foreach (var kvp in oAuthIdToProjects)
                     {
@@ -49,13 +49,13 @@ namespace Telsavia.Tasks.DataAccess
                                 continue;
                             }
 
-                            var match = tdcdc.SkyscraperProjectOAuthTokens
+                            var match = context.SkyscraperProjectOAuthTokens
                                              .FirstOrDefault(ot => 
                                                                               ot.SkyscraperProjectId == proj.Id 
                                                                            && ot.OauthTokenId == kvp.Key);
                             if (match == null)
                             {
-                                tdcdc.SkyscraperProjectOAuthTokens.InsertOnSubmit(new SkyscraperProjectOAuthToken
+                                context.SkyscraperProjectOAuthTokens.InsertOnSubmit(new SkyscraperProjectOAuthToken
                                 {
                                     OauthTokenId = kvp.Key,
                                     SkyscraperProjectId = proj.Id
@@ -67,7 +67,7 @@ namespace Telsavia.Tasks.DataAccess
                     // SubmitChanges runs only when something was added.
                     if (isChanged)
                     {
-                        Save(tdcdc);
+                        Save(context);
                     }
                 }
 
@@ -110,11 +110,11 @@ namespace Telsavia.Tasks.DataAccess
                 var spDataAccess = new BIM360ProjectDataAccess(_connStr);
                 IList<SkyscraperProject> allSkyProjects = spDataAccess.GetAll();
                 List<SkyscraperProjectOAuthToken> itemsToDelete = new List<SkyscraperProjectOAuthToken>();
-                using (TaskDataClassesDataContext tdcdc = new TaskDataClassesDataContext(_connStr))
+                using (TaskDataClassesDataContext context = new TaskDataClassesDataContext(_connStr))
                 {
                     // All links are loaded here. Deletions are collected and submitted after the
                     // loop, not during enumeration.
-                    foreach (var ot in tdcdc.SkyscraperProjectOAuthTokens)
+                    foreach (var ot in context.SkyscraperProjectOAuthTokens)
                     {
                         //Revisit the list of known bindings and delete anything that isn't here anymore
                         if (!oAuthIdToProjects.TryGetValue(ot.OauthTokenId, out List<string> knownSkyIds))
@@ -142,8 +142,8 @@ namespace Telsavia.Tasks.DataAccess
                     if (itemsToDelete.Count > 0)
                     {
 
-                        tdcdc.SkyscraperProjectOAuthTokens.DeleteAllOnSubmit(itemsToDelete);
-                        Save(tdcdc);
+                        context.SkyscraperProjectOAuthTokens.DeleteAllOnSubmit(itemsToDelete);
+                        Save(context);
                     
                     }
                 }

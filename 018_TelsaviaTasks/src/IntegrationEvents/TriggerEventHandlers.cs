@@ -44,22 +44,22 @@ namespace Telsavia.Tasks.IntegrationEvents
     /// For generic triggers the raw Payload string goes straight to the task, and file targets come
     /// from the schedule's Target list rather than from a URN.
     /// </summary>
-    private System.Threading.Tasks.Task Processor_GeneralTriggerEvent(GenericTriggerMessageContract arg1, ProcessMessageEventArgs arg2)
+    private System.Threading.Tasks.Task Processor_GeneralTriggerEvent(GenericTriggerMessageContract trigger, ProcessMessageEventArgs args)
     {
 
       // Failures while formatting the message details only log a warning, so the trigger is still
       // validated and launched.
       try
       {
-        _log.Info($"Recieved General Trigger: {arg1.Type}.");
-        if (arg2.Message != null)
+        _log.Info($"Recieved General Trigger: {trigger.Type}.");
+        if (args.Message != null)
         {
-          _log.Info($"Processing Trigger: '{arg2.Message}'.");
+          _log.Info($"Processing Trigger: '{args.Message}'.");
         }
 
-        if (arg1.Payload != null)
+        if (trigger.Payload != null)
         {
-          _log.Info("Processing Trigger Payload: '" + arg1.Payload + "'.");
+          _log.Info("Processing Trigger Payload: '" + trigger.Payload + "'.");
         }
 
       }
@@ -70,30 +70,30 @@ namespace Telsavia.Tasks.IntegrationEvents
 
       // A rejected trigger returns a completed task, so the message is treated as handled, not
       // failed.
-      if ((arg1.Payload == null) || string.IsNullOrEmpty(arg1.TriggerId.ToString()))
+      if ((trigger.Payload == null) || string.IsNullOrEmpty(trigger.TriggerId.ToString()))
       {
         _log.Fatal("General Trigger input is invalid!");
         return System.Threading.Tasks.Task.CompletedTask;
       }
 
-      return launchTask(arg1.TriggerId, arg1.Payload, true);
+      return launchTask(trigger.TriggerId, trigger.Payload, true);
     }
 
     /// <summary>
     /// Payload.payload is serialized back to JSON text for the task. The resource URN is passed
     /// separately and is required later for file-scope schedules.
     /// </summary>
-    private System.Threading.Tasks.Task Processor_ProcessBIM360TriggerAsync(ForgeTriggerMessageContract arg1, ProcessMessageEventArgs arg2)
+    private System.Threading.Tasks.Task Processor_ProcessBIM360TriggerAsync(ForgeTriggerMessageContract trigger, ProcessMessageEventArgs args)
     {
-      _log.Info($"Processing BIM360 Trigger: {arg1.TriggerId}");
+      _log.Info($"Processing BIM360 Trigger: {trigger.TriggerId}");
       
-      if ((arg1.Payload == null) || string.IsNullOrEmpty(arg1.TriggerId.ToString()))
+      if ((trigger.Payload == null) || string.IsNullOrEmpty(trigger.TriggerId.ToString()))
       {
         _log.Fatal("BIM360 Trigger input is invalid!");
         return System.Threading.Tasks.Task.CompletedTask;
       }
 
-      return launchTask(arg1.TriggerId, JsonSerializer.Serialize(arg1.Payload.payload), false, arg1.Payload.resourceUrn);
+      return launchTask(trigger.TriggerId, JsonSerializer.Serialize(trigger.Payload.payload), false, trigger.Payload.resourceUrn);
     }
 
     /// <summary>
@@ -216,24 +216,24 @@ namespace Telsavia.Tasks.IntegrationEvents
       return System.Threading.Tasks.Task.CompletedTask;
     }
 
-    private System.Threading.Tasks.Task Processor_ProcessDalrafenTriggerAsync(TriggerMessageContract arg1, ProcessMessageEventArgs arg2)
+    private System.Threading.Tasks.Task Processor_ProcessDalrafenTriggerAsync(TriggerMessageContract trigger, ProcessMessageEventArgs args)
     {
       try
       {
-        if ((arg1.Type == TriggerTypes.ProjectModelUpdate) ||
-          (arg1.Type == TriggerTypes.ProjectDocumentUpdate))
+        if ((trigger.Type == TriggerTypes.ProjectModelUpdate) ||
+          (trigger.Type == TriggerTypes.ProjectDocumentUpdate))
         {
           return System.Threading.Tasks.Task.CompletedTask;
         }
 
-        _log.Info($"Dalrafen Trigger: {arg1.Type} completed.");
-        if ((arg2.Message != null) && (arg2.Message.Body != null))
+        _log.Info($"Dalrafen Trigger: {trigger.Type} completed.");
+        if ((args.Message != null) && (args.Message.Body != null))
         {
-          var payload = JsonSerializer.Deserialize<GenericPayloadMessage>(arg2.Message.Body.ToString());
+          var payload = JsonSerializer.Deserialize<GenericPayloadMessage>(args.Message.Body.ToString());
           _log.Info($"Dalrafen Trigger: '{payload.Payload}' received! Fire Date: {payload.FireDate}.");
         }
 
-        if (arg1.Type == TriggerTypes.ManualReport)
+        if (trigger.Type == TriggerTypes.ManualReport)
         {
           _subscriptionEvents.reply();
         }

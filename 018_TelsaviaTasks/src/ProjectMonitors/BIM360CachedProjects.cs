@@ -99,7 +99,7 @@ namespace Telsavia.Tasks.ProjectMonitors
 
                 foreach (ITokenDataAccess tda in tokenDA)
                 {
-                    List<string> ptemp = new List<string>();
+                    List<string> projectIds = new List<string>();
                     IList<SkyScraperApiProject> projects = new List<SkyScraperApiProject>();
 
                     // The counter is pre-incremented, so the log reads 1/N through N/N.
@@ -142,12 +142,12 @@ namespace Telsavia.Tasks.ProjectMonitors
 
                                 // The id is recorded for this token even when another token
                                 // already added the project.
-                                ptemp.Add(proj.Id);
+                                projectIds.Add(proj.Id);
                             }
                         }
 
                         // map this oauth id to the projects it found
-                        map_cache.Add(tda.TokenIdentifier, ptemp);
+                        map_cache.Add(tda.TokenIdentifier, projectIds);
 
                     }
                     catch (Exception ex)
