@@ -66,7 +66,6 @@ namespace Telsavia.MonitoringService
             base.OnSessionChange(changeDescription);
         }
         /// <summary>
-        /// The switch below uses literal numbers, so change these values and the cases together.
         /// The Service Control Manager only passes custom codes from 128 to 255 to this handler.
         /// </summary>
         public enum CustomCommandEnum : int
@@ -96,7 +95,7 @@ namespace Telsavia.MonitoringService
                 switch (command)
                 {
 
-                    case 255:
+                    case (int)CustomCommandEnum.Rescan:
                         //rescan
                         if (_controller != null)
                         {
@@ -108,7 +107,7 @@ namespace Telsavia.MonitoringService
                             log.Warn("Requested code: " + command.ToString() + " but controller was not ready!");
                         }
                         break;
-                    case 254:
+                    case (int)CustomCommandEnum.UpdateConfig:
                         //update config
                         if (_controller != null)
                         {
@@ -116,7 +115,7 @@ namespace Telsavia.MonitoringService
                             _controller.UpdateConfig();
                         }
                         break;
-                    case 252:
+                    case (int)CustomCommandEnum.RescanProjects:
                         //rescan
                         if (_controller != null)
                         {
@@ -128,7 +127,7 @@ namespace Telsavia.MonitoringService
                             log.Warn("Requested code: " + command.ToString() + " but controller was not ready!");
                         }
                         break;
-                    case 251:
+                    case (int)CustomCommandEnum.RebuildIndex:
                         //rescan
                         if (_controller != null)
                         {
@@ -140,7 +139,7 @@ namespace Telsavia.MonitoringService
                             log.Warn("Requested code: " + command.ToString() + " but controller was not ready!");
                         }
                         break;
-                    case 246:
+                    case (int)CustomCommandEnum.ValidateIndexProjects:
                         //rescan
                         if (_controller != null)
                         {
@@ -152,7 +151,7 @@ namespace Telsavia.MonitoringService
                             log.Warn("Requested code: " + command.ToString() + " but controller was not ready!");
                         }
                         break;
-                    case 245:
+                    case (int)CustomCommandEnum.WebTriggerMonitoring:
                         if (_controller != null)
                         {
                             log.Info("Received Web Trigger Monitoring command.");
@@ -166,7 +165,7 @@ namespace Telsavia.MonitoringService
                         break;
                     
 
-                    case 200:
+                    case (int)CustomCommandEnum.GenerateNewOAuthToken:
                         //update config
                         if (_controller != null)
                         {
@@ -178,7 +177,7 @@ namespace Telsavia.MonitoringService
                             log.Warn("Requested code: " + command.ToString() + " but controller was not ready!");
                         }
                         break;
-                    case 250:
+                    case (int)CustomCommandEnum.ScanForBIM360Projects:
                         //update config
                         if (_controller != null)
                         {
@@ -190,7 +189,7 @@ namespace Telsavia.MonitoringService
                             log.Warn("Requested code: " + command.ToString() + " but controller was not ready!");
                         }
                         break;
-                    case 249:
+                    case (int)CustomCommandEnum.CheckProjectDBsOffline:
                         if (_controller != null)
                         {
                             log.Info("Received Check Project DBs Offline command.");
