@@ -374,13 +374,12 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
         {
             var project = _projectDataAccess.GetProject(projectId);
             var database = GetProjectDatabase(project);
-            var programGroupingService = new ProgramGroupingService(
+            return new ProgramGroupingService(
                     new RequirementsRepository(database),
                     new LevelRepository(),
                     new FunctionalAreaRepository(),
                     new DepartmentRepository()
                 );
-            return programGroupingService;
         }
 
         /// <summary>

@@ -87,7 +87,7 @@ namespace AdministratorConsole.Models.ModelMetricsController
 
         public MetricGraphViewModel GetMetricGraphViewModel()
         {
-            var graph = new MetricGraphViewModel
+            return new MetricGraphViewModel
             {
                 Project = CurrentProject,
                 Metrics = GetModelMetrics( SelectedMetricType ),
@@ -96,8 +96,6 @@ namespace AdministratorConsole.Models.ModelMetricsController
                 ShowGraphActions = true,
                 ModelEvents = ModelEvents
             };
-
-            return graph;
         }
 
         public IList<RevitPerformance> GetSizeModelMetrics()

@@ -54,9 +54,8 @@ namespace AdministratorConsole.Models.TaskController
 
         public TaskTimelineSelectViewModel GetTaskTimelineSelectViewModel()
         {
-            TaskTimelineSelectViewModel model = new TaskTimelineSelectViewModel(TaskProcessorNames, TaskProcessors,
+            return new TaskTimelineSelectViewModel(TaskProcessorNames, TaskProcessors,
                 SelectedTaskProcessor, SelectedDate);
-            return model;
         }
 
         /// <summary>

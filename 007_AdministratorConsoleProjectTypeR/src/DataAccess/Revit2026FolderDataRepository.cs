@@ -587,8 +587,7 @@ namespace AdministratorConsole.ProjectType.RevitServer.DataAccess
                             }
 
                             string externalPath = $"RSN://{_executingServer.TrimEnd('/')}/{folderPath.Trim('/')}";
-                            RevitFolder revitFolder = new RevitFolder(folderData.Name, folderPath, folderLockStatus.Value, folderData.HasContents);
-                            return revitFolder;
+                            return new RevitFolder(folderData.Name, folderPath, folderLockStatus.Value, folderData.HasContents);
                         }
                     }
                 }

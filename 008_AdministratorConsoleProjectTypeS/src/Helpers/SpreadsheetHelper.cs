@@ -75,9 +75,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers
 
             // The column name is matched against the header row of the first worksheet, ignoring
             // case; the "N/A" placeholder also takes part in the match.
-            var containsColumn = GetHeaders(defaultWorkbookSheet.Name, SpreadsheetDataRangeSourceType.Sheet).ToList().Any(x => x.DisplayText.Equals(column, StringComparison.InvariantCultureIgnoreCase));
-
-            return containsColumn;
+            return GetHeaders(defaultWorkbookSheet.Name, SpreadsheetDataRangeSourceType.Sheet).ToList().Any(x => x.DisplayText.Equals(column, StringComparison.InvariantCultureIgnoreCase));
         }
 
         public CellRange GetDataRange(string source, SpreadsheetDataRangeSourceType sourceType)

@@ -249,9 +249,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers
                 return record;
             }
 
-            var newProgramRecord = GetDefaultValue<Requirement>();
-
-            return newProgramRecord;
+            return GetDefaultValue<Requirement>();
         }
 
         /// <summary>
@@ -450,8 +448,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers
                 resultsString.Add($"Added {added}");
                 resultsString.Add($"Modified {updated}");
 
-                var joinedResult = string.Join(", ", resultsString);
-                return joinedResult;
+                return string.Join(", ", resultsString);
             }
             catch (System.Exception ex)
             {
@@ -696,13 +693,12 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers
         {
             // Cells are grouped into one record per sheet row. The key is made 1-based to match
             // the row numbers shown in the spreadsheet.
-            var values = dataCells.GroupBy(d => d.RowIndex + 1, d => new SpreadsheetCellValue { CellValue = d.Value, ColumnIndex = d.ColumnIndex }, (key, value)
+            return dataCells.GroupBy(d => d.RowIndex + 1, d => new SpreadsheetCellValue { CellValue = d.Value, ColumnIndex = d.ColumnIndex }, (key, value)
                 => new SpreadsheetRecord
                 {
                     RowIndex = key,
                     Cells = value
                 });
-            return values;
         }
 
         private void ProcessFlatData()

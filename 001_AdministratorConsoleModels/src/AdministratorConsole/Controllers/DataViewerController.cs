@@ -113,7 +113,7 @@ namespace AdministratorConsole.Controllers
 
             bool.TryParse(SystemSettingsHelper.GetSystemSetting("Enable Modeling Activity Tracking"), out bool enableModelingActivityTracking);
 
-            var menuNavigationModel = new MenuNavigationModel()
+            return new MenuNavigationModel()
             {
                 TopMenu = "Data",
                 ActiveMenu = "DataViewer",
@@ -122,7 +122,6 @@ namespace AdministratorConsole.Controllers
                 ShowSpacePlanning = projectPlugins.Any(x => string.Compare(x.Name, "space planning", true) == 0),
                 ShowModelingActivity = enableModelingActivityTracking,
             };
-            return menuNavigationModel;
         }
     }
 }

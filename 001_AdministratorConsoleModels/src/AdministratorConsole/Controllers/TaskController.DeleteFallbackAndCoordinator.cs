@@ -251,7 +251,7 @@ namespace AdministratorConsole.Controllers
             // hidden.
             bool.TryParse(SystemSettingsHelper.GetSystemSetting("Enable Modeling Activity Tracking"), out modelingActivitySetting);
 
-            var menuNavigationModel = new MenuNavigationModel
+            return new MenuNavigationModel
             {
                 TopMenu = "Tasks",
                 ActiveMenu = activeMenu,
@@ -260,7 +260,6 @@ namespace AdministratorConsole.Controllers
                 ShowSpacePlanning = projectPlugins.Any(x => string.Compare(x.Name, "space planning", true) == 0),
                 ShowModelingActivity = modelingActivitySetting,
             };
-            return menuNavigationModel;
         }
     }
 }
