@@ -81,12 +81,12 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
         {
             var project = this._projectDataAccess.GetProject(externalId);
 
-            var data = _projectSetupService.GetRoomTypes(project.Id);
-            var data1 = _projectSetupService.GetAdjacencyTypes();
+            var roomTypes = _projectSetupService.GetRoomTypes(project.Id);
+            var adjacencyTypes = _projectSetupService.GetAdjacencyTypes();
 
-            var data2 =  _projectSetupService.GetAdjacencyRequirementTypes();
+            var adjacencyRequirementTypes =  _projectSetupService.GetAdjacencyRequirementTypes();
             
-            var data3 = _projectSetupService.GetDepartments(project.Id)
+            var departments = _projectSetupService.GetDepartments(project.Id)
                     .Prepend(new AdministratorConsole.ProjectType.SpacePlanning.Entities.Department { Name = "(Any)" });
 
             ViewData[CAN_MODIFY_PROGRAM] = CanModifyProgram(externalId, GetCurrentUser());
@@ -94,11 +94,11 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
             return PartialView("ProjectProgram/Adjacency/Partial/_AdjacencyRulesPartial",
                 new AdjacencyRulesViewModel()
                 {
-                    AdjacencyTypes = data1,
-                    AdjacencyRequirementTypes = data2,
+                    AdjacencyTypes = adjacencyTypes,
+                    AdjacencyRequirementTypes = adjacencyRequirementTypes,
                     AdjacencyRules = GetProgramServiceInstance(externalId).GetAdjacencyRules(),
-                    RoomTypes = data,
-                    Departments = data3
+                    RoomTypes = roomTypes,
+                    Departments = departments
                 });
         }
 
