@@ -46,8 +46,7 @@ namespace AdministratorConsole.Controllers
             _logger.Info("Index() - Loading Data Viewer View.");
             var model = new DataViewerViewModel();
             var user = (ViewData["DalrafenUser"] as RevitUser);
-            var menuNavigationModel = GetMenuNavigationModel(user);
-            model.MenuNavigationModel = menuNavigationModel;
+            model.MenuNavigationModel = GetMenuNavigationModel(user);
             model.Projects = new List<Project>();
             model.Tags = _tagService.GetAllTags().ToList();
             model.Offices = _officeService.GetOffices().ToList();

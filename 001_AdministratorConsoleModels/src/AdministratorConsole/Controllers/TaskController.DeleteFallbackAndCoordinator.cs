@@ -148,8 +148,7 @@ namespace AdministratorConsole.Controllers
             modal.StartTime = startTime;
             modal.EndTime = endTime;
 
-            var menuNavigationModel = CreateMenuNavigationModel(user, "Coordinator");
-            modal.MenuNavigationModel = menuNavigationModel;
+            modal.MenuNavigationModel = CreateMenuNavigationModel(user, "Coordinator");
             return View(modal);
         }
 

@@ -62,9 +62,7 @@ namespace AdministratorConsole.Controllers
             bool checkDalrafenUpgrade;
             bool.TryParse(ConfigurationManager.AppSettings["CheckDalrafenUpgrade"], out checkDalrafenUpgrade);
 
-            MenuNavigationModel menuNavigationModel = CreateMenuNavigationModel(user, "TaskServers");
-
-            taskServerViewModel.MenuNavigationModel = menuNavigationModel;
+            taskServerViewModel.MenuNavigationModel = CreateMenuNavigationModel(user, "TaskServers");
             if (!checkDalrafenUpgrade)
             {
                 foreach (var processor in taskServerViewModel.TaskProcessors)
@@ -367,13 +365,11 @@ namespace AdministratorConsole.Controllers
             bool showActivityTracking;
             bool.TryParse(SystemSettingsHelper.GetSystemSetting("Enable Modeling Activity Tracking"), out showActivityTracking);
 
-            MenuNavigationModel menuNavigationModel = new MenuNavigationModel()
+            viewModel.MenuNavigationModel = new MenuNavigationModel()
             {
                 TopMenu = "Tasks", ActiveMenu = "TaskServers", User = user, LicenseType = (LicenseType)ViewData["LicenseType"], ShowSpacePlanning = (projectPlugins.Any(x => string.Compare(x.Name, "space planning", true) == 0)),
                 ShowModelingActivity = showActivityTracking
             };
-
-            viewModel.MenuNavigationModel = menuNavigationModel;
             return View(viewModel);
         }
 
@@ -412,9 +408,7 @@ namespace AdministratorConsole.Controllers
 
             var user = ViewData["DalrafenUser"] as RevitUser;
 
-            var menuNavigationModel = CreateMenuNavigationModel(user, "Fallbacks");
-
-            fallbacksViewModel.MenuNavigationModel = menuNavigationModel;
+            fallbacksViewModel.MenuNavigationModel = CreateMenuNavigationModel(user, "Fallbacks");
 
             List<OfficeFallback> officeFallbacks = _officeFallbackService.GetOfficeFallbacks().ToList();
             List<Office> offices = _officeService.GetOffices().ToList();
