@@ -83,21 +83,21 @@ namespace AdministratorConsole.Controllers
         [RequiresAuthentication(AuthenticationLevel = "Coordinator")]
         public ActionResult TaskCoordinatorView()
         {
-            var modal = new TaskCoordinatorViewModel();
+            var model = new TaskCoordinatorViewModel();
 
             // This assumes an authenticated user has been placed in ViewData. If it is absent,
             // user is null and the next line throws.
             var user = ViewData["DalrafenUser"] as RevitUser;
             var offices = _officeService.GetOfficesByUserId(user.Id);
 
-            modal.Offices = offices.Select(office => office.Name).ToList();
-            modal.ServersAvailable = _officeService.GetOfficeTaskProcessors(offices).Count();
+            model.Offices = offices.Select(office => office.Name).ToList();
+            model.ServersAvailable = _officeService.GetOfficeTaskProcessors(offices).Count();
             // This query is left deferred, so Count() and the id projection below each enumerate
             // it separately.
             var projects = _officeService.GetOfficeProjects(offices).Where(p => p.Active);
-            modal.ActiveProjects = projects.Count();
+            model.ActiveProjects = projects.Count();
             var projectIds = projects.Select(p => p.Id).ToList();
-            modal.TasksInQueue = _tasksService.GetAllNewTasks(projectIds).Count();
+            model.TasksInQueue = _tasksService.GetAllNewTasks(projectIds).Count();
 
             var systemAlerts = _systemAlertDataAccess.GetActiveAlerts();
 
@@ -110,7 +110,7 @@ namespace AdministratorConsole.Controllers
                     || (i.SystemAlertCategoryId == SystemAlertCategory.TaskProcessors
                         && responsibleTaskProcessors.Select(t => t.Server + "\\" + t.Name).Contains(i.Context)));
 
-            modal.Alerts = alertsForUser.Select(alert => new AlertViewModel()
+            model.Alerts = alertsForUser.Select(alert => new AlertViewModel()
             {
                 TaskServer = responsibleTaskProcessors.FirstOrDefault(processor => processor.Server + "\\" + processor.Name == alert.Context)?.Name ?? "-",
                 DateCreated = alert.DateCreated,
@@ -134,7 +134,7 @@ namespace AdministratorConsole.Controllers
                     // One row is added per task, not per status, so a bucket holding three
                     // "Failed" tasks yields three rows that each carry Count = 3. Anything summing
                     // Count over rows would count that bucket 3 × 3 = 9.
-                    modal.Tasks.Add(new OfficeTasksViewModel
+                    model.Tasks.Add(new OfficeTasksViewModel
                     {
                         Count = taskGroup.Where(g => g.Status == task.Status).Count(),
                         HourCreated = taskGroup.Key,
@@ -145,11 +145,11 @@ namespace AdministratorConsole.Controllers
                 }
             }
 
-            modal.StartTime = startTime;
-            modal.EndTime = endTime;
+            model.StartTime = startTime;
+            model.EndTime = endTime;
 
-            modal.MenuNavigationModel = CreateMenuNavigationModel(user, "Coordinator");
-            return View(modal);
+            model.MenuNavigationModel = CreateMenuNavigationModel(user, "Coordinator");
+            return View(model);
         }
 
         [NoCache]
@@ -194,15 +194,15 @@ namespace AdministratorConsole.Controllers
             // The end is moved to 23:59:59 of the chosen day, so the whole last day is included.
             var endTime = new DateTime(dateEnd.Year, dateEnd.Month, dateEnd.Day, 23, 59, 59);
 
-            TaskCoordinatorViewModel modal = new TaskCoordinatorViewModel();
-            modal.StartTime = startTime;
-            modal.EndTime = endTime;
+            TaskCoordinatorViewModel model = new TaskCoordinatorViewModel();
+            model.StartTime = startTime;
+            model.EndTime = endTime;
 
             foreach (var taskGroup in _tasksService.GetAllTasks(activeProjectIds, startTime, endTime).GroupBy(task => task.DateCreated.ToString("d") + " - " + task.DateCreated.Hour))
             {
                 foreach (var task in taskGroup)
                 {
-                    modal.Tasks.Add(new OfficeTasksViewModel
+                    model.Tasks.Add(new OfficeTasksViewModel
                     {
                         Count = taskGroup.Where(g => g.Status == task.Status).Count(),
                         HourCreated = taskGroup.Key,
@@ -212,7 +212,7 @@ namespace AdministratorConsole.Controllers
                     });
                 }
             }
-            return PartialView("Partials/CoordinatorChart", modal);
+            return PartialView("Partials/CoordinatorChart", model);
         }
 
         [NoCache]
