@@ -211,19 +211,19 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers
 
             // The unmatched key is copied onto the new record so the blank-key check in the caller
             // passes and the insert keeps the sheet's spelling.
-            var newDep = GetDefaultValue<T>();
+            var newRecord = GetDefaultValue<T>();
 
             if (token.Equals(LookupTokensEnum.Name))
             {
-                newDep.Name = param;
+                newRecord.Name = param;
             }
 
             if (token.Equals(LookupTokensEnum.ExternalId))
             {
-                newDep.ExternalId = param;
+                newRecord.ExternalId = param;
             }
 
-            return newDep;
+            return newRecord;
         }
 
         private Requirement GetProgramValue(IEnumerable<Requirement> dbRecords, LookupTokensEnum token, object param)
@@ -384,15 +384,15 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers
                         }
                     }
 
-                    var newDep = GetDBRecord(spreadsheetRecord, dbRecords, nameColumnIndex, loopUpToken);
+                    var record = GetDBRecord(spreadsheetRecord, dbRecords, nameColumnIndex, loopUpToken);
                     // A row whose key cell is blank yields a default record with neither Name nor
                     // ExternalId set, and that row is skipped rather than inserted empty.
-                    if (string.IsNullOrWhiteSpace(newDep.Name) && string.IsNullOrWhiteSpace(newDep.ExternalId))
+                    if (string.IsNullOrWhiteSpace(record.Name) && string.IsNullOrWhiteSpace(record.ExternalId))
                     {
                         continue;
                     }
 
-                    var isUpdate = !newDep.Id.Equals(0);
+                    var isUpdate = !record.Id.Equals(0);
 
                     // In create-only mode a match is left as stored. For example, a level "L1"
                     // that already exists is neither modified nor counted, and a new "L2" is
@@ -404,7 +404,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers
                         if (validations.ContainsKey(currentCell.ColumnIndex))
                         {
                             var validationRule = validations[currentCell.ColumnIndex];
-                            SetValue(newDep, currentCell, validationRule);
+                            SetValue(record, currentCell, validationRule);
                             if (validationRule.IsCustomParameter)
                             {
                                 var customParam = dataRange.CustomParameters.FirstOrDefault(x => x.Name.Equals(validationRule.TargetFieldName));
@@ -416,20 +416,20 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers
 
                     if (createOnly)
                     {
-                        InsertRecord(newDep, ref added, ref updated);
+                        InsertRecord(record, ref added, ref updated);
                         // The new record is appended so that a later row with the same key matches
                         // it. Without this, two rows naming "L2" would insert two levels.
-                        dbRecords.Add(newDep);
+                        dbRecords.Add(record);
                     }
                     else
                     {
-                        InsertOrUpdateRecord(newDep, isUpdate, ref added, ref updated);
+                        InsertOrUpdateRecord(record, isUpdate, ref added, ref updated);
                         if (!isUpdate)
                         {
                             // Updated records are already in the list, so only inserts are
                             // appended; this keeps duplicate keys within one sheet to a single
                             // insert.
-                            dbRecords.Add(newDep);
+                            dbRecords.Add(record);
                         }
                     }
 
@@ -437,7 +437,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers
                     {
                         // RoomType parameter values are saved after the insert or update so that a
                         // newly inserted room type has its Id.
-                        var roomTypeId = (newDep as RoomType).Id;
+                        var roomTypeId = (record as RoomType).Id;
                         foreach (var parameter in customParameters)
                         {
                             _projectSetupService.SetParameterValue(roomTypeId, parameter.ParameterId, parameter.Value);
@@ -648,7 +648,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers
         /// Copies one mapped cell onto the record's property of the same name through reflection.
         /// ReqId is never assigned from the sheet, and custom parameters are stored separately.
         /// </summary>
-        private static void SetValue<T>(T newDep, SpreadsheetCellValue currentCell, ValidationRule validationRule) where T : IImport
+        private static void SetValue<T>(T record, SpreadsheetCellValue currentCell, ValidationRule validationRule) where T : IImport
         {
             //Prevent ReqId from being assigned
             if (validationRule.TargetFieldName.Equals("ReqId"))
@@ -662,31 +662,31 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.Helpers
             }
 
             //Get the TargetField in the db object
-            var property = newDep.GetType().GetProperty(validationRule.TargetFieldName);
+            var property = record.GetType().GetProperty(validationRule.TargetFieldName);
 
             if (property.PropertyType == typeof(decimal))
             {
-                property.SetValue(newDep, currentCell.CellValue.GetValue<decimal>(), null);
+                property.SetValue(record, currentCell.CellValue.GetValue<decimal>(), null);
                 return;
             }
 
             if (property.PropertyType == typeof(int))
             {
-                property.SetValue(newDep, currentCell.CellValue.GetValue<int>(), null);
+                property.SetValue(record, currentCell.CellValue.GetValue<int>(), null);
                 return;
             }
 
             // For string properties a blank cell keeps the current value, so an update never wipes
             // an existing field with an empty cell. Numeric properties have no such guard and take
             // the cell's converted value.
-            var val = property.GetValue(newDep)?.ToString();
+            var val = property.GetValue(record)?.ToString();
             var newVal = currentCell.CellValue.GetValue<string>();
             if (!string.IsNullOrWhiteSpace(newVal))
             {
                 val = newVal;
             }
 
-            property.SetValue(newDep, val, null);
+            property.SetValue(record, val, null);
         }
 
         private IEnumerable<SpreadsheetRecord> GetSpreadsheetData(IEnumerable<Cell> dataCells)

@@ -353,20 +353,20 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.ParametersImport
         /// Writes one cell into the matching Parameter property by reflection, dispatching on the
         /// property's type. It returns false only when the Element text matches no category.
         /// </summary>
-        private bool SetValue(Parameter newDep, SpreadsheetCellValue currentCell, string propertyName)
+        private bool SetValue(Parameter parameter, SpreadsheetCellValue currentCell, string propertyName)
         {
             bool success = true;
-            PropertyInfo prop = newDep.GetType().GetProperty(propertyName);
+            PropertyInfo prop = parameter.GetType().GetProperty(propertyName);
 
             if (propertyName.Equals("Element"))
             {
                 // The Element column is stored as the matching category's Id, not as text.
-                prop = newDep.GetType().GetProperty("ParametersCategoryId");// Pass the hardcoded parameter "ParametersCategoryId"
+                prop = parameter.GetType().GetProperty("ParametersCategoryId");// Pass the hardcoded parameter "ParametersCategoryId"
                 string parameterCategory = currentCell.CellValue.TextValue;
                 var categoryItem = _parameterCategories.FirstOrDefault(x => x.Name.Equals(parameterCategory, StringComparison.InvariantCultureIgnoreCase));
                 if (categoryItem != null)
                 {
-                    prop.SetValue(newDep, categoryItem.Id);
+                    prop.SetValue(parameter, categoryItem.Id);
                 }
                 else
                 {
@@ -375,25 +375,25 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.ParametersImport
             }
             else if (prop.PropertyType == typeof(decimal))
             {
-                prop.SetValue(newDep, currentCell.CellValue.GetValue<decimal>(), null);
+                prop.SetValue(parameter, currentCell.CellValue.GetValue<decimal>(), null);
             }
             else if (prop.PropertyType == typeof(int))
             {
-                prop.SetValue(newDep, currentCell.CellValue.GetValue<int>(), null);
+                prop.SetValue(parameter, currentCell.CellValue.GetValue<int>(), null);
             }
             else if (prop.PropertyType == typeof(string))
             {
                 // A null string value is stored as an empty string so that text properties are
                 // never null.
-                prop.SetValue(newDep, currentCell.CellValue.GetValue<string>() ?? string.Empty, null);
+                prop.SetValue(parameter, currentCell.CellValue.GetValue<string>() ?? string.Empty, null);
             }
             else if (prop.PropertyType == typeof(bool))
             {
-                prop.SetValue(newDep, currentCell.CellValue.GetValue<bool>(), null);
+                prop.SetValue(parameter, currentCell.CellValue.GetValue<bool>(), null);
             }
             else
             {
-                prop.SetValue(newDep, currentCell.CellValue.GetValue<string>(), null);
+                prop.SetValue(parameter, currentCell.CellValue.GetValue<string>(), null);
             }
             return success;
         }

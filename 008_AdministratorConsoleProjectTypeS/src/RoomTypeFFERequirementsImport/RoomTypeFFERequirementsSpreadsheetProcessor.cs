@@ -456,30 +456,30 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.RoomTypeFFERequirem
         /// Maps a spreadsheet column to a property by name through reflection: RoomType resolves to
         /// RoomTypeId and FFEItem to FFECode, other names must match a property exactly.
         /// </summary>
-        private void SetValue(RoomTypeFFERequirement newDep, SpreadsheetCellValue currentCell, string propertyName)
+        private void SetValue(RoomTypeFFERequirement requirement, SpreadsheetCellValue currentCell, string propertyName)
         {
-            var p = newDep.GetType().GetProperty(propertyName);
+            var p = requirement.GetType().GetProperty(propertyName);
             if (propertyName.Equals("RoomType"))
             {
-                p = newDep.GetType().GetProperty("RoomTypeId");
+                p = requirement.GetType().GetProperty("RoomTypeId");
                 var roomType = currentCell.CellValue.TextValue;
                 // Assumes the room type exists; the import loop only calls this after checking the
                 // name against the same list.
                 var roomTypeId = _roomTypes.FirstOrDefault(x => x.Name.Equals(roomType, StringComparison.InvariantCultureIgnoreCase)).Id;
-                p.SetValue(newDep, roomTypeId);
+                p.SetValue(requirement, roomTypeId);
                 return;
             }
 
             if (propertyName.Equals("FFEItem") || propertyName.Equals("FFECode"))
             {
-                p = newDep.GetType().GetProperty("FFECode");
+                p = requirement.GetType().GetProperty("FFECode");
             }
 
             if (propertyName.Equals("IsModeled"))
             {
                 if (currentCell.CellValue.IsBoolean)
                 {
-                    p.SetValue(newDep, currentCell.CellValue.BooleanValue);
+                    p.SetValue(requirement, currentCell.CellValue.BooleanValue);
                     return;
                 }
                 else if (currentCell.CellValue.IsText)
@@ -491,7 +491,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.RoomTypeFFERequirem
                     if (!string.IsNullOrEmpty(currentValue))
                     {
                         var isModeled = acceptedValues.Any(x => x.Equals(currentValue, StringComparison.CurrentCultureIgnoreCase));
-                        p.SetValue(newDep, isModeled);
+                        p.SetValue(requirement, isModeled);
                         return;
                     }
                 }
@@ -499,23 +499,23 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.RoomTypeFFERequirem
 
             if (p.PropertyType == typeof(decimal))
             {
-                p.SetValue(newDep, currentCell.CellValue.GetValue<decimal>());
+                p.SetValue(requirement, currentCell.CellValue.GetValue<decimal>());
             }
             else if (p.PropertyType == typeof(int))
             {
-                p.SetValue(newDep, currentCell.CellValue.GetValue<int>());
+                p.SetValue(requirement, currentCell.CellValue.GetValue<int>());
             }
             else if (p.PropertyType == typeof(string))
             {
-                p.SetValue(newDep, currentCell.CellValue.GetValue<string>() ?? string.Empty);
+                p.SetValue(requirement, currentCell.CellValue.GetValue<string>() ?? string.Empty);
             }
             else if (p.PropertyType == typeof(bool))
             {
-                p.SetValue(newDep, currentCell.CellValue.GetValue<bool>());
+                p.SetValue(requirement, currentCell.CellValue.GetValue<bool>());
             }
             else
             {
-                p.SetValue(newDep, currentCell.CellValue.GetValue<string>());
+                p.SetValue(requirement, currentCell.CellValue.GetValue<string>());
             }
         }
     }
