@@ -14,13 +14,13 @@ set -e
 PATH="$PATH:/usr/sbin"
 ROOT="$(cd "$(dirname "$0")" && pwd)"
 case "$1" in
-    009) NAME=CentralServerWebServices; SITE="$ROOT/009_CentralServerWebServices"; APP=/CentralServerWebServices/; PORT="${PORT:-80}"; FCGI_PORT="${FCGI_PORT:-9009}" ;;
-    022) NAME=DalrafenReporting; SITE="$ROOT/022_DalrafenReportingControllers"; APP=/; PORT="${PORT:-8082}"; FCGI_PORT="${FCGI_PORT:-9082}" ;;
-    001) NAME=AdministratorConsole; SITE="$ROOT/001_AdministratorConsoleModels"; APP=/; PORT="${PORT:-8081}"; FCGI_PORT="${FCGI_PORT:-9081}"
+    009) NAME=CentralServerWebServices; SITE="$ROOT/CentralServerWebServices"; APP=/CentralServerWebServices/; PORT="${PORT:-80}"; FCGI_PORT="${FCGI_PORT:-9009}" ;;
+    022) NAME=DalrafenReporting; SITE="$ROOT/DalrafenReporting"; APP=/; PORT="${PORT:-8082}"; FCGI_PORT="${FCGI_PORT:-9082}" ;;
+    001) NAME=AdministratorConsole; SITE="$ROOT/AdministratorConsole"; APP=/; PORT="${PORT:-8081}"; FCGI_PORT="${FCGI_PORT:-9081}"
          # Building the SpacePlanning plug-in builds the console and puts the plug-in in its Plugins/;
          # the Revit Server plug-in's build puts it in Plugins/RevitServer/.
-         BUILD="$ROOT/008_AdministratorConsoleProjectTypeS/AdministratorConsole.ProjectType.SpacePlanning.Web.csproj"
-         PLUGIN="$ROOT/007_AdministratorConsoleProjectTypeR/AdministratorConsole.ProjectType.RevitServer.csproj" ;;
+         BUILD="$ROOT/AdministratorConsole.ProjectType.SpacePlanning.Web/AdministratorConsole.ProjectType.SpacePlanning.Web.csproj"
+         PLUGIN="$ROOT/AdministratorConsole.ProjectType.RevitServer/AdministratorConsole.ProjectType.RevitServer.csproj" ;;
     *) echo "usage: $0 009|022|001 [stop]" >&2; exit 2 ;;
 esac
 RUN="${TMPDIR:-/tmp}/$NAME"
@@ -54,7 +54,7 @@ if ! (exec 3<>/dev/tcp/127.0.0.1/14330) 2>/dev/null; then
     for i in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/14330) 2>/dev/null && break; sleep 0.2; done
 fi
 # The central database: the tables of RevitDataContext's mapping, then 020's SelvaTia.sql.
-"$ROOT/020_AdministratorConsoleCoreModelsDB/create-selvatia.sh"
+"$ROOT/AdministratorConsole.Core.Models.DB/create-selvatia.sh"
 
 VPATH="${APP%/}"
 nohup fastcgi-mono-server4 /applications="${VPATH:-/}":"$SITE" /socket=tcp:127.0.0.1:"$FCGI_PORT" \

@@ -19,11 +19,11 @@ namespace AdministratorConsole.Tests
         public void TheConsoleFindsThePluginsInItsPluginsFolder()
         {
             var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!Directory.Exists(Path.Combine(root.FullName, "001_AdministratorConsoleModels")))
+            while (!Directory.Exists(Path.Combine(root.FullName, "AdministratorConsole")))
             {
                 root = root.Parent;
             }
-            var plugins = Directory.GetDirectories(Path.Combine(root.FullName, "001_AdministratorConsoleModels", "Plugins"));
+            var plugins = Directory.GetDirectories(Path.Combine(root.FullName, "AdministratorConsole", "Plugins"));
             Bootstrapper.Compose(new[] { AppDomain.CurrentDomain.BaseDirectory }.Concat(plugins));
 
             Assert.Equal("SpacePlanningProjectService", Bootstrapper.GetInstance<IProjectPluginService>("SpacePlanningProjectService")?.GetType().Name);

@@ -32,9 +32,9 @@ namespace Dalrafen.SQLUpdate.Tests
             Directory.CreateDirectory(data);
             _server = SpacePlanning.Tests.SqlServerStandIn.Start(port, data);
 
-            var setup = Run("bash", $"\"{Path.Combine(Root, "016_DalrafenSQLUpdate", "setup-local.sh")}\" {port} \"{data}\" \"{Path.Combine(Folder, "www")}\"", Registry);
+            var setup = Run("bash", $"\"{Path.Combine(Root, "Dalrafen.SQLUpdate", "setup-local.sh")}\" {port} \"{data}\" \"{Path.Combine(Folder, "www")}\"", Registry);
             Assert.True(setup.ExitCode == 0, setup.Output);
-            var schema = SqlUpdate("-F", Path.Combine(Root, "016_DalrafenSQLUpdate", "Installshield.sql"));
+            var schema = SqlUpdate("-F", Path.Combine(Root, "Dalrafen.SQLUpdate", "Installshield.sql"));
             Assert.True(schema.ExitCode == 0, schema.Output);
             ConnectionString = $"Data Source=127.0.0.1,{port};Initial Catalog=SelvaTia;User ID=sa;Password=x";
         }
@@ -42,7 +42,7 @@ namespace Dalrafen.SQLUpdate.Tests
         private static string FindRoot()
         {
             var root = AppDomain.CurrentDomain.BaseDirectory;
-            while (root != null && !File.Exists(Path.Combine(root, "016_DalrafenSQLUpdate", "setup-local.sh")))
+            while (root != null && !File.Exists(Path.Combine(root, "Dalrafen.SQLUpdate", "setup-local.sh")))
                 root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
             return root;
         }

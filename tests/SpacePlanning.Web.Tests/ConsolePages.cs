@@ -33,9 +33,9 @@ namespace SpacePlanning.Web.Tests
             var repository = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(repository, "Enterprise.sln"))) repository = Path.GetDirectoryName(repository.TrimEnd('/'));
             _folder = site.NewFolder();
-            var console = Path.Combine(repository, "001_AdministratorConsoleModels");
+            var console = Path.Combine(repository, "AdministratorConsole");
             Copy(Path.Combine(console, "Views"), Path.Combine(_folder, "Views"));
-            Copy(Path.Combine(repository, "008_AdministratorConsoleProjectTypeS", "Views"), Path.Combine(_folder, "Views"));
+            Copy(Path.Combine(repository, "AdministratorConsole.ProjectType.SpacePlanning.Web", "Views"), Path.Combine(_folder, "Views"));
             Copy(Path.Combine(console, "bin"), Path.Combine(_folder, "bin"));
             Copy(Path.Combine(console, "Plugins"), Path.Combine(_folder, "Plugins"));
             // this assembly (for the host), with what MEF needs to read its types when it reads bin

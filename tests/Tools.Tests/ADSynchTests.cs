@@ -16,7 +16,7 @@ using Xunit;
 namespace Tools.Tests
 {
     /// <summary>
-    /// Starts the local slapd of 029_DalrafenADSynch/ldap/setup-local.sh (Debian's slapd) with its
+    /// Starts the local slapd of DalrafenADSynch/ldap/setup-local.sh (Debian's slapd) with its
     /// sample users, and reads the part's own config file.
     /// </summary>
     public class LocalDirectory
@@ -26,8 +26,8 @@ namespace Tools.Tests
         public LocalDirectory()
         {
             var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!Directory.Exists(Path.Combine(dir.FullName, "029_DalrafenADSynch"))) { dir = dir.Parent; }
-            var ldap = Path.Combine(dir.FullName, "029_DalrafenADSynch", "ldap");
+            while (!Directory.Exists(Path.Combine(dir.FullName, "DalrafenADSynch"))) { dir = dir.Parent; }
+            var ldap = Path.Combine(dir.FullName, "DalrafenADSynch", "ldap");
             using (var setup = Process.Start(new ProcessStartInfo("sh", Path.Combine(ldap, "setup-local.sh")) { UseShellExecute = false }))
             {
                 setup.WaitForExit();
