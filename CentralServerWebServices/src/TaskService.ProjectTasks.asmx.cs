@@ -26,15 +26,15 @@ namespace CentralServerWebServices
             if (!LicensingHelper.LicenseAvailable)
             {
                 _Log.Info("A valid Dalrafen license is unavailable");
-                SoapException soapEx = new SoapException("A valid Dalrafen license is unavailable", new XmlQualifiedName("InvalidLicense"));
-                throw soapEx;
+                SoapException soapEx1 = new SoapException("A valid Dalrafen license is unavailable", new XmlQualifiedName("InvalidLicense"));
+                throw soapEx1;
             }
 
             if (!SecurityHelper.SecurityTokenValid(DalrafenServiceHeader.UserName, DalrafenServiceHeader.MachineName, DalrafenServiceHeader.Token))
             {
                 _Log.Info("Invalid security token received");
-                SoapException soapEx = new SoapException("Invalid security token", new XmlQualifiedName("InvalidToken"));
-                throw soapEx;
+                SoapException soapEx1 = new SoapException("Invalid security token", new XmlQualifiedName("InvalidToken"));
+                throw soapEx1;
             }
 
             try
@@ -87,8 +87,8 @@ namespace CentralServerWebServices
                 else 
                 {
                     _Log.Info("Unable to load Revit user: " );
-                    SoapException soapEx = new SoapException("Unable to load Revit user: " + DalrafenServiceHeader.UserName, new XmlQualifiedName("InvalidUser"));
-                    throw soapEx;
+                    SoapException soapEx1 = new SoapException("Unable to load Revit user: " + DalrafenServiceHeader.UserName, new XmlQualifiedName("InvalidUser"));
+                    throw soapEx1;
                 }
             }
             catch (Exception ex)
@@ -112,15 +112,15 @@ namespace CentralServerWebServices
             if (!LicensingHelper.LicenseAvailable)
             {
                 _Log.Info("A valid Dalrafen license is unavailable");
-                SoapException soapEx = new SoapException("A valid Dalrafen license is unavailable", new XmlQualifiedName("InvalidLicense"));
-                throw soapEx;
+                SoapException soapEx1 = new SoapException("A valid Dalrafen license is unavailable", new XmlQualifiedName("InvalidLicense"));
+                throw soapEx1;
             }
 
             if (!SecurityHelper.SecurityTokenValid(DalrafenServiceHeader.UserName, DalrafenServiceHeader.MachineName, DalrafenServiceHeader.Token))
             {
                 _Log.Info("Invalid security token received");
-                SoapException soapEx = new SoapException("Invalid security token", new XmlQualifiedName("InvalidToken"));
-                throw soapEx;
+                SoapException soapEx1 = new SoapException("Invalid security token", new XmlQualifiedName("InvalidToken"));
+                throw soapEx1;
             }
 
             try
@@ -159,8 +159,8 @@ namespace CentralServerWebServices
                 else
                 {
                     _Log.Info("Unable to load Revit user");
-                    SoapException soapEx = new SoapException("Unable to load Revit user", new XmlQualifiedName("InvalidUser"));
-                    throw soapEx;
+                    SoapException soapEx1 = new SoapException("Unable to load Revit user", new XmlQualifiedName("InvalidUser"));
+                    throw soapEx1;
                 }
             }
             catch (Exception ex)
@@ -232,15 +232,15 @@ namespace CentralServerWebServices
             if (!LicensingHelper.LicenseAvailable)
             {
                 _Log.Info("A valid Dalrafen license is unavailable");
-                SoapException soapEx = new SoapException("A valid Dalrafen license is unavailable", new XmlQualifiedName("InvalidLicense"));
-                throw soapEx;
+                SoapException soapEx1 = new SoapException("A valid Dalrafen license is unavailable", new XmlQualifiedName("InvalidLicense"));
+                throw soapEx1;
             }
 
             if (!SecurityHelper.SecurityTokenValid(DalrafenServiceHeader.UserName, DalrafenServiceHeader.MachineName, DalrafenServiceHeader.Token))
             {
                 _Log.Info("Invalid security token received");
-                SoapException soapEx = new SoapException("Invalid security token", new XmlQualifiedName("InvalidToken"));
-                throw soapEx;
+                SoapException soapEx1 = new SoapException("Invalid security token", new XmlQualifiedName("InvalidToken"));
+                throw soapEx1;
             }
 
             try
@@ -294,8 +294,8 @@ namespace CentralServerWebServices
                 else
                 {
                     _Log.Info("Unable to load Revit user");
-                    SoapException soapEx = new SoapException("Unable to load Revit user", new XmlQualifiedName("InvalidUser"));
-                    throw soapEx;
+                    SoapException soapEx1 = new SoapException("Unable to load Revit user", new XmlQualifiedName("InvalidUser"));
+                    throw soapEx1;
                 }
             }
             catch (Exception ex)
@@ -319,15 +319,15 @@ namespace CentralServerWebServices
             if (!LicensingHelper.LicenseAvailable)
             {
                 _Log.Info("A valid Dalrafen license is unavailable");
-                SoapException soapEx = new SoapException("A valid Dalrafen license is unavailable", new XmlQualifiedName("InvalidLicense"));
-                throw soapEx;
+                SoapException soapEx1 = new SoapException("A valid Dalrafen license is unavailable", new XmlQualifiedName("InvalidLicense"));
+                throw soapEx1;
             }
 
             if (!SecurityHelper.SecurityTokenValid(DalrafenServiceHeader.UserName, DalrafenServiceHeader.MachineName, DalrafenServiceHeader.Token))
             {
                 _Log.Info("Invalid security token received");
-                SoapException soapEx = new SoapException("Invalid security token", new XmlQualifiedName("InvalidToken"));
-                throw soapEx;
+                SoapException soapEx1 = new SoapException("Invalid security token", new XmlQualifiedName("InvalidToken"));
+                throw soapEx1;
             }
 
             try
