@@ -70,10 +70,8 @@ namespace AdministratorConsole.Core.DataAccess
             List<string> skyscraperProjectIdIds;
             try
             {
-                // The list of linked external ids is emptied right after it is read, so the
-                // exclusion below matches nothing and every project of the hub type is returned.
+                // Hub projects whose id a project already holds as its external id are left out.
                 skyscraperProjectIdIds = this._context.Projects.Where(p => p.ExternalProjectId != null).Select(p => p.ExternalProjectId).ToList();
-                skyscraperProjectIdIds.Clear();
                 // Hub type is compared ignoring case and surrounding spaces.
                 return this._context.SkyscraperProjects.Where(sp => sp.HubType.Trim().ToLower() == hubType.Trim().ToLower() && !skyscraperProjectIdIds.Contains(sp.SkyscraperId)).ToList();
             }

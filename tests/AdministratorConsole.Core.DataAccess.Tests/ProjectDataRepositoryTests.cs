@@ -51,6 +51,23 @@ namespace AdministratorConsole.Core.DataAccess.Tests
             }
         }
 
+        // A hub project that a project is already linked to is no longer offered as available.
+        [Fact]
+        public void HubProjectsAlreadyLinkedToAProjectAreNotAvailable()
+        {
+            string connectionString = _server.NewDatabase();
+            var linked = NewProject("Linked");
+            linked.ExternalProjectId = "b.linked";
+            Submit(connectionString, context =>
+            {
+                context.Projects.InsertOnSubmit(linked);
+                context.SkyscraperProjects.InsertOnSubmit(new SkyscraperProject { SkyscraperId = "b.linked", Name = "Linked", HubType = "BIM360", InitialScanDate = DateTime.Now });
+                context.SkyscraperProjects.InsertOnSubmit(new SkyscraperProject { SkyscraperId = "b.free", Name = "Free", HubType = "BIM360", InitialScanDate = DateTime.Now });
+            });
+
+            Assert.Equal(new[] { "b.free" }, new SkyscraperProjectDataAccess(connectionString).GetAllAvailable("BIM360").Select(p => p.SkyscraperId));
+        }
+
         // Administrators reach every project; users the ones they or their groups are assigned to;
         // project coordinators also every project that is not secure. The reporting feed follows.
         [Fact]
