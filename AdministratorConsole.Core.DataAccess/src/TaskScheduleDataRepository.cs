@@ -363,9 +363,9 @@ namespace AdministratorConsole.Core.DataAccess
                 }
 
                 // Child rows are submitted in their own Save before the schedule itself is
-                // removed, so they are gone before the parent row is deleted. Save logs any
-                // failure and does not throw, so the second step still runs even when the first
-                // one failed.
+                // removed, so they are gone before the parent row is deleted. Save logs and
+                // rethrows any failure, so the schedule is kept when its child rows could not be
+                // removed.
                 Save();
 
                 _dbContext.TaskSchedules.DeleteOnSubmit(taskSchedule);
@@ -796,8 +796,8 @@ namespace AdministratorConsole.Core.DataAccess
 
         /// <summary>
         /// After every successful submit, all cache entries whose key contains
-        /// "TaskManagementViewModel_userID_" are removed. Errors are logged and swallowed, so
-        /// callers cannot tell whether the save succeeded.
+        /// "TaskManagementViewModel_userID_" are removed. Errors are logged and rethrown, so
+        /// callers learn that the save failed.
         /// </summary>
         public void Save()
         {
@@ -809,6 +809,7 @@ namespace AdministratorConsole.Core.DataAccess
             catch (Exception ex)
             {
                 _Log.Error("Save(): An exception occured updating the database", ex);
+                throw;
             }
         }
 

@@ -142,6 +142,22 @@ namespace AdministratorConsole.Core.Tests
             Assert.Equal("127.0.0.1", log.Additional);
         }
 
+        // A write the database refuses reaches the caller instead of passing for stored: a task
+        // definition of a type that names no scope.
+        [Fact]
+        public void FailedWritesReachTheCaller()
+        {
+            var project = new Project { ExternalId = Guid.NewGuid().ToString(), Name = "Quay", RevitServerVersion = "2024", Active = true, DateCreated = DateTime.Now, WorkingFolder = @"C:\Work" };
+            using (var context = new RevitDataContext(Db))
+            {
+                context.Projects.InsertOnSubmit(project);
+                context.SubmitChanges();
+            }
+            var schedules = new TaskScheduleService(Db, DatabaseConnectionStrings.ProjectConnectionString);
+            Assert.Throws<System.Data.SqlClient.SqlException>(() => schedules.CreateTaskSchedule(project.ExternalId, "Model Audit", "AuditTask.Audit", null, "*", 5, null, "NONE", null, "",
+                false, false, false, false, true, "", new List<Dictionary<string, string>>()));
+        }
+
         // Data viewer: a user sees only the active projects assigned to them, filtered by tag.
         [Fact]
         public void DataViewerListsTheUsersProjectsByTag()
