@@ -9,7 +9,7 @@ namespace AdministratorConsole.Core.DataAccess
 {
     /// <summary>
     /// Repository for RevitWarning rows. Reads return null or an empty list on failure, and save
-    /// errors are logged, not thrown.
+    /// errors are logged and rethrown.
     /// </summary>
     public class RevitWarningDataRepository : IRevitWarningDataRepository
     {
@@ -62,7 +62,7 @@ namespace AdministratorConsole.Core.DataAccess
 
         /// <summary>
         /// The insert is queued on the context and submitted at once. If the submit fails, the row
-        /// is removed from the pending changes of this context.
+        /// is removed from the pending changes of this context and the error is rethrown.
         /// </summary>
         public void Insert(RevitWarning revitWarning)
         {
@@ -75,13 +75,13 @@ namespace AdministratorConsole.Core.DataAccess
             {
                 this._dbContext.RevitWarnings.DeleteOnSubmit(revitWarning);
                 _Log.Error($"Save(): An exception occured updating Revit Warnings in the database.Insert({revitWarning.Guid},{revitWarning.Name})", ex);
+                throw;
             }
         }
 
         /// <summary>
         /// callingMethod is appended to the log text so a failed submit can be traced to its
-        /// caller. Exceptions are swallowed, so callers cannot tell a failed save from a successful
-        /// one.
+        /// caller. Exceptions are logged and rethrown, so callers learn that the save failed.
         /// </summary>
         public void Save(string callingMethod)
         {
@@ -92,6 +92,7 @@ namespace AdministratorConsole.Core.DataAccess
             catch (Exception ex)
             {
                 _Log.Error($"Save(): An exception occured updating Revit Warnings in the database.{callingMethod}", ex);
+                throw;
             }
         }
     }

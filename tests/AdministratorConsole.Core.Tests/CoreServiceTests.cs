@@ -143,7 +143,7 @@ namespace AdministratorConsole.Core.Tests
         }
 
         // A write the database refuses reaches the caller instead of passing for stored: a task
-        // definition of a type that names no scope.
+        // definition of a type that names no scope, and a Revit warning while the database is down.
         [Fact]
         public void FailedWritesReachTheCaller()
         {
@@ -156,6 +156,13 @@ namespace AdministratorConsole.Core.Tests
             var schedules = new TaskScheduleService(Db, DatabaseConnectionStrings.ProjectConnectionString);
             Assert.Throws<System.Data.SqlClient.SqlException>(() => schedules.CreateTaskSchedule(project.ExternalId, "Model Audit", "AuditTask.Audit", null, "*", 5, null, "NONE", null, "",
                 false, false, false, false, true, "", new List<Dictionary<string, string>>()));
+
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            var closedPort = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var warnings = new RevitWarningService($"Data Source=127.0.0.1,{closedPort};Initial Catalog=SelvaTia;User ID=sa;Password=sa;Connect Timeout=2;");
+            Assert.Throws<System.Data.SqlClient.SqlException>(() => warnings.UpdateWarningEncountered(new RevitWarning { Guid = Guid.NewGuid().ToString(), Name = "Room is not enclosed" }, 1));
         }
 
         // Data viewer: a user sees only the active projects assigned to them, filtered by tag.
