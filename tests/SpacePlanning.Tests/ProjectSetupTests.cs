@@ -156,5 +156,19 @@ namespace SpacePlanning.Tests
             items.CleanRoomTypeFFERequirements(projectId);
             Assert.Empty(items.GetByProjectId(projectId));
         }
+
+        [Fact]
+        public void ARequirementWhoseCodeHasNoCatalogItemIsStillFound()
+        {
+            var roomTypes = new RoomTypeRepository();
+            var store = new RoomType { ExternalId = NewId(), Name = "Store", ProjectId = 50, Area = 8 };
+            roomTypes.Insert(store);
+            var shelf = new RoomTypeFFERequirement { ExternalId = NewId(), RoomTypeId = store.Id, FFECode = "SHELF-NONE", Quantity = 3 };
+            new RoomTypeFFERequirementRepository(AdministratorConsole.Core.Globals.DatabaseConnectionStrings.DatabaseConnectionString).Insert(shelf);
+
+            var found = roomTypes.GetFFERequirement(shelf.ExternalId);
+
+            Assert.Equal(("SHELF-NONE", 3), (found?.FFECode, found?.Quantity));
+        }
     }
 }

@@ -190,8 +190,8 @@ WHERE sprt.ProjectId = @ProjectId", new
         }
 
         /// <summary>
-        /// The inner join to the catalog drops the row when the FFE code has no catalog item, so
-        /// the 'Unmatched' defaults cannot appear here and the result is null.
+        /// ffeRequirementId is the requirement's ExternalId; an FFE code with no catalog item gets
+        /// the 'Unmatched' defaults.
         /// </summary>
         public RoomTypeFFERequirement GetFFERequirement(string ffeRequirementId)
         {
@@ -209,7 +209,7 @@ WHERE sprt.ProjectId = @ProjectId", new
                         , ISNULL(rtf.IsModeled, i.IsModeled) AS IsModeled
                 FROM SpaceProgramRoomTypeFFERequirement rtf 
                 LEFT JOIN SpaceProgramFFECatalogItem i ON rtf.FFECode = i.FFECode
-                INNER JOIN SpaceProgramFFECatalog c ON i.FFECatalogId = c.Id
+                LEFT JOIN SpaceProgramFFECatalog c ON i.FFECatalogId = c.Id
 	            WHERE rtf.ExternalId = @FFERequirementId
             ";
 
