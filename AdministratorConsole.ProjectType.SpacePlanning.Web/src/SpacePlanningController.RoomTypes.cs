@@ -211,7 +211,6 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
                         var roomType = _projectSetupService.GetRoomType(id);
 
                         roomType.Name = formCollection["Name"];
-                        roomType.ExternalId = Guid.NewGuid().ToString();
                         roomType.ProjectId = project.Id;
                         roomType.ProjectExternalId = externalId;
                         roomType.Area = Convert.ToDecimal(formCollection["Area"]);

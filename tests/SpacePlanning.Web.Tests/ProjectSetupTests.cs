@@ -66,6 +66,18 @@ namespace SpacePlanning.Web.Tests
         }
 
         [Fact]
+        public void AnEditedRoomTypeKeepsItsExternalId()
+        {
+            _site.Controller().AddEditRoomTypes(Form("Id", "-1", "Name", "Quiet Room", "Area", "9", "GrossFactor", "1", "Occupancy", "1", "Code", ""));
+            var added = new RoomTypeRepository().GetRoomTypes(_site.Project.Id).Single(r => r.Name == "Quiet Room");
+
+            _site.Controller().AddEditRoomTypes(Form("Id", added.Id.ToString(), "Name", "Quiet Room", "Area", "11", "GrossFactor", "1", "Occupancy", "1", "Code", ""));
+
+            var edited = new RoomTypeRepository().GetById(added.Id);
+            Assert.Equal((11m, added.ExternalId), (edited.Area, edited.ExternalId));
+        }
+
+        [Fact]
         public void LevelsAndDepartmentsAreAddedAndEdited()
         {
             _site.Controller().InsertLevel(Form("Id", "-1", "Name", "Ground", "NetSquareFeet", "900", "RevitLevel", "Level 0", "Ordinal", "0", "TotalArea", "1000"));
