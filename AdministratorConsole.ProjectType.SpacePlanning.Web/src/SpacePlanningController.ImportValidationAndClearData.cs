@@ -156,6 +156,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
                 catch (Exception ex)
                 {
                     _Log.Error(ex);
+                    TempData["AlertMessage"] = "Error. Import was not able to complete due to an error during the process, please review the logs";
                 }
                 finally
                 {

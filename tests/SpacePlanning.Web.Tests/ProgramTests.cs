@@ -86,6 +86,19 @@ namespace SpacePlanning.Web.Tests
             Assert.False(File.Exists(uploadInfo.Spreadsheet.FilePath));
         }
 
+        // Next on the fourth step once the session no longer holds the upload: the import fails,
+        // and the page says so instead of showing the results as if it had run.
+        [Fact]
+        public void AFailedProgramImportIsReportedAsAnError()
+        {
+            _site.Session.Remove("ProgramUploadInfo");
+            var controller = _site.Controller(Project + "&step4next=Next");
+
+            controller.Step4MappingValidation();
+
+            Assert.StartsWith("Error.", controller.TempData["AlertMessage"] as string);
+        }
+
         [Fact]
         public void ScenariosAndAdjacencyRulesAreKeptWithTheProgram()
         {
