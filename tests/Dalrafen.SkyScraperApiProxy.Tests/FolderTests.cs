@@ -74,6 +74,29 @@ namespace Dalrafen.SkyScraperApiProxy.Tests
         }
 
         [Fact]
+        public void GetSubfolders_FollowsTheNextLinkToTheSecondPage()
+        {
+            const string p = "b.f5";
+            string contents = $"/data/v1/projects/{p}/folders/{p}.pf/contents";
+            Service.Reset(r =>
+            {
+                // A listing that keeps asking is cut off after a few requests.
+                if (r.Path != contents || Service.Requests.Count > 4)
+                    return null;
+                if (r.Query.Contains("page[number]=1"))
+                    return FakeAutodeskService.Reply.Json($@"{{""links"":{{""self"":{{""href"":""x""}}}},""data"":[{folder($"{p}.st", "Structure")}]}}");
+                return FakeAutodeskService.Reply.Json($@"{{""links"":{{""next"":{{""href"":""{Service.Url}{contents}?filter[type]=folders&page[number]=1&page[limit]=200""}}}},
+                    ""data"":[{folder($"{p}.arc", "Archive")}]}}");
+            });
+
+            var subfolders = Service.NewApi().GetFolderUtil().GetSubfolders(p, $"{p}.pf", "Project Files", false);
+
+            Assert.Equal(new[] { "Archive", "Structure" }, subfolders.Select(f => f.Name));
+            Assert.Equal("Project Files/Structure", subfolders[1].RelativePath);
+            Assert.Equal(2, Service.Requests.Count);
+        }
+
+        [Fact]
         public void GetFolderUtil_QueriesWithTheTokenOfItsOwnApi()
         {
             Service.Reset(r => tree(r, "b.f4"));

@@ -731,15 +731,14 @@ namespace Dalrafen.SkyScraperApiProxy
                 while (next)
                 {
                     IRestResponse response = null;
-                    if (_reqRespHelper.SendGETRequest("/data/v1/projects/" + projectId + "/folders/" + parentFolderId + "/contents?filter[type]=folders", _getAccessToken(), null, ref response))
+                    if (_reqRespHelper.SendGETRequest(string.IsNullOrEmpty(next_url) ? "/data/v1/projects/" + projectId + "/folders/" + parentFolderId + "/contents?filter[type]=folders" : next_url, _getAccessToken(), null, ref response))
                     {
                         JObject jsonResult = JsonConvert.DeserializeObject<JObject>(response.Content);
 
                         if (jsonResult == null)
                             throw new ForgeApiException("Unable to parse response to get folder contents: ", response);
 
-                        // Only next is checked for further pages. Each request below is built from
-                        // parentFolderId, not from next_url.
+                        // The following request asks for the page that next.href names.
                         next = JSONUtils.getHREFNext(ref next_url, jsonResult, "next.href");
 
                         JArray folders = (JArray)jsonResult["data"];
