@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Xunit;
 
@@ -94,6 +95,29 @@ namespace Dalrafen.SkyScraperApiProxy.Tests
             Assert.Equal(new[] { "Archive", "Structure" }, subfolders.Select(f => f.Name));
             Assert.Equal("Project Files/Structure", subfolders[1].RelativePath);
             Assert.Equal(2, Service.Requests.Count);
+        }
+
+        [Fact]
+        public void EnumerateItems_RollupFilterSkipsTopFoldersUnchangedSinceTheLastRun()
+        {
+            const string p = "b.f6";
+            string top(string id, string name, string rollup) => $@"{{""type"":""folders"",""id"":""{p}.{id}"",
+                ""attributes"":{{""name"":""{name}"",""displayName"":""{name}"",""lastModifiedTimeRollup"":""{rollup}""}}}}";
+            string[] enumerated(DateTime lastRun)
+            {
+                Service.Reset(r => r.Path == $"/project/v1/hubs/b.hub1/projects/{p}/topFolders"
+                    ? FakeAutodeskService.Reply.Json($"{{\"data\":[{top("pf", "Project Files", "2024-06-10T00:00:00Z")},{top("sh", "Shared", "2024-01-10T00:00:00Z")}]}}")
+                    : r.Path.EndsWith("/contents") ? FakeAutodeskService.Reply.Json("{\"data\":[]}") : null);
+                var enumerator = new UnifiedContentsEnumerator(() => "test-access-token", Service.NewApi().HTTPClientRequest, null);
+                var result = enumerator.EnumerateItems(UnifiedEnumerationRequest.FromTopFolders(p, "b.hub1", false, false,
+                    UnifiedModificationFilterStatus.StopRecursiveContentsEnumerationWhenRolledUpDataHasNotChanged(lastRun)));
+                Assert.True(result.Success);
+                return Service.Requests.Where(r => r.Path.EndsWith("/contents")).Select(r => r.Path).ToArray();
+            }
+
+            Assert.Equal(new[] { $"/data/v1/projects/{p}/folders/{p}.pf/contents" }, enumerated(new DateTime(2024, 3, 1, 0, 0, 0, DateTimeKind.Utc)));
+            // A first run has no last time, and every top folder is read.
+            Assert.Equal(2, enumerated(DateTime.MinValue).Length);
         }
 
         [Fact]

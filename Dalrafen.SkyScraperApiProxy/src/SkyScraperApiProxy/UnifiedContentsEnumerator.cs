@@ -66,7 +66,7 @@ namespace Dalrafen.SkyScraperApiProxy
                     return result;
                 }
 
-                FilterStartingFolders(startingFolders, request.ModFilterStatus);
+                startingFolders = FilterStartingFolders(startingFolders, request.ModFilterStatus);
 
                 foreach (var startingFolder in startingFolders)
                 {
@@ -148,10 +148,11 @@ namespace Dalrafen.SkyScraperApiProxy
                 return startingFolders;
             }
 
-            // Only folders whose rollup time is strictly later than the last enumeration are kept.
-            // When LastTimeEnumerated is MinValue, no folder passes.
+            // As for subfolders, a folder is left out only when its rollup time is known and not
+            // later than the last enumeration. When LastTimeEnumerated is MinValue, every folder passes.
             return startingFolders.Where(sf => 
-                modFilterStatus.LastTimeEnumerated > DateTime.MinValue &&
+                modFilterStatus.LastTimeEnumerated == DateTime.MinValue ||
+                sf.LastModifiedTimeRollUp == DateTime.MinValue ||
                 sf.LastModifiedTimeRollUp > modFilterStatus.LastTimeEnumerated
             ).ToList();
         }
