@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Dalrafen.SkyScraperMonitor.ModelScanRefactor;
 using Xunit;
 
 namespace Dalrafen.SkyScraperApiProxy.Tests
@@ -142,6 +144,28 @@ namespace Dalrafen.SkyScraperApiProxy.Tests
             Assert.True(errors);
             Assert.Equal(1, refusals);
             Assert.Equal(new[] { "Tower.rvt" }, models.Select(m => m.Name));
+        }
+
+        [Fact]
+        public void IncrementalSearch_SendsALocalLastQueryTimeAsUtc()
+        {
+            // The scan host's clock runs in a zone away from UTC.
+            string tz = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "America/New_York");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                var lastQuery = new DateTime(2024, 5, 2, 11, 0, 0, DateTimeKind.Local);
+
+                string filter = SearchParametersNew.getIncrementalSearch("rvt", lastQuery).BuildFilterString();
+
+                Assert.Equal("?filter[lastModifiedTime]-ge=2024-05-02T15:00:00.0000000Z&filter[fileType]=rvt", filter);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", tz);
+                TimeZoneInfo.ClearCachedData();
+            }
         }
 
         [Fact]

@@ -96,9 +96,9 @@ namespace Dalrafen.SkyScraperMonitor.ModelScanRefactor
             // Add date filter if specified
             if (LastModifiedTime.HasValue && supportsDateFiltering)
             {
-                // The "Z" is a literal character and the value is not converted to UTC. A local
-                // DateTime is sent with its local clock value but labelled as UTC.
-                queryParams.Add($"filter[lastModifiedTime]-ge={LastModifiedTime:yyyy-MM-ddTHH:mm:ss.fffffffZ}");
+                // The "Z" is a literal character. A local DateTime is converted to UTC first; a
+                // value of unspecified kind is sent as it is.
+                queryParams.Add($"filter[lastModifiedTime]-ge={(LastModifiedTime.Value.Kind == DateTimeKind.Local ? LastModifiedTime.Value.ToUniversalTime() : LastModifiedTime.Value):yyyy-MM-ddTHH:mm:ss.fffffffZ}");
             }
 
             // Add file type filter if specified
