@@ -147,6 +147,20 @@ namespace Dalrafen.SkyScraperApiProxy.Tests
         }
 
         [Fact]
+        public void CurrentSkyscraperModels_ARepeatedIdKeepsTheFirstAndTheModelsAfterIt()
+        {
+            var known = new[] { "A1", "B1", "A1", "C1" }.Select((id, i) => new SkyScraperApiModel { Id = id, FolderId = "f" + i }).ToList();
+
+            var current = new CurrentSkyscraperModels(known);
+
+            Assert.Equal(3, current.Count);
+            var lines = new List<string>();
+            current.Output(lines.Add);
+            Assert.Contains(lines, l => l.Contains("ID: A1 ") && l.Contains("FolderID: f0"));
+            Assert.Contains(lines, l => l.Contains("ID: C1 "));
+        }
+
+        [Fact]
         public void IncrementalSearch_SendsALocalLastQueryTimeAsUtc()
         {
             // The scan host's clock runs in a zone away from UTC.

@@ -48,9 +48,9 @@ namespace Dalrafen.SkyScraperApiProxy
             {
                 foreach (var model in models)
                 {
-                    // Add throws on a duplicate Id. The catch ends the loop, so models after it
-                    // are left out.
-                    _models.Add(model.Id, new SkyScraperApiModel(model));
+                    // A repeated Id keeps the first model.
+                    if (!_models.ContainsKey(model.Id))
+                        _models.Add(model.Id, new SkyScraperApiModel(model));
                 }
             }
             catch
