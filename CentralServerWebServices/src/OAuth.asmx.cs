@@ -46,9 +46,8 @@ namespace CentralServerWebServices
                 throw new SoapException("Invalid service token", new System.Xml.XmlQualifiedName("InvalidToken"));
             }
 
-            // Everything inside this try is rethrown as a generic DataError SoapException,
-            // including the specific InvalidOAuthIdentifier faults raised below, so callers only
-            // ever see DataError from this block.
+            // The InvalidOAuthIdentifier faults raised below reach the caller unchanged; any other
+            // failure inside this try is rethrown as a generic DataError SoapException.
             try
             {
                 // 2023-05-23 Now that BIM360 has been rebranded as Autodesk Docs there is large potential
@@ -67,8 +66,8 @@ namespace CentralServerWebServices
                 var oauthSvc = new OAuthService(db, pdb);
 
                 var tokens = oauthSvc.GetAllOauthTokens(OAuthType);
-                // An empty list and a list with no primary entry are told apart in the log
-                // message, though both end up as the same DataError fault.
+                // An empty list and a list with no primary entry are told apart in the fault
+                // message, though both end up as the same InvalidOAuthIdentifier fault.
                 if (tokens.Count <= 0)
                 {
                     throw new SoapException("No oAuth token in the database for :" + OAuthType, new System.Xml.XmlQualifiedName("InvalidOAuthIdentifier"));
@@ -93,6 +92,10 @@ namespace CentralServerWebServices
                 var expires = token.Expires.GetValueOrDefault();
 
                 return new WebOAuthToken(authToken, refreshToken, authenticatedBy, additionalInformation, expires);
+            }
+            catch (SoapException)
+            {
+                throw;
             }
             catch (Exception ex)
             {
@@ -160,6 +163,10 @@ namespace CentralServerWebServices
                 var expires = token.Expires.GetValueOrDefault();
 
                 return new WebOAuthToken(authToken, refreshToken, authenticatedBy, additionalInformation, expires);
+            }
+            catch (SoapException)
+            {
+                throw;
             }
             catch (Exception ex)
             {
@@ -234,6 +241,10 @@ namespace CentralServerWebServices
                 {
                     _log.Info(OAuthType + " auth token is not expired/near expiring.  Skipping...");
                 }
+            }
+            catch (SoapException)
+            {
+                throw;
             }
             catch (Exception ex)
             {
@@ -312,6 +323,10 @@ namespace CentralServerWebServices
                 {
                     _log.Info(OAuthType + " auth token was requested but is not expired.  Skipping...");
                 }
+            }
+            catch (SoapException)
+            {
+                throw;
             }
             catch (Exception ex)
             {
