@@ -591,8 +591,8 @@ namespace TaskActions
 			HttpHelper.RetryOnException(_logging, 3, TimeSpan.FromSeconds(4), () =>
 			{
 				response = _uploadClient.Execute(req);
-				// A 429 response only builds a RateLimitException carrying any Retry-After
-				// seconds. Here it is never thrown, so the call does not retry on it.
+				// A 429 response throws a RateLimitException carrying any Retry-After seconds,
+				// so the call is retried after that wait.
 				if ((int)response.StatusCode == 429)
 				{
 					var limit = new RateLimitException("Rate Limit Exception Exceeded.");
@@ -601,9 +601,10 @@ namespace TaskActions
 					{
 						limit.DelaySeconds = i;
 					}
+					throw limit;
 				}
 				// Transport failures are turned into exceptions so the retry helper sees them.
-				// HTTP error statuses are returned to the caller unchanged.
+				// Other HTTP error statuses are returned to the caller unchanged.
 				if (response.ErrorException != null)
 				{
 					throw new Exception("REST API Connectivity Issue: " + response.ErrorException.GetType().Name +
