@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using TaskActionAPI;
 using Xunit;
@@ -145,6 +147,59 @@ namespace TaskActions.Tests
             }
             finally
             {
+                listener.Close();
+            }
+        }
+
+        // Dropbox (its two endpoints pointed at a local listener) answers the upload once with a rate
+        // limit: the upload waits the Retry-After seconds and goes again. The task log's link to the
+        // folder named for the project carries the name HTML-escaped.
+        [Fact]
+        public void DropboxUploadWaitsOutARateLimitAndEscapesTheFolderLink()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var listener = new HttpListener();
+            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+            listener.Start();
+            int uploads = 0;
+            new Thread(() =>
+            {
+                while (true)
+                {
+                    HttpListenerContext c;
+                    try { c = listener.GetContext(); } catch (Exception) { return; }
+                    string path = c.Request.Url.AbsolutePath, reply = "{}";
+                    if (path == "/2/files/upload" && uploads++ == 0) { c.Response.StatusCode = 429; c.Response.AddHeader("Retry-After", "1"); }
+                    else if (path == "/2/files/upload") reply = "{\"id\": \"id:A101\"}";
+                    using (var writer = new StreamWriter(c.Response.OutputStream)) writer.Write(reply);
+                }
+            }) { IsBackground = true }.Start();
+            var action = TaskActionService.GetActionByName("Dropbox Upload");
+            var clients = new[] { "_client", "_uploadClient" }.Select(n => action.GetType().GetField(n, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(action)).ToArray();
+            var baseUrl = clients[0].GetType().GetProperty("BaseUrl");
+            var saved = clients.Select(c => baseUrl.GetValue(c)).ToArray();
+            try
+            {
+                foreach (var client in clients)
+                    baseUrl.SetValue(client, new Uri($"http://127.0.0.1:{port}"));
+                var config = Config("Dropbox");
+                config.Parameters["targetFolder"] = "Deliverables/[Project]";
+                string file = Path.Combine(Plugins.TempFolder(), "A101.pdf");
+                File.WriteAllText(file, "sheet");
+                var task = new Task { Id = 7, Name = "Export", ProjectName = "R&D Tower", ProjectId = "p-1", OutputFiles = new List<string> { file } };
+
+                Assert.True(action.Execute(config, task, out string message), message);
+                Assert.Equal(2, uploads);
+                string log = action.GetType().GetField("_logging", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(action).ToString();
+                Assert.Contains("<a href=\"https://dropbox.com/work//Deliverables/R&amp;D Tower\" target=", log);
+            }
+            finally
+            {
+                for (int i = 0; i < clients.Length; i++)
+                    baseUrl.SetValue(clients[i], saved[i]);
                 listener.Close();
             }
         }

@@ -9,6 +9,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Web;
 using log4net;
 using Newtonsoft.Json.Linq;
 using RestSharp;
@@ -201,7 +202,7 @@ namespace TaskActions
 			}
 			
 			_logging.Add( "Delivering file(s) to =><a href=\"https://dropbox.com/work/" + 
-				_folder + "\" target=\"_blank\"  rel=\"noopener noreferrer\">Dropbox</a>",true);
+				HttpUtility.HtmlAttributeEncode(_folder) + "\" target=\"_blank\"  rel=\"noopener noreferrer\">Dropbox</a>",true);
 			
 			bool parallel = ActionUtilities.GetParamBool(action, "InParallel", true);
 			// Setting the environment variable to "true", in any case, turns off parallel upload
