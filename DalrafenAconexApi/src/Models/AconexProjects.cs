@@ -16,10 +16,9 @@ namespace DalrafenAconexApi.Models
         private AconexProject[] searchResultsField;
 
         /// <summary>
-        /// Held as a byte, so TotalResults must be between 0 and 255. A larger attribute value
-        /// makes deserialization throw rather than wrap.
+        /// Held as a uint, as the register search's TotalResults is, so a count above 255 reads.
         /// </summary>
-        private byte totalResultsField;
+        private uint totalResultsField;
 
         /// <summary>
         /// Each child must be named Project. If the SearchResults element is absent, the array
@@ -40,7 +39,7 @@ namespace DalrafenAconexApi.Models
         /// the two against each other.
         /// </summary>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public byte TotalResults {
+        public uint TotalResults {
             get {
                 return this.totalResultsField;
             }
