@@ -609,14 +609,14 @@ namespace DalrafenAconexApi.Models
 
         /// <summary>
         /// Uses the Specified pattern. The serializer sets MaxLengthSpecified when the element is
-        /// read, and it writes MaxLength only when the flag is true. A byte limits the value to 0
-        /// to 255, and a larger value fails the read.
+        /// read, and it writes MaxLength only when the flag is true. A uint holds lengths above
+        /// 255.
         /// </summary>
-        private byte maxLengthField;
+        private uint maxLengthField;
 
         private bool maxLengthFieldSpecified;
 
-        private byte minLengthField;
+        private uint minLengthField;
 
         private bool minLengthFieldSpecified;
 
@@ -651,7 +651,7 @@ namespace DalrafenAconexApi.Models
         /// <summary>
         /// Check MaxLengthSpecified first, because 0 here is also what an absent element leaves.
         /// </summary>
-        public byte MaxLength {
+        public uint MaxLength {
             get {
                 return this.maxLengthField;
             }
@@ -675,10 +675,10 @@ namespace DalrafenAconexApi.Models
         }
 
         /// <summary>
-        /// Follows the same rules as MaxLength, including the 0 to 255 range and the paired
+        /// Follows the same rules as MaxLength, including the uint range and the paired
         /// Specified flag.
         /// </summary>
-        public byte MinLength {
+        public uint MinLength {
             get {
                 return this.minLengthField;
             }
