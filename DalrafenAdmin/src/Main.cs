@@ -337,7 +337,7 @@ namespace DalrafenAdmin
                 }
                 _Controller = new Controller(opts.Server, opts.UseSSL);
                 _Controller.SignInByOptions(opts);
-                StringHelper.SwapInvalidChars(opts.ProjectName);
+                opts.ProjectName = StringHelper.SwapInvalidChars(opts.ProjectName);
                 // Nothing checks here that ProjectType matches the optional values it needs. The
                 // server receives whatever was given.
                 _Controller.AddProject(opts);

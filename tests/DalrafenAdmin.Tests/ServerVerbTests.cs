@@ -88,7 +88,7 @@ namespace DalrafenAdmin.Tests
             Assert.Equal("True", Read(c => c.ProjectSettings.Single(s => s.ProjectId == project.Id && s.Name == "ArchiveArtifacts")).Value);
         }
 
-        // addproject: POST Project with the tool's project details.
+        // addproject: POST Project with the tool's project details, its name's invalid characters swapped for '_'.
         [Fact]
         public void AddProjectCreatesTheProject()
         {
@@ -98,6 +98,10 @@ namespace DalrafenAdmin.Tests
 
             var project = Read(c => c.Projects.Single(p => p.Name == "Lighthouse"));
             Assert.Equal("LH-7", project.Number);
+
+            // A name holding a character the tool swaps out is sent with '_' in its place.
+            Run("addproject", "Quay 3/North", "Q-3", "File", Database.NewFolder());
+            Assert.Equal("Q-3", Read(c => c.Projects.Single(p => p.Name == "Quay 3_North")).Number);
         }
     }
 }

@@ -16,14 +16,14 @@ namespace DalrafenAdmin.Helpers
             return invalidChars;
         }
 
-        public static void SwapInvalidChars(string text)
+        public static string SwapInvalidChars(string text)
         {
             if(String.IsNullOrEmpty(text))
             {
-                return;
+                return text;
             }
             
-            text = new string (text.Select(c=> invalidChars.Contains(c)?'_':c ).ToArray());
+            return new string (text.Select(c=> invalidChars.Contains(c)?'_':c ).ToArray());
 
         }
 
