@@ -39,6 +39,28 @@ namespace TaskActions.Tests
             return config;
         }
 
+        // A local HTTP server on a free port; handle answers each request, on a background thread.
+        private static HttpListener Serve(out int port, Action<HttpListenerContext> handle)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var listener = new HttpListener();
+            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+            listener.Start();
+            new Thread(() =>
+            {
+                while (true)
+                {
+                    HttpListenerContext c;
+                    try { c = listener.GetContext(); } catch (Exception) { return; }
+                    handle(c);
+                }
+            }) { IsBackground = true }.Start();
+            return listener;
+        }
+
         private static string Run(string name, string provider, bool execute)
         {
             var action = TaskActionService.GetActionByName(name);
@@ -104,33 +126,21 @@ namespace TaskActions.Tests
         [Fact]
         public void SharePointUploadSetsTheMappedPropertiesOnASiteUnderAManagedPath()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            var listener = new HttpListener();
-            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-            listener.Start();
             var updates = new List<string>();
             const string d = "xmlns:d=\"http://schemas.microsoft.com/ado/2007/08/dataservices\"";
-            new Thread(() =>
+            var listener = Serve(out int port, c =>
             {
-                while (true)
-                {
-                    HttpListenerContext c;
-                    try { c = listener.GetContext(); } catch (Exception) { return; }
-                    string path = Uri.UnescapeDataString(c.Request.Url.AbsolutePath), body = new StreamReader(c.Request.InputStream).ReadToEnd(), reply = null;
-                    if (path.EndsWith("/_api/contextinfo")) reply = $"<d:GetContextWebInformation {d}><d:FormDigestValue>digest</d:FormDigestValue></d:GetContextWebInformation>";
-                    else if (path.EndsWith("/ListItemEntityTypeFullName")) reply = $"<d:ListItemEntityTypeFullName {d}>SP.Data.DrawingsItem</d:ListItemEntityTypeFullName>";
-                    else if (path.EndsWith("GetFolderByServerRelativeUrl('Drawings')")) reply = "{\"Exists\":true}";
-                    else if (path.Contains("/Files/add(")) reply = "";
-                    else if (path.EndsWith("/checkOutType")) reply = "{\"value\":2}";
-                    else if (path.EndsWith("/Items")) reply = $"<feed xmlns=\"http://www.w3.org/2005/Atom\" {d}><entry><content><properties><d:FileRef>/sites/tower/Drawings/A101.pdf</d:FileRef><d:Id>3</d:Id></properties></content></entry></feed>";
-                    else if (path.Contains("getItemByStringId")) { lock (updates) updates.Add(path + " " + body); reply = ""; }
-                    c.Response.StatusCode = reply == null ? 404 : 200;
-                    using (var writer = new StreamWriter(c.Response.OutputStream)) writer.Write(reply ?? "");
-                }
-            }) { IsBackground = true }.Start();
+                string path = Uri.UnescapeDataString(c.Request.Url.AbsolutePath), body = new StreamReader(c.Request.InputStream).ReadToEnd(), reply = null;
+                if (path.EndsWith("/_api/contextinfo")) reply = $"<d:GetContextWebInformation {d}><d:FormDigestValue>digest</d:FormDigestValue></d:GetContextWebInformation>";
+                else if (path.EndsWith("/ListItemEntityTypeFullName")) reply = $"<d:ListItemEntityTypeFullName {d}>SP.Data.DrawingsItem</d:ListItemEntityTypeFullName>";
+                else if (path.EndsWith("GetFolderByServerRelativeUrl('Drawings')")) reply = "{\"Exists\":true}";
+                else if (path.Contains("/Files/add(")) reply = "";
+                else if (path.EndsWith("/checkOutType")) reply = "{\"value\":2}";
+                else if (path.EndsWith("/Items")) reply = $"<feed xmlns=\"http://www.w3.org/2005/Atom\" {d}><entry><content><properties><d:FileRef>/sites/tower/Drawings/A101.pdf</d:FileRef><d:Id>3</d:Id></properties></content></entry></feed>";
+                else if (path.Contains("getItemByStringId")) { lock (updates) updates.Add(path + " " + body); reply = ""; }
+                c.Response.StatusCode = reply == null ? 404 : 200;
+                using (var writer = new StreamWriter(c.Response.OutputStream)) writer.Write(reply ?? "");
+            });
             try
             {
                 var config = Config(null);
@@ -157,26 +167,14 @@ namespace TaskActions.Tests
         [Fact]
         public void DropboxUploadWaitsOutARateLimitAndEscapesTheFolderLink()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            var listener = new HttpListener();
-            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-            listener.Start();
             int uploads = 0;
-            new Thread(() =>
+            var listener = Serve(out int port, c =>
             {
-                while (true)
-                {
-                    HttpListenerContext c;
-                    try { c = listener.GetContext(); } catch (Exception) { return; }
-                    string path = c.Request.Url.AbsolutePath, reply = "{}";
-                    if (path == "/2/files/upload" && uploads++ == 0) { c.Response.StatusCode = 429; c.Response.AddHeader("Retry-After", "1"); }
-                    else if (path == "/2/files/upload") reply = "{\"id\": \"id:A101\"}";
-                    using (var writer = new StreamWriter(c.Response.OutputStream)) writer.Write(reply);
-                }
-            }) { IsBackground = true }.Start();
+                string path = c.Request.Url.AbsolutePath, reply = "{}";
+                if (path == "/2/files/upload" && uploads++ == 0) { c.Response.StatusCode = 429; c.Response.AddHeader("Retry-After", "1"); }
+                else if (path == "/2/files/upload") reply = "{\"id\": \"id:A101\"}";
+                using (var writer = new StreamWriter(c.Response.OutputStream)) writer.Write(reply);
+            });
             var action = TaskActionService.GetActionByName("Dropbox Upload");
             var clients = new[] { "_client", "_uploadClient" }.Select(n => action.GetType().GetField(n, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(action)).ToArray();
             var baseUrl = clients[0].GetType().GetProperty("BaseUrl");
