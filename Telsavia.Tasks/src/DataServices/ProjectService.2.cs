@@ -45,12 +45,9 @@ namespace Telsavia.Tasks.DataServices
         }
 
 
-        /// <summary>
-        /// Despite its name, this returns the same result as GetAllActiveProjects.
-        /// </summary>
         public IList<int> GetAllInactiveProjects()
         {
-            return _projectDataAccess.GetAllActive();
+            return _projectDataAccess.GetAllInActive();
         }
 
         public IList<Project> GetAllNotScannedInDiffHours(double hoursDiff)
