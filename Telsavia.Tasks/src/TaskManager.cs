@@ -462,7 +462,7 @@ namespace Telsavia.Tasks {
                   var tl = this.CreateTask(s, CreateTaskSpecs.GetTaskSpecs(scope, model.Path)
                     .SetTargetId(model.ExternalId)
                     .SetTaskCreatorType(CreateTaskSpecs.TaskCreatorType.TaskAutomation)
-                    .SetRevitVersion(model.RevitVersion)
+                    .SetRevitVersion(revitVersion)
                     .SetServer(server)
                     .SetRevitUserId(1)
                   );

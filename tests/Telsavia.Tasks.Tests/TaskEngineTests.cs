@@ -42,6 +42,30 @@ namespace Telsavia.Tasks.Tests
             }
         }
 
+        // A file-scope schedule on a Revit Server 2024 project with an external model that has no
+        // version of its own: the task manager gives the model's task the project's version.
+        [Fact]
+        public void ExternalModelTaskTakesTheRevitServerVersion()
+        {
+            var project = addProject("External " + Guid.NewGuid().ToString("N"));
+            var schedule = new TaskSchedule { Name = "Model export", Enabled = true, TaskType = "ExportData", Scope = "File", Target = "Tower/Link.rvt", ProjectId = project.Id, Priority = 5 };
+            var user = new AdministratorConsole.Core.Models.DB.RevitUser { InternalId = Guid.NewGuid().ToString(), ExternalId = Guid.NewGuid().ToString(), Email = "a@example.com", Firstname = "A", Lastname = "A", RevitUsername = "a", AutodeskId = "", DateCreated = DateTime.Now };
+            using (var admin = new AdministratorConsole.Core.Models.DB.RevitDataContext(_db.ConnectionString))
+            {
+                admin.RevitUsers.InsertOnSubmit(user);
+                admin.SubmitChanges();
+            }
+            using (var context = new TaskDataClassesDataContext(_db.ConnectionString))
+            {
+                context.ExternalRevitModels.InsertOnSubmit(new ExternalRevitModel { ExternalId = Guid.NewGuid().ToString(), ProjectId = project.Id, Path = "Tower/Link.rvt", Priority = 1, AddedBy = user.Id, Added = DateTime.Now, LastModified = DateTime.Now, LastModifiedBy = "" });
+                context.SubmitChanges();
+            }
+
+            var tasks = new TaskManager(_db.ConnectionString, new Settings(_db.ConnectionString), true).CreateTasks(schedule, project, "TASKHOST");
+
+            Assert.Equal("2024", Assert.Single(tasks).ProcessingApplication);
+        }
+
         // A due two-weekly schedule with no days chosen has no next run time: the scheduler's pass
         // logs it and makes no task for it, and goes on.
         [Fact]
