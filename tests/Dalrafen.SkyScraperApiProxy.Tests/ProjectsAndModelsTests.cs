@@ -183,6 +183,16 @@ namespace Dalrafen.SkyScraperApiProxy.Tests
         }
 
         [Fact]
+        public void ScanContents_KeepsTheFilterTypesInAnyCaseAndLeavesOutTheExcludedOnes()
+        {
+            var search = SearchParametersNew.getScanContents("rvt,!nwd");
+
+            Assert.True(search.HasFileType("Tower.RVT"));
+            Assert.False(search.HasFileType("Tower.nwd"));
+            Assert.False(search.HasFileType("Tower.rv"));
+        }
+
+        [Fact]
         public void GetModelsInProjectWithPath_SearchesFromTheFolderOfThePathAndReadsEachModelsPath()
         {
             const string p = "b.s1";

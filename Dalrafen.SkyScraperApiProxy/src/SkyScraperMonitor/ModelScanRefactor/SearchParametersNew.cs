@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using Dalrafen.SkyScraperApiProxy;
@@ -464,12 +465,13 @@ namespace Dalrafen.SkyScraperMonitor.ModelScanRefactor
             if (String.IsNullOrEmpty(fileType))
                 return false; 
 
-            // This is a plain substring test. It ignores '!' exclusions, so "!rvt" still matches
-            // "rvt", and "rvt" also matches "rv".
-            if (SearchFilter.FileType.Contains(fileType))
-                return true; 
-
-            return false; 
+            // Entries are comma separated and compared whole, ignoring case. A '!' entry leaves its
+            // type out, and a filter of only '!' entries keeps every other type.
+            var fileTypes = SearchFilter.FileType.Split(',').Select(x => x.Trim()).Where(x => x.Length > 0).ToList();
+            if (fileTypes.Any(x => x.StartsWith("!") && string.Equals(x.Substring(1), fileType, StringComparison.OrdinalIgnoreCase)))
+                return false;
+            var kept = fileTypes.Where(x => !x.StartsWith("!")).ToList();
+            return kept.Count == 0 || kept.Any(x => string.Equals(x, fileType, StringComparison.OrdinalIgnoreCase));
         }
     }
 }
