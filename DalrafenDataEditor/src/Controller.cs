@@ -215,6 +215,8 @@ namespace DalrafenDataEditor
                 // itself.
                 updateCmd.Connection = adapter.SelectCommand.Connection;
                 adapter.UpdateCommand = updateCmd;
+                // Added rows need no key: the command builder inserts them, as on the key path.
+                adapter.InsertCommand = new SqlCommandBuilder(adapter).GetInsertCommand();
             }
 
             log("  => Update Command Created: " + (adapter.UpdateCommand != null), false);
@@ -341,7 +343,6 @@ namespace DalrafenDataEditor
             }
             _view.ShowStatus("Submitting Update");
             // This saves every pending change, including UniqueIds rewritten during matching.
-            // Added rows need an insert command, which only the primary key path can provide.
             return cdt.TableAdapter.Update(cdt.Table);
         }
 

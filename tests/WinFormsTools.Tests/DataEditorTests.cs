@@ -139,6 +139,25 @@ namespace WinFormsTools.Tests
             Assert.Equal(new[] { "t:1=edited", "t:2=six" }, saved.Rows.Cast<System.Data.DataRow>().Select(r => r["UniqueId"] + "=" + r["Notes"]).OrderBy(x => x));
         }
 
+        // A table without a primary key gets the model rows it lacks added and saved too.
+        [Fact]
+        public void SoftKeyTable_AddMissingSavesTheAddedRows()
+        {
+            exec(_projDb,
+                "CREATE TABLE DoorTypes (UniqueId NVARCHAR(100) NOT NULL, FamilyName NVARCHAR(100), TypeName NVARCHAR(100))",
+                "INSERT INTO DoorTypes (UniqueId, FamilyName, TypeName) VALUES ('t:1', 'Single', '900'), ('t:2', 'Double', '1800')");
+            exec(_projDb + "Additional",
+                "CREATE TABLE DoorTypesAdditional (UniqueId NVARCHAR(100), FamilyTypeHash INT, Notes NVARCHAR(MAX))",
+                "INSERT INTO DoorTypesAdditional (UniqueId, FamilyTypeHash, Notes) VALUES ('t:1', 5, 'five')");
+            var c = controller();
+            var data = c.GetData(c.GetTables().Single(t => t.Name == "DoorTypesAdditional"));
+
+            Assert.Equal(1, c.AddMissingDB(data));
+
+            var saved = DatabaseHelper.ExecuteGetQuery(_sql.ConnectionString(_projDb + "Additional"), "SELECT UniqueId FROM DoorTypesAdditional", false);
+            Assert.Equal(new[] { "t:1", "t:2" }, saved.Rows.Cast<System.Data.DataRow>().Select(r => r["UniqueId"].ToString()).OrderBy(x => x));
+        }
+
         [Fact]
         public void ResolveModels_CountsRowsPerModelAndMovesTheirReferences()
         {
