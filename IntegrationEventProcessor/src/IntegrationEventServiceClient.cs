@@ -7,16 +7,18 @@ namespace IntegrationEventProcessor
     public class IntegrationEventServiceClient : IAsyncDisposable
     {
         /// <summary>
-        /// Static and shared: the first connection string wins while the client stays open. Later
-        /// connection strings and options are ignored.
+        /// Static and shared while it stays open and the connection string stays the same; a new
+        /// connection string makes a new client. Options are taken only with a new client.
         /// </summary>
         private static ServiceBusClient _client;
+        private static string _connectionString;
         public IntegrationEventServiceClient(string connectionString, ServiceBusClientOptions options = null)
         {
             //If client is not instantiated
-            if(_client == null || _client.IsClosed)
+            if(_client == null || _client.IsClosed || _connectionString != connectionString)
             {
                 _client = new ServiceBusClient(connectionString, options ?? new ServiceBusClientOptions());
+                _connectionString = connectionString;
             }
         }
 

@@ -223,6 +223,26 @@ namespace Telsavia.Tasks.Tests
             Assert.False(second.IsClosed);
         }
 
+        // A client made again with another connection string, as the trigger manager is after a
+        // bus error with the subscription key fetched anew, talks to that string's namespace: its
+        // processor's errors name it.
+        [Fact]
+        public async System.Threading.Tasks.Task AClientWithAnotherConnectionStringUsesItsNamespace()
+        {
+            new IntegrationEventProcessor.IntegrationEventServiceClient("Endpoint=sb://old-triggers.example.servicebus.windows.net/;SharedAccessKeyName=listen;SharedAccessKey=a2V5");
+            var client = new IntegrationEventProcessor.IntegrationEventServiceClient("Endpoint=sb://new-triggers.example.servicebus.windows.net/;SharedAccessKeyName=listen;SharedAccessKey=a2V5");
+            var processor = client.CreateProcessor("tenant-a");
+            var failedNamespace = new System.Threading.Tasks.TaskCompletionSource<string>();
+            processor.ProcessErrorAsync += args => { failedNamespace.TrySetResult(args.FullyQualifiedNamespace); return System.Threading.Tasks.Task.CompletedTask; };
+
+            await processor.StartProcessingAsync();
+            await System.Threading.Tasks.Task.WhenAny(failedNamespace.Task, System.Threading.Tasks.Task.Delay(60000));
+            await processor.StopProcessingAsync();
+            await processor.DisposeAsync();
+
+            Assert.Equal("new-triggers.example.servicebus.windows.net", failedNamespace.Task.Result);
+        }
+
         // The service finds its project monitors as MEF exports in its own folder: the three in this
         // library and the ProjectWise plug-in.
         [Fact]
