@@ -104,11 +104,11 @@ namespace ProjectWiseBridge
         /// <summary>
         /// The numbers passed are the API's set property ids, as named in the inline comments.
         /// Every value comes from row 0 of the buffer, so only the first row of the selected set is
-        /// taken. Exceptions are logged and swallowed here.
+        /// taken. Exceptions are logged and passed on to the constructor.
         /// </summary>
         bool LoadFromProjectWise(int lSetId)
         {
-            bool bResult = false;
+            bool bResult = true;
             try
             {
                 Buffer = ProjectWiseAPI.aaApi_SelectSetDataBuffer(lSetId);
@@ -138,7 +138,7 @@ namespace ProjectWiseBridge
             {
                 string msg = e.Message;
                 Console.WriteLine($"Caught exception - {e}");
-                bResult = false;
+                throw;
             }
             return bResult;
         }
@@ -149,7 +149,7 @@ namespace ProjectWiseBridge
         /// </summary>
         bool LoadFromProjectWise(int iSetID, int iIndex)
         {
-            bool bResult = false;
+            bool bResult = true;
             try
             {
                 SetId = iSetID;
@@ -174,7 +174,7 @@ namespace ProjectWiseBridge
             {
                 string msg = e.Message;
                 Console.WriteLine($"Caught exception - {e}");
-                bResult = false;
+                throw;
             }
             return bResult;
         }

@@ -243,6 +243,15 @@ namespace Telsavia.Tasks.Tests
             Assert.Equal("new-triggers.example.servicebus.windows.net", failedNamespace.Task.Result);
         }
 
+        // A ProjectWise document set whose load fails (here: the native library is missing) is not
+        // handed back half filled: its constructor passes the failure on.
+        [Fact]
+        public void ADocumentSetWhoseLoadFailsIsNotMade()
+        {
+            Assert.Throws<DllNotFoundException>(() => new ProjectWiseBridge.ProjectWiseDocumentSet(null, 7));
+            Assert.Throws<DllNotFoundException>(() => new ProjectWiseBridge.ProjectWiseDocumentSet(null, 7, 0));
+        }
+
         // The service finds its project monitors as MEF exports in its own folder: the three in this
         // library and the ProjectWise plug-in.
         [Fact]
