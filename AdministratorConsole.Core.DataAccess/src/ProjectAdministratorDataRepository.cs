@@ -7,8 +7,8 @@ using System.Reflection;
 namespace AdministratorConsole.Core.DataAccess
 {
     /// <summary>
-    /// Repository for administrator rows, one per project and user. Insert and Delete give callers
-    /// no result; failures only reach the log.
+    /// Repository for administrator rows, one per project and user. Insert and Delete log a failure
+    /// and rethrow it to the caller.
     /// </summary>
     public class ProjectAdministratorDataRepository : IProjectAdministratorDataRepository
     {
@@ -49,7 +49,7 @@ namespace AdministratorConsole.Core.DataAccess
 
         /// <summary>
         /// Queues the row and submits at once. Save rethrows, so a submit failure reaches this
-        /// catch and is logged.
+        /// catch, is logged and is rethrown.
         /// </summary>
         public void Insert(ProjectAdministrator projectAdministrator)
         {
@@ -61,6 +61,7 @@ namespace AdministratorConsole.Core.DataAccess
             catch (Exception ex)
             {
                 _Log.Error($"Insert(): Error removing project administrator", ex);
+                throw;
             }
         }
 
@@ -78,6 +79,7 @@ namespace AdministratorConsole.Core.DataAccess
             catch (Exception ex)
             {
                 _Log.Error($"Delete(): Error removing project administrator", ex);
+                throw;
             }
         }
 

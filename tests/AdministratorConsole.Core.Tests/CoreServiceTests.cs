@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using AdministratorConsole.Core.DataAccess;
 using AdministratorConsole.Core.Factories;
 using AdministratorConsole.Core.Globals;
 using AdministratorConsole.Core.Helpers;
@@ -143,7 +144,8 @@ namespace AdministratorConsole.Core.Tests
         }
 
         // A write the database refuses reaches the caller instead of passing for stored: a task
-        // definition of a type that names no scope, and a Revit warning while the database is down.
+        // definition of a type that names no scope, and a Revit warning and a project administrator
+        // while the database is down.
         [Fact]
         public void FailedWritesReachTheCaller()
         {
@@ -161,8 +163,10 @@ namespace AdministratorConsole.Core.Tests
             listener.Start();
             var closedPort = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            var warnings = new RevitWarningService($"Data Source=127.0.0.1,{closedPort};Initial Catalog=SelvaTia;User ID=sa;Password=sa;Connect Timeout=2;");
+            var down = $"Data Source=127.0.0.1,{closedPort};Initial Catalog=SelvaTia;User ID=sa;Password=sa;Connect Timeout=2;";
+            var warnings = new RevitWarningService(down);
             Assert.Throws<System.Data.SqlClient.SqlException>(() => warnings.UpdateWarningEncountered(new RevitWarning { Guid = Guid.NewGuid().ToString(), Name = "Room is not enclosed" }, 1));
+            Assert.Throws<System.Data.SqlClient.SqlException>(() => new ProjectAdministratorDataRepository(down).Insert(new ProjectAdministrator { ProjectId = project.Id, RevitUserId = 1 }));
         }
 
         // Data viewer: a user sees only the active projects assigned to them, filtered by tag.
