@@ -80,26 +80,27 @@ namespace AdministratorConsole.Core.DataAccess
         }
 
         /// <summary>
-        /// Inserts the specified healthPackage.
+        /// Inserts the specified healthPackage. If the submit fails, the package is removed from the
+        /// pending changes of this context and the error is rethrown.
         /// </summary>
         /// <param name="healthPackage">The health package.</param>
         public void Insert(ServerHealthPackage healthPackage)
         {
+            this._dbContext.ServerHealthPackages.InsertOnSubmit(healthPackage);
             try
             {
-                this._dbContext.ServerHealthPackages.InsertOnSubmit(healthPackage);
-                // Save catches and logs its own failures, so a failed insert is not reported to
-                // the caller.
                 this.Save();
             }
             catch (Exception e)
             {
+                this._dbContext.ServerHealthPackages.DeleteOnSubmit(healthPackage);
                 _Log.Error("Insert(): An exception occured inserting ServerHealthPackage.", e);
+                throw;
             }
         }
 
         /// <summary>
-        /// Applies changes to the Database.
+        /// Applies changes to the Database. A failure is logged and rethrown.
         /// </summary>
         public void Save()
         {
@@ -110,6 +111,7 @@ namespace AdministratorConsole.Core.DataAccess
             catch (Exception e)
             {
                 _Log.Error("Save(): An exception occured updating the database.", e);
+                throw;
             }
         }
     }

@@ -144,8 +144,8 @@ namespace AdministratorConsole.Core.Tests
         }
 
         // A write the database refuses reaches the caller instead of passing for stored: a task
-        // definition of a type that names no scope, and a Revit warning and a project administrator
-        // while the database is down.
+        // definition of a type that names no scope, and a Revit warning, a project administrator and
+        // a server health package while the database is down.
         [Fact]
         public void FailedWritesReachTheCaller()
         {
@@ -167,6 +167,7 @@ namespace AdministratorConsole.Core.Tests
             var warnings = new RevitWarningService(down);
             Assert.Throws<System.Data.SqlClient.SqlException>(() => warnings.UpdateWarningEncountered(new RevitWarning { Guid = Guid.NewGuid().ToString(), Name = "Room is not enclosed" }, 1));
             Assert.Throws<System.Data.SqlClient.SqlException>(() => new ProjectAdministratorDataRepository(down).Insert(new ProjectAdministrator { ProjectId = project.Id, RevitUserId = 1 }));
+            Assert.Throws<System.Data.SqlClient.SqlException>(() => new ServerHealthDataAccess(down).Insert(new ServerHealthPackage { LocalServerId = 1, DateCreated = DateTime.Now }));
         }
 
         // Data viewer: a user sees only the active projects assigned to them, filtered by tag.
