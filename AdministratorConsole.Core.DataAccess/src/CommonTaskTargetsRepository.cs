@@ -109,6 +109,7 @@ namespace AdministratorConsole.Core.DataAccess
 					taskTargets.Value = oldValue;
 					taskTargets.TargetType = oldType;
 					_Log.Error("Update(): Error updating Common Task Targets", ex);
+					throw;
 				}
 			}
 			else
@@ -127,12 +128,13 @@ namespace AdministratorConsole.Core.DataAccess
 			catch (Exception ex)
 			{
 				_Log.Error("Delete(): Error deleting Common Task Targets", ex);
+				throw;
 			}
 		}
 
 		/// <summary>
 		/// When the lookup fails, GetByProjectId returns null; the loop then throws, and the catch
-		/// logs it as a delete error.
+		/// logs it as a delete error and rethrows it.
 		/// </summary>
 		public void DeleteByProjectId(int projectId)
 		{
@@ -148,6 +150,7 @@ namespace AdministratorConsole.Core.DataAccess
 			catch (Exception ex)
 			{
 				_Log.Error("Delete(): Error deleting Common Task Targets", ex);
+				throw;
 			}
 		}
 

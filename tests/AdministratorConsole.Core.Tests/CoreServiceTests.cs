@@ -144,8 +144,9 @@ namespace AdministratorConsole.Core.Tests
         }
 
         // A write the database refuses reaches the caller instead of passing for stored: a task
-        // definition of a type that names no scope, and a Revit warning, a project administrator and
-        // a server health package while the database is down.
+        // definition of a type that names no scope, a common task target without a value, and a
+        // Revit warning, a project administrator and a server health package while the database
+        // is down.
         [Fact]
         public void FailedWritesReachTheCaller()
         {
@@ -158,6 +159,8 @@ namespace AdministratorConsole.Core.Tests
             var schedules = new TaskScheduleService(Db, DatabaseConnectionStrings.ProjectConnectionString);
             Assert.Throws<System.Data.SqlClient.SqlException>(() => schedules.CreateTaskSchedule(project.ExternalId, "Model Audit", "AuditTask.Audit", null, "*", 5, null, "NONE", null, "",
                 false, false, false, false, true, "", new List<Dictionary<string, string>>()));
+            var target = new CommonTaskTargetsRepository(Db).Insert(new CommonTaskTargets { ProjectId = project.Id, Name = "Models", TargetType = "File", Value = @"C:\Work\A.rvt" });
+            Assert.Throws<System.Data.SqlClient.SqlException>(() => new CommonTaskTargetsRepository(Db).Update(target.Id, "Models", "File", null));
 
             var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
             listener.Start();
