@@ -6,6 +6,7 @@ namespace AdministratorConsole.Core.DataAccess
     using System.Reflection;
     using System.Globalization;
     using System.Data;
+    using AdministratorConsole.Core.Globals;
     using AdministratorConsole.Core.Models.DB;
 
     public class RevitPerformanceDataRepository : IRevitPerformanceDataRepository
@@ -23,6 +24,9 @@ namespace AdministratorConsole.Core.DataAccess
         public RevitPerformanceDataRepository(IRevitDataContext context)
         {
             _dbContext = context;
+            // The raw SQL of GetAllProjects(userId) and InsertMultiple runs on the central
+            // database, whose connection string the application sets at start.
+            _databaseConnectionString = DatabaseConnectionStrings.DatabaseConnectionString;
         }
 
         public IList<ServerModel> GetAllServerModels()

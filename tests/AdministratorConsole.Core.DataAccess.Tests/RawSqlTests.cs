@@ -70,6 +70,29 @@ namespace AdministratorConsole.Core.DataAccess.Tests
             }
         }
 
+        // A repository built on a data context the caller holds runs its raw SQL on the central
+        // database as well: the batched INSERT and the list of projects that have metrics.
+        [Fact]
+        public void PerformanceMetricsGoInThroughAGivenContext()
+        {
+            string connectionString = _server.NewDatabase();
+            var project = NewProject("P");
+            var user = NewUser("ada");
+            Submit(connectionString, context =>
+            {
+                context.Projects.InsertOnSubmit(project);
+                context.RevitUsers.InsertOnSubmit(user);
+            });
+
+            using (var context = new RevitDataContext(connectionString))
+            {
+                var repository = new RevitPerformanceDataRepository(context);
+                Assert.True(repository.InsertMultiple(new[] { new RevitPerformance { SourceApplication = "Revit", RevitUsername = "ada", ModelId = 7, ModelSize = 2048, Duration = 1.5, RevitVersion = "2024",
+                    Operation = "Open", FromMachine = "WS1", Created = new DateTime(2024, 5, 1, 9, 0, 0), ModelPath = "A.rvt", ProjectId = project.Id } }));
+                Assert.Equal(new[] { project.Id }, repository.GetAllProjects(user.Id));
+            }
+        }
+
         // DatabaseHelper reads rows, a single row or none, writes with parameters (null as NULL),
         // and tells whether a table exists.
         [Fact]
