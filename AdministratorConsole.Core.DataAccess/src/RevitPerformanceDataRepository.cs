@@ -157,7 +157,7 @@ namespace AdministratorConsole.Core.DataAccess
                     var project = _dbContext.Projects.First(p => p.Id == rp);
                     if (project.IsSecure)
                     {
-                        if (project.ProjectRevitUsers.Any(u => u.Id == user.Id) || project.UserGroupProjects.Any(ugp => userGroupIds.Contains(ugp.UserGroupId)))
+                        if (project.ProjectRevitUsers.Any(u => u.RevitUserId == user.Id) || project.UserGroupProjects.Any(ugp => userGroupIds.Contains(ugp.UserGroupId)))
                         {
                             return true;
                         }

@@ -93,6 +93,32 @@ namespace AdministratorConsole.Core.DataAccess.Tests
             }
         }
 
+        // A secure project that has metrics is listed for the user assigned to it, and not for
+        // another user.
+        [Fact]
+        public void PerformanceProjectsOfASecureProjectAreListedForItsUsersOnly()
+        {
+            string connectionString = _server.NewDatabase();
+            var project = NewProject("P", secure: true);
+            var ada = NewUser("ada");
+            var bob = NewUser("bob");
+            Submit(connectionString, context =>
+            {
+                context.Projects.InsertOnSubmit(project);
+                context.RevitUsers.InsertOnSubmit(ada);
+                context.RevitUsers.InsertOnSubmit(bob);
+            });
+            Submit(connectionString, context =>
+            {
+                context.ProjectRevitUsers.InsertOnSubmit(new ProjectRevitUser { ProjectId = project.Id, RevitUserId = bob.Id });
+                context.RevitPerformances.InsertOnSubmit(new RevitPerformance { SourceApplication = "Revit", RevitUsername = "bob", ModelId = 7, ModelSize = 2048, Duration = 1.5, RevitVersion = "2024",
+                    Operation = "Open", FromMachine = "WS1", Created = new DateTime(2024, 5, 1, 9, 0, 0), ModelPath = "A.rvt", ProjectId = project.Id });
+            });
+
+            Assert.Equal(new[] { project.Id }, new RevitPerformanceDataRepository(connectionString).GetAllProjects(bob.Id));
+            Assert.Empty(new RevitPerformanceDataRepository(connectionString).GetAllProjects(ada.Id));
+        }
+
         // DatabaseHelper reads rows, a single row or none, writes with parameters (null as NULL),
         // and tells whether a table exists.
         [Fact]
