@@ -98,9 +98,9 @@ namespace AdministratorConsole.Core.DataAccess
         public IList<ServerModel> GetAllServerModels(IList<int> projectIds)
         {
             var modelList = new List<ServerModel>();
-            //Get every available model and project from the metrics that contain a ModelId
+            //Get every available model of the given projects from the metrics that contain a ModelId
             var models = _dbContext.RevitPerformances
-                .Where(rp => (rp.ProjectId.HasValue) && rp.ModelId != null)
+                .Where(rp => (rp.ProjectId.HasValue && Enumerable.Contains(projectIds, rp.ProjectId.Value)) && rp.ModelId != null)
                 .Select(rp => new
                 {
                     ProjectId = rp.ProjectId,

@@ -119,6 +119,25 @@ namespace AdministratorConsole.Core.DataAccess.Tests
             Assert.Empty(new RevitPerformanceDataRepository(connectionString).GetAllProjects(ada.Id));
         }
 
+        // The models of the given projects are listed, not those of the other projects.
+        [Fact]
+        public void ServerModelsAreListedForTheGivenProjects()
+        {
+            string connectionString = _server.NewDatabase();
+            var project = NewProject("P");
+            var other = NewProject("Q");
+            Submit(connectionString, context =>
+            {
+                context.Projects.InsertOnSubmit(project);
+                context.Projects.InsertOnSubmit(other);
+            });
+            Func<int, int, string, RevitPerformance> metric = (modelId, projectId, modelPath) => new RevitPerformance { SourceApplication = "Revit", RevitUsername = "ada", ModelId = modelId,
+                ModelSize = 2048, Duration = 1.5, RevitVersion = "2024", Operation = "Open", FromMachine = "WS1", Created = new DateTime(2024, 5, 1, 9, 0, 0), ModelPath = modelPath, ProjectId = projectId };
+            Assert.True(new RevitPerformanceDataRepository(connectionString).InsertMultiple(new[] { metric(7, project.Id, "A.rvt"), metric(8, other.Id, "B.rvt") }));
+
+            Assert.Equal(new[] { "A.rvt" }, new RevitPerformanceDataRepository(connectionString).GetAllServerModels(new List<int> { project.Id }).Select(m => m.Name));
+        }
+
         // DatabaseHelper reads rows, a single row or none, writes with parameters (null as NULL),
         // and tells whether a table exists.
         [Fact]
