@@ -61,6 +61,35 @@ namespace TaskActions.Tests
             return listener;
         }
 
+        // Runs the Dropbox action with its two endpoints pointed at a local server answering through handle.
+        private static bool ExecuteDropbox(TaskActionConfig config, Task task, Action<HttpListenerContext> handle, out string message)
+        {
+            var listener = Serve(out int port, handle);
+            var action = TaskActionService.GetActionByName("Dropbox Upload");
+            var clients = new[] { "_client", "_uploadClient" }.Select(n => action.GetType().GetField(n, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(action)).ToArray();
+            var baseUrl = clients[0].GetType().GetProperty("BaseUrl");
+            var saved = clients.Select(c => baseUrl.GetValue(c)).ToArray();
+            try
+            {
+                foreach (var client in clients)
+                    baseUrl.SetValue(client, new Uri($"http://127.0.0.1:{port}"));
+                return action.Execute(config, task, out message);
+            }
+            finally
+            {
+                for (int i = 0; i < clients.Length; i++)
+                    baseUrl.SetValue(clients[i], saved[i]);
+                listener.Close();
+            }
+        }
+
+        private static Task TaskWith(string fileName)
+        {
+            string file = Path.Combine(Plugins.TempFolder(), fileName);
+            File.WriteAllText(file, "sheet");
+            return new Task { Id = 7, Name = "Export", ProjectName = "Tower", ProjectId = "p-1", OutputFiles = new List<string> { file } };
+        }
+
         private static string Run(string name, string provider, bool execute)
         {
             var action = TaskActionService.GetActionByName(name);
@@ -168,38 +197,38 @@ namespace TaskActions.Tests
         public void DropboxUploadWaitsOutARateLimitAndEscapesTheFolderLink()
         {
             int uploads = 0;
-            var listener = Serve(out int port, c =>
+            var config = Config("Dropbox");
+            config.Parameters["targetFolder"] = "Deliverables/[Project]";
+            var task = TaskWith("A101.pdf");
+            task.ProjectName = "R&D Tower";
+
+            Assert.True(ExecuteDropbox(config, task, c =>
             {
                 string path = c.Request.Url.AbsolutePath, reply = "{}";
                 if (path == "/2/files/upload" && uploads++ == 0) { c.Response.StatusCode = 429; c.Response.AddHeader("Retry-After", "1"); }
                 else if (path == "/2/files/upload") reply = "{\"id\": \"id:A101\"}";
                 using (var writer = new StreamWriter(c.Response.OutputStream)) writer.Write(reply);
-            });
+            }, out string message), message);
+            Assert.Equal(2, uploads);
             var action = TaskActionService.GetActionByName("Dropbox Upload");
-            var clients = new[] { "_client", "_uploadClient" }.Select(n => action.GetType().GetField(n, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(action)).ToArray();
-            var baseUrl = clients[0].GetType().GetProperty("BaseUrl");
-            var saved = clients.Select(c => baseUrl.GetValue(c)).ToArray();
-            try
-            {
-                foreach (var client in clients)
-                    baseUrl.SetValue(client, new Uri($"http://127.0.0.1:{port}"));
-                var config = Config("Dropbox");
-                config.Parameters["targetFolder"] = "Deliverables/[Project]";
-                string file = Path.Combine(Plugins.TempFolder(), "A101.pdf");
-                File.WriteAllText(file, "sheet");
-                var task = new Task { Id = 7, Name = "Export", ProjectName = "R&D Tower", ProjectId = "p-1", OutputFiles = new List<string> { file } };
+            string log = action.GetType().GetField("_logging", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(action).ToString();
+            Assert.Contains("<a href=\"https://dropbox.com/work//Deliverables/R&amp;D Tower\" target=", log);
+        }
 
-                Assert.True(action.Execute(config, task, out string message), message);
-                Assert.Equal(2, uploads);
-                string log = action.GetType().GetField("_logging", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(action).ToString();
-                Assert.Contains("<a href=\"https://dropbox.com/work//Deliverables/R&amp;D Tower\" target=", log);
-            }
-            finally
+        // The Dropbox token is dropped from the configuration while the batch runs (its folder is being
+        // checked): the parallel upload stops, and the action reports the counts and fails.
+        [Fact]
+        public void DropboxParallelUploadWhoseTokenCannotBeReloadedFails()
+        {
+            var config = Config("Dropbox");
+            config.Tokens[0].Expires = DateTime.UtcNow.AddMinutes(5);
+            bool result = ExecuteDropbox(config, TaskWith("A101.pdf"), c =>
             {
-                for (int i = 0; i < clients.Length; i++)
-                    baseUrl.SetValue(clients[i], saved[i]);
-                listener.Close();
-            }
+                if (c.Request.Url.AbsolutePath == "/2/files/list_folder") config.Tokens.Clear();
+                using (var writer = new StreamWriter(c.Response.OutputStream)) writer.Write("{}");
+            }, out string message);
+            Assert.False(result);
+            Assert.Equal("Encountered Errors during upload. See logging for more details.", message);
         }
     }
 }

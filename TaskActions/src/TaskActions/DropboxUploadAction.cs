@@ -299,7 +299,7 @@ namespace TaskActions
 			{
 				var cts = new CancellationTokenSource();
 				var po = new ParallelOptions {CancellationToken = cts.Token};
-				Parallel.ForEach(localPaths, po, file =>
+				Parallel.ForEach(localPaths, po, (file, state) =>
 				{
 					try
 					{
@@ -307,15 +307,14 @@ namespace TaskActions
 
 
 						// Every file re-checks the token, so a token that expires during a long
-						// batch is reloaded before its upload. A failed reload cancels the loop
-						// token, so Parallel.ForEach raises OperationCanceledException instead of
-						// reaching the result count.
+						// batch is reloaded before its upload. A failed reload stops the loop and
+						// counts this file as failed; files not yet started are skipped.
 						if (ValidationOauthToken(action, t) == null)
 						{
 							_logging.Add("Dropbox authentication token could not be refeshed",true);
-							// The current file still goes on to upload after the cancel request;
-							// only files not yet started are skipped.
-							cts.Cancel();
+							state.Stop();
+							Interlocked.Increment(ref numFail);
+							return;
 						}
 						
 						//target path consists of base folder=[targetFolder] + filename 
