@@ -230,5 +230,23 @@ namespace TaskActions.Tests
             Assert.False(result);
             Assert.Equal("Encountered Errors during upload. See logging for more details.", message);
         }
+
+        // The Dropbox token nears its expiry and the configuration gets a new one while the batch runs:
+        // the upload sends the new one.
+        [Fact]
+        public void DropboxUploadSendsTheReloadedToken()
+        {
+            var config = Config("Dropbox");
+            config.Tokens[0].Expires = DateTime.UtcNow.AddMinutes(5);
+            string sent = null;
+            Assert.True(ExecuteDropbox(config, TaskWith("A101.pdf"), c =>
+            {
+                string path = c.Request.Url.AbsolutePath;
+                if (path == "/2/files/list_folder") config.Tokens[0] = new Token { Provider = "Dropbox", AuthToken = "fresh", AuthenticatedBy = "bim@example.com", Expires = DateTime.UtcNow.AddHours(4) };
+                if (path == "/2/files/upload") sent = c.Request.Headers["Authorization"];
+                using (var writer = new StreamWriter(c.Response.OutputStream)) writer.Write("{}");
+            }, out string message), message);
+            Assert.Equal("Bearer fresh", sent);
+        }
     }
 }

@@ -309,7 +309,8 @@ namespace TaskActions
 						// Every file re-checks the token, so a token that expires during a long
 						// batch is reloaded before its upload. A failed reload stops the loop and
 						// counts this file as failed; files not yet started are skipped.
-						if (ValidationOauthToken(action, t) == null)
+						var token = ValidationOauthToken(action, t);
+						if (token == null)
 						{
 							_logging.Add("Dropbox authentication token could not be refeshed",true);
 							state.Stop();
@@ -324,7 +325,7 @@ namespace TaskActions
                         _logging?.Add($"Uploading File {fi.Name} Size: {fi.Length:N0}",true);
 						// Files of exactly MAX_CHUNK bytes or fewer use the single-request upload.
 						// Only larger files take the session path.
-						var id = fi.Length > MAX_CHUNK ? UploadInChunks(t, file, thisTargetPath, mute) : SimpleUploadFile(t, file, thisTargetPath, mute);
+						var id = fi.Length > MAX_CHUNK ? UploadInChunks(token, file, thisTargetPath, mute) : SimpleUploadFile(token, file, thisTargetPath, mute);
 					 	_logging?.Add($"=> Upload of {fi.Name} completed with id {id}",true);
 						// Parallel bodies share these counters, so they must be incremented
 						// atomically.
@@ -343,7 +344,8 @@ namespace TaskActions
 				{
 					try
 					{
-						if (ValidationOauthToken(action, t) == null)
+						t = ValidationOauthToken(action, t);
+						if (t == null)
 						{
 							_logging.Add("Dropbox authentication token could not be refeshed",true);
 							// The sequential path stops on the first failed token reload and does
