@@ -248,5 +248,23 @@ namespace TaskActions.Tests
             }, out string message), message);
             Assert.Equal("Bearer fresh", sent);
         }
+
+        // An empty target folder is the account's root, which Dropbox names "" (and rejects as "/").
+        [Fact]
+        public void DropboxUploadToTheRootFolder()
+        {
+            var config = Config("Dropbox");
+            config.Parameters["targetFolder"] = "";
+            string uploaded = null;
+            Assert.True(ExecuteDropbox(config, TaskWith("A101.pdf"), c =>
+            {
+                string path = c.Request.Url.AbsolutePath, body = new StreamReader(c.Request.InputStream).ReadToEnd();
+                if (path == "/2/files/upload") uploaded = c.Request.Headers["Dropbox-API-Arg"];
+                bool ok = path == "/2/files/upload" || path == "/2/files/list_folder" && body.Contains("\"path\":\"\"");
+                c.Response.StatusCode = ok ? 200 : 400;
+                using (var writer = new StreamWriter(c.Response.OutputStream)) writer.Write(ok ? "{}" : "path: Specify the root folder as an empty string rather than as \"/\".");
+            }, out string message), message);
+            Assert.Equal("/A101.pdf", (string)Newtonsoft.Json.Linq.JObject.Parse(uploaded)["path"]);
+        }
     }
 }

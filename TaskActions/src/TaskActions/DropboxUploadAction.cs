@@ -66,9 +66,10 @@ namespace TaskActions
 			_logging = new Logging();
 			_folder = ActionUtilities.GetParam(action, "targetFolder");
 			// Dropbox paths use forward slashes and must start at the root, so "Reports\\Out"
-			// becomes "/Reports/Out".
+			// becomes "/Reports/Out"; the root itself is the empty path.
 			_folder = _folder.Replace("\\", "/");
 			if (!_folder.StartsWith("/")) _folder = "/" + _folder;
+			if (_folder == "/") _folder = "";
 			Token token = action.GetToken("Dropbox", action.CurrentProjectId);
 			if (token == null)
 			{
@@ -145,6 +146,7 @@ namespace TaskActions
 			_folder = ActionUtilities.GetParam(action, "targetFolder");
 			_folder = _folder.Replace("\\", "/");
 			if (!_folder.StartsWith("/")) _folder = "/" + _folder;
+			if (_folder == "/") _folder = "";
 			Token token = action.GetToken("Dropbox", t.ProjectId);
 			if (token == null)
 			{
