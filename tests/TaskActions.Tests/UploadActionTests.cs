@@ -266,5 +266,19 @@ namespace TaskActions.Tests
             }, out string message), message);
             Assert.Equal("/A101.pdf", (string)Newtonsoft.Json.Linq.JObject.Parse(uploaded)["path"]);
         }
+
+        // A file name with quotes and letters beyond ASCII reaches Dropbox whole, in a header of ASCII JSON.
+        [Fact]
+        public void DropboxUploadArgumentCarriesAnyFileName()
+        {
+            string arg = null;
+            Assert.True(ExecuteDropbox(Config("Dropbox"), TaskWith("Flöor \"A\" Ω.pdf"), c =>
+            {
+                if (c.Request.Url.AbsolutePath == "/2/files/upload") arg = c.Request.Headers["Dropbox-API-Arg"];
+                using (var writer = new StreamWriter(c.Response.OutputStream)) writer.Write("{}");
+            }, out string message), message);
+            Assert.True(arg.All(ch => ch < 0x7F), arg);
+            Assert.Equal("/Deliverables/Sheets/Flöor \"A\" Ω.pdf", (string)Newtonsoft.Json.Linq.JObject.Parse(arg)["path"]);
+        }
     }
 }

@@ -11,6 +11,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
 using log4net;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RestSharp;
 using TaskActionAPI;
@@ -28,6 +29,9 @@ namespace TaskActions
         private readonly int _uploadTimeout = 10 * 60 *1000;
         
 		private const int MAX_CHUNK = 50000000;
+
+		// Dropbox reads the Dropbox-API-Arg header as JSON with its non-ASCII characters escaped as \uXXXX.
+		private static readonly JsonSerializerSettings _headerJson = new JsonSerializerSettings { StringEscapeHandling = StringEscapeHandling.EscapeNonAscii };
 
 		private Logging _logging;
 		public string GetName()
@@ -390,10 +394,8 @@ namespace TaskActions
 			var request = new RestRequest("/2/files/upload", Method.POST);
 			request.AddHeader("Authorization", $"Bearer {t.AuthToken}");
 			request.AddHeader("Content-Type", "application/octet-stream");
-			// The JSON argument is built by string concatenation, so a quote or backslash in the
-			// target path would break the header.
-			request.AddHeader("Dropbox-API-Arg", "{\"path\": \"" + targetFilePath +
-				"\",\"mode\": \"overwrite\",\"autorename\": false,\"mute\": " + mute.ToString(CultureInfo.InvariantCulture).ToLower() + "}");
+			request.AddHeader("Dropbox-API-Arg", JsonConvert.SerializeObject(
+				new { path = targetFilePath, mode = "overwrite", autorename = false, mute }, _headerJson));
 			var fi = new FileInfo(localPath);
 			_logging?.Add($"Calling Simple Upload/Single File: {fi.Name}: {fi.Length} bytes",true);
 			byte[] file = null;
@@ -525,9 +527,9 @@ namespace TaskActions
 							// The finish call carries both the last chunk and the commit, so the
 							// file is written with overwrite mode only once every byte has been
 							// sent.
-							finishReq.AddHeader("Dropbox-API-Arg", "{\"cursor\": {\"session_id\": \"" +
-								uploadSessionId + "\",\"offset\": " + offset + "},\"commit\": {\"path\": \"" +
-								targetFilePath + "\",\"mode\": \"overwrite\",\"autorename\": false,\"mute\": "+mute.ToString(CultureInfo.InvariantCulture).ToLower()+" }}");
+							finishReq.AddHeader("Dropbox-API-Arg", JsonConvert.SerializeObject(new {
+								cursor = new { session_id = uploadSessionId, offset },
+								commit = new { path = targetFilePath, mode = "overwrite", autorename = false, mute } }, _headerJson));
 							finishReq.AddHeader("Content-Length", lengthToRead.ToString());
 							finishReq.Parameters.Add(new Parameter("application/octet-stream", buffer, ParameterType.RequestBody));
 							finishReq.Timeout = _uploadTimeout;
