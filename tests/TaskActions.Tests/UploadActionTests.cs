@@ -280,5 +280,21 @@ namespace TaskActions.Tests
             Assert.True(arg.All(ch => ch < 0x7F), arg);
             Assert.Equal("/Deliverables/Sheets/Flöor \"A\" Ω.pdf", (string)Newtonsoft.Json.Linq.JObject.Parse(arg)["path"]);
         }
+
+        // A task definition asking for the metadata target sends the file to the hub and project that
+        // the task's own parameters name.
+        [Fact]
+        public void BIM360UploadTakesTheHubAndProjectFromTheTask()
+        {
+            var config = Config("BIM360");
+            config.Parameters["useMetadataTarget"] = "true";
+            var task = TaskWith("A101.pdf");
+            task.TaskParameters = new Dictionary<string, string> { { "Dalrafen.HubId", "b.metahub" }, { "Dalrafen.ExternalProjectId", "b.metaproject" } };
+            var action = TaskActionService.GetActionByName("BIM360 Upload");
+            try { action.Execute(config, task, out _); } catch (Exception) { }
+            string log = action.GetType().GetField("_logging", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(action).ToString();
+            Assert.Contains("Hub ID: b.metahub", log);
+            Assert.Contains("Project ID: b.metaproject", log);
+        }
     }
 }

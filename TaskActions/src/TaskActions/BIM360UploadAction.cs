@@ -1037,7 +1037,7 @@ namespace TaskActions
                     _folderId = _folderId.Replace('\\', '/').Trim(new char[] { '/', ' ' });
                 }
                 
-                string useMetadataTarget = "targetFolder";
+                string useMetadataTarget = "useMetadataTarget";
                 if (config.Parameters.ContainsKey(useMetadataTarget) && ActionUtilities.GetParamBool(config, useMetadataTarget, false) && task != null)
                 {
                     _hubId = ActionUtilities.GetParam(task, "Dalrafen.HubId");
