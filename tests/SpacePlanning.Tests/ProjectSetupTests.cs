@@ -170,5 +170,21 @@ namespace SpacePlanning.Tests
 
             Assert.Equal(("SHELF-NONE", 3), (found?.FFECode, found?.Quantity));
         }
+
+        [Fact]
+        public void ARequirementWhoseCodeIsOnlyInACatalogTheProjectDidNotSelectIsListedAsUnmatched()
+        {
+            var roomTypes = new RoomTypeRepository();
+            var otherCatalog = new FFECatalog { ExternalId = NewId(), Name = "Unselected Catalog", IsActive = true };
+            new FFECatalogRepository().Insert(otherCatalog);
+            new FFECatalogItemRepository().Insert(new FFECatalogItem { ExternalId = NewId(), FFECatalogId = otherCatalog.Id, Name = "Desk", Category = "Furniture", FFECode = "DESK-60" });
+            var office = new RoomType { ExternalId = NewId(), Name = "Office", ProjectId = SpacePlanningDatabase.ProjectId, Area = 12 };
+            roomTypes.Insert(office);
+            new RoomTypeFFERequirementRepository(AdministratorConsole.Core.Globals.DatabaseConnectionStrings.DatabaseConnectionString)
+                .Insert(new RoomTypeFFERequirement { ExternalId = NewId(), RoomTypeId = office.Id, FFECode = "DESK-60", Quantity = 2 });
+
+            Assert.Equal(new[] { ("DESK-60", "Unmatched", 2) }, roomTypes.GetFFERequirements(office.ExternalId).Select(r => (r.FFECode, r.Item, r.Quantity)));
+            Assert.Equal(new[] { ("DESK-60", "", 2) }, new FFECatalogItemRepository().GetByRoomTypeId(office.ExternalId).Select(r => (r.FFECode, r.Name, r.Quantity)));
+        }
     }
 }

@@ -100,8 +100,8 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.DataAccess.Repository
         }
 
         /// <summary>
-        /// Matches items by FFECode only, then uses the project's FFECatalog setting to keep the
-        /// project's own catalog items.
+        /// Matches items by FFECode in the catalog that the project's FFECatalog setting selects; a
+        /// requirement whose code has no item there comes back with empty item fields.
         /// </summary>
         public IEnumerable<RoomTypeFFEItemModel> GetByRoomTypeId(string roomTypeId)
         {
@@ -122,11 +122,10 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.DataAccess.Repository
                         , ISNULL(rtf.IsModeled, i.IsModeled) AS IsModeled
                 FROM SpaceProgramRoomType rt
                 LEFT JOIN SpaceProgramRoomTypeFFERequirement rtf ON rt.Id = rtf.RoomTypeId
-                LEFT JOIN SpaceProgramFFECatalogItem i ON rtf.FFECode = i.FFECode
-                LEFT JOIN SpaceProgramFFECatalog c ON i.FFECatalogId = c.Id
-                LEFT JOIN ProjectSetting p ON c.ExternalId = p.Value AND rt.ProjectId = p.ProjectId 
+                LEFT JOIN ProjectSetting p ON p.Name = 'FFECatalog' AND rt.ProjectId = p.ProjectId 
+                LEFT JOIN SpaceProgramFFECatalog c ON c.ExternalId = p.Value
+                LEFT JOIN SpaceProgramFFECatalogItem i ON rtf.FFECode = i.FFECode AND i.FFECatalogId = c.Id
                 WHERE rt.ExternalId = @RoomTypeId
-                AND (p.Name = 'FFECatalog' OR i.Id IS NULL)
             ", new { RoomTypeId = roomTypeId }, null, true));
         }
         /// <summary>

@@ -121,8 +121,8 @@ WHERE sprt.ProjectId = @ProjectId", new
         }
 
         /// <summary>
-        /// roomTypeId is the room type's ExternalId. Missing catalog data becomes 'Unmatched', and
-        /// a requirement's own IsModeled overrides the catalog item's.
+        /// roomTypeId is the room type's ExternalId. A code with no item in the project's FFECatalog
+        /// becomes 'Unmatched', and a requirement's own IsModeled overrides the catalog item's.
         /// </summary>
         public IEnumerable<RoomTypeFFERequirementModel> GetFFERequirements(string roomTypeId)
         {
@@ -140,12 +140,11 @@ WHERE sprt.ProjectId = @ProjectId", new
                         , ISNULL(rtf.IsModeled, i.IsModeled) AS IsModeled
                 FROM SpaceProgramRoomType rt
                 LEFT JOIN SpaceProgramRoomTypeFFERequirement rtf ON rt.Id = rtf.RoomTypeId
-                LEFT JOIN SpaceProgramFFECatalogItem i ON rtf.FFECode = i.FFECode
-                LEFT JOIN SpaceProgramFFECatalog c ON i.FFECatalogId = c.Id
-                LEFT JOIN ProjectSetting p ON c.ExternalId = p.Value AND rt.ProjectId = p.ProjectId 
+                LEFT JOIN ProjectSetting p ON p.Name = 'FFECatalog' AND rt.ProjectId = p.ProjectId 
+                LEFT JOIN SpaceProgramFFECatalog c ON c.ExternalId = p.Value
+                LEFT JOIN SpaceProgramFFECatalogItem i ON rtf.FFECode = i.FFECode AND i.FFECatalogId = c.Id
                 WHERE rt.ExternalId = @RoomTypeId
                 AND rtf.Id > 0
-                AND (p.Name = 'FFECatalog' OR i.Id IS NULL)
             ";
 
             return this.Get<IEnumerable<RoomTypeFFERequirementModel>>(c => c.Query<RoomTypeFFERequirementModel>(ffeRequirementsQuery,
