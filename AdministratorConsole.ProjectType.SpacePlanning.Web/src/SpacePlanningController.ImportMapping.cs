@@ -317,9 +317,9 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
                 //get all requirements, this is the first thing that is needed always.
                 if (programUploadInfo.DataRangeConfiguration.Program != null)
                 {
-                    // Requirements are fetched only when a Program range was configured. Otherwise
-                    // ProgramValidator keeps whatever Requirements it already held.
-                    ProgramValidator.Requirements = GetProgramServiceInstance(externalId).GetRequirements().ToList();
+                    // Requirements are fetched only when a Program range was configured, and kept
+                    // on that range (this user's upload), the only one checked against them.
+                    programUploadInfo.DataRangeConfiguration.Program.Requirements = GetProgramServiceInstance(externalId).GetRequirements().ToList();
                 }
                 //add the validations independently of cbProgram state (for calculated parameters).
                 ValidateInputData(programUploadInfo, spreadsheetHelper);

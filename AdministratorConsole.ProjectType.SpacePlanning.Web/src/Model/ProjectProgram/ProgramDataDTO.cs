@@ -34,6 +34,10 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.Model.ProjectProgra
         /// </summary>
         public List<ProgramValidationError> ValidationErrors { get; set; } = new List<ProgramValidationError>();
         public List<ProgramCustomParameter> CustomParameters { get; set; }
+        /// <summary>
+        /// The project's requirements, which ValidateProgramData checks a Program range's rows against.
+        /// </summary>
+        public List<Requirement> Requirements { get; set; } = new List<Requirement>();
     }
 
     public class ProgramDataMapping
@@ -233,12 +237,6 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.Model.ProjectProgra
         }
 
         /// <summary>
-        /// Static and shared across all callers, so whatever was last assigned here is what every
-        /// Program validation compares against.
-        /// </summary>
-        public static List<Requirement> Requirements { get; set; } = new List<Requirement>();
-
-        /// <summary>
         /// Rebuilds the rules and clears ValidationErrors on every call, so each run reports only
         /// the current range; at most one error entry is added per row, with its messages joined by
         /// newlines.
@@ -282,13 +280,13 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.Model.ProjectProgra
                         continue;
                     }
 
-                    // Requirement checks run only when Requirements has entries; with an empty
-                    // list, any ExternalId or ReqId passes.
-                    if (programDataRange.Source.Equals(ProgramDataType.Program) && Requirements.Any())
+                    // Requirement checks run only when the range's Requirements has entries; with
+                    // an empty list, any ExternalId or ReqId passes.
+                    if (programDataRange.Source.Equals(ProgramDataType.Program) && programDataRange.Requirements.Any())
                     {
                         if (rule.ColumnName.Equals("ProgramRoomExternalId"))
                         {
-                            if (!Requirements.Any(x => string.Equals(x.ExternalId, currentCell.Value.ToString(), System.StringComparison.InvariantCultureIgnoreCase)))
+                            if (!programDataRange.Requirements.Any(x => string.Equals(x.ExternalId, currentCell.Value.ToString(), System.StringComparison.InvariantCultureIgnoreCase)))
                             {
                                 errors.Add($"Provided External Id: {currentCell.Value} was not found in the program source");
 
@@ -298,7 +296,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web.Model.ProjectProgra
                         {
                             // Compares the requirement's ReqId with the whole cell value rather
                             // than its text or number.
-                            if (!Requirements.Any(x => x.ReqId == currentCell.Value))
+                            if (!programDataRange.Requirements.Any(x => x.ReqId == currentCell.Value))
                             {
                                 errors.Add($"Provided Req. Id: {currentCell.Value} was not found in the program source");
                             }
