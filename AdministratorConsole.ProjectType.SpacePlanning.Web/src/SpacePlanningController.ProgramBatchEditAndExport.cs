@@ -136,6 +136,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
                     {
                         _Log.Error(e);
                         updateValues.SetErrorText(roomRequirement, e.Message);
+                        TempData["AlertMessage"] = $"Error adding the Program Requirement: {e.Message}";
                     }
                 }
             }
@@ -170,6 +171,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
                     {
                         _Log.Error(e);
                         updateValues.SetErrorText(roomRequirement, e.Message);
+                        TempData["AlertMessage"] = $"Error updating Program Requirement {roomRequirement.Id}: {e.Message}";
                     }
                 }
             }
@@ -184,6 +186,7 @@ namespace AdministratorConsole.ProjectType.SpacePlanning.Web
                 {
                     _Log.Error(e);
                     updateValues.SetErrorText(roomRequirementKey, e.Message);
+                    TempData["AlertMessage"] = $"Error deleting Program Requirement {roomRequirementKey}: {e.Message}";
                 }
             }
             return RedirectToAction("Program", new { id = extProjId });

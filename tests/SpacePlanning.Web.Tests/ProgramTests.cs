@@ -99,6 +99,26 @@ namespace SpacePlanning.Web.Tests
             Assert.StartsWith("Error.", controller.TempData["AlertMessage"] as string);
         }
 
+        // Saving a requirement row that someone has deleted in the meantime: the save fails, and the
+        // program page says so instead of coming back as if it had been saved.
+        [Fact]
+        public void AFailedRequirementSaveIsReportedAsAnError()
+        {
+            var roomType = AddRoomType("Store Room", 6);
+            var insert = new MVCxGridViewBatchUpdateValues<RoomRequirementWithParameterModel, int>();
+            insert.Insert.Add(new RoomRequirementWithParameterModel { RoomTypeId = roomType.Id, NoRooms = 1, Area = 6 });
+            _site.Controller(Project).BatchEditingRequirementsModel(insert);
+            var requirement = Program.GetRequirements().Single(r => r.RoomTypeId == roomType.Id);
+            Program.DeleteRequirement(requirement.Id);
+
+            var update = new MVCxGridViewBatchUpdateValues<RoomRequirementWithParameterModel, int>();
+            update.Update.Add(new RoomRequirementWithParameterModel { Id = requirement.Id, RoomTypeId = roomType.Id, NoRooms = 2, Area = 6 });
+            var controller = _site.Controller(Project);
+            controller.BatchEditingRequirementsModel(update);
+
+            Assert.StartsWith("Error", controller.TempData["AlertMessage"] as string);
+        }
+
         [Fact]
         public void ScenariosAndAdjacencyRulesAreKeptWithTheProgram()
         {
