@@ -53,14 +53,9 @@ namespace AdministratorConsole.Core.DataAccess.Tests
             {
                 context.Projects.InsertOnSubmit(project);
             });
-            Func<int?, int?, string, RevitPerformance> metric = (modelId, projectId, modelPath) => new RevitPerformance
-            {
-                SourceApplication = "Revit", RevitUsername = "ada", SourceIP = "10.0.0.1", ModelId = modelId, ModelSize = 2048, Duration = 1.5, RevitVersion = "2024",
-                Operation = "Open", FromMachine = "WS1", Accelerator = "", Created = new DateTime(2024, 5, 1, 9, 0, 0), ModelPath = modelPath, ProjectId = projectId, Metric = 3
-            };
 
             var repository = new RevitPerformanceDataRepository(connectionString);
-            Assert.True(repository.InsertMultiple(new[] { metric(7, project.Id, "A.rvt"), metric(null, project.Id, "A.rvt"), metric(null, null, null) }));
+            Assert.True(repository.InsertMultiple(new[] { Metric(7, project.Id, "A.rvt"), Metric(null, project.Id, "A.rvt"), Metric(null, null, null) }));
 
             Assert.Equal(2, new RevitPerformanceDataRepository(connectionString).GetModelMetricCount(project.Id, "A.rvt"));
             using (var context = new RevitDataContext(connectionString))
@@ -87,8 +82,7 @@ namespace AdministratorConsole.Core.DataAccess.Tests
             using (var context = new RevitDataContext(connectionString))
             {
                 var repository = new RevitPerformanceDataRepository(context);
-                Assert.True(repository.InsertMultiple(new[] { new RevitPerformance { SourceApplication = "Revit", RevitUsername = "ada", ModelId = 7, ModelSize = 2048, Duration = 1.5, RevitVersion = "2024",
-                    Operation = "Open", FromMachine = "WS1", Created = new DateTime(2024, 5, 1, 9, 0, 0), ModelPath = "A.rvt", ProjectId = project.Id } }));
+                Assert.True(repository.InsertMultiple(new[] { Metric(7, project.Id, "A.rvt") }));
                 Assert.Equal(new[] { project.Id }, repository.GetAllProjects(user.Id));
             }
         }
@@ -111,8 +105,7 @@ namespace AdministratorConsole.Core.DataAccess.Tests
             Submit(connectionString, context =>
             {
                 context.ProjectRevitUsers.InsertOnSubmit(new ProjectRevitUser { ProjectId = project.Id, RevitUserId = bob.Id });
-                context.RevitPerformances.InsertOnSubmit(new RevitPerformance { SourceApplication = "Revit", RevitUsername = "bob", ModelId = 7, ModelSize = 2048, Duration = 1.5, RevitVersion = "2024",
-                    Operation = "Open", FromMachine = "WS1", Created = new DateTime(2024, 5, 1, 9, 0, 0), ModelPath = "A.rvt", ProjectId = project.Id });
+                context.RevitPerformances.InsertOnSubmit(Metric(7, project.Id, "A.rvt", "bob"));
             });
 
             Assert.Equal(new[] { project.Id }, new RevitPerformanceDataRepository(connectionString).GetAllProjects(bob.Id));
@@ -131,11 +124,18 @@ namespace AdministratorConsole.Core.DataAccess.Tests
                 context.Projects.InsertOnSubmit(project);
                 context.Projects.InsertOnSubmit(other);
             });
-            Func<int, int, string, RevitPerformance> metric = (modelId, projectId, modelPath) => new RevitPerformance { SourceApplication = "Revit", RevitUsername = "ada", ModelId = modelId,
-                ModelSize = 2048, Duration = 1.5, RevitVersion = "2024", Operation = "Open", FromMachine = "WS1", Created = new DateTime(2024, 5, 1, 9, 0, 0), ModelPath = modelPath, ProjectId = projectId };
-            Assert.True(new RevitPerformanceDataRepository(connectionString).InsertMultiple(new[] { metric(7, project.Id, "A.rvt"), metric(8, other.Id, "B.rvt") }));
+            Assert.True(new RevitPerformanceDataRepository(connectionString).InsertMultiple(new[] { Metric(7, project.Id, "A.rvt"), Metric(8, other.Id, "B.rvt") }));
 
             Assert.Equal(new[] { "A.rvt" }, new RevitPerformanceDataRepository(connectionString).GetAllServerModels(new List<int> { project.Id }).Select(m => m.Name));
+        }
+
+        private static RevitPerformance Metric(int? modelId, int? projectId, string modelPath, string user = "ada")
+        {
+            return new RevitPerformance
+            {
+                SourceApplication = "Revit", RevitUsername = user, SourceIP = "10.0.0.1", ModelId = modelId, ModelSize = 2048, Duration = 1.5, RevitVersion = "2024",
+                Operation = "Open", FromMachine = "WS1", Accelerator = "", Created = new DateTime(2024, 5, 1, 9, 0, 0), ModelPath = modelPath, ProjectId = projectId, Metric = 3
+            };
         }
 
         // DatabaseHelper reads rows, a single row or none, writes with parameters (null as NULL),
