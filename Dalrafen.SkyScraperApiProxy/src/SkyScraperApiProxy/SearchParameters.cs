@@ -99,14 +99,21 @@ namespace Dalrafen.SkyScraperApiProxy
             SetFolder(id, name, string.IsNullOrEmpty(fullFolderName) ? name : fullFolderName);
         }
 
-        private IEnumerable<string> fileTypes => (Filter ?? "").Split(',').Select(x => x.Trim()).Where(x => x.Length > 0);
-
         /// <summary>
         /// Whether a file name has one of the kept types; with no filter every file is kept.
         /// </summary>
         public bool HasFileType(string ft)
         {
-            var ext = System.IO.Path.GetExtension(ft ?? "").TrimStart('.');
+            return HasFileType(Filter, System.IO.Path.GetExtension(ft ?? "").TrimStart('.'));
+        }
+
+        /// <summary>
+        /// Filter entries are comma separated and compared whole with the extension, ignoring case.
+        /// A '!' entry leaves its type out, and a filter of only '!' entries keeps every other type.
+        /// </summary>
+        internal static bool HasFileType(string filter, string ext)
+        {
+            var fileTypes = (filter ?? "").Split(',').Select(x => x.Trim()).Where(x => x.Length > 0).ToList();
             if (fileTypes.Any(x => x.StartsWith("!") && string.Equals(x.Substring(1), ext, StringComparison.OrdinalIgnoreCase)))
                 return false;
             var kept = fileTypes.Where(x => !x.StartsWith("!")).ToList();

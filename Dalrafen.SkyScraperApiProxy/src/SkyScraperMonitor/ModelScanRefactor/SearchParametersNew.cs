@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using Dalrafen.SkyScraperApiProxy;
@@ -465,13 +464,8 @@ namespace Dalrafen.SkyScraperMonitor.ModelScanRefactor
             if (String.IsNullOrEmpty(fileType))
                 return false; 
 
-            // Entries are comma separated and compared whole, ignoring case. A '!' entry leaves its
-            // type out, and a filter of only '!' entries keeps every other type.
-            var fileTypes = SearchFilter.FileType.Split(',').Select(x => x.Trim()).Where(x => x.Length > 0).ToList();
-            if (fileTypes.Any(x => x.StartsWith("!") && string.Equals(x.Substring(1), fileType, StringComparison.OrdinalIgnoreCase)))
-                return false;
-            var kept = fileTypes.Where(x => !x.StartsWith("!")).ToList();
-            return kept.Count == 0 || kept.Any(x => string.Equals(x, fileType, StringComparison.OrdinalIgnoreCase));
+            // The filter's entries are matched by the rule SearchParameters uses.
+            return SearchParameters.HasFileType(SearchFilter.FileType, fileType);
         }
     }
 }
