@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -303,9 +302,7 @@ namespace TaskActions
 			//upload in parallel by default, unless one thread cannot refresh
 			if (inParallel)
 			{
-				var cts = new CancellationTokenSource();
-				var po = new ParallelOptions {CancellationToken = cts.Token};
-				Parallel.ForEach(localPaths, po, (file, state) =>
+				Parallel.ForEach(localPaths, (file, state) =>
 				{
 					try
 					{
