@@ -12,7 +12,6 @@ namespace SqlServerStandIn
 {
     internal sealed partial class SqlSession : IDisposable
     {
-        private const string DateFormat = "yyyy-MM-dd HH:mm:ss.fff";
         private readonly string _folder;
         private sqlite3 _db;
         private string _loginDatabase;
@@ -919,7 +918,7 @@ namespace SqlServerStandIn
                 case byte or short or int or long or sbyte or ushort or uint: return Convert.ToInt64(value);
                 case float or double: return Convert.ToDouble(value);
                 case decimal m: return (double)m;
-                case DateTime d: return d.ToString(DateFormat, CultureInfo.InvariantCulture);
+                case DateTime d: return SqlFunctions.Text(d);
                 case Guid g: return g.ToString();
                 case byte[] bytes: return bytes;
                 default: return Convert.ToString(value, CultureInfo.InvariantCulture);
