@@ -233,9 +233,9 @@ namespace CentralServerWebServices.Tests
             Assert.Equal(HttpStatusCode.NotFound, Controller(new ArchiveProjectController()).Archive(Guid.NewGuid().ToString(), new ArchiveProjectRequest { ArchiveLocation = "/x" }).StatusCode);
         }
 
-        // A17 REST/SystemAlerts/Send: an alert is raised once while it stays active.
+        // A17 REST/SystemAlerts/Send and Clear: an alert is raised once while it stays active.
         [Fact]
-        public void SystemAlertsControllerRaisesAnAlertOnce()
+        public void SystemAlertsControllerRaisesAnAlertOnceUntilItIsCleared()
         {
             var category = new SystemAlertCategory { Name = "TaskServer" };
             var type = new SystemAlertType();
@@ -246,6 +246,10 @@ namespace CentralServerWebServices.Tests
             Assert.Equal(HttpStatusCode.OK, Controller(new SystemAlertsController()).Send(alert).StatusCode);
 
             Assert.Equal("Task server missing", Read(c => c.SystemAlerts.Single(a => a.Context == "TASKHOST9").Message));
+
+            Assert.Equal(HttpStatusCode.OK, Controller(new SystemAlertsController()).Clear(new SystemAlertRequest { CategoryId = category.Id, TypeId = type.Id, Context = "TASKHOST9", ClearedBy = "Monitoring" }).StatusCode);
+            Assert.Equal("Monitoring", Read(c => c.SystemAlerts.Single(a => a.Context == "TASKHOST9" && !a.Active).ClearedBy));
+            Assert.Equal(HttpStatusCode.Created, Controller(new SystemAlertsController()).Send(alert).StatusCode);
         }
 
         // A17 REST/SpaceProgramming/{id}/snapshot: the program's requirements and actual spaces are

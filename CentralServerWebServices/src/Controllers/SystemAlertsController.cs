@@ -13,8 +13,8 @@ using log4net;
 namespace CentralServerWebServices.Controllers
 {
     /// <summary>
-    /// Alerts the Dalrafen servers raise (service token). An alert of the same category, type and
-    /// context that is still active is not raised twice.
+    /// Alerts the Dalrafen servers raise and clear (service token). An alert of the same category,
+    /// type and context that is still active is not raised twice.
     /// </summary>
     [ServiceAuthenticationFilter]
     [RoutePrefix("REST/SystemAlerts")]
@@ -47,6 +47,30 @@ namespace CentralServerWebServices.Controllers
             });
             _Log.Info("System alert raised by " + alert.CreatedBy + ": " + alert.Message);
             return Request.CreateResponse(HttpStatusCode.Created);
+        }
+
+        /// <summary>
+        /// Clears the active alert of this category, type and context, if there is one.
+        /// </summary>
+        [HttpPut]
+        [Route("Clear")]
+        public HttpResponseMessage Clear(SystemAlertRequest cleared)
+        {
+            if (cleared == null)
+            {
+                return Request.CreateErrorResponse(HttpStatusCode.BadRequest, "No alert was sent.");
+            }
+            var repository = new SystemAlertDataRepository(DatabaseConnectionStrings.DatabaseConnectionString);
+            SystemAlert alert = repository.GetAlertByTaskServerId(cleared.CategoryId, cleared.TypeId, cleared.Context);
+            if (alert != null)
+            {
+                alert.Active = false;
+                alert.ClearedBy = cleared.ClearedBy;
+                alert.DateCleared = DateTime.Now;
+                repository.UpdateAlert(alert);
+                _Log.Info("System alert cleared by " + cleared.ClearedBy + ": " + alert.Message);
+            }
+            return Request.CreateResponse(HttpStatusCode.OK);
         }
     }
 }

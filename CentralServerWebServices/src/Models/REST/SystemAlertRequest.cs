@@ -1,6 +1,6 @@
 namespace CentralServerWebServices.Models.REST
 {
-    /// <summary>A system alert a Dalrafen server raises: its category, type, message and context.</summary>
+    /// <summary>A system alert a Dalrafen server raises or clears: its category, type, message and context.</summary>
     public class SystemAlertRequest
     {
         public string Message { get; set; }
@@ -8,5 +8,6 @@ namespace CentralServerWebServices.Models.REST
         public int CategoryId { get; set; }
         public int TypeId { get; set; }
         public string Context { get; set; }
+        public string ClearedBy { get; set; }
     }
 }
